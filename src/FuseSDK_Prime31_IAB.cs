@@ -1,0 +1,12 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Component with only a logging switch; it carries no purchase logic of its own.
+/// </summary>
+public class FuseSDK_Prime31_IAB : MonoBehaviour
+{
+	public bool logging;
+	
+	
+}

@@ -1,0 +1,177 @@
+/// <summary>
+/// Language identifiers, mostly two-letter ISO 639 codes. N stands for an unknown language, and ZHT
+/// and PTB are three-letter regional variants.
+/// </summary>
+public enum LanguageCode
+{
+     /// <summary>
+     /// N has the implicit value 0, so it is the default of an uninitialised field. Every later
+     /// member's integer value comes from its position, so inserting or reordering members shifts
+     /// all values after that point.
+     /// </summary>
+     N, //- Unknown language,
+     AA, //- Afar,
+     AB, //- Abkhazian,
+     AF, //- Afrikaans,
+     AM, //- Ahmharic,
+     AR, //- Arabic,
+     AS, //- Assamese,
+     AY, //- Aymara,
+     AZ, //- Azerbaijani,
+     BA, //- Bashkir,
+     BE, //- Byelorussian,
+     BG, //- Bulgarian,
+     BH, //- Bihari,
+     BI, //- Bislama,
+     BN, //- Bengali/Bangla,
+     BO, //- Tibetan,
+     BR, //- Breton,
+     CA, //- Catalan,
+     CO, //- Corsican,
+     CS, //- Czech,
+     CY, //- Welsh,
+     CH, //- volce,
+     /// <summary>
+     /// ZHT sits here, out of alphabetical order, and its integer value depends on this position.
+     /// </summary>
+     ZHT, //- Chainese Traditional,
+     DA, //- Danish,
+     DE, //- German,
+     DZ, //- Bhutani,
+     EL, //- Greek,
+     EN, //- English,
+     EO, //- Esperanto,
+     ES, //- Spanish,
+     ET, //- Estonian,
+     EU, //- Basque,
+     FA, //- Persian,
+     FI, //- Finnish,
+     FJ, //- Fiji,
+     FO, //- Faroese,
+     FR, //- French,
+     FY, //- Frisian,
+     GA, //- Irish,
+     GD, //- Scots/Gaelic,
+     GL, //- Galician,
+     GN, //- Guarani,
+     GU, //- Gujuarati,
+     HA, //- Hausa,
+     HI, //- Hindi,
+     HE, //- Hebrew,
+     /// <summary>
+     /// HE and IW both name Hebrew but are separate members with different values. Code that
+     /// compares languages has to treat them as distinct.
+     /// </summary>
+     HR, //- Croatian,
+     HU, //- Hungarian,
+     HY, //- Armenian,
+     IA, //- Interlingua,
+     ID, //- Indonesian,
+     IE, //- Interlingue,
+     IK, //- Inupiak,
+     /// <summary>
+     /// IN and ID both name Indonesian and are likewise distinct values.
+     /// </summary>
+     IN, //- Indonesian,
+     IS, //- Icelandic,
+     IT, //- Italian,
+     IU, //- Inuktitut (Eskimo),
+     IW, //- Hebrew (before 2000),
+     JA, //- Japanese,
+     JI, //- Yiddish (before 2000),
+     /// <summary>
+     /// JI and YI both name Yiddish as separate members.
+     /// </summary>
+     JW, //- Javanese,
+     KA, //- Georgian,
+     KK, //- Kazakh,
+     KL, //- Greenlandic,
+     KM, //- Cambodian,
+     KN, //- Kannada,
+     KO, //- Korean,
+     KS, //- Kashmiri,
+     KU, //- Kurdish,
+     KY, //- Kirghiz,
+     LA, //- Latin,
+     LN, //- Lingala,
+     LO, //- Laothian,
+     LT, //- Lithuanian,
+     LV, //- Latvian/Lettish,
+     MG, //- Malagasy,
+     MI, //- Maori,
+     MK, //- Macedonian,
+     ML, //- Malayalam,
+     MN, //- Mongolian,
+     MO, //- Moldavian,
+     MR, //- Marathi,
+     MS, //- Malay,
+     MT, //- Maltese,
+     MY, //- Burmese,
+     NA, //- Nauru,
+     NE, //- Nepali,
+     NL, //- Dutch
+     NO, //- Norwegian,
+     OC, //- Occitan,
+     OM, //- (Afan) Oromo,
+     OR, //- Oriya,
+     PA, //- Punjabi,
+     PL, //- Polish,
+     PS, //- Pashto/Pushto,
+     PT, //- Portuguese (Portugal),
+     /// <summary>
+     /// PTB is distinct from PT, so Brazilian and European Portuguese never compare equal.
+     /// </summary>
+     PTB, //- Portuguese (Brazil)
+     QU, //- Quechua,
+     RM, //- Rhaeto-Romance,
+     RN, //- Kirundi,
+     RO, //- Romanian,
+     RU, //- Russian,
+     RW, //- Kinyarwanda,
+     SA, //- Sanskrit,
+     SD, //- Sindhi,
+     SG, //- Sangro,
+     SH, //- Serbo-Croatian,
+     SI, //- Singhalese,
+     SK, //- Slovak,
+     SL, //- Slovenian,
+     SM, //- Samoan,
+     SN, //- Shona,
+     SO, //- Somali,
+     SQ, //- Albanian,
+     SR, //- Serbian,
+     SS, //- Siswati,
+     ST, //- Sesotho,
+     SU, //- Sundanese,
+     SV, //- Swedish,
+     SW, //- Swahili,
+     TA, //- Tamil,
+     TE, //- Telugu,
+     TG, //- Tajik,
+     TH, //- Thai,
+     TI, //- Tigrinya,
+     TK, //- Turkmen,
+     TL, //- Tagalog,
+     TN, //- Setswana,
+     TO, //- Tonga,
+     TR, //- Turkish,
+     TS, //- Tsonga,
+     TT, //- Tatar,
+     TW, //- Twi,
+     UG, //- Uighur,
+     UK, //- Ukrainian,
+     UR, //- Urdu,
+     UZ, //- Uzbek,
+     VI, //- Vietnamese,
+     VO, //- Volapk,
+     WO, //- Wolof,
+     XH, //- Xhosa,
+     YI, //- Yiddish (new),
+     YO, //- Yoruba,
+     ZA, //- Zhuang,
+     ZH, //- Chinese,
+     /// <summary>
+     /// ZU is the last member and therefore has the highest value.
+     /// </summary>
+     ZU, //- Zulu
+}

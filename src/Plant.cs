@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Touchable scenery with no behaviour beyond its base class.
+/// </summary>
+public class Plant : TouchableObject
+{
+}

@@ -1,0 +1,43 @@
+/*
+ * Loads player data. The constructor wraps the id in a JSON object and stores its compact text as
+ * the only entry of a new parameter table, with vp fixed to false.
+ */
+using System;
+using System.Collections;
+using Prime31;
+
+internal sealed class PlayerDataRequest : NetworkRequest {
+	internal PlayerDataRequest(string id,Action<string> callback = null) {
+		vm = true;
+		vn = StringTable.LookupString(-1075449977) + id;
+		JSONObject json = new JSONObject(JSONObject.Type.OBJECT);
+		json.AddField(StringTable.LookupString(-1075478232),id);
+		vo = new Hashtable { { StringTable.LookupString(-1075474340),json.Print(false) } };
+		vp = false;
+		__naf76a37dad78b08bae803ad2(StringTable.LookupString(-1075474340));
+		vs += callback;
+		jvp();
+	}
+
+	internal override int SendRequest() {
+		return NetworkManager.Instance.fjm(vn,vo,new Action<string>(RaiseCompleted),vp,false);
+	}
+
+	/// <summary>
+	/// Offline there is no player record, so the response is a JSON object with three looked-up
+	/// fields set to 2, 0 and 0.
+	/// </summary>
+	internal override void ApplyLocally() {
+		JSONObject result = new JSONObject(JSONObject.Type.OBJECT);
+		result.AddField(StringTable.LookupString(-1075474490),2);
+		result.AddField(StringTable.LookupString(-1075449963),0);
+		result.AddField(StringTable.LookupString(-1075449879),0);
+		RaiseCompleted (result.ToString ());
+	}
+	protected override void RaiseCompleted(string response) {
+		base.RaiseCompleted(response);
+		if (vs != null) {
+			vs.Invoke(response);
+		}
+	}
+}

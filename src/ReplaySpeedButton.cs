@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// Toggle between replay speeds (default: 1x and 4x)
+/// </summary>
+public class ReplaySpeedButton : MonoBehaviour
+{
+    // Label to update on load
+    public UILabel m_SpeedLabel;
+
+    private void Start()
+    {
+        UpdateLabel();
+    }
+
+    private void OnClick()
+    {
+        // Make sure we're playing a replay
+        if (ReplayManager.Instance.isPlayingReplay())
+        {
+            // The speed changes only during a replay, but the label is refreshed after every
+            // click.
+            GameManager.Instance.changeSpeed();
+        }
+
+        UpdateLabel();
+    }
+
+    /// <summary>
+    /// Update the speed label
+    /// </summary>
+    public void UpdateLabel()
+    {
+        // A time scale of zero or less, as when paused, shows the default speed instead of "x0".
+        m_SpeedLabel.text = "x" + (GameManager.Instance.getTimeScale() <= 0 ? GameManager.Instance.m_SpeedDefault : GameManager.Instance.getTimeScale());
+    }
+}

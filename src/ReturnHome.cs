@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class ReturnHome : MonoBehaviour
+{
+	void OnClick()
+	{
+        GUIManager.Instance.HideCurrentInGamePanel();
+		BuildingManager.Instance.activeBuilding = null;
+
+		string ownerId = GameManager.Instance.CurrentStrongholdId;
+		// Ids of two characters or fewer, as well as empty ones, are ignored: no level loads, but
+		// the HUD is still shown.
+		if (!string.IsNullOrEmpty(ownerId) && ownerId.Length > 2)
+		{
+			GameManager.Instance.GoToStrongholdLevel("Home", LevelType.PLAYER_STRONGHOLD, ownerId, string.Empty);
+		}
+
+        GUIManager.Instance.ShowPanel(PanelContainer.ContainerID.HUD);
+	}
+}

@@ -1,0 +1,41 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds a scaling pulse to the parent object, with the tween's target scaled by the parent's
+/// starting scale. For example, a target of 1.2 on a parent at scale 2 pulses from 2 to 2.4.
+/// </summary>
+public class TutorialHLTweenPump : MonoBehaviour {
+	
+	public TweenScale tween;
+	
+	private Vector3 originalScale = Vector3.one;
+	
+	// Use this for initialization
+	void Start () {
+		if(tween != null && transform != null && transform.parent != null && transform.parent.transform != null && transform.parent.gameObject != null)
+		{
+			originalScale = transform.parent.transform.localScale;
+			TweenScale animatedClone = transform.parent.gameObject.AddComponent<TweenScale>();
+			animatedClone.animationCurve = tween.animationCurve;
+			animatedClone.to.x = tween.to.x*originalScale.x;
+			animatedClone.to.y = tween.to.y*originalScale.y;
+			animatedClone.to.z = tween.to.z*originalScale.z;
+			animatedClone.from = originalScale;
+			animatedClone.style = tween.style;
+			animatedClone.enabled = true;
+		}
+	}
+	
+	void OnDestroy()
+	{
+		// Removes the added tween and restores the parent's scale, so that the object isn't left
+		// at a mid-pulse size.
+		if(tween != null && transform != null && transform.parent != null && transform.parent.transform != null && transform.parent.gameObject != null)
+		{
+			// GetComponent returns the first TweenScale on the parent. If the parent already had
+			// one, that one may be removed instead of the clone.
+			Destroy(transform.parent.gameObject.GetComponent<TweenScale>());
+			transform.parent.transform.localScale = originalScale;
+		}
+	}
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+/// <summary>
+/// Request whose path ends with the given key; the response is passed to the callback and then
+/// logged.
+/// </summary>
+internal sealed class co : bc
+{
+	internal co(string key, System.Action<string> callback = null, System.Collections.Hashtable form = null, bool silent = false)
+	{
+		vm = false;
+		vn = bl.wn(-1075487667) + key;
+		vo = form;
+		vp = silent;
+		vs += callback;
+		jvp();
+	}
+
+	internal override int __ncf8b53b2856dac17193eb496()
+	{
+		return NetworkManager.Instance.fjm(vn, vo, this.__ncf8b53b2856dac17193eb496, vp, false);
+	}
+
+	/// <summary>
+	/// Offline there is no fallback, so only an error is logged and the callback never fires.
+	/// </summary>
+	internal override void __n6a1131e37be14ebc0abb0be8()
+	{
+		Debug.LogError(GetType() + bl.wn(-1075474294));
+	}
+
+	protected override void __ncf8b53b2856dac17193eb496(string response)
+	{
+		if (vs != null)
+		{
+			vs(response);
+		}
+		Debug.Log(response);
+	}
+}

@@ -1,0 +1,69 @@
+/*
+ * Attack state of a squad soldier's state machine. Enter turns obstacle avoidance off, stops the
+ * current path and starts the attack, and Exit stops the attack and resets avoidance. Each Execute
+ * sends the soldier back to FindPath as soon as the battle can end, its target becomes invalid or
+ * the target leaves attack range.
+ */
+using System;
+using UnityEngine;
+
+[Serializable]
+public class StateAttack : FSMState<SquadMemberAI, SquadMemberAI.States>
+{
+	public override SquadMemberAI.States StateID
+	{
+		get
+		{
+			return SquadMemberAI.States.Attack;
+		}
+	}
+
+	public override void Enter()
+	{
+		if (!this.stateOwner)
+		{
+			Debug.LogWarning("OWNER MISSING!");
+			return;
+		}
+		this.stateOwner.DisableObstacleAvoidance(true);
+		if (RaidManager.Instance.CanEndBattle())
+		{
+			this.stateOwner.ChangeState(SquadMemberAI.States.FindPath);
+		}
+		this.stateOwner.StopCurrentPath(true);
+		this.stateOwner.InitAttack();
+	}
+
+	public override void Execute(float timedelta)
+	{
+		if (!this.stateOwner)
+		{
+			Debug.LogWarning("OWNER MISSING!");
+			return;
+		}
+		if (RaidManager.Instance.CanEndBattle())
+		{
+			this.stateOwner.ChangeState(SquadMemberAI.States.FindPath);
+			return;
+		}
+		if (!this.stateOwner.IsTargetValid())
+		{
+			this.stateOwner.ChangeState(SquadMemberAI.States.FindPath);
+			return;
+		}
+		if (!this.stateOwner.IsInAttackRange())
+		{
+			this.stateOwner.ChangeState(SquadMemberAI.States.FindPath);
+			return;
+		}
+	}
+
+	public override void Exit()
+	{
+		if (this.stateOwner)
+		{
+			this.stateOwner.StopAttack();
+			this.stateOwner.ResetObstacleAvoidance();
+		}
+	}
+}

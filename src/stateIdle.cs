@@ -1,0 +1,62 @@
+/*
+ * Idle state of a squad soldier. Enter plays the idle animation unless the soldier is cheering,
+ * and each Execute moves a living soldier to FindPath as soon as its nav agent has a path pending.
+ */
+using UnityEngine;
+using System;
+
+//parent idle class for the state machine
+[Serializable]
+public class StateIdle : FSMState<SquadMemberAI, SquadMemberAI.States>
+{
+	public override SquadMemberAI.States StateID { get { return SquadMemberAI.States.Idle; } }
+	
+	public override void Enter()
+	{
+		if (!stateOwner)
+		{
+			Debug.LogError("OWNER MISSING!");
+			return;
+		}
+		
+		if (!stateOwner.IsCheering())
+		{
+			stateOwner.PlayIdle();
+		}
+	}
+
+	public override void Execute(float timedelta)
+	{
+		if (!stateOwner)
+		{
+			Debug.LogError("OWNER MISSING!");
+			return;
+		}
+
+		if (!stateOwner.isAlive)
+		{
+			return;
+		}
+
+		NavMeshAgent agent = stateOwner.GetNavAgent();
+
+		// Always check if we are pending a path while in the idle state.
+		// Check the owner state to ignore 'die' since it disables the nav component
+		// and always returns pathPending as true.
+		if (agent != null && agent.pathPending == true)
+		{
+			// During a replay, a pending path leaves the soldier in Idle.
+			if(ReplayManager.Instance.IsPlayingReplay())
+			{
+				return;
+			}
+            Debug.Log("Idle state is pending a path!", stateOwner);
+			stateOwner.ChangeState(SquadMemberAI.States.FindPath);
+			return;
+		}
+	}
+
+	public override void Exit()
+	{
+	}
+}
