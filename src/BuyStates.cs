@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether a leader item can be bought.
+/// </summary>
+public enum BuyStates
+{
+	LOCKED,
+	UNLOCKED
+}

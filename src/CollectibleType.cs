@@ -1,0 +1,8 @@
+/// <summary>
+/// Resources a producing building yields.
+/// </summary>
+public enum CollectibleType
+{
+	Gold,
+	Rum
+}

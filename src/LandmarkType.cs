@@ -1,0 +1,7 @@
+/// <summary>
+/// Landmarks a player can tap on.
+/// </summary>
+public enum LandmarkType
+{
+	GIFTBARREL
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Kinds of leader accessory.
+/// </summary>
+public enum LeaderItemType
+{
+	ARMOR
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Kinds of store item.
+/// </summary>
+public enum StoreItemType
+{
+	NONE
+}

@@ -1,0 +1,32 @@
+/// <summary>
+/// Leader talents: NONE and NULL mean no talent, NORMAL the plain attack.
+/// </summary>
+public enum TalentTypes
+{
+	NONE,
+	NULL,
+	NORMAL,
+	HEALTH,
+	DAMAGE,
+	SPEED,
+	ARMORED,
+	SNIPER,
+	WEAPON_TRAINING,
+	BOMBSUIT,
+	GUNPOWDER,
+	IRONBEARD,
+	TACTICIAN,
+	QUICKEN,
+	TRUE_SHOT,
+	STUN,
+	SMASH,
+	BUCKSHOT,
+	GROGSHOT,
+	CURSED_SOIL,
+	ZOMBIE_POWDER,
+	AND_GROG_FOR_ALL,
+	FEAST_OF_SOULS,
+	FEAST_OF_VITALITY,
+	FRUIT_BASKET,
+	SHIELD_OTHERS
+}

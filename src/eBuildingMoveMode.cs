@@ -1,0 +1,9 @@
+/// <summary>
+/// Move state of a building: not moving, picked up, or being dragged.
+/// </summary>
+public enum eBuildingMoveMode
+{
+	NONE,
+	MOVE,
+	MOVE_ACTIVE
+}
