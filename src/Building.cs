@@ -1864,7 +1864,7 @@ public class Building : TouchableObject
 		{
 			return;
 		}
-		if (this.buildingType == eBuildingType.LEADERS_LOUNGE && LeaderManager.Instance.Leader != LeaderTypes.NONE && !GameManager.Instance.IsFriend)
+		if (this.buildingType == eBuildingType.LEADERS_LOUNGE && LeaderManager.Instance.Leader != UnitTypes.NONE && !GameManager.Instance.IsFriend)
 		{
 			bool flag = false;
 			if (this.leaderHealingBar == null)

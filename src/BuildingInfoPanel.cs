@@ -698,7 +698,7 @@ public class BuildingInfoPanel : MonoBehaviour
             }
             if (this.PriceImage)
             {
-                this.PriceImage.spriteName = ((BuildingManager.Instance.GetCurrencyTypeForBuilding(this.m_building.buildingType) != CurrencyType.Gold) ? "Icon-Rum" : "Icon-Gold");
+                this.PriceImage.spriteName = ((BuildingManager.Instance.GetCurrencyTypeForBuilding(this.m_building.buildingType) != LeaderItem.CurrencyType.GOLD) ? "Icon-Rum" : "Icon-Gold");
             }
             if (this.PriceTimeLabel)
             {

@@ -33,7 +33,7 @@ public class DefensiveUnit : DefensiveBuilding
 	public override void SpawnDefenders()
 	{
 		Dictionary<UnitTypes, Dictionary<UpgradeType, int>> dictionary;
-		if (GameManager.Instance.CurrentLevel.LevelType == LevelTypes.LEVEL_TYPE_SKIRMISH)
+		if (GameManager.Instance.CurrentLevel.LevelType == LevelType.PLAYER_STRONGHOLD)
 		{
 			Debug.Log(name + " upgrading as player");
 			dictionary = UnitManager.Instance.PlayerUpgrades;

@@ -117,7 +117,7 @@ public class GangConsumableIndicatorHandler : MonoBehaviour
 	internal bool AddGCIndicator(PowerupType consumableType, string usedBy)
 	{
 		// Markers appear only in GC levels and never while a replay is being recorded.
-		if (GameManager.Instance == null || GameManager.Instance.CurrentLevel == null || GameManager.Instance.CurrentLevel.LevelType != PveType.GC)
+		if (GameManager.Instance == null || GameManager.Instance.CurrentLevel == null || GameManager.Instance.CurrentLevel.LevelType != LevelType.PLAYER_STRONGHOLD)
 		{
 			return false;
 		}
@@ -192,7 +192,7 @@ public class GangConsumableIndicatorHandler : MonoBehaviour
 		// levels.
 		retryAddGCIndicator = false;
 		
-		if (GUIManager.Instance == null || GameManager.Instance == null || GameManager.Instance.CurrentLevel == null || GameManager.Instance.CurrentLevel.LevelType != PveType.GC)
+		if (GUIManager.Instance == null || GameManager.Instance == null || GameManager.Instance.CurrentLevel == null || GameManager.Instance.CurrentLevel.LevelType != LevelType.PLAYER_STRONGHOLD)
 		{
 			return;
 		}

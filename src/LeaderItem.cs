@@ -11,7 +11,8 @@ public class LeaderItem
     {
         GOLD,
         RUM,
-        SKULLS
+        SKULLS,
+        GOLUM_DUST
     }
     public int ID;
     private BuyStates itemStatus_ = BuyStates.LOCKED;

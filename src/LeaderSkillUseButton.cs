@@ -57,7 +57,7 @@ public class LeaderSkillUseButton : Item
             SetEnabled(false,true);    
             // A non-leader unit still shows the talent icon when a leader is set but has no active
             // talent.
-            if (m_DisabledSprite != null && LeaderManager.Instance.Leader != TalentsLeadersNames.NONE && LeaderManager.Instance.Active_Talent == TalentTypes.NORMAL)
+            if (m_DisabledSprite != null && LeaderManager.Instance.Leader != UnitTypes.NONE && LeaderManager.Instance.Active_Talent == TalentTypes.NORMAL)
             {
                 m_DisabledSprite.spriteName = LeaderManager.LeaderSkillSpriteNamesPerType[LeaderManager.Instance.Active_Talent_1];
             }

@@ -81,7 +81,7 @@ public class OfferItem : MonoBehaviour {
 		case OffersManager.RewardType.RESOURCE_BOOST:
 			Image.atlas = utilityAtlas;
 			// GOLUM_DUST boosts get their own sprite; every other currency shares the second one.
-			if(reward.GetBoostCurrency() == CurrencyType.GOLUM_DUST){
+			if(reward.GetBoostCurrency() == LeaderItem.CurrencyType.GOLUM_DUST){
 				Image.spriteName = StringTable.LookupString(-1075513794);
 			}
 			else{

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System;
+using FuseMisc;
 
 /// <summary>
 /// Profile panel for any player, including the local one. Three asynchronous checks (player info,

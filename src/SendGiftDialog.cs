@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System;
+using FuseMisc;
 
 /// <summary>
 /// Dialog for choosing gold, rum and skulls to gift a friend; sending is two-step: the first Send

@@ -145,7 +145,7 @@ public class SquadMemberAI : BaseSoldierAI // This is both a player and an enemy
 		base.Awake();
 
 		// Leader range comes from the active talent. A negative value falls back to 10.
-		if ( IsLeader() && LeaderManager.Instance.Active_Talent != SkillPageLeaderTalentType.NONE )
+		if ( IsLeader() && LeaderManager.Instance.Active_Talent != TalentTypes.NONE )
 		{
 		 	m_SpecialRange 			= LeaderManager.Instance.GetTalentModifier( unitType, LeaderManager.SkillModifierCategorys.RANGE );
 			if(m_SpecialRange < 0)

@@ -103,7 +103,7 @@ public class TappableUnit : TouchableObject
     // the prop. Espacially for pre-/post-build spawning, the level needs to take full
     // control of the prop.
     if( GameManager.Instance.CurrentLevel != null &&
-       GameManager.Instance.CurrentLevel.LevelType == MCCLevelTypes.ADVENTURE_LEVEL )
+       GameManager.Instance.CurrentLevel.LevelType == LevelType.EVIL_PIRATE_CAMP )
     {
       StartCoroutine( SetupUnitPrefab( unitType ) );
     }

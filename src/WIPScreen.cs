@@ -9,7 +9,7 @@ public class WIPScreen : MonoBehaviour
     public UILabel Title;
     public UILabel Content;
 
-    public void SetText(eWIPScreen pScreen)
+    public void SetText(WIPScreen pScreen)
     {
         if (Title == null || Content == null)
             return;

@@ -6,6 +6,7 @@
  * state carries over between calls.
  */
 using UnityEngine;
+using FuseMisc;
 
 public class ZoomBehaviour
 {

@@ -68,6 +68,44 @@ namespace FuseMisc
         public static readonly string RewardedOptionKey_PreRollNoButtonText = "PRE_ROLL_NO_BTN_TEXT";
 
         public static readonly string RewardedOptionKey_PostRollContinueButtonText = "POST_ROLL_CONTINUE_BTN_TEXT";       
+
+        // The game's own constants, used by PlayerProfile, SendGiftDialog and ZoomBehaviour.
+
+        /// <summary>Text sections for Language.Get.</summary>
+        public static readonly string NamespaceMain = "Main";
+        public static readonly string NamespaceDialog = "Dialog";
+        public static readonly string NamespaceNetwork = "Network";
+
+        /// <summary>Placeholders that texts carry for a number or name and for a tribe name.</summary>
+        public static readonly string Level = "{0}";
+        public static readonly string TribeName = "{1}";
+
+        public static readonly string Leader_Level = "LEADER_LEVEL";
+        public static readonly string Leader_Unknown = "LEADER_UNKNOWN";
+
+        /// <summary>Leader portrait sprites of the player profile.</summary>
+        public static readonly string Leader_CaptainJackBarrel_ForPlayerProfile = "Button_leader_captain_jack_barrel";
+        public static readonly string Leader_BrewmasterBob_ForPlayerProfile = "Button_leader_brewmaster_bob";
+        public static readonly string Leader_MadameJuju_ForPlayerProfile = "Button_leader_madame_juju";
+        public static readonly string Leader_Maxwell_ForPlayerProfile = "Button_leader_maxwell";
+        public static readonly string Leader_WalkerLePlanc_ForPlayerProfile = "Button_leader_walker_le_planc";
+
+        /// <summary>The scene a visited player's stronghold loads into.</summary>
+        public static readonly string GetStrongholdScene = "Stronghold_Var_01";
+
+        /// <summary>Input axis names.</summary>
+        public static class Input
+        {
+            public static readonly string MOUSE_SCROLLWHEEL = "Mouse ScrollWheel";
+        }
+
+        /// <summary>Field names of the gift replies.</summary>
+        public static class eJSON
+        {
+            public static readonly string skull = "skull";
+            public static readonly string name = "name";
+            public static readonly string default_pirate_pirate_name = "default_pirate_pirate_name";
+        }
     }
 
     public static class FuseExtensions

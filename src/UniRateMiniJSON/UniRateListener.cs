@@ -79,7 +79,7 @@ public class UniRateListener : MonoBehaviour
     {
         // Outside the Google Play store the object is destroyed, but Destroy takes effect at frame
         // end, so the subscriptions below still run and are removed again in OnDestroy.
-        if (PurchaseManager.Store != StoreId.Google_Play_Store)
+        if (PurchaseManager.Store != StoreType.Google_Play_Store)
         {
             Destroy(this.gameObject);
         }

@@ -1,0 +1,7 @@
+/// <summary>
+/// Sides a spawned unit fights for.
+/// </summary>
+public enum MCCTeams
+{
+	PLAYER
+}
