@@ -269,7 +269,7 @@ public class GridBlocker: TouchableObject
     {
         // Only locked blockers react, and only while a level is being played.
         if ( GameManager.Instance.CurrentLevel == null || 
-            GameManager.Instance.CurrentLevel.LevelType != Level.Type.PLAYING ||
+            GameManager.Instance.CurrentLevel.LevelType != LevelType.PLAYER_STRONGHOLD ||
              blocked == false)
             return;
 		

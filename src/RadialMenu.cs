@@ -921,7 +921,7 @@ public class RadialMenu : MonoBehaviour {
         }
         
         if (this.Building.buildingType == eBuildingType.MAD_ALCHEMIST && UnitManager.Instance.IsAnyConsumableBeingUpgraded()) {
-            ConsumablePowerupType consumableToUpgrade = UnitManager.Instance.GetCunsumableTypeToUpgrade();
+            PowerupType consumableToUpgrade = UnitManager.Instance.GetCunsumableTypeToUpgrade();
 
             PowerUpStat upgradeStat = UnitManager.Instance.GetConsumableStatsForNextLevel(consumableToUpgrade);
             if (upgradeStat != null) {
