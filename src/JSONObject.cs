@@ -22,7 +22,8 @@ public class JSONObject
 
 	public List<JSONObject> list;
 
-	public List<string> keys;
+	// The field names of an object, in the order of list.
+	private List<string> keys;
 
 	public string str;
 
@@ -107,6 +108,7 @@ public class JSONObject
 		get { return list == null ? 0 : list.Count; }
 	}
 
+	/// <summary>The element at index of an array (or the field at index of an object), or null.</summary>
 	public JSONObject this[int index]
 	{
 		get
@@ -117,15 +119,9 @@ public class JSONObject
 			}
 			return list[index];
 		}
-		set
-		{
-			if (list != null && index >= 0 && index < list.Count)
-			{
-				list[index] = value;
-			}
-		}
 	}
 
+	/// <summary>The field called name of an object, or null; setting it replaces or adds the field.</summary>
 	public JSONObject this[string name]
 	{
 		get { return GetField(name); }
