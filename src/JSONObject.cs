@@ -147,31 +147,6 @@ public class JSONObject
 		Add(StringValue(val));
 	}
 
-	public void Add(int val)
-	{
-		Add(NumberValue(val));
-	}
-
-	public void Add(long val)
-	{
-		Add(NumberValue(val));
-	}
-
-	public void Add(float val)
-	{
-		Add(NumberValue(val));
-	}
-
-	public void Add(double val)
-	{
-		Add(NumberValue(val));
-	}
-
-	public void Add(bool val)
-	{
-		Add(BoolValue(val));
-	}
-
 	public void AddField(string name, JSONObject obj)
 	{
 		if (type != Type.OBJECT)
@@ -198,11 +173,6 @@ public class JSONObject
 	}
 
 	public void AddField(string name, float val)
-	{
-		AddField(name, NumberValue(val));
-	}
-
-	public void AddField(string name, double val)
 	{
 		AddField(name, NumberValue(val));
 	}
@@ -279,17 +249,6 @@ public class JSONObject
 		return false;
 	}
 
-	public bool GetField(ref long field, string name)
-	{
-		JSONObject o = GetField(name);
-		if (o == null || o.type != Type.NUMBER)
-		{
-			return false;
-		}
-		field = (long)o.number;
-		return true;
-	}
-
 	public bool GetField(ref float field, string name)
 	{
 		JSONObject o = GetField(name);
@@ -298,17 +257,6 @@ public class JSONObject
 			return false;
 		}
 		field = o.n;
-		return true;
-	}
-
-	public bool GetField(ref double field, string name)
-	{
-		JSONObject o = GetField(name);
-		if (o == null || o.type != Type.NUMBER)
-		{
-			return false;
-		}
-		field = o.number;
 		return true;
 	}
 
