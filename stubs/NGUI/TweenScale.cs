@@ -1,0 +1,29 @@
+// Stands in for the UI widget plug-in's TweenScale: tweens the object's local scale.
+using UnityEngine;
+
+public class TweenScale : UITweener
+{
+	public Vector3 from = Vector3.one;
+	public Vector3 to = Vector3.one;
+
+	public Vector3 value
+	{
+		get { return transform.localScale; }
+		set { transform.localScale = value; }
+	}
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		value = from * (1f - factor) + to * factor;
+	}
+
+	/// <summary>Scales the object from its current scale to 'scale' over 'duration' seconds.</summary>
+	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
+	{
+		TweenScale comp = Begin<TweenScale>(go, duration);
+		comp.from = comp.value;
+		comp.to = scale;
+		if (duration <= 0f) comp.FinishAtOnce();
+		return comp;
+	}
+}
