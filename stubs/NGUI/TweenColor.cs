@@ -24,7 +24,7 @@ public class TweenColor : UITweener
 
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		value = Color.LerpUnclamped(from, to, factor);
+		value = from + (to - from) * factor;
 	}
 
 	/// <summary>Tints the object's widget from its current colour to 'color' over 'duration' seconds.</summary>

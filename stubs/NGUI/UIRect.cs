@@ -5,17 +5,21 @@ public abstract class UIRect : MonoBehaviour
 {
 	/// <summary>
 	/// Ties one edge of the rectangle to a target: the edge lies at 'relative' (0 = the target's
-	/// left/bottom edge, 1 = its right/top edge) of the target, plus 'absolute' pixels.
+	/// left/bottom edge, 1 = its right/top edge) of the target, plus 'absolute' pixels. A value,
+	/// so that a copied widget has anchors of its own.
 	/// </summary>
-	public class AnchorPoint
+	public struct AnchorPoint
 	{
 		public Transform target;
 		public float relative;
 		public int absolute;
 
-		public AnchorPoint() { }
-
-		public AnchorPoint(float relative) { this.relative = relative; }
+		public AnchorPoint(float relative)
+		{
+			target = null;
+			this.relative = relative;
+			absolute = 0;
+		}
 	}
 
 	public AnchorPoint leftAnchor = new AnchorPoint(0f);
@@ -42,10 +46,10 @@ public abstract class UIRect : MonoBehaviour
 	/// <summary>Re-reads the anchors' targets; an anchor whose target is gone is dropped.</summary>
 	public void ResetAnchors()
 	{
-		CheckTarget(leftAnchor);
-		CheckTarget(rightAnchor);
-		CheckTarget(bottomAnchor);
-		CheckTarget(topAnchor);
+		CheckTarget(ref leftAnchor);
+		CheckTarget(ref rightAnchor);
+		CheckTarget(ref bottomAnchor);
+		CheckTarget(ref topAnchor);
 	}
 
 	/// <summary>Moves the anchored edges to where their targets now are.</summary>
@@ -57,7 +61,7 @@ public abstract class UIRect : MonoBehaviour
 
 	protected virtual void OnAnchor() { }
 
-	static void CheckTarget(AnchorPoint anchor)
+	static void CheckTarget(ref AnchorPoint anchor)
 	{
 		// A destroyed target compares equal to null: the anchor lets go of it.
 		if (anchor.target == null) anchor.target = null;
