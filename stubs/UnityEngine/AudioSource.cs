@@ -1,0 +1,63 @@
+// Stands in for UnityEngine.AudioSource: plays a clip silently; it keeps clip, volume and loop and is "playing" for the clip's length (or until stopped when looping).
+namespace UnityEngine
+{
+	public class AudioSource : Behaviour
+	{
+		private AudioClip m_Clip;
+		private bool m_Loop;
+		private float m_Volume = 1f;
+		private bool m_Playing;
+		private float m_StartTime;
+		private bool m_Paused;
+
+		public AudioClip clip
+		{
+			get { return m_Clip; }
+			set { m_Clip = value; }
+		}
+
+		public bool loop
+		{
+			get { return m_Loop; }
+			set { m_Loop = value; }
+		}
+
+		public float volume
+		{
+			get { return m_Volume; }
+			set { m_Volume = value < 0f ? 0f : (value > 1f ? 1f : value); }
+		}
+
+		/// <summary>True from Play until Stop or Pause, and for a clip that does not loop, until its length has passed.</summary>
+		public bool isPlaying
+		{
+			get
+			{
+				if (!m_Playing || m_Paused || m_Clip == null)
+				{
+					return false;
+				}
+				return m_Loop || Time.time - m_StartTime < m_Clip.length;
+			}
+		}
+
+		public void Play()
+		{
+			m_Paused = false;
+			m_Playing = true;
+			m_StartTime = Time.time;
+		}
+
+		/// <summary>Stops playing until the next Play, which starts the clip again.</summary>
+		public void Pause()
+		{
+			m_Paused = true;
+		}
+
+		public void Stop()
+		{
+			m_Playing = false;
+			m_Paused = false;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+// Stands in for UnityEngine.ExecuteInEditMode: marks a script that also runs in the editor (a plain marker here).
+using System;
+
+namespace UnityEngine
+{
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class ExecuteInEditMode : Attribute
+	{
+	}
+}

@@ -1,0 +1,105 @@
+// Stands in for UnityEngine.Material: a shader and its named parameters; it keeps what is set on it and draws nothing.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Material : Object
+	{
+		private Shader m_Shader;
+		private int m_RenderQueue = -1;
+		private readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
+		private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+		private readonly Dictionary<string, Vector4> m_Vectors = new Dictionary<string, Vector4>();
+		private readonly Dictionary<string, Matrix4x4> m_Matrices = new Dictionary<string, Matrix4x4>();
+		private readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
+
+		public Material(Shader shader)
+		{
+			if (shader == null)
+			{
+				throw new ArgumentNullException("shader");
+			}
+			m_Shader = shader;
+			name = shader.name;
+		}
+
+		/// <summary>A copy of another material: same shader, same parameters.</summary>
+		public Material(Material source)
+		{
+			if (source == null)
+			{
+				throw new ArgumentNullException("source");
+			}
+			name = source.name;
+			m_Shader = source.m_Shader;
+			m_RenderQueue = source.m_RenderQueue;
+			m_Colors = new Dictionary<string, Color>(source.m_Colors);
+			m_Floats = new Dictionary<string, float>(source.m_Floats);
+			m_Vectors = new Dictionary<string, Vector4>(source.m_Vectors);
+			m_Matrices = new Dictionary<string, Matrix4x4>(source.m_Matrices);
+			m_Textures = new Dictionary<string, Texture>(source.m_Textures);
+		}
+
+		public Shader shader
+		{
+			get { return m_Shader; }
+			set { m_Shader = value; }
+		}
+
+		/// <summary>The material's main colour, the "_Color" parameter (white until set).</summary>
+		public Color color
+		{
+			get
+			{
+				Color c;
+				return m_Colors.TryGetValue("_Color", out c) ? c : Color.white;
+			}
+			set { m_Colors["_Color"] = value; }
+		}
+
+		/// <summary>The draw order; -1 until set means the shader's own queue (2000, the opaque geometry queue).</summary>
+		public int renderQueue
+		{
+			get { return m_RenderQueue >= 0 ? m_RenderQueue : 2000; }
+			set { m_RenderQueue = value; }
+		}
+
+		public void SetColor(string propertyName, Color value)
+		{
+			m_Colors[propertyName] = value;
+		}
+
+		public void SetFloat(string propertyName, float value)
+		{
+			m_Floats[propertyName] = value;
+		}
+
+		/// <summary>Integers are kept as floats, as Unity does.</summary>
+		public void SetInt(string propertyName, int value)
+		{
+			m_Floats[propertyName] = value;
+		}
+
+		public void SetVector(string propertyName, Vector4 value)
+		{
+			m_Vectors[propertyName] = value;
+		}
+
+		public void SetMatrix(string propertyName, Matrix4x4 value)
+		{
+			m_Matrices[propertyName] = value;
+		}
+
+		public void SetTexture(string propertyName, Texture value)
+		{
+			m_Textures[propertyName] = value;
+		}
+
+		/// <summary>Activates a pass for drawing in Unity; the stand-in draws nothing and answers that the pass is there.</summary>
+		public bool SetPass(int pass)
+		{
+			return pass >= 0;
+		}
+	}
+}

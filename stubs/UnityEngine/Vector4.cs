@@ -1,0 +1,52 @@
+// Stands in for UnityEngine.Vector4: a four-component vector (shader parameters, clip regions).
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	public struct Vector4
+	{
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Vector4(float x, float y, float z, float w)
+		{
+			this.x = x;
+			this.y = y;
+			this.z = z;
+			this.w = w;
+		}
+
+		public static implicit operator Vector4(Vector3 v)
+		{
+			return new Vector4(v.x, v.y, v.z, 0f);
+		}
+
+		public static implicit operator Vector3(Vector4 v)
+		{
+			return new Vector3(v.x, v.y, v.z);
+		}
+
+		public override bool Equals(object other)
+		{
+			if (!(other is Vector4))
+			{
+				return false;
+			}
+			Vector4 v = (Vector4)other;
+			return x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z) && w.Equals(v.w);
+		}
+
+		public override int GetHashCode()
+		{
+			return HashCode.Combine(x, y, z, w);
+		}
+
+		public override string ToString()
+		{
+			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
+		}
+	}
+}
