@@ -216,6 +216,25 @@ namespace UnityEngine
 			return received;
 		}
 
+		/// <summary>A new object with the primitive's mesh, a renderer with Unity's default material and a mesh collider.</summary>
+		public static GameObject CreatePrimitive(PrimitiveType type)
+		{
+			var go = new GameObject(type.ToString());
+			var mesh = new Mesh();
+			mesh.name = type.ToString();
+			// The quad: one unit square in the XY plane, facing -Z, two triangles.
+			mesh.vertices = new[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f), new Vector3(-0.5f, 0.5f, 0f), new Vector3(0.5f, 0.5f, 0f) };
+			mesh.uv = new[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) };
+			mesh.triangles = new[] { 0, 3, 1, 3, 0, 2 };
+			mesh.RecalculateNormals();
+			go.AddComponent<MeshFilter>().sharedMesh = mesh;
+			var material = new Material(Shader.Find("Standard"));
+			material.name = "Default-Material";
+			go.AddComponent<MeshRenderer>().sharedMaterial = material;
+			go.AddComponent<MeshCollider>().sharedMesh = mesh;
+			return go;
+		}
+
 		public static GameObject Find(string name)
 		{
 			if (name == null) return null;

@@ -14,6 +14,11 @@ namespace UnityEngine
 		private readonly Dictionary<string, Matrix4x4> m_Matrices = new Dictionary<string, Matrix4x4>();
 		private readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
 
+		/// <summary>A blank material (a Resources placeholder): Unity's default shader, no parameters.</summary>
+		private Material() : this(Shader.Find("Standard"))
+		{
+		}
+
 		public Material(Shader shader)
 		{
 			if (shader == null)

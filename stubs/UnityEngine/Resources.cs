@@ -35,6 +35,10 @@ namespace UnityEngine
 		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
 		public static Object[] LoadAll(string path, Type systemTypeInstance) { return new Object[0]; }
 
+		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+
+		public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest(path, type); }
+
 		public static void UnloadAsset(Object assetToUnload) { }
 
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }

@@ -3,6 +3,11 @@ namespace UnityEngine
 {
 	public sealed class Texture2D : Texture
 	{
+		/// <summary>A blank texture (a Resources placeholder) of no pixels.</summary>
+		private Texture2D()
+		{
+		}
+
 		public Texture2D(int width, int height) : base(width, height)
 		{
 		}
