@@ -6,6 +6,7 @@ namespace UnityEngine
 		private AudioClip m_Clip;
 		private bool m_Loop;
 		private float m_Volume = 1f;
+		private float m_Pitch = 1f;
 		private bool m_Playing;
 		private float m_StartTime;
 		private bool m_Paused;
@@ -26,6 +27,12 @@ namespace UnityEngine
 		{
 			get { return m_Volume; }
 			set { m_Volume = value < 0f ? 0f : (value > 1f ? 1f : value); }
+		}
+
+		public float pitch
+		{
+			get { return m_Pitch; }
+			set { m_Pitch = value; }
 		}
 
 		/// <summary>True from Play until Stop or Pause, and for a clip that does not loop, until its length has passed.</summary>
@@ -52,6 +59,11 @@ namespace UnityEngine
 		public void Pause()
 		{
 			m_Paused = true;
+		}
+
+		/// <summary>Plays a clip once beside the source's own clip, at a volume scale; it is silent and leaves the source's state as it was.</summary>
+		public void PlayOneShot(AudioClip clip, float volumeScale)
+		{
 		}
 
 		public void Stop()

@@ -19,6 +19,11 @@ namespace UnityEngine
 			this.w = w;
 		}
 
+		public static Vector4 zero
+		{
+			get { return new Vector4(0f, 0f, 0f, 0f); }
+		}
+
 		public static implicit operator Vector4(Vector3 v)
 		{
 			return new Vector4(v.x, v.y, v.z, 0f);
