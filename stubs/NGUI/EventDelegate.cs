@@ -12,21 +12,13 @@ public class EventDelegate
 		mCallback = call;
 	}
 
-	public Callback callback { get { return mCallback; } }
-
-	/// <summary>True while there is something to call.</summary>
-	public bool isValid { get { return mCallback != null; } }
-
-	public bool Execute()
+	internal void Execute()
 	{
-		if (mCallback == null) return false;
-		mCallback();
-		return true;
+		if (mCallback != null) mCallback();
 	}
 
 	public override bool Equals(object obj)
 	{
-		if (obj == null) return mCallback == null;
 		Callback call = obj as Callback;
 		if (call != null) return mCallback != null && mCallback.Equals(call);
 		EventDelegate other = obj as EventDelegate;
@@ -40,7 +32,7 @@ public class EventDelegate
 	}
 
 	/// <summary>Runs every delegate of the list in order.</summary>
-	public static void Execute(List<EventDelegate> list)
+	internal static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;
 		// A callback may add to or remove from the list, so walk over a copy.
@@ -50,14 +42,6 @@ public class EventDelegate
 			EventDelegate del = copy[i];
 			if (del != null) del.Execute();
 		}
-	}
-
-	public static bool IsValid(List<EventDelegate> list)
-	{
-		if (list == null) return false;
-		for (int i = 0; i < list.Count; ++i)
-			if (list[i] != null && list[i].isValid) return true;
-		return false;
 	}
 
 	/// <summary>Adds the callback to the list unless it is there already; returns its entry.</summary>

@@ -4,7 +4,7 @@ using UnityEngine;
 public static class NGUIMath
 {
 	/// <summary>Bounds of the widgets under 'content', in the space of 'content' itself.</summary>
-	public static Bounds CalculateRelativeWidgetBounds(Transform content)
+	internal static Bounds CalculateRelativeWidgetBounds(Transform content)
 	{
 		return CalculateRelativeWidgetBounds(content, content);
 	}

@@ -38,7 +38,7 @@ public class UIAtlas : MonoBehaviour
 	}
 
 	/// <summary>The sprite of that name, through the replacement if there is one; null if there is none.</summary>
-	public UISpriteData GetSprite(string name)
+	internal UISpriteData GetSprite(string name)
 	{
 		if (mReplacement != null) return mReplacement.GetSprite(name);
 		if (string.IsNullOrEmpty(name) || spriteList == null) return null;

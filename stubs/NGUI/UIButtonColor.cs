@@ -32,12 +32,6 @@ public class UIButtonColor : MonoBehaviour
 		set { enabled = value; }
 	}
 
-	public State state
-	{
-		get { return mState; }
-		set { SetState(value, false); }
-	}
-
 	/// <summary>Finds the target and remembers its colour as the normal one.</summary>
 	protected virtual void OnInit()
 	{
@@ -62,7 +56,7 @@ public class UIButtonColor : MonoBehaviour
 		if (isEnabled) SetState(isSelected ? State.Hover : State.Normal, false);
 	}
 
-	public void SetState(State state, bool immediate)
+	protected void SetState(State state, bool immediate)
 	{
 		if (!mInitDone) OnInit();
 		mState = state;

@@ -101,7 +101,7 @@ public class UIInput : MonoBehaviour
 	}
 
 	/// <summary>The text with the characters the validation refuses left out, cut to characterLimit.</summary>
-	public string Validate(string text)
+	string Validate(string text)
 	{
 		StringBuilder sb = new StringBuilder(text.Length);
 		for (int i = 0; i < text.Length; ++i)

@@ -21,16 +21,16 @@ public class UIPanel : UIRect
 	}
 
 	/// <summary>How far the clip area has been moved from baseClipRegion, by scrolling.</summary>
-	public Vector2 clipOffset
+	internal Vector2 clipOffset
 	{
 		get { return mClipOffset; }
 		set { mClipOffset = value; }
 	}
 
-	public bool hasClipping { get { return mClipRange.z > 0f && mClipRange.w > 0f; } }
+	internal bool hasClipping { get { return mClipRange.z > 0f && mClipRange.w > 0f; } }
 
 	/// <summary>The clip area with the offset applied.</summary>
-	public Vector4 finalClipRegion
+	internal Vector4 finalClipRegion
 	{
 		get { return new Vector4(mClipRange.x + mClipOffset.x, mClipRange.y + mClipOffset.y, mClipRange.z, mClipRange.w); }
 	}

@@ -46,13 +46,6 @@ public abstract class UITweener : MonoBehaviour
 	bool mStarted = false;
 	float mDelayLeft = 0f;
 
-	/// <summary>How far along the tween is, 0 (from) to 1 (to).</summary>
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = Mathf.Clamp01(value); }
-	}
-
 	/// <summary>One frame: waits out the delay, then moves by Time.deltaTime / duration.</summary>
 	protected void Update()
 	{
@@ -113,7 +106,7 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	/// <summary>Applies the value at 'factor' after easing and the curve.</summary>
-	public void Sample(float factor, bool isFinished)
+	void Sample(float factor, bool isFinished)
 	{
 		float val = Mathf.Clamp01(factor);
 		switch (method)
@@ -170,7 +163,7 @@ public abstract class UITweener : MonoBehaviour
 		Play(false);
 	}
 
-	public void Play(bool forward)
+	void Play(bool forward)
 	{
 		mDirection = forward ? 1 : -1;
 		enabled = true;

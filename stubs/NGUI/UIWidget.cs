@@ -119,7 +119,7 @@ public class UIWidget : UIRect
 	}
 
 	/// <summary>True from a change until the widget is next drawn (it never is here).</summary>
-	public bool hasChanged { get { return mChanged; } }
+	internal bool hasChanged { get { return mChanged; } }
 
 	public void MarkAsChanged()
 	{
@@ -144,7 +144,7 @@ public class UIWidget : UIRect
 	}
 
 	/// <summary>The pivot as a fraction of the size: (0,0) = bottom left, (1,1) = top right.</summary>
-	public Vector2 pivotOffset
+	internal Vector2 pivotOffset
 	{
 		get
 		{
@@ -157,7 +157,7 @@ public class UIWidget : UIRect
 	}
 
 	/// <summary>Corners in the widget's own space: bottom left, top left, top right, bottom right.</summary>
-	public Vector3[] localCorners
+	internal Vector3[] localCorners
 	{
 		get
 		{
@@ -171,7 +171,7 @@ public class UIWidget : UIRect
 	}
 
 	/// <summary>The same corners in world space.</summary>
-	public Vector3[] worldCorners
+	internal Vector3[] worldCorners
 	{
 		get
 		{
