@@ -95,12 +95,12 @@ public class UIGrid : MonoBehaviour
 			if (arrangement == Arrangement.Horizontal)
 			{
 				pos.x = cellWidth * x;
-				pos.y = -cellHeight * y;
+				pos.y = 0f - cellHeight * y;
 			}
 			else
 			{
 				pos.x = cellWidth * y;
-				pos.y = -cellHeight * x;
+				pos.y = 0f - cellHeight * x;
 			}
 			child.localPosition = pos;
 			if (++x >= maxPerLine && maxPerLine > 0)
