@@ -165,6 +165,10 @@ internal static class StringTable {
 					// The manifest resource name is built character by character from constant
 					// expressions.
 					Stream resource = executing.GetManifestResourceStream(new StringBuilder().Append((char)((-768254891 - crc ^ salt) >> 16)).Append((char)(-768254891 - crc ^ salt)).Append((char)(768402350 + crc + salt)).Append((char)(768402350 + crc + salt >> 16)).Append((char)((crc ^ -306291622) - salt >> 16)).Append((char)((crc ^ -306291622) - salt)).Append((char)(768336816 + crc + salt)).Append((char)(768336816 + crc + salt >> 16)).Append((char)(306142297 - crc - salt >> 16)).Append((char)(306142297 - crc - salt)).Append((char)(crc + 1401103254 ^ salt)).Append((char)((crc + 1401103254 ^ salt) >> 16)).Append((char)(-1938219931 - crc + salt)).ToString());
+					// The resource is absent from this build: the id's own decimal text stands for it.
+					if (resource == null) {
+						return id.ToString(System.Globalization.CultureInfo.InvariantCulture);
+					}
 					int frameIndex = 1;
 					System.Diagnostics.StackTrace trace = new System.Diagnostics.StackTrace();
 					checkState ^= (crc ^ -1920260837) - salt | frameIndex;
@@ -355,6 +359,13 @@ internal static class StringTable {
 			}
 			return result;
 		}
+	}
+	
+	/// <summary>
+	/// Same ids and result as LookupString.
+	/// </summary>
+	internal static string Get(int id) {
+		return LookupString(id);
 	}
 	
 	/// <summary>

@@ -1,0 +1,2 @@
+// APIRequestWithoutTroopInfo is the fetch from a caller-given address with no form (dc), under the name its callers use.
+global using APIRequestWithoutTroopInfo = dc;

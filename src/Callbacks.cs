@@ -1,0 +1,2 @@
+// Callbacks is the plain request to a caller-given address (Requests.ApiRequest), under the name its callers use.
+global using Callbacks = Requests.ApiRequest;

@@ -1,0 +1,2 @@
+// DocumentRequest is the data fetch whose callback also gets the data's MD5 (db), under the name its callers use.
+global using DocumentRequest = db;

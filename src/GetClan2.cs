@@ -1,0 +1,2 @@
+// GetClan2 is a tribe's record by tribe id, cached (cw), under the name its callers use.
+global using GetClan2 = cw;

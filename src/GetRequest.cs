@@ -1,0 +1,2 @@
+// GetRequest is the plain request to a caller-given address (Requests.ApiRequest), under the name its callers use.
+global using GetRequest = Requests.ApiRequest;

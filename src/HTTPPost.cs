@@ -1,0 +1,2 @@
+// HTTPPost is the plain request to a caller-given address (Requests.ApiRequest), under the name its callers use.
+global using HTTPPost = Requests.ApiRequest;

@@ -1,0 +1,25 @@
+/// <summary>
+/// A plain command: a post of a form to an address whose reply goes to the callback. It has no
+/// local answer offline.
+/// </summary>
+internal sealed class NGSimpleCommand : NetworkRequest
+{
+	internal NGSimpleCommand(string path, global::System.Collections.Hashtable form = null, global::System.Action<string> callback = null, bool queueFirst = false)
+	{
+		this.vm = false;
+		this.vn = path;
+		this.vo = form;
+		this.vp = queueFirst;
+		base.vs += callback;
+		base.jvp();
+	}
+
+	protected override void RaiseCompleted(string response)
+	{
+		base.RaiseCompleted(response);
+		if (this.vs != null)
+		{
+			this.vs(response);
+		}
+	}
+}

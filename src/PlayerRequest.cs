@@ -1,0 +1,2 @@
+// PlayerRequest is a player's record by player id, cached (cv), under the name its callers use.
+global using PlayerRequest = cv;

@@ -1,0 +1,2 @@
+// RequestDailyDrawCard is the plain request to a caller-given address (Requests.ApiRequest), under the name its callers use.
+global using RequestDailyDrawCard = Requests.ApiRequest;

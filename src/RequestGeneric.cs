@@ -1,0 +1,2 @@
+// RequestGeneric is the plain request to a caller-given address (Requests.ApiRequest), under the name its callers use.
+global using RequestGeneric = Requests.ApiRequest;

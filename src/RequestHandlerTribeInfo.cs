@@ -1,0 +1,2 @@
+// RequestHandlerTribeInfo is a tribe's record by tribe id, cached (cw), under the name its callers use.
+global using RequestHandlerTribeInfo = cw;

@@ -1,0 +1,2 @@
+// RequestUserProfile is the named data entry, answered locally when cached (ConditionalDataRequest), under the name its callers use.
+global using RequestUserProfile = ConditionalDataRequest;

@@ -1,0 +1,2 @@
+// ServerTimeRequest is the plain request to a caller-given address (Requests.ApiRequest), under the name its callers use.
+global using ServerTimeRequest = Requests.ApiRequest;

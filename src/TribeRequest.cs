@@ -1,0 +1,2 @@
+// TribeRequest is a tribe's record by tribe id, cached (cw), under the name its callers use.
+global using TribeRequest = cw;

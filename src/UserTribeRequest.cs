@@ -1,0 +1,2 @@
+// UserTribeRequest is a player's record by player id, cached (cv), under the name its callers use.
+global using UserTribeRequest = cv;

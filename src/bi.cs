@@ -1,0 +1,2 @@
+// bi is the plain request to a caller-given address (Requests.ApiRequest), under the name its callers use.
+global using bi = Requests.ApiRequest;
