@@ -1,4 +1,5 @@
 global using ApiRequest = Requests.ApiRequest;
+global using APIRequest = Requests.ApiRequest;
 
 namespace Requests
 {

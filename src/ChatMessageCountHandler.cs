@@ -9,7 +9,7 @@ using System.Collections.Generic;
 /// ChatTimestampHandler and raises OnMessagesReceived; a reply that is not of that shape (an
 /// error) changes nothing.
 /// </summary>
-internal class ChatMessageCountHandler
+public class ChatMessageCountHandler
 {
 	internal event Action OnMessagesReceived;
 

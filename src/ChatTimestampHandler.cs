@@ -9,7 +9,7 @@ using UnityEngine;
 /// list can put recent conversations first. The object made last is Instance; Initialize makes
 /// one when there is none and loads the stored times. A player with no time gets DateTime.MinValue.
 /// </summary>
-internal class ChatTimestampHandler
+public class ChatTimestampHandler
 {
 	private const string PrefsKey = "ChatTimestampHandler.timestamps";
 

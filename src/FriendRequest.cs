@@ -1,7 +1,7 @@
 /// <summary>
 /// One friend request, sent or received, as GameManager keeps it in its lists.
 /// </summary>
-internal class FriendRequest
+public class FriendRequest
 {
 	internal string id;
 

@@ -11,7 +11,7 @@ global using NGCommand = NetworkRequest;
 /// readable and its mangled name: the mangled one falls through to the readable one, so a
 /// subclass overrides whichever name it uses.
 /// </summary>
-internal class NetworkRequest
+public class NetworkRequest
 {
 	/// <summary>
 	/// True when the offline path answers from local data instead of the server.

@@ -1,7 +1,7 @@
 /// <summary>
 /// Kind of request a skull price is asked for (NetworkManager.RealTimeCostInSkulls).
 /// </summary>
-internal enum RequestType
+public enum RequestType
 {
 	Normal
 }

@@ -1,2 +1,0 @@
-// APIRequest is the plain request to a caller-given address (Requests.ApiRequest), under the name its callers use.
-global using APIRequest = Requests.ApiRequest;
