@@ -1,6 +1,7 @@
 /// <summary>
 /// A plain command: a post of a form to an address whose reply goes to the callback. It has no
-/// local answer offline.
+/// local answer, so offline it is queued with NetworkManager all the same: the keep-alive that
+/// NetworkManager sends while offline is how it finds the server again.
 /// </summary>
 internal sealed class NGSimpleCommand : NetworkRequest
 {
@@ -12,6 +13,11 @@ internal sealed class NGSimpleCommand : NetworkRequest
 		this.vp = queueFirst;
 		base.vs += callback;
 		base.jvp();
+	}
+
+	internal override void ApplyLocally()
+	{
+		this.SendRequest();
 	}
 
 	protected override void RaiseCompleted(string response)
