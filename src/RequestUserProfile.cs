@@ -1,2 +1,2 @@
-// RequestUserProfile is the named data entry, answered locally when cached (ConditionalDataRequest), under the name its callers use.
-global using RequestUserProfile = ConditionalDataRequest;
+// RequestUserProfile is LoadDataRequest, the load of the user's profile data by id (offline the profile kept locally), under the name its callers use.
+global using RequestUserProfile = LoadDataRequest;

@@ -1,2 +1,2 @@
-// WebReqProfileRequestSendOptimized is the load of the data kept for an id (LoadDataRequest), under the name its callers use.
+// WebReqProfileRequestSendOptimized is LoadDataRequest, the load of the user's profile data by id (offline the profile kept locally), under the name its callers use.
 global using WebReqProfileRequestSendOptimized = LoadDataRequest;
