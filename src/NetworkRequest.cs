@@ -5,7 +5,7 @@ global using NGCommand = NetworkRequest;
 /// Base of every request sent through NetworkManager; the obfuscated subclasses name it bc and
 /// NetworkManager's Send_Request names it NGCommand, all three being this one class. A subclass
 /// sets the address (vn), the form (vo), whether it goes first in the queue (vp) and whether its
-/// offline path answers from local data (vm), adds its callback to vs and ends its constructor
+/// offline path answers from device data (vm), adds its callback to vs and ends its constructor
 /// with jvp(). Online, NetworkManager calls Send(), which runs the subclass's send override;
 /// offline it calls Preexecute(), which runs the local override. Each override exists under its
 /// readable and its mangled name: the mangled one falls through to the readable one, so a
@@ -14,7 +14,7 @@ global using NGCommand = NetworkRequest;
 public class NetworkRequest
 {
 	/// <summary>
-	/// True when the offline path answers from local data instead of the server.
+	/// Set by each request: true for those whose offline path answers from data kept on the device.
 	/// </summary>
 	internal bool vm;
 
@@ -38,11 +38,6 @@ public class NetworkRequest
 	/// </summary>
 	internal global::System.Action<string> vs;
 
-	/// <summary>
-	/// Form field that carries the request's data, set by __naf76a37dad78b08bae803ad2.
-	/// </summary>
-	private string dataKey;
-
 	private bool completed;
 
 	private string response;
@@ -62,13 +57,12 @@ public class NetworkRequest
 	}
 
 	/// <summary>
-	/// Marks key as the form field that carries the data. The form sends text, so a value held
+	/// Names key as the form field that carries the data. The form sends text, so a value held
 	/// there as a JSONObject or any other object is replaced by its text form; a missing field is
 	/// left missing.
 	/// </summary>
 	internal void __naf76a37dad78b08bae803ad2(string key)
 	{
-		this.dataKey = key;
 		if (this.vo == null || key == null || !this.vo.ContainsKey(key))
 		{
 			return;
