@@ -1,20 +1,8 @@
-using System.Collections.Generic;
-
 /// <summary>
-/// Equality comparer for PowerupCategory dictionary keys that compares the values as numbers, so
-/// lookups do not box the enum; ys is the shared instance.
+/// Obfuscated name under which BuildingMadAlchemist reaches the shared PowerupCategory comparer:
+/// ys is PowerupCategoryComparer.Instance.
 /// </summary>
-internal sealed class dm : IEqualityComparer<PowerupCategory>
+internal static class dm
 {
-	internal static readonly dm ys = new dm();
-
-	public bool Equals(PowerupCategory x, PowerupCategory y)
-	{
-		return (int)x == (int)y;
-	}
-
-	public int GetHashCode(PowerupCategory obj)
-	{
-		return (int)obj;
-	}
+	internal static readonly PowerupCategoryComparer ys = PowerupCategoryComparer.Instance;
 }
