@@ -133,8 +133,17 @@ public class JSONObject
 		return o != null;
 	}
 
+	/// <summary>
+	/// Appends an element. A value that is no container yet, or an object without fields, becomes
+	/// an array first; an object with fields gets the element as a field named by its position.
+	/// </summary>
 	public void Add(JSONObject obj)
 	{
+		if (type == Type.OBJECT && list.Count > 0)
+		{
+			AddField(list.Count.ToString(CultureInfo.InvariantCulture), obj);
+			return;
+		}
 		if (type != Type.ARRAY)
 		{
 			MakeContainer(Type.ARRAY);
