@@ -102,6 +102,17 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Stops every state and rewinds it; queued ones are dropped.</summary>
+		public void Stop()
+		{
+			foreach (AnimationState state in m_States)
+			{
+				state.enabled = false;
+				state.time = 0f;
+			}
+			m_Queue.Clear();
+		}
+
 		public void Stop(string name)
 		{
 			AnimationState state = FindState(name);

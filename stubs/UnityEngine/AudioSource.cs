@@ -10,6 +10,7 @@ namespace UnityEngine
 		private bool m_Playing;
 		private float m_StartTime;
 		private bool m_Paused;
+		private float m_PausedElapsed;
 
 		public AudioClip clip
 		{
@@ -55,10 +56,23 @@ namespace UnityEngine
 			m_StartTime = Time.time;
 		}
 
-		/// <summary>Stops playing until the next Play, which starts the clip again.</summary>
+		/// <summary>Holds the clip where it is: UnPause goes on from there, Play starts it again.</summary>
 		public void Pause()
 		{
-			m_Paused = true;
+			if (m_Playing && !m_Paused)
+			{
+				m_Paused = true;
+				m_PausedElapsed = Time.time - m_StartTime;
+			}
+		}
+
+		public void UnPause()
+		{
+			if (m_Paused)
+			{
+				m_Paused = false;
+				m_StartTime = Time.time - m_PausedElapsed;
+			}
 		}
 
 		/// <summary>Plays a clip once beside the source's own clip, at a volume scale; it is silent and leaves the source's state as it was.</summary>

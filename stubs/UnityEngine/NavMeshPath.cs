@@ -15,6 +15,12 @@ namespace UnityEngine
 			get { return m_Status; }
 		}
 
+		/// <summary>The path's turning points from start to end (a copy).</summary>
+		public Vector3[] corners
+		{
+			get { return (Vector3[])m_Corners.Clone(); }
+		}
+
 		/// <summary>Sets the corners; no corners make the path invalid.</summary>
 		internal void SetStraight(Vector3[] corners)
 		{

@@ -32,6 +32,12 @@ namespace UnityEngine
 			return false;
 		}
 
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+		{
+			hitInfo = default(RaycastHit);
+			return false;
+		}
+
 		public static RaycastHit[] CapsuleCastAll(Vector3 point1, Vector3 point2, float radius, Vector3 direction, float maxDistance, int layerMask)
 		{
 			return new RaycastHit[0];
