@@ -6,14 +6,32 @@ namespace UnityEngine
 {
 	public class Animation : Behaviour, IEnumerable
 	{
-		private readonly List<AnimationState> m_States = new List<AnimationState>();
-		private readonly List<string> m_Queue = new List<string>();
+		private List<AnimationState> m_States = new List<AnimationState>();
+		private List<string> m_Queue = new List<string>();
+		// The instance whose states these are; a copy made by Instantiate takes its own on first use.
+		private int m_Owner;
 		private WrapMode m_WrapMode = WrapMode.Default;
 
 		public WrapMode wrapMode
 		{
 			get { return m_WrapMode; }
 			set { m_WrapMode = value; }
+		}
+
+		private void Own()
+		{
+			if (m_Owner == GetInstanceID())
+			{
+				return;
+			}
+			m_Owner = GetInstanceID();
+			List<AnimationState> states = new List<AnimationState>(m_States.Count);
+			foreach (AnimationState state in m_States)
+			{
+				states.Add(state.Copy());
+			}
+			m_States = states;
+			m_Queue = new List<string>(m_Queue);
 		}
 
 		public AnimationState this[string name]
@@ -24,6 +42,7 @@ namespace UnityEngine
 		/// <summary>Adds a clip under a name (a new state), replacing a state of that name.</summary>
 		public void AddClip(AnimationClip clip, string newName)
 		{
+			Own();
 			AnimationState old = FindState(newName);
 			if (old != null)
 			{
@@ -40,6 +59,7 @@ namespace UnityEngine
 
 		public int GetClipCount()
 		{
+			Own();
 			return m_States.Count;
 		}
 
@@ -98,6 +118,7 @@ namespace UnityEngine
 			}
 			else
 			{
+				Own();
 				m_Queue.Add(animation);
 			}
 		}
@@ -105,6 +126,7 @@ namespace UnityEngine
 		/// <summary>Stops every state and rewinds it; queued ones are dropped.</summary>
 		public void Stop()
 		{
+			Own();
 			foreach (AnimationState state in m_States)
 			{
 				state.enabled = false;
@@ -125,12 +147,14 @@ namespace UnityEngine
 
 		public IEnumerator GetEnumerator()
 		{
+			Own();
 			return new List<AnimationState>(m_States).GetEnumerator();
 		}
 
 		/// <summary>Advances the playing states by the frame's time times their speed; a state that does not loop stops at its end, then a queued one starts.</summary>
 		private void Update()
 		{
+			Own();
 			float dt = Time.deltaTime;
 			foreach (AnimationState state in m_States)
 			{
@@ -163,6 +187,7 @@ namespace UnityEngine
 
 		private bool AnyPlaying()
 		{
+			Own();
 			foreach (AnimationState state in m_States)
 			{
 				if (state.enabled)
@@ -175,6 +200,7 @@ namespace UnityEngine
 
 		private AnimationState FindState(string name)
 		{
+			Own();
 			foreach (AnimationState state in m_States)
 			{
 				if (state.name == name)

@@ -17,6 +17,18 @@ namespace UnityEngine
 			m_Clip = clip;
 		}
 
+		/// <summary>A copy with the same clip and playback, for an Animation copied by Instantiate.</summary>
+		internal AnimationState Copy()
+		{
+			AnimationState copy = new AnimationState(m_Name, m_Clip);
+			copy.m_Time = m_Time;
+			copy.m_Speed = m_Speed;
+			copy.m_Layer = m_Layer;
+			copy.m_WrapMode = m_WrapMode;
+			copy.m_Enabled = m_Enabled;
+			return copy;
+		}
+
 		public string name
 		{
 			get { return m_Name; }

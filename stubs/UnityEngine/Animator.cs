@@ -8,9 +8,11 @@ namespace UnityEngine
 	{
 		private static readonly uint[] s_CrcTable = MakeCrcTable();
 
-		private readonly Dictionary<int, int> m_LayerStates = new Dictionary<int, int>();
-		private readonly Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
-		private readonly Dictionary<int, int> m_Integers = new Dictionary<int, int>();
+		private Dictionary<int, int> m_LayerStates = new Dictionary<int, int>();
+		private Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
+		private Dictionary<int, int> m_Integers = new Dictionary<int, int>();
+		// The instance whose tables these are; a copy made by Instantiate takes its own on first use.
+		private int m_Owner;
 
 		/// <summary>The id of a state or parameter name: the CRC-32 of its UTF-8 text.</summary>
 		public static int StringToHash(string name)
@@ -38,25 +40,41 @@ namespace UnityEngine
 			return table;
 		}
 
+		private void Own()
+		{
+			if (m_Owner == GetInstanceID())
+			{
+				return;
+			}
+			m_Owner = GetInstanceID();
+			m_LayerStates = new Dictionary<int, int>(m_LayerStates);
+			m_Bools = new Dictionary<int, bool>(m_Bools);
+			m_Integers = new Dictionary<int, int>(m_Integers);
+		}
+
 		/// <summary>Switches layer 0 to the named state.</summary>
 		public void Play(string stateName)
 		{
+			Own();
 			m_LayerStates[0] = StringToHash(stateName);
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
+			Own();
 			int state;
 			return new AnimatorStateInfo(m_LayerStates.TryGetValue(layerIndex, out state) ? state : 0);
 		}
 
 		public void SetBool(string name, bool value)
 		{
+			Own();
 			m_Bools[StringToHash(name)] = value;
 		}
 
 		public void SetInteger(string name, int value)
 		{
+			Own();
 			m_Integers[StringToHash(name)] = value;
 		}
 	}

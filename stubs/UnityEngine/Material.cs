@@ -8,11 +8,13 @@ namespace UnityEngine
 	{
 		private Shader m_Shader;
 		private int m_RenderQueue = -1;
-		private readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
-		private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
-		private readonly Dictionary<string, Vector4> m_Vectors = new Dictionary<string, Vector4>();
-		private readonly Dictionary<string, Matrix4x4> m_Matrices = new Dictionary<string, Matrix4x4>();
-		private readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
+		private Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
+		private Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+		private Dictionary<string, Vector4> m_Vectors = new Dictionary<string, Vector4>();
+		private Dictionary<string, Matrix4x4> m_Matrices = new Dictionary<string, Matrix4x4>();
+		private Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
+		// The instance whose parameter tables these are; a copy made by Instantiate takes its own on first use.
+		private int m_Owner;
 
 		/// <summary>A blank material (a Resources placeholder): Unity's default shader, no parameters.</summary>
 		private Material() : this(Shader.Find("Standard"))
@@ -27,6 +29,7 @@ namespace UnityEngine
 			}
 			m_Shader = shader;
 			name = shader.name;
+			m_Owner = GetInstanceID();
 		}
 
 		/// <summary>A copy of another material: same shader, same parameters.</summary>
@@ -44,6 +47,21 @@ namespace UnityEngine
 			m_Vectors = new Dictionary<string, Vector4>(source.m_Vectors);
 			m_Matrices = new Dictionary<string, Matrix4x4>(source.m_Matrices);
 			m_Textures = new Dictionary<string, Texture>(source.m_Textures);
+			m_Owner = GetInstanceID();
+		}
+
+		private void Own()
+		{
+			if (m_Owner == GetInstanceID())
+			{
+				return;
+			}
+			m_Owner = GetInstanceID();
+			m_Colors = new Dictionary<string, Color>(m_Colors);
+			m_Floats = new Dictionary<string, float>(m_Floats);
+			m_Vectors = new Dictionary<string, Vector4>(m_Vectors);
+			m_Matrices = new Dictionary<string, Matrix4x4>(m_Matrices);
+			m_Textures = new Dictionary<string, Texture>(m_Textures);
 		}
 
 		public Shader shader
@@ -57,10 +75,15 @@ namespace UnityEngine
 		{
 			get
 			{
+				Own();
 				Color c;
 				return m_Colors.TryGetValue("_Color", out c) ? c : Color.white;
 			}
-			set { m_Colors["_Color"] = value; }
+			set
+			{
+				Own();
+				m_Colors["_Color"] = value;
+			}
 		}
 
 		/// <summary>The draw order; -1 until set means the shader's own queue (2000, the opaque geometry queue).</summary>
@@ -72,32 +95,38 @@ namespace UnityEngine
 
 		public void SetColor(string propertyName, Color value)
 		{
+			Own();
 			m_Colors[propertyName] = value;
 		}
 
 		public void SetFloat(string propertyName, float value)
 		{
+			Own();
 			m_Floats[propertyName] = value;
 		}
 
 		/// <summary>Integers are kept as floats, as Unity does.</summary>
 		public void SetInt(string propertyName, int value)
 		{
+			Own();
 			m_Floats[propertyName] = value;
 		}
 
 		public void SetVector(string propertyName, Vector4 value)
 		{
+			Own();
 			m_Vectors[propertyName] = value;
 		}
 
 		public void SetMatrix(string propertyName, Matrix4x4 value)
 		{
+			Own();
 			m_Matrices[propertyName] = value;
 		}
 
 		public void SetTexture(string propertyName, Texture value)
 		{
+			Own();
 			m_Textures[propertyName] = value;
 		}
 

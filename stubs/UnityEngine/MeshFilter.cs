@@ -5,6 +5,8 @@ namespace UnityEngine
 	{
 		private Mesh m_SharedMesh;
 		private Mesh m_InstanceMesh;
+		// The filter that made m_InstanceMesh; a copy made by Instantiate makes its own.
+		private int m_InstanceOwner;
 
 		public Mesh sharedMesh
 		{
@@ -21,6 +23,11 @@ namespace UnityEngine
 		{
 			get
 			{
+				if (m_InstanceOwner != GetInstanceID())
+				{
+					m_InstanceOwner = GetInstanceID();
+					m_InstanceMesh = null;
+				}
 				if (m_InstanceMesh == null || !ReferenceEquals(m_InstanceMesh, m_SharedMesh))
 				{
 					m_InstanceMesh = m_SharedMesh != null ? m_SharedMesh.Copy() : new Mesh();
@@ -32,6 +39,7 @@ namespace UnityEngine
 			{
 				m_SharedMesh = value;
 				m_InstanceMesh = value;
+				m_InstanceOwner = GetInstanceID();
 			}
 		}
 	}

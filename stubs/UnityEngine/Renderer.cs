@@ -8,6 +8,8 @@ namespace UnityEngine
 		private bool m_Enabled = true;
 		private Material[] m_SharedMaterials = new Material[0];
 		private Material m_InstanceMaterial;
+		// The renderer that made m_InstanceMaterial; a copy made by Instantiate makes its own.
+		private int m_InstanceOwner;
 		private int m_LightmapIndex = -1;
 		private Vector4 m_LightmapScaleOffset = new Vector4(1f, 1f, 0f, 0f);
 		private ReflectionProbeUsage m_ReflectionProbeUsage = ReflectionProbeUsage.BlendProbes;
@@ -79,12 +81,17 @@ namespace UnityEngine
 		{
 			get
 			{
+				if (m_InstanceOwner != GetInstanceID())
+				{
+					m_InstanceOwner = GetInstanceID();
+					m_InstanceMaterial = null;
+				}
 				Material shared = sharedMaterial;
 				if (shared == null)
 				{
 					return null;
 				}
-				if (m_InstanceMaterial == null || !ReferenceEquals(shared, m_InstanceMaterial))
+				if (!ReferenceEquals(shared, m_InstanceMaterial))
 				{
 					m_InstanceMaterial = new Material(shared);
 					m_InstanceMaterial.name = shared.name + " (Instance)";
@@ -96,6 +103,7 @@ namespace UnityEngine
 			{
 				sharedMaterial = value;
 				m_InstanceMaterial = value;
+				m_InstanceOwner = GetInstanceID();
 			}
 		}
 

@@ -129,7 +129,7 @@ namespace UnityEngine
 			}
 			catch (OperationCanceledException)
 			{
-				m_Error = "Request aborted";
+				m_Error = m_Cancel.IsCancellationRequested ? "Request aborted" : "Request timeout";
 			}
 			catch (Exception e)
 			{
