@@ -9,6 +9,7 @@ namespace UnityEngine
 	{
 		private static readonly object s_Lock = new object();
 		private static string s_DeviceUniqueIdentifier;
+		private static string s_DeviceUniqueIdentifierPath;
 
 		public static string deviceName
 		{
@@ -41,18 +42,18 @@ namespace UnityEngine
 			get { return string.Empty; }
 		}
 
-		/// <summary>An id of this installation: 32 hex digits made once and kept in a file under Application.persistentDataPath.</summary>
+		/// <summary>An id of this installation: 32 hex digits made once and kept in a file under Application.persistentDataPath (so each data folder is one device).</summary>
 		public static string deviceUniqueIdentifier
 		{
 			get
 			{
+				string path = Path.Combine(Application.persistentDataPath, "deviceUniqueIdentifier");
 				lock (s_Lock)
 				{
-					if (s_DeviceUniqueIdentifier != null)
+					if (s_DeviceUniqueIdentifier != null && s_DeviceUniqueIdentifierPath == path)
 					{
 						return s_DeviceUniqueIdentifier;
 					}
-					string path = Path.Combine(Application.persistentDataPath, "deviceUniqueIdentifier");
 					string id = null;
 					if (File.Exists(path))
 					{
@@ -61,10 +62,10 @@ namespace UnityEngine
 					if (string.IsNullOrEmpty(id))
 					{
 						id = Guid.NewGuid().ToString("N");
-						Directory.CreateDirectory(Application.persistentDataPath);
 						File.WriteAllText(path, id);
 					}
 					s_DeviceUniqueIdentifier = id;
+					s_DeviceUniqueIdentifierPath = path;
 					return id;
 				}
 			}
