@@ -19,12 +19,6 @@ namespace UnityEngine
 		};
 		private static int s_NextUserLayer = 8;
 
-		public int value
-		{
-			get { return m_Mask; }
-			set { m_Mask = value; }
-		}
-
 		public static implicit operator int(LayerMask mask)
 		{
 			return mask.m_Mask;

@@ -67,7 +67,6 @@ namespace UnityEngine
 		public Bounds bounds
 		{
 			get { return m_Bounds; }
-			set { m_Bounds = value; }
 		}
 
 		/// <summary>Sets the triangle list (the one topology the stand-in keeps; one sub-mesh).</summary>

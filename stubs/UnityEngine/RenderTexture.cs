@@ -11,11 +11,7 @@ namespace UnityEngine
 		private readonly int m_Depth;
 		private readonly RenderTextureFormat m_Format;
 
-		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
-		{
-		}
-
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : base(width, height)
+		private RenderTexture(int width, int height, int depth, RenderTextureFormat format) : base(width, height)
 		{
 			m_Depth = depth;
 			m_Format = format;

@@ -17,12 +17,12 @@ namespace UnityEngine
 			m_Height = height;
 		}
 
-		public virtual int width
+		public int width
 		{
 			get { return m_Width; }
 		}
 
-		public virtual int height
+		public int height
 		{
 			get { return m_Height; }
 		}

@@ -1,14 +1,10 @@
-// Stands in for UnityEngine.Texture2D: a 2D image (size only; the stand-in holds no pixels).
+// Stands in for UnityEngine.Texture2D: a 2D image asset (a blank placeholder: the art is not shipped, so no size and no pixels).
 namespace UnityEngine
 {
 	public sealed class Texture2D : Texture
 	{
 		/// <summary>A blank texture (a Resources placeholder) of no pixels.</summary>
 		private Texture2D()
-		{
-		}
-
-		public Texture2D(int width, int height) : base(width, height)
 		{
 		}
 	}
