@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Rigidbody: a body that keeps its velocity, changes it by the forces added and moves by it each fixed step; nothing collides.
+// Stands in for UnityEngine.Rigidbody: a body that keeps its velocity, changes it by the forces added and moves by it; the frame loop runs one physics step per frame, so a step is the frame's time. Nothing collides.
 namespace UnityEngine
 {
 	public class Rigidbody : Component
@@ -17,7 +17,7 @@ namespace UnityEngine
 			switch (mode)
 			{
 				case ForceMode.Force:
-					m_Velocity += force * (Time.fixedDeltaTime / Mass);
+					m_Velocity += force * (Time.deltaTime / Mass);
 					break;
 				case ForceMode.VelocityChange:
 					m_Velocity += force;
@@ -27,7 +27,7 @@ namespace UnityEngine
 
 		private void FixedUpdate()
 		{
-			transform.position += m_Velocity * Time.fixedDeltaTime;
+			transform.position += m_Velocity * Time.deltaTime;
 		}
 	}
 }
