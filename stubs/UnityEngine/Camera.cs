@@ -1,10 +1,14 @@
 // Stands in for UnityEngine.Camera: a perspective camera's settings and its screen/world conversions (real maths on the screen's size); it renders nothing.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
+		// The enabled cameras of active objects, in the order they were enabled (kept by OnEnable/OnDisable).
+		private static readonly List<Camera> s_Enabled = new List<Camera>();
+
 		private float m_FieldOfView = 60f;
 		private float m_NearClipPlane = 0.3f;
 		private float m_FarClipPlane = 1000f;
@@ -17,15 +21,28 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (Camera camera in FindObjectsOfType<Camera>())
+				foreach (Camera camera in s_Enabled)
 				{
-					if (camera.enabled && camera.CompareTag("MainCamera"))
+					if (camera != null && camera.isActiveAndEnabled && camera.CompareTag("MainCamera"))
 					{
 						return camera;
 					}
 				}
 				return null;
 			}
+		}
+
+		private void OnEnable()
+		{
+			if (!s_Enabled.Contains(this))
+			{
+				s_Enabled.Add(this);
+			}
+		}
+
+		private void OnDisable()
+		{
+			s_Enabled.Remove(this);
 		}
 
 		/// <summary>Vertical field of view in degrees.</summary>
