@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Training goal whose progress is read from the shared mission stats rather than counted here;
 /// levels map to their data by level number.
 /// </summary>
-public class TrainMission : MissionManager.BaseMission
+public class TrainMission : BaseMission
 {
 	public Dictionary<int, MissionManager.BaseMissionData> missionData;
 

@@ -1,4 +1,4 @@
-public class TrainUnitsDailyMission : DailyMissionManager.BaseDailyMission
+public class TrainUnitsDailyMission : BaseDailyMission
 {
 	public override bool DailyMissionCompleted
 	{

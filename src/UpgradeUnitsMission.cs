@@ -5,7 +5,7 @@
  */
 using UnityEngine;
 using System.Collections.Generic;
-using MissionManager;
+using static MissionManager;
 
 public class UpgradeUnitsMission : BaseMission {
 

@@ -5,9 +5,9 @@
 /// base helper, to LocalGame.TutorialCompleted. Both paths finish in the string overload, which
 /// runs the base handler and then vs.
 /// </summary>
-internal sealed class TutorialCompletedRequest : NetworkRequest
+internal sealed class WebReqUserTutorialCompleted : NetworkRequest
 {
-	internal TutorialCompletedRequest(string id, global::System.Collections.Hashtable parameters = null, global::System.Action<string> callback = null, bool flag = false)
+	internal WebReqUserTutorialCompleted(string id, global::System.Collections.Hashtable parameters = null, global::System.Action<string> callback = null, bool flag = false)
 	{
 		this.vm = true;
 		this.vn = StringTable.LookupString(-1075550933) + id;
