@@ -1,0 +1,7 @@
+/// <summary>
+/// Activities offered in a building's ring (radial) selection.
+/// </summary>
+public enum RingSelectActivity
+{
+	LIGHTHOUSE_BONUS
+}
