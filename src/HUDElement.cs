@@ -5,18 +5,13 @@ using UnityEngine;
 /// Marks a HUD object as one of the HUD's elements. The static calls show, hide, lock and unlock
 /// elements by kind (ALL stands for every kind) for every marked object at once; an object marked
 /// later takes on its kind's current state when it starts.
-/// Unlocked kinds are kept in the player prefs. With nothing kept (a player who never started the
-/// tutorials on this device) every kind counts as unlocked; ResetUnlocked, at a fresh start, locks
-/// them all.
+/// The tutorials unlock the kinds one by one; with no main tutorial left every kind is unlocked.
 /// </summary>
 public class HUDElement : MonoBehaviour
 {
-	private const string UNLOCKED_PREFS_KEY = "HUDElement_Unlocked";
-
 	private static readonly List<HUDElement> s_elements = new List<HUDElement>();
 	private static readonly Dictionary<eHUDElement, bool> s_shown = new Dictionary<eHUDElement, bool>();
-	private static HashSet<eHUDElement> s_unlocked;
-	private static bool s_allUnlocked;
+	private static readonly HashSet<eHUDElement> s_unlocked = new HashSet<eHUDElement>();
 	private static bool s_hudButtonsHidden;
 
 	public eHUDElement ElementType;
@@ -49,10 +44,13 @@ public class HUDElement : MonoBehaviour
 		SetShown(element, false);
 	}
 
+	/// <summary>
+	/// A kind is unlocked once a tutorial unlocked it, and every kind is once no main tutorial is
+	/// left to do.
+	/// </summary>
 	public static bool IsUnlocked(eHUDElement element)
 	{
-		LoadUnlocked();
-		if (s_allUnlocked)
+		if (TutorialsManager.Instance == null || !TutorialsManager.Instance.AnyMainTutorialsLeftToDo())
 		{
 			return true;
 		}
@@ -72,56 +70,44 @@ public class HUDElement : MonoBehaviour
 
 	public static void Unlock(eHUDElement element)
 	{
-		LoadUnlocked();
 		if (element == eHUDElement.ALL)
 		{
-			s_allUnlocked = true;
+			foreach (eHUDElement value in System.Enum.GetValues(typeof(eHUDElement)))
+			{
+				if (value != eHUDElement.ALL && value != eHUDElement.NONE)
+				{
+					s_unlocked.Add(value);
+				}
+			}
 		}
-		else if (!s_allUnlocked)
+		else
 		{
 			s_unlocked.Add(element);
 		}
-		SaveUnlocked();
+		ApplyAll();
 	}
 
 	public static void Lock(eHUDElement element)
 	{
-		LoadUnlocked();
 		if (element == eHUDElement.ALL)
 		{
-			s_allUnlocked = false;
 			s_unlocked.Clear();
 		}
 		else
 		{
-			if (s_allUnlocked)
-			{
-				// Every other kind stays unlocked.
-				s_allUnlocked = false;
-				s_unlocked.Clear();
-				foreach (eHUDElement value in System.Enum.GetValues(typeof(eHUDElement)))
-				{
-					if (value != eHUDElement.ALL && value != eHUDElement.NONE)
-					{
-						s_unlocked.Add(value);
-					}
-				}
-			}
 			s_unlocked.Remove(element);
 		}
-		SaveUnlocked();
+		ApplyAll();
 	}
 
 	/// <summary>
-	/// Locks every kind, for a fresh start of the tutorials.
+	/// Locks every kind and forgets which were shown or hidden, when the tutorial progress is
+	/// (re)loaded.
 	/// </summary>
 	public static void ResetUnlocked()
 	{
-		LoadUnlocked();
-		s_allUnlocked = false;
 		s_unlocked.Clear();
 		s_shown.Clear();
-		SaveUnlocked();
 	}
 
 	/// <summary>
@@ -204,51 +190,5 @@ public class HUDElement : MonoBehaviour
 		{
 			gameObject.SetActive(shown);
 		}
-	}
-
-	private static void LoadUnlocked()
-	{
-		if (s_unlocked != null)
-		{
-			return;
-		}
-		s_unlocked = new HashSet<eHUDElement>();
-		if (!PlayerPrefs.HasKey(UNLOCKED_PREFS_KEY))
-		{
-			s_allUnlocked = true;
-			return;
-		}
-		string saved = PlayerPrefs.GetString(UNLOCKED_PREFS_KEY, string.Empty);
-		if (saved == "*")
-		{
-			s_allUnlocked = true;
-			return;
-		}
-		foreach (string part in saved.Split(','))
-		{
-			int value;
-			if (int.TryParse(part, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out value) && System.Enum.IsDefined(typeof(eHUDElement), value))
-			{
-				s_unlocked.Add((eHUDElement)value);
-			}
-		}
-	}
-
-	private static void SaveUnlocked()
-	{
-		if (s_allUnlocked)
-		{
-			PlayerPrefs.SetString(UNLOCKED_PREFS_KEY, "*");
-		}
-		else
-		{
-			List<string> parts = new List<string>();
-			foreach (eHUDElement value in s_unlocked)
-			{
-				parts.Add(((int)value).ToString(System.Globalization.CultureInfo.InvariantCulture));
-			}
-			PlayerPrefs.SetString(UNLOCKED_PREFS_KEY, string.Join(",", parts.ToArray()));
-		}
-		PlayerPrefs.Save();
 	}
 }
