@@ -81,7 +81,7 @@ public class BuildingBarracksPanel : MonoBehaviour
 		Refresh();
 	}
 
-	public void Refresh()
+	private void Refresh()
 	{
 		RefreshUnits();
 		RefreshQueue();

@@ -61,7 +61,7 @@ public class ChannelSelectionItem : MonoBehaviour
 	/// <summary>
 	/// Shows the number of unread messages of the channel; global chat has no count.
 	/// </summary>
-	public void RefreshUnread()
+	private void RefreshUnread()
 	{
 		int unread = 0;
 		if (_counts != null)
