@@ -105,7 +105,7 @@ public class BlockerManager : MonoBehaviour
 	{
 		JSONObject json = new JSONObject(JSONObject.Type.ARRAY);
 		for (int i = 0; i < m_Unlocked.Count; i++)
-			json.Add(m_Unlocked[i]);
+			json.Add(new JSONObject("\"" + m_Unlocked[i].Replace("\\", "\\\\").Replace("\"", "\\\"") + "\""));
 		LocalDB.SaveString(PlayerKey(), json.Print(false));
 	}
 

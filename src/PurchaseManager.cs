@@ -10,7 +10,7 @@ using UnityEngine;
 /// </summary>
 public class PurchaseManager : MonoBehaviour
 {
-	public const string GAME_CODE = "PirateGame";
+	public const string GAME_CODE = "game_code";
 	public const string DEFAULT_PRODUCT_ID = "default_product";
 
 	public static bool sentReceipts = false;
