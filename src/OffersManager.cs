@@ -29,7 +29,7 @@ public class OffersManager : MonoBehaviour
 		public string Name = string.Empty;
 
 		private eBuildingType m_Building;
-		private LeaderTypes m_Leader = LeaderTypes.NONE;
+		private UnitTypes m_Leader = UnitTypes.NONE;
 		private CurrencyType m_BoostCurrency;
 
 		public static Reward FromJson(JSONObject json)
@@ -69,7 +69,7 @@ public class OffersManager : MonoBehaviour
 			return m_Building;
 		}
 
-		public LeaderTypes GetLeader()
+		public UnitTypes GetLeader()
 		{
 			return m_Leader;
 		}
