@@ -234,6 +234,8 @@ public class RaidManager : MonoBehaviour
 		m_Phase = Phase.Over;
 		fillerlevel = gpl();
 		SaveRaid();
+		if (ReplayManager.Instance != null)
+			ReplayManager.Instance.FinishRecord(fillerlevel > 0);
 	}
 
 	/// <summary>
