@@ -954,15 +954,15 @@ public class BuildingManager : MonoBehaviour
 
 	/// <summary>
 	/// Whether the building can be built (level 0: a new one) or brought to the level; message gets
-	/// the key of the reason it cannot, shown when showMessage is set.
+	/// the key of the reason it cannot, shown when verbose is set.
 	/// </summary>
-	public bool CanBuild(eBuildingType type, int level, ref string message, bool showMessage)
+	public bool CanBuild(eBuildingType type, int level, ref string message, bool verbose)
 	{
 		message = GetReason(type, level);
 		if (string.IsNullOrEmpty(message))
 			return true;
 
-		if (showMessage && GUIManager.Instance != null)
+		if (verbose && GUIManager.Instance != null)
 		{
 			string text = message;
 			GUIManager.Instance.ShowImportantMessage(ref text);

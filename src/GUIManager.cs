@@ -1058,7 +1058,7 @@ public class GUIManager : MonoBehaviour
 	/// <summary>
 	/// A hint (tap or drag) on the object, raised by the offset.
 	/// </summary>
-	public void AddTutorialHint(GameObject target, TutorialsManager.HintStyle style, float offset)
+	public void AddTutorialHint(GameObject target, TutorialsManager.HintStyle style, float offset = 0f)
 	{
 		if (target == null || style == TutorialsManager.HintStyle.NONE)
 			return;

@@ -261,7 +261,7 @@ public class LeaderManager : MonoBehaviour
 		{
 			JSONObject entry = leaders.list[i];
 			UnitTypes type = UnitTypes.NONE;
-			LeaderTypeData data;
+			LeaderTypeData data = null;
 			if (!entry.HasField("type") || !ToolKit.TryParseEnum(ref type, entry["type"].str) || !m_Leaders.TryGetValue(type, out data))
 				continue;
 
@@ -375,6 +375,7 @@ public class LeaderManager : MonoBehaviour
 	public UnitTypes Leader
 	{
 		get { return m_Leader; }
+		set { SwitchLeader(value); }
 	}
 
 	/// <summary>
@@ -385,6 +386,15 @@ public class LeaderManager : MonoBehaviour
 		m_Leader = leader;
 		previousXP = Leader_XP;
 		previousLevel = Leader_XPLevel;
+	}
+
+	/// <summary>
+	/// The unit in battle becomes the leader (a leader the battle brings in, and back).
+	/// </summary>
+	public void SwitchLeader(SquadMemberAI leaderUnit)
+	{
+		if (leaderUnit != null)
+			SwitchLeader(leaderUnit.unitType);
 	}
 
 	public LeaderTypeData GetLeaderByUnit(UnitTypes leader)

@@ -80,7 +80,12 @@ public class RaidManager : MonoBehaviour
 	private int m_Skulls;
 
 	private int m_BuildingsTotal;
-	private int m_BuildingsDestroyed;
+
+	/// <summary>
+	/// The defender's buildings destroyed (walls and traps not counted); the buildings count
+	/// themselves as they fall.
+	/// </summary>
+	public int DestroyedBuildingCount;
 	private bool m_MansionDestroyed;
 
 	private readonly Dictionary<UnitTypes, int> m_Deployed = new Dictionary<UnitTypes, int>();
@@ -134,7 +139,7 @@ public class RaidManager : MonoBehaviour
 		m_Abandoned = false;
 		m_LootedGold = 0;
 		m_LootedRum = 0;
-		m_BuildingsDestroyed = 0;
+		DestroyedBuildingCount = 0;
 		m_MansionDestroyed = false;
 		percentagedamage = 0;
 		fillerlevel = 0;
@@ -160,7 +165,7 @@ public class RaidManager : MonoBehaviour
 
 	private static bool CountsForDestruction(Building building)
 	{
-		return building != null && building.buildingClass != eBuildingClass.WALL;
+		return building != null && building.buildingClass != eBuildingClass.WALL && !building.IsDefensiveTrap();
 	}
 
 	public bool IsPlayerPrepare()
@@ -325,10 +330,9 @@ public class RaidManager : MonoBehaviour
 		if (!CountsForDestruction(building))
 			return;
 
-		m_BuildingsDestroyed++;
 		if (building.buildingType == eBuildingType.MANSION)
 			m_MansionDestroyed = true;
-		percentagedamage = m_BuildingsTotal > 0 ? Mathf.Min(100, Mathf.FloorToInt(100f * m_BuildingsDestroyed / m_BuildingsTotal)) : 0;
+		percentagedamage = m_BuildingsTotal > 0 ? Mathf.Min(100, Mathf.FloorToInt(100f * DestroyedBuildingCount / m_BuildingsTotal)) : 0;
 
 		if (percentagedamage >= 100 && m_Phase == Phase.Attacking && CanEndBattle())
 			EndRaid();

@@ -342,11 +342,11 @@ public class ReplayManager : MonoBehaviour
 	/// <summary>
 	/// Seconds the replay has left to play.
 	/// </summary>
-	public float getDurationLeft()
+	public int getDurationLeft()
 	{
 		if (m_Mode != Mode.Playback || m_Record == null)
-			return 0f;
-		return Mathf.Max(0f, m_Record.m_Duration - (Time.time - m_PlaybackStart));
+			return 0;
+		return Mathf.CeilToInt(Mathf.Max(0f, m_Record.m_Duration - (Time.time - m_PlaybackStart)));
 	}
 
 	/// <summary>

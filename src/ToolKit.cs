@@ -252,6 +252,24 @@ public static class ToolKit
 		return false;
 	}
 
+	/// <summary>
+	/// Parses an enum member by name (case-insensitive); on failure the value is the type's default.
+	/// </summary>
+	public static bool TryParseEnum<T>(out T value, string text, bool ignoreCase = true) where T : struct
+	{
+		value = default(T);
+		if (string.IsNullOrEmpty(text))
+			return false;
+
+		T parsed;
+		if (Enum.TryParse<T>(text.Trim(), ignoreCase, out parsed) && Enum.IsDefined(typeof(T), parsed))
+		{
+			value = parsed;
+			return true;
+		}
+		return false;
+	}
+
 	#endregion
 
 	#region geometry

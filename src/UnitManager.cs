@@ -51,6 +51,7 @@ public class UnitManager : MonoBehaviour
 
 	public const string UNITS_REQUEST = "GetUnits";
 	public const string SAVE_UPGRADES_REQUEST = "SaveUnitUpgrades";
+	public const string POUNDINGS_REQUEST = "GetPoundings";
 	public const string UNIT_PREFAB_FOLDER = "Units/";
 	public const string WEAPON_PREFAB_FOLDER = "Weapons/";
 
@@ -58,15 +59,20 @@ public class UnitManager : MonoBehaviour
 	public static string consumableStatsDataHash = string.Empty;
 	public static string unitUpgradeDataHash = string.Empty;
 
-	public static event Action<PowerupType> onConsumableBrewStarted;
-	public static event Action<PowerupType> onConsumableBrewFinished;
-	public static event Action<PowerupType> onConsumableUpgradeStarted;
-	public static event Action<PowerupType> onConsumableUpgradeFinished;
+	/// <summary>
+	/// Raised when a brew or an upgrade of a consumable starts or finishes (the queue item is not
+	/// passed: null).
+	/// </summary>
+	public static event Action<ConsumableQueueItem> onConsumableBrewStarted;
+	public static event Action<ConsumableQueueItem> onConsumableBrewFinished;
+	public static event Action<ConsumableQueueItem> onConsumableUpgradeStarted;
+	public static event Action<ConsumableQueueItem> onConsumableUpgradeFinished;
 
 	/// <summary>
-	/// Raised with the gang consumable a gang member used on the player's stronghold.
+	/// Raised with a gang consumable a gang member used for the player (the consumable, who used it,
+	/// the use's id).
 	/// </summary>
-	public static event Action<PowerupType> GCItemUsedAlert;
+	public static event Action<PowerupType, string, string> GCItemUsedAlert;
 
 	private static UnitManager s_Instance;
 
@@ -881,6 +887,12 @@ public class UnitManager : MonoBehaviour
 			FinishUnitUpgrade();
 	}
 
+	public void InstantFinishUpgrade(UnitTypes unit, UpgradeType upgrade)
+	{
+		if (IsUpgrading(unit, upgrade))
+			FinishUnitUpgrade();
+	}
+
 	public void CancelUpgrades()
 	{
 		m_UnitUpgrade = null;
@@ -1009,9 +1021,6 @@ public class UnitManager : MonoBehaviour
 		if (NetworkManager.Instance != null)
 			NetworkManager.Instance.SendRequest(new RemoveConsumableRequest(user, UnitParameters("user", user, CountsToJson(used))));
 
-		PowerupCategory category = GetCategoryForPowerup(type);
-		if (category == PowerupCategory.Gang && GCItemUsedAlert != null)
-			GCItemUsedAlert(type);
 	}
 
 	public void UnlockConsumable(PowerupType type, int level)
@@ -1243,7 +1252,7 @@ public class UnitManager : MonoBehaviour
 		item.done = start.AddSeconds(seconds);
 		m_BrewQueue.Add(item);
 		if (onConsumableBrewStarted != null)
-			onConsumableBrewStarted(type);
+			onConsumableBrewStarted(null);
 	}
 
 	public TimeSpan GetBrewQueueTimeLeft()
@@ -1283,7 +1292,7 @@ public class UnitManager : MonoBehaviour
 		m_BrewQueue.RemoveAt(0);
 		m_Consumables[type] = GetConsumableAmount(type) + 1;
 		if (onConsumableBrewFinished != null)
-			onConsumableBrewFinished(type);
+			onConsumableBrewFinished(null);
 	}
 
 	#endregion
@@ -1331,7 +1340,7 @@ public class UnitManager : MonoBehaviour
 		m_ConsumableUpgradeDone = Now().AddSeconds(next != null ? next.upgradeTime * 60f : 0f);
 		SaveUpgradingConsumables();
 		if (onConsumableUpgradeStarted != null)
-			onConsumableUpgradeStarted(type);
+			onConsumableUpgradeStarted(null);
 		return true;
 	}
 
@@ -1372,7 +1381,7 @@ public class UnitManager : MonoBehaviour
 		m_ConsumableLevelsOwned[type] = GetConsumableLevel(type) + 1;
 		SaveUpgradingConsumables();
 		if (onConsumableUpgradeFinished != null)
-			onConsumableUpgradeFinished(type);
+			onConsumableUpgradeFinished(null);
 	}
 
 	private void SaveUpgradingConsumables()
@@ -1426,7 +1435,34 @@ public class UnitManager : MonoBehaviour
 	/// </summary>
 	public void FetchPoundingsBasic()
 	{
-		LoadUnits();
+		string user = UserId();
+		if (NetworkManager.Instance == null || string.IsNullOrEmpty(user))
+			return;
+
+		Hashtable parameters = new Hashtable();
+		parameters.Add("playerID", user);
+		NetworkManager.Instance.AddRequestAndExecute(new ServerRequest(POUNDINGS_REQUEST, parameters, OnPoundingsLoaded, false));
+	}
+
+	// Each gang consumable used for the player: {"type", "used_by", "id"}.
+	private void OnPoundingsLoaded(string result)
+	{
+		if (this == null || string.IsNullOrEmpty(result))
+			return;
+
+		JSONObject json = new JSONObject(result);
+		JSONObject list = json != null && json.type == JSONObject.Type.OBJECT ? json.GetField("poundings") : json;
+		for (int i = 0; list != null && list.list != null && i < list.list.Count; i++)
+		{
+			JSONObject entry = list.list[i];
+			PowerupType type = PowerupType.LAST_ITEM;
+			if (!entry.HasField("type") || !ToolKit.TryParseEnum(ref type, entry["type"].str))
+				continue;
+			string usedBy = entry.HasField("used_by") ? entry["used_by"].str : string.Empty;
+			string id = entry.HasField("id") ? entry["id"].str : string.Empty;
+			if (GCItemUsedAlert != null)
+				GCItemUsedAlert(type, usedBy, id);
+		}
 	}
 
 	#endregion
