@@ -596,6 +596,18 @@ public class BuildingManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The stronghold loaded is the player's own.
+	/// </summary>
+	public bool IsPlayersStronghold
+	{
+		get
+		{
+			return GameManager.Instance != null && !string.IsNullOrEmpty(m_LoadedPlayerId)
+				&& m_LoadedPlayerId == GameManager.Instance.GetPlayerId();
+		}
+	}
+
+	/// <summary>
 	/// The buildings of the loaded stronghold.
 	/// </summary>
 	public List<BuildingData> GetPlayerBuildings()

@@ -76,6 +76,8 @@ public class LeaderManager : MonoBehaviour
 	private UnitTypes m_Leader = UnitTypes.NONE;
 	private DateTime m_RespawnTime = DateTime.MinValue;
 	private readonly int[] m_ConfigValues = new int[4];
+	private bool m_Requested;
+	private string m_LoadedUser = string.Empty;
 
 	/// <summary>
 	/// The leader's experience and level before the last battle's experience was added.
@@ -107,6 +109,14 @@ public class LeaderManager : MonoBehaviour
 			s_Instance = null;
 	}
 
+	void Update()
+	{
+		// The player's leaders are asked for again once the player is known.
+		string user = GameManager.Instance != null ? GameManager.Instance.GetUserID() : string.Empty;
+		if (m_Requested && !string.IsNullOrEmpty(user) && user != m_LoadedUser)
+			LoadConfig();
+	}
+
 	private static DateTime Now()
 	{
 		return NetworkManager.GetUtcDateTimeNow();
@@ -123,6 +133,8 @@ public class LeaderManager : MonoBehaviour
 			return;
 
 		string user = GameManager.Instance != null ? GameManager.Instance.GetUserID() : string.Empty;
+		m_Requested = true;
+		m_LoadedUser = user ?? string.Empty;
 		Hashtable parameters = new Hashtable();
 		parameters.Add("playerID", user);
 		NetworkManager.Instance.AddRequestAndExecute(new ServerRequest(LEADERS_REQUEST, parameters, OnConfigLoaded, false));

@@ -104,6 +104,7 @@ public class UnitManager : MonoBehaviour
 	private UnitUpgrade m_UnitUpgrade;
 	private DateTime m_BoostEnds = DateTime.MinValue;
 	private DateTime m_NextConsumableRequest = DateTime.MinValue;
+	private string m_LoadedUser = string.Empty;
 
 	public UnitTypes SelectedUnit = UnitTypes.NONE;
 
@@ -143,6 +144,11 @@ public class UnitManager : MonoBehaviour
 
 	void Update()
 	{
+		// The player's units are asked for once the player is known (and again for another player).
+		string user = UserId();
+		if (!string.IsNullOrEmpty(user) && user != m_LoadedUser && NetworkManager.Instance != null)
+			LoadUnits();
+
 		DateTime now = Now();
 
 		// Brews finish one after the other.
@@ -357,6 +363,7 @@ public class UnitManager : MonoBehaviour
 		if (NetworkManager.Instance == null || string.IsNullOrEmpty(user))
 			return;
 
+		m_LoadedUser = user;
 		Hashtable parameters = new Hashtable();
 		parameters.Add("playerID", user);
 		NetworkManager.Instance.AddRequestAndExecute(new ServerRequest(UNITS_REQUEST, parameters, OnUnitsLoaded, false));
@@ -538,7 +545,7 @@ public class UnitManager : MonoBehaviour
 		foreach (KeyValuePair<UnitTypes, int> pair in dictUnits)
 			population += pair.Value * PopulationOf(pair.Key);
 
-		if (withQueues && BuildingManager.Instance != null)
+		if (withQueues && BuildingManager.Instance != null && BuildingManager.Instance.IsPlayersStronghold)
 		{
 			foreach (BuildingData data in BuildingManager.Instance.GetPlayerBuildings())
 			{
@@ -561,7 +568,7 @@ public class UnitManager : MonoBehaviour
 	public int GetNumberOfUnitsReadyAndInQueue(UnitTypes type)
 	{
 		int count = GetUnitCountByType(type);
-		if (BuildingManager.Instance != null)
+		if (BuildingManager.Instance != null && BuildingManager.Instance.IsPlayersStronghold)
 		{
 			foreach (BuildingData data in BuildingManager.Instance.GetPlayerBuildings())
 				count += data.GetNumUnitsInQueue(type);
