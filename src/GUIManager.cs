@@ -323,16 +323,13 @@ public class GUIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Opens the in-game window (closing the open one when hideCurrent is set, or when it is another
-	/// window) and returns its panel.
+	/// Opens the in-game window and returns its panel. One window is open at a time: another open
+	/// window closes first (hideCurrent: also when it is the same window, which then opens anew).
 	/// </summary>
 	public UIPanel ShowInGamePanel(PanelContainer.ContainerID id, bool hideCurrent)
 	{
-		if (m_CurrentInGamePanelID != PanelContainer.ContainerID.NONE && (hideCurrent || m_CurrentInGamePanelID != id))
-		{
-			if (m_CurrentInGamePanelID != id)
-				HideCurrentInGamePanelImmediate();
-		}
+		if (m_CurrentInGamePanelID != PanelContainer.ContainerID.NONE && (m_CurrentInGamePanelID != id || hideCurrent))
+			HideCurrentInGamePanelImmediate();
 
 		UIPanel panel = GetPanel(id);
 		SetVisible(panel, true);
