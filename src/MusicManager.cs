@@ -110,6 +110,6 @@ public class MusicManager : MonoBehaviour
 		if (inCall)
 			m_Source.Pause();
 		else
-			m_Source.UnPause();
+			m_Source.Play();
 	}
 }

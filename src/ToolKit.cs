@@ -91,10 +91,7 @@ public static class ToolKit
 
 		Animation[] animations = go.GetComponentsInChildren<Animation>(true);
 		for (int i = 0; i < animations.Length; i++)
-		{
-			if (animations[i] != null)
-				animations[i].Stop();
-		}
+			StopAll(animations[i]);
 	}
 
 	/// <summary>
@@ -104,9 +101,17 @@ public static class ToolKit
 	{
 		Animation[] animations = UnityEngine.Object.FindObjectsOfType<Animation>();
 		for (int i = 0; i < animations.Length; i++)
+			StopAll(animations[i]);
+	}
+
+	private static void StopAll(Animation animation)
+	{
+		if (animation == null)
+			return;
+		foreach (AnimationState state in animation)
 		{
-			if (animations[i] != null)
-				animations[i].Stop();
+			if (state != null)
+				animation.Stop(state.name);
 		}
 	}
 
@@ -340,7 +345,7 @@ public static class ToolKit
 	{
 		RaycastHit hit;
 		Vector3 origin = position + Vector3.up * height;
-		if (Physics.Raycast(origin, Vector3.down, out hit, height * 2f + 1000f, s_GroundMask))
+		if (Physics.Raycast(new Ray(origin, Vector3.down), out hit, height * 2f + 1000f, s_GroundMask))
 		{
 			position.y = hit.point.y;
 			return true;
