@@ -39,6 +39,7 @@ public class MusicManager : MonoBehaviour
 
 	private AudioSource m_Source;
 	private bool m_InCall;
+	private bool m_PausedByCall;
 
 	void Awake()
 	{
@@ -108,8 +109,17 @@ public class MusicManager : MonoBehaviour
 			return;
 
 		if (inCall)
-			m_Source.Pause();
-		else
+		{
+			if (m_Source.isPlaying)
+			{
+				m_PausedByCall = true;
+				m_Source.Pause();
+			}
+		}
+		else if (m_PausedByCall)
+		{
+			m_PausedByCall = false;
 			m_Source.Play();
+		}
 	}
 }
