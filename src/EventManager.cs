@@ -58,12 +58,19 @@ public class EventManager : MonoBehaviour
 	private int m_SessionCount;
 
 	/// <summary>
-	/// The number of the player's sessions (from the player's data), sent with the events.
+	/// The number of the player's sessions (from the player's data), sent with the events. It is
+	/// set when the player has loaded, so the player's currencies and level are told then.
 	/// </summary>
 	public int SessionCount
 	{
 		get { return m_SessionCount; }
-		set { m_SessionCount = value; }
+		set
+		{
+			m_SessionCount = value;
+			GameManager game = GameManager.Instance;
+			if (game != null)
+				RegisterCurrencies(game.GetSkulls(), game.Rum, game.GetGold(), game.GetLevel());
+		}
 	}
 
 	void Awake()
