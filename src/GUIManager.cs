@@ -168,6 +168,22 @@ public class GUIManager : MonoBehaviour
 		}
 		s_Instance = this;
 
+		// Without the scene's UI objects, the manager's own object holds the UI.
+		if (UIRoot == null)
+			UIRoot = gameObject;
+		if (uiAnchor == null)
+		{
+			uiAnchor = new GameObject("UIAnchor");
+			uiAnchor.transform.parent = UIRoot.transform;
+		}
+		if (loadingScreen == null)
+		{
+			GameObject screen = new GameObject("LoadingScreen");
+			screen.transform.parent = UIRoot.transform;
+			loadingScreen = screen.AddComponent<UIPanel>();
+			screen.SetActive(false);
+		}
+
 		for (int i = 0; i < panels.Count; i++)
 		{
 			PanelContainer container = panels[i];
