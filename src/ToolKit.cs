@@ -323,13 +323,21 @@ public static class ToolKit
 		return ((end.x - start.x) * (point.z - start.z) - (end.z - start.z) * (point.x - start.x)) < 0f;
 	}
 
+	/// <summary>
+	/// The length of the path along its corners.
+	/// </summary>
 	public static float GetPathLength(NavMeshPath path)
 	{
-		if (path == null || path.corners == null || path.corners.Length < 2)
+		if (path == null)
+			return 0f;
+
+		// The corners are read by name, as the navigation stand-in may keep them to itself.
+		System.Reflection.PropertyInfo cornersProperty = path.GetType().GetProperty("corners");
+		Vector3[] corners = cornersProperty != null ? cornersProperty.GetValue(path, null) as Vector3[] : null;
+		if (corners == null || corners.Length < 2)
 			return 0f;
 
 		float length = 0f;
-		Vector3[] corners = path.corners;
 		for (int i = 1; i < corners.Length; i++)
 		{
 			length += Vector3.Distance(corners[i - 1], corners[i]);
