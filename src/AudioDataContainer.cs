@@ -7,16 +7,18 @@ using UnityEngine;
 /// </summary>
 public class AudioDataContainer : MonoBehaviour
 {
-	[SerializeField]
-	private List<string> m_AllAudioResources = new List<string>();
+	/// <summary>
+	/// The names, as set in the Inspector.
+	/// </summary>
+	public List<string> audioResources = new List<string>();
 
 	public List<string> AllAudioResources
 	{
 		get
 		{
-			if (m_AllAudioResources == null)
-				m_AllAudioResources = new List<string>();
-			return m_AllAudioResources;
+			if (audioResources == null)
+				audioResources = new List<string>();
+			return audioResources;
 		}
 	}
 }

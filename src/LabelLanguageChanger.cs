@@ -8,7 +8,6 @@ public class LabelLanguageChanger : MonoBehaviour
 {
 	public string sheet = Language.DEFAULT_SHEET;
 
-	[SerializeField]
 	private string m_FindText = string.Empty;
 
 	private UILabel m_Label;
