@@ -208,13 +208,12 @@ public class BuildingManager : MonoBehaviour
 				if (data.BuildingType == eBuildingType.NONE || data.GetLevelCount() == 0)
 					continue;
 
-				if (!m_BaseData.ContainsKey(data.BuildingType))
-					m_BaseDataList.Add(data);
-				else
-					m_BaseDataList.Remove(m_BaseData[data.BuildingType]);
+				// A type listed twice keeps its last entry.
+				BuildingBaseData earlier;
+				if (m_BaseData.TryGetValue(data.BuildingType, out earlier))
+					m_BaseDataList.Remove(earlier);
 				m_BaseData[data.BuildingType] = data;
-				if (!m_BaseDataList.Contains(data))
-					m_BaseDataList.Add(data);
+				m_BaseDataList.Add(data);
 
 				InGameCurrency currency = DefaultCurrency(data);
 				if (entry.HasField("currency"))
