@@ -1,8 +1,8 @@
 /// <summary>
-/// Server paths of the battle log requests; the player or replay id is appended.
+/// Addresses (relative to the game server) of the battle log requests.
 /// </summary>
 public static class GameConfig
 {
 	public const string P31_GET_BATTLE_LOG = "battlelog/";
-	public const string P31_GET_BATTLE_REPLAY = "battlereplay/";
+	public const string P31_GET_BATTLE_REPLAY = "replay/";
 }
