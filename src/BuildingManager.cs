@@ -500,9 +500,9 @@ public class BuildingManager : MonoBehaviour
 		return currency == InGameCurrency.RUM ? InGameCurrency.RUM : InGameCurrency.GOLD;
 	}
 
-	public CurrencyType GetCurrencyTypeForBuilding(eBuildingType type)
+	public LeaderItem.CurrencyType GetCurrencyTypeForBuilding(eBuildingType type)
 	{
-		return TypeToCurrency(type) == InGameCurrency.GOLD ? CurrencyType.Gold : CurrencyType.GOLUM_DUST;
+		return TypeToCurrency(type) == InGameCurrency.GOLD ? LeaderItem.CurrencyType.GOLD : LeaderItem.CurrencyType.RUM;
 	}
 
 	public GoldCostType GetBuildingGoldCostType(eBuildingType type)

@@ -30,7 +30,7 @@ public class OffersManager : MonoBehaviour
 
 		private eBuildingType m_Building;
 		private UnitTypes m_Leader = UnitTypes.NONE;
-		private CurrencyType m_BoostCurrency;
+		private LeaderItem.CurrencyType m_BoostCurrency;
 
 		public static Reward FromJson(JSONObject json)
 		{
@@ -74,7 +74,7 @@ public class OffersManager : MonoBehaviour
 			return m_Leader;
 		}
 
-		public CurrencyType GetBoostCurrency()
+		public LeaderItem.CurrencyType GetBoostCurrency()
 		{
 			return m_BoostCurrency;
 		}

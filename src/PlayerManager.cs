@@ -8,6 +8,6 @@ public class PlayerManager
 		/// <summary>
 		/// The scrap (golum dust) of the boosts.
 		/// </summary>
-		public static readonly CurrencyType SCRAP = CurrencyType.GOLUM_DUST;
+		public static readonly LeaderItem.CurrencyType SCRAP = LeaderItem.CurrencyType.GOLUM_DUST;
 	}
 }

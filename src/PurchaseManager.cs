@@ -33,9 +33,9 @@ public class PurchaseManager : MonoBehaviour
 	/// The store of the build.
 	/// </summary>
 	public static StoreType Store_Type = StoreType.Google_Play_Store;
-	public static StoreId Store
+	public static StoreType Store
 	{
-		get { return StoreId.Google_Play_Store; }
+		get { return Store_Type; }
 	}
 
 	// Stackable items the player owns (bought and not yet consumed), by product id.

@@ -1201,24 +1201,6 @@ public class UnitManager : MonoBehaviour
 		return stat;
 	}
 
-	public PowerUpStat GetConsumableStatsForNextLevel(ConsumablePowerupType type)
-	{
-		return GetConsumableStatsForNextLevel(FromConsumable(type));
-	}
-
-	// The consumable kinds share the names of the powerups.
-	private static ConsumablePowerupType ToConsumable(PowerupType type)
-	{
-		return (ConsumablePowerupType)Enum.Parse(typeof(ConsumablePowerupType), type.ToString());
-	}
-
-	private static PowerupType FromConsumable(ConsumablePowerupType type)
-	{
-		PowerupType powerup = PowerupType.LAST_ITEM;
-		ToolKit.TryParseEnum(ref powerup, type.ToString());
-		return powerup;
-	}
-
 	#endregion
 
 	#region brewing
@@ -1324,14 +1306,14 @@ public class UnitManager : MonoBehaviour
 		return m_UpgradingConsumable;
 	}
 
-	public ConsumablePowerupType GetCunsumableTypeToUpgrade()
+	public PowerupType GetCunsumableTypeToUpgrade()
 	{
-		return ToConsumable(m_UpgradingConsumable);
+		return m_UpgradingConsumable;
 	}
 
-	public ConsumablePowerupType CurrentConsumableType
+	public PowerupType CurrentConsumableType
 	{
-		get { return ToConsumable(m_UpgradingConsumable); }
+		get { return m_UpgradingConsumable; }
 	}
 
 	/// <summary>
@@ -1354,10 +1336,9 @@ public class UnitManager : MonoBehaviour
 	/// <summary>
 	/// Minutes the consumable's next level takes to upgrade.
 	/// </summary>
-	public float GetUpgradeTimeInMinsToNextLevel(ConsumablePowerupType type)
+	public float GetUpgradeTimeInMinsToNextLevel(PowerupType type)
 	{
-		PowerupType powerup = FromConsumable(type);
-		ConsumableLevel next = GetConsumableData(powerup, GetConsumableLevel(powerup) + 1);
+		ConsumableLevel next = GetConsumableData(type, GetConsumableLevel(type) + 1);
 		return next != null ? Mathf.Max(next.upgradeTime, 0.01f) : 1f;
 	}
 
