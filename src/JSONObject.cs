@@ -22,8 +22,8 @@ public class JSONObject
 
 	public List<JSONObject> list;
 
-	// The field names of an object, in the order of list.
-	private List<string> keys;
+	/// <summary>The field names of an object, in the order of list; null for other values.</summary>
+	public List<string> keys;
 
 	public string str;
 
