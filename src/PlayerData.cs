@@ -2067,4 +2067,364 @@ public class PlayerData
 
     #endregion
     #endregion
+
+	// Accessors that GameManager reads and writes the profile through; the ones beside an existing
+	// property go through it, the rest keep their value here.
+
+	private int _activeTalentLevel;
+	private int _adsWatched;
+	private int _attacksStarted;
+	private string _avatarId = string.Empty;
+	private int _balloonsPopped;
+	private string _cardGameState = string.Empty;
+	private int _cardGamesPlayed;
+	private int _cardGamesWon;
+	private int _chestsOpened;
+	private int _clientVersion;
+	private int _coins;
+	private int _conqueredColonies;
+	private int _consumablesReceived;
+	private int _consumablesRequested;
+	private int _consumablesUsed;
+	private int _dailyRewardStreak;
+	private int _damageDealt;
+	private int _defensesLost;
+	private int _defensesWon;
+	private int _eventAttacksWon;
+	private int _eventBuildingsUpgraded;
+	private int _eventColoniesConquered;
+	private int _eventDefensesWon;
+	private int _eventGoldLooted;
+	private int _eventRaidsWon;
+	private int _eventRank = -1;
+	private int _eventRewardClaimed;
+	private int _eventRumLooted;
+	private int _eventScore;
+	private int _eventSkullsWon;
+	private int _eventTier;
+	private int _eventUnitsTrained;
+	private int _experience;
+	private UnitTypes _favoriteUnit;
+	private string _flag = string.Empty;
+	private int _friendStrongholdVisits;
+	private List<string> _gangInvitations = new List<string>();
+	private int _gangMessagesSent;
+	private int _gangWarsPlayed;
+	private int _gangWarsWon;
+	private int _gemPurchases;
+	private int _gems;
+	private float _goldBuildingBonus;
+	private DateTime _goldBuildingEndDate;
+	private float _goldCollectDeviation;
+	private float _goldOfferBonus;
+	private DateTime _goldOfferEndDate;
+	private float _goldPotionBonus;
+	private DateTime _goldPotionEndDate;
+	private int _invitationCodes;
+	private string _language = string.Empty;
+	private DateTime _lastDailyRewardDate;
+	private eEventType _lastEvent;
+	private DateTime _lastShieldAttackTime;
+	private int _leaderExperience;
+	private int _leaderLevel;
+	private int _leaderRank;
+	private int _leaderSkinId;
+	private int _league;
+	private int _level = 1;
+	private DateTime _messagesLastSeenTime;
+	private bool _musicOn = true;
+	private bool _notificationsOn = true;
+	private bool _offlineProgress;
+	private int _passiveTalentLevel;
+	private string _profileData = string.Empty;
+	private int _raidsLost;
+	private int _raidsWon;
+	private int _ratingDeclines;
+	private int _ratingLastLevel;
+	private int _ratingPromptCount;
+	private string _referralCode = string.Empty;
+	private int _replaysWatched;
+	private float _rumBuildingBonus;
+	private DateTime _rumBuildingEndDate;
+	private float _rumCollectDeviation;
+	private float _rumOfferBonus;
+	private DateTime _rumOfferEndDate;
+	private float _rumPotionBonus;
+	private DateTime _rumPotionEndDate;
+	private int _seagullsPopped;
+	private DateTime _shieldEndDate;
+	private int _shieldsActivated;
+	private float _skullCollectDeviation;
+	private int _skulls;
+	private bool _soundOn = true;
+	private int _spins;
+	private int _spinsEarned;
+	private int _spinsUsed;
+	private string _statusMessage = string.Empty;
+	private int _strongholdLevel;
+	private int _totalGemsEarned;
+	private int _totalGemsSpent;
+	private int _totalGoldEarned;
+	private int _totalGoldLooted;
+	private int _totalGoldSpent;
+	private int _totalRumEarned;
+	private int _totalRumLooted;
+	private int _totalRumSpent;
+	private int _totalSkullsEarned;
+	private int _totalSkullsLooted;
+	private int _totalSkullsSpent;
+	private int _tournamentsPlayed;
+	private int _tournamentsWon;
+	private string _tribeId = string.Empty;
+	private int _tribeLevel;
+	private string _tribeName = string.Empty;
+	private int _tutorialStage;
+	private string _uniqueId = string.Empty;
+	private int _unitsTrained;
+	private int _userLevel;
+	private bool _vibrationOn = true;
+	private int _vipLevel;
+	private int _vipPoints;
+	private float _xpPotionBonus;
+	private DateTime _xpPotionEndDate;
+	private string _lastUsedPlayerName = string.Empty;
+
+	internal void setActiveTalentLevel(int value) { _activeTalentLevel = value; }
+	internal int getAdsWatched() { return _adsWatched; }
+	internal void setAdsWatched(int value) { _adsWatched = value; }
+	internal int getAttacksStarted() { return _attacksStarted; }
+	internal void setAttacksStarted(int value) { _attacksStarted = value; }
+	internal string getAvatarId() { return _avatarId; }
+	internal void setAvatarId(string value) { _avatarId = value; }
+	internal int getBalloonsPopped() { return _balloonsPopped; }
+	internal void setBalloonsPopped(int value) { _balloonsPopped = value; }
+	internal string getCardGameState() { return _cardGameState; }
+	internal void setCardGameState(string value) { _cardGameState = value; }
+	internal int getCardGamesPlayed() { return _cardGamesPlayed; }
+	internal void setCardGamesPlayed(int value) { _cardGamesPlayed = value; }
+	internal int getCardGamesWon() { return _cardGamesWon; }
+	internal void setCardGamesWon(int value) { _cardGamesWon = value; }
+	internal int getChestsOpened() { return _chestsOpened; }
+	internal void setChestsOpened(int value) { _chestsOpened = value; }
+	internal int getClientVersion() { return _clientVersion; }
+	internal void setClientVersion(int value) { _clientVersion = value; }
+	internal int getCoins() { return _coins; }
+	internal void setCoins(int value) { _coins = value; }
+	internal int getConqueredColonies() { return _conqueredColonies; }
+	internal void setConqueredColonies(int value) { _conqueredColonies = value; }
+	internal int getConsumablesReceived() { return _consumablesReceived; }
+	internal void setConsumablesReceived(int value) { _consumablesReceived = value; }
+	internal int getConsumablesRequested() { return _consumablesRequested; }
+	internal void setConsumablesRequested(int value) { _consumablesRequested = value; }
+	internal int getConsumablesUsed() { return _consumablesUsed; }
+	internal void setConsumablesUsed(int value) { _consumablesUsed = value; }
+	internal int getDailyRewardStreak() { return _dailyRewardStreak; }
+	internal void setDailyRewardStreak(int value) { _dailyRewardStreak = value; }
+	internal int getDamageDealt() { return _damageDealt; }
+	internal void setDamageDealt(int value) { _damageDealt = value; }
+	internal int getDefensesLost() { return _defensesLost; }
+	internal void setDefensesLost(int value) { _defensesLost = value; }
+	internal int getDefensesWon() { return _defensesWon; }
+	internal void setDefensesWon(int value) { _defensesWon = value; }
+	internal int getEventAttacksWon() { return _eventAttacksWon; }
+	internal void setEventAttacksWon(int value) { _eventAttacksWon = value; }
+	internal int getEventBuildingsUpgraded() { return _eventBuildingsUpgraded; }
+	internal void setEventBuildingsUpgraded(int value) { _eventBuildingsUpgraded = value; }
+	internal int getEventColoniesConquered() { return _eventColoniesConquered; }
+	internal void setEventColoniesConquered(int value) { _eventColoniesConquered = value; }
+	internal int getEventDefensesWon() { return _eventDefensesWon; }
+	internal void setEventDefensesWon(int value) { _eventDefensesWon = value; }
+	internal int getEventGoldLooted() { return _eventGoldLooted; }
+	internal void setEventGoldLooted(int value) { _eventGoldLooted = value; }
+	internal int getEventRaidsWon() { return _eventRaidsWon; }
+	internal void setEventRaidsWon(int value) { _eventRaidsWon = value; }
+	internal int getEventRank() { return _eventRank; }
+	internal void setEventRank(int value) { _eventRank = value; }
+	internal int getEventRewardClaimed() { return _eventRewardClaimed; }
+	internal void setEventRewardClaimed(int value) { _eventRewardClaimed = value; }
+	internal int getEventRumLooted() { return _eventRumLooted; }
+	internal void setEventRumLooted(int value) { _eventRumLooted = value; }
+	internal int getEventScore() { return _eventScore; }
+	internal void setEventScore(int value) { _eventScore = value; }
+	internal int getEventSkullsWon() { return _eventSkullsWon; }
+	internal void setEventSkullsWon(int value) { _eventSkullsWon = value; }
+	internal int getEventTier() { return _eventTier; }
+	internal void setEventTier(int value) { _eventTier = value; }
+	internal int getEventUnitsTrained() { return _eventUnitsTrained; }
+	internal void setEventUnitsTrained(int value) { _eventUnitsTrained = value; }
+	internal int getExperience() { return _experience; }
+	internal void setExperience(int value) { _experience = value; }
+	internal string getFacebookId() { return FacebookId; }
+	internal void setFacebookId(string value) { FacebookId = value; }
+	internal void setFavoriteUnit(UnitTypes value) { _favoriteUnit = value; }
+	internal string getFlag() { return _flag; }
+	internal void setFlag(string value) { _flag = value; }
+	internal int getFriendStrongholdVisits() { return _friendStrongholdVisits; }
+	internal void setFriendStrongholdVisits(int value) { _friendStrongholdVisits = value; }
+	internal List<string> getGangInvitations() { return _gangInvitations; }
+	internal int getGangMessagesSent() { return _gangMessagesSent; }
+	internal void setGangMessagesSent(int value) { _gangMessagesSent = value; }
+	internal int getGangWarsPlayed() { return _gangWarsPlayed; }
+	internal void setGangWarsPlayed(int value) { _gangWarsPlayed = value; }
+	internal int getGangWarsWon() { return _gangWarsWon; }
+	internal void setGangWarsWon(int value) { _gangWarsWon = value; }
+	internal int getGemPurchases() { return _gemPurchases; }
+	internal void setGemPurchases(int value) { _gemPurchases = value; }
+	internal int getGems() { return _gems; }
+	internal void setGems(int value) { _gems = value; }
+	internal int getGold() { return Gold; }
+	internal void setGold(int value) { Gold = value; }
+	internal float getGoldBuildingBonus() { return _goldBuildingBonus; }
+	internal void setGoldBuildingBonus(float value) { _goldBuildingBonus = value; }
+	internal DateTime getGoldBuildingEndDate() { return _goldBuildingEndDate; }
+	internal void setGoldBuildingEndDate(DateTime value) { _goldBuildingEndDate = value; }
+	internal float getGoldCollectDeviation() { return _goldCollectDeviation; }
+	internal void setGoldCollectDeviation(float value) { _goldCollectDeviation = value; }
+	internal float getGoldOfferBonus() { return _goldOfferBonus; }
+	internal void setGoldOfferBonus(float value) { _goldOfferBonus = value; }
+	internal DateTime getGoldOfferEndDate() { return _goldOfferEndDate; }
+	internal void setGoldOfferEndDate(DateTime value) { _goldOfferEndDate = value; }
+	internal float getGoldPotionBonus() { return _goldPotionBonus; }
+	internal void setGoldPotionBonus(float value) { _goldPotionBonus = value; }
+	internal DateTime getGoldPotionEndDate() { return _goldPotionEndDate; }
+	internal void setGoldPotionEndDate(DateTime value) { _goldPotionEndDate = value; }
+	internal int getInvitationCodes() { return _invitationCodes; }
+	internal void setInvitationCodes(int value) { _invitationCodes = value; }
+	internal string getLanguage() { return _language; }
+	internal void setLanguage(string value) { _language = value; }
+	internal DateTime getLastDailyRewardDate() { return _lastDailyRewardDate; }
+	internal void setLastDailyRewardDate(DateTime value) { _lastDailyRewardDate = value; }
+	internal eEventType getLastEvent() { return _lastEvent; }
+	internal void setLastEvent(eEventType value) { _lastEvent = value; }
+	internal void setLastShieldAttackTime(DateTime value) { _lastShieldAttackTime = value; }
+	internal void setLeaderExperience(int value) { _leaderExperience = value; }
+	internal void setLeaderLevel(int value) { _leaderLevel = value; }
+	internal void setLeaderRank(int value) { _leaderRank = value; }
+	internal void setLeaderSkinId(int value) { _leaderSkinId = value; }
+	internal int getLeague() { return _league; }
+	internal void setLeague(int value) { _league = value; }
+	internal int getLevel() { return _level; }
+	internal void setLevel(int value) { _level = value; }
+	internal void setLoginStreak(int value) { LoginStreak = value; }
+	internal DateTime getMessagesLastSeenTime() { return _messagesLastSeenTime; }
+	internal void setMessagesLastSeenTime(DateTime value) { _messagesLastSeenTime = value; }
+	internal bool getMusicOn() { return _musicOn; }
+	internal void setMusicOn(bool value) { _musicOn = value; }
+	internal TribeBasicInfo getMyTribeInfo() { return Tribe; }
+	internal void setMyTribeInfo(TribeBasicInfo value) { Tribe = value; }
+	internal string getName() { return PlayerName; }
+	internal void setName(string value) { PlayerName = value; }
+	internal bool getNotificationsOn() { return _notificationsOn; }
+	internal void setNotificationsOn(bool value) { _notificationsOn = value; }
+	internal bool getOfflineProgress() { return _offlineProgress; }
+	internal void setOfflineProgress(bool value) { _offlineProgress = value; }
+	internal void setPassiveTalentLevel(int value) { _passiveTalentLevel = value; }
+	internal string getPlayerId() { return Id; }
+	internal void setPlayerId(string value) { Id = value; }
+	internal string getProfileData() { return _profileData; }
+	internal void setProfileData(string value) { _profileData = value; }
+	internal int getRaidsLost() { return _raidsLost; }
+	internal void setRaidsLost(int value) { _raidsLost = value; }
+	internal int getRaidsWon() { return _raidsWon; }
+	internal void setRaidsWon(int value) { _raidsWon = value; }
+	internal int getRatingDeclines() { return _ratingDeclines; }
+	internal void setRatingDeclines(int value) { _ratingDeclines = value; }
+	internal int getRatingLastLevel() { return _ratingLastLevel; }
+	internal void setRatingLastLevel(int value) { _ratingLastLevel = value; }
+	internal int getRatingPromptCount() { return _ratingPromptCount; }
+	internal void setRatingPromptCount(int value) { _ratingPromptCount = value; }
+	internal string getReferralCode() { return _referralCode; }
+	internal void setReferralCode(string value) { _referralCode = value; }
+	internal int getReplaysWatched() { return _replaysWatched; }
+	internal void setReplaysWatched(int value) { _replaysWatched = value; }
+	internal int getRum() { return Rum; }
+	internal void setRum(int value) { Rum = value; }
+	internal float getRumBuildingBonus() { return _rumBuildingBonus; }
+	internal void setRumBuildingBonus(float value) { _rumBuildingBonus = value; }
+	internal DateTime getRumBuildingEndDate() { return _rumBuildingEndDate; }
+	internal void setRumBuildingEndDate(DateTime value) { _rumBuildingEndDate = value; }
+	internal float getRumCollectDeviation() { return _rumCollectDeviation; }
+	internal void setRumCollectDeviation(float value) { _rumCollectDeviation = value; }
+	internal float getRumOfferBonus() { return _rumOfferBonus; }
+	internal void setRumOfferBonus(float value) { _rumOfferBonus = value; }
+	internal DateTime getRumOfferEndDate() { return _rumOfferEndDate; }
+	internal void setRumOfferEndDate(DateTime value) { _rumOfferEndDate = value; }
+	internal float getRumPotionBonus() { return _rumPotionBonus; }
+	internal void setRumPotionBonus(float value) { _rumPotionBonus = value; }
+	internal DateTime getRumPotionEndDate() { return _rumPotionEndDate; }
+	internal void setRumPotionEndDate(DateTime value) { _rumPotionEndDate = value; }
+	internal int getSeagullsPopped() { return _seagullsPopped; }
+	internal void setSeagullsPopped(int value) { _seagullsPopped = value; }
+	internal DateTime getShieldEndDate() { return _shieldEndDate; }
+	internal void setShieldEndDate(DateTime value) { _shieldEndDate = value; }
+	internal int getShieldsActivated() { return _shieldsActivated; }
+	internal void setShieldsActivated(int value) { _shieldsActivated = value; }
+	internal float getSkullCollectDeviation() { return _skullCollectDeviation; }
+	internal void setSkullCollectDeviation(float value) { _skullCollectDeviation = value; }
+	internal int getSkulls() { return _skulls; }
+	internal void setSkulls(int value) { _skulls = value; }
+	internal bool getSoundOn() { return _soundOn; }
+	internal void setSoundOn(bool value) { _soundOn = value; }
+	internal int getSpins() { return _spins; }
+	internal void setSpins(int value) { _spins = value; }
+	internal int getSpinsEarned() { return _spinsEarned; }
+	internal void setSpinsEarned(int value) { _spinsEarned = value; }
+	internal int getSpinsUsed() { return _spinsUsed; }
+	internal void setSpinsUsed(int value) { _spinsUsed = value; }
+	internal string getStatusMessage() { return _statusMessage; }
+	internal void setStatusMessage(string value) { _statusMessage = value; }
+	internal int getStrongholdLevel() { return _strongholdLevel; }
+	internal void setStrongholdLevel(int value) { _strongholdLevel = value; }
+	internal int getTotalGemsEarned() { return _totalGemsEarned; }
+	internal void setTotalGemsEarned(int value) { _totalGemsEarned = value; }
+	internal int getTotalGemsSpent() { return _totalGemsSpent; }
+	internal void setTotalGemsSpent(int value) { _totalGemsSpent = value; }
+	internal int getTotalGoldEarned() { return _totalGoldEarned; }
+	internal void setTotalGoldEarned(int value) { _totalGoldEarned = value; }
+	internal int getTotalGoldLooted() { return _totalGoldLooted; }
+	internal void setTotalGoldLooted(int value) { _totalGoldLooted = value; }
+	internal int getTotalGoldSpent() { return _totalGoldSpent; }
+	internal void setTotalGoldSpent(int value) { _totalGoldSpent = value; }
+	internal int getTotalRumEarned() { return _totalRumEarned; }
+	internal void setTotalRumEarned(int value) { _totalRumEarned = value; }
+	internal int getTotalRumLooted() { return _totalRumLooted; }
+	internal void setTotalRumLooted(int value) { _totalRumLooted = value; }
+	internal int getTotalRumSpent() { return _totalRumSpent; }
+	internal void setTotalRumSpent(int value) { _totalRumSpent = value; }
+	internal int getTotalSkullsEarned() { return _totalSkullsEarned; }
+	internal void setTotalSkullsEarned(int value) { _totalSkullsEarned = value; }
+	internal int getTotalSkullsLooted() { return _totalSkullsLooted; }
+	internal void setTotalSkullsLooted(int value) { _totalSkullsLooted = value; }
+	internal int getTotalSkullsSpent() { return _totalSkullsSpent; }
+	internal void setTotalSkullsSpent(int value) { _totalSkullsSpent = value; }
+	internal int getTournamentsPlayed() { return _tournamentsPlayed; }
+	internal void setTournamentsPlayed(int value) { _tournamentsPlayed = value; }
+	internal int getTournamentsWon() { return _tournamentsWon; }
+	internal void setTournamentsWon(int value) { _tournamentsWon = value; }
+	internal string getTribeId() { return _tribeId; }
+	internal void setTribeId(string value) { _tribeId = value; }
+	internal int getTribeLevel() { return _tribeLevel; }
+	internal void setTribeLevel(int value) { _tribeLevel = value; }
+	internal string getTribeName() { return _tribeName; }
+	internal void setTribeName(string value) { _tribeName = value; }
+	internal int getTutorialStage() { return _tutorialStage; }
+	internal void setTutorialStage(int value) { _tutorialStage = value; }
+	internal string getUniqueId() { return _uniqueId; }
+	internal void setUniqueId(string value) { _uniqueId = value; }
+	internal int getUnitsTrained() { return _unitsTrained; }
+	internal void setUnitsTrained(int value) { _unitsTrained = value; }
+	internal int getUserLevel() { return _userLevel; }
+	internal void setUserLevel(int value) { _userLevel = value; }
+	internal bool getVibrationOn() { return _vibrationOn; }
+	internal void setVibrationOn(bool value) { _vibrationOn = value; }
+	internal int getVipLevel() { return _vipLevel; }
+	internal void setVipLevel(int value) { _vipLevel = value; }
+	internal int getVipPoints() { return _vipPoints; }
+	internal void setVipPoints(int value) { _vipPoints = value; }
+	internal float getXpPotionBonus() { return _xpPotionBonus; }
+	internal void setXpPotionBonus(float value) { _xpPotionBonus = value; }
+	internal DateTime getXpPotionEndDate() { return _xpPotionEndDate; }
+	internal void setXpPotionEndDate(DateTime value) { _xpPotionEndDate = value; }
+	internal string GetLastUsedPlayerName() { return _lastUsedPlayerName; }
+	internal void SetLastUsedPlayerName(string value) { _lastUsedPlayerName = value; }
 }
