@@ -42,7 +42,7 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			m_Url = url;
-			Task.Run(() => Run(postData, headers));
+			System.Threading.Tasks.Task.Run(() => Run(postData, headers));
 		}
 
 		public string url
@@ -113,7 +113,7 @@ namespace UnityEngine
 			}
 		}
 
-		private async Task Run(byte[] postData, Dictionary<string, string> headers)
+		private async System.Threading.Tasks.Task Run(byte[] postData, Dictionary<string, string> headers)
 		{
 			try
 			{
@@ -151,7 +151,7 @@ namespace UnityEngine
 			m_Bytes = File.ReadAllBytes(path);
 		}
 
-		private async Task Send(Uri uri, byte[] postData, Dictionary<string, string> headers)
+		private async System.Threading.Tasks.Task Send(Uri uri, byte[] postData, Dictionary<string, string> headers)
 		{
 			using (HttpRequestMessage request = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, uri))
 			{
