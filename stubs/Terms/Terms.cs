@@ -49,6 +49,8 @@ public class Terms
 			GameObject target = GameObject.Find(r.objectName);
 			if (target != null)
 				target.SendMessage(r.methodName, SendMessageOptions.DontRequireReceiver);
+			else
+				Debug.LogWarning("Terms: no GameObject named " + r.objectName + " to send " + r.methodName + " to");
 		}
 	}
 
