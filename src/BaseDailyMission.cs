@@ -126,7 +126,7 @@ public abstract class BaseDailyMission
 		dailyMissionJson.AddField(ParamName.REWARD, _rarity._reward);
 		dailyMissionJson.AddField(ParamName.WEIGHT, _rarity._weight);
 		dailyMissionJson.AddField(ParamName.RARITY, _rarity._rarity.ToString());
-		dailyMissionJson.AddField(ParamName.HANDLE, GameManager.Instance.GetUserHandle());
+		dailyMissionJson.AddField(ParamName.HANDLE, GameManager.Instance.GetPlayerName());
 		dailyMissionJson.AddField(ParamName.VISIBLE, _visible);
 		dailyMissionJson.AddField(ParamName.CONSUMABLE, _consumable.ToString());
 		dailyMissionJson.AddField(ParamName.UNIT, _unit.ToString());

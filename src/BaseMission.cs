@@ -118,9 +118,9 @@ public abstract class BaseMission
 		// copy.
 		CurrentLevel += 1;
 		Completed = false;
-		GameManager.Instance.PlayerExperience = GameManager.Instance.PlayerExperience + currentLevelData.rewardXp;
-		GameManager.Instance.SkullsCollected = GameManager.Instance.SkullsCollected + rewardSkulls;
-		GameManager.Instance.AddExtraRum(currentLevelData.rewardGold, false);
+		GameManager.Instance.Experience = GameManager.Instance.Experience + currentLevelData.rewardXp;
+		GameManager.Instance.Skulls = GameManager.Instance.Skulls + rewardSkulls;
+		GameManager.Instance.AddRum(currentLevelData.rewardGold, false);
 		// The popup shows only the XP amount, not the skulls or gold.
 		GUIManager.Instance.ShowCollectMessage(currentLevelData.rewardXp, 
 			"missionreward", 

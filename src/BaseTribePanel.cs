@@ -266,7 +266,7 @@ public class BaseTribePanel : MonoBehaviour
         }
         if (item.MeObject)
         {
-            NGUITools.SetActive(item.MeObject, tribe.id == GameManager.Instance.GetCrew());
+            NGUITools.SetActive(item.MeObject, tribe.id == GameManager.Instance.GetTribeId());
         }
         if (item.ClanMemberLabel)
         {
@@ -278,7 +278,7 @@ public class BaseTribePanel : MonoBehaviour
 		}
         if (item.BG)
         {
-			item.BG.spriteName = (tribe.id == GameManager.Instance.GetCrew()) ? "whitePixelColored" : "whitePixel";
+			item.BG.spriteName = (tribe.id == GameManager.Instance.GetTribeId()) ? "whitePixelColored" : "whitePixel";
         }
         if (item.Logo)
         {
@@ -317,7 +317,7 @@ public class BaseTribePanel : MonoBehaviour
         JSONObject json = new JSONObject(JSONObject.Type.OBJECT);
         json.AddField("requestType", "javaServerName");
         json.AddField("action", requestType);
-        json.AddField("playerID", GameManager.Instance.GetCitadelID());
+        json.AddField("playerID", GameManager.Instance.GetPlayerId());
 
         NetworkManager.Instance.MakeRequest(new PostPacket(requestKey, new Hashtable {{"data", json.Print(false)}}, callback, false));
     }
@@ -327,7 +327,7 @@ public class BaseTribePanel : MonoBehaviour
         JSONObject json = new JSONObject(JSONObject.Type.OBJECT);
         json.AddField("requestType", "javaServerName");
         json.AddField("action", requestType);
-        json.AddField("citadelIDToCancel", GameManager.Instance.GetCitadelID());
+        json.AddField("citadelIDToCancel", GameManager.Instance.GetPlayerId());
 
         NetworkManager.Instance.MakeRequest(new PostPacket(requestKey, new Hashtable { { "data", json.Print(false) } }, callback, false));
     }
@@ -337,7 +337,7 @@ public class BaseTribePanel : MonoBehaviour
         JSONObject json = new JSONObject(JSONObject.Type.OBJECT);
         json.AddField("requestType", "javaServerName");
         json.AddField("action", requestType);
-        json.AddField("citadelID", GameManager.Instance.GetCitadelID());
+        json.AddField("citadelID", GameManager.Instance.GetPlayerId());
 
         NetworkManager.Instance.MakeRequest(new PostPacket(requestKey, new Hashtable { { "data", json.Print(false) } }, callback, false));
         // Cached responses under both the key and the request type are removed so the next read

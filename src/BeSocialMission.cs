@@ -25,7 +25,7 @@ public class BeSocialMission : BaseMission
 	public override int GetCurrentValue()
 	{
 		// This returns 1 once a Facebook id is present, otherwise 0.
-		return (GameManager.Instance.GetFacebookId() != string.Empty) ? 1 : 0;
+		return (GameManager.Instance.GetFacebookID() != string.Empty) ? 1 : 0;
 	}
 
 	public override JSONObject ToJson()

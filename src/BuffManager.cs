@@ -178,7 +178,7 @@ public class BuffManager : MonoBehaviour
 		
 		// If the player's active buff cannot be fetched, the flag is cleared so a later catalogue
 		// response is processed again.
-		if( AllBuffs != null && AllBuffs.Count > 0 && GameManager.Instance != null && _MyActiveBuffs != null && _MyActiveBuffs.FetchActiveBuff(GameManager.Instance.playerID , ref _myActiveBuffID) == false )
+		if( AllBuffs != null && AllBuffs.Count > 0 && GameManager.Instance != null && _MyActiveBuffs != null && _MyActiveBuffs.FetchActiveBuff(GameManager.Instance.GetPlayerId() , ref _myActiveBuffID) == false )
 		{
 			Debug.LogWarning("Buff Manager did not fetch active buff!");
 			hasReceivedBuffData = false;

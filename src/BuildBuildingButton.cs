@@ -37,7 +37,7 @@ public class BuildBuildingButton
 				}
 				else if (BuildingManager.Instance.CanBuild(buildingType, 0))
 				{
-					if (BuildingManager.Instance.GetPriceForLevel(buildingType, 1) > GameManager.Instance.GetGold())
+					if (BuildingManager.Instance.GetPriceForLevel(buildingType, 1) > GameManager.Instance.GetTotalGold())
 					{
 						component.enabled = false;
 						component.UpdateColor(true);
@@ -91,7 +91,7 @@ public class BuildBuildingButton
 
 		if (BuildingManager.Instance.GetBuildCurrency(buildingType) == InGameCurrency.GOLD)
 		{
-			int gold = GameManager.Instance.GetGold();
+			int gold = GameManager.Instance.GetTotalGold();
 			// Waits while the purchase dialog is open, then reads gold again, because the player
 			// may have bought more during the dialog.
 			if (canBuild && price > gold)
@@ -105,7 +105,7 @@ public class BuildBuildingButton
 				{
 					Destroy(goldDialog.gameObject);
 				}
-				gold = GameManager.Instance.GetGold();
+				gold = GameManager.Instance.GetTotalGold();
 				if (price > gold)
 				{
 					message = Language.Get("NOT_ENOUGH_GOLD_WHILE_BUY_INFO");
@@ -215,7 +215,7 @@ public class BuildBuildingButton
 						}
 						building.maxHitpoints = hitPoints;
 						building.Hitpoints = hitPoints;
-						if (GameManager.Instance.GetGold() >= 0)
+						if (GameManager.Instance.GetTotalGold() >= 0)
 						{
 							building.gameObject.transform.Rotate(new Vector3(0f, building.rotationOffset, 0f));
 							// Registering MovedBuilding puts the building into move mode. It also

@@ -36,7 +36,7 @@ public class BuildSpecialButton : MonoBehaviour
 		if (canBuild)
 		{
 			bool gold = BuildingManager.Instance.GetBuildCurrency(buildingType) == InGameCurrency.GOLD;
-			int owned = gold ? GameManager.Instance.GetGold() : GameManager.Instance.GetSkulls();
+			int owned = gold ? GameManager.Instance.GetTotalGold() : GameManager.Instance.GetSkulls();
 			if (price > owned)
 			{
 				// Waits for the top-up dialog, then reads the balance again.
@@ -49,7 +49,7 @@ public class BuildSpecialButton : MonoBehaviour
 				{
 					Destroy(dialog.gameObject);
 				}
-				owned = gold ? GameManager.Instance.GetGold() : GameManager.Instance.GetSkulls();
+				owned = gold ? GameManager.Instance.GetTotalGold() : GameManager.Instance.GetSkulls();
 				if (price > owned)
 				{
 					message = Language.Get(gold ? "NOT_ENOUGH_GOLD_WHILE_BUY_INFO" : "NOT_ENOUGH_SKULLS_WHILE_BUY_INFO");

@@ -1555,7 +1555,7 @@ public class Building : TouchableObject
 		}
 		else
 		{
-			EventManager.Instance.AddAPIEvent(PirateEventCreator.UpgradeBuilding(buildingCategoryFor, this.buildingType, this.Level, (inGameCurrency != InGameCurrency.GOLD) ? 0 : priceForLevel, false, (inGameCurrency != InGameCurrency.SKULLS) ? 0 : priceForLevel, GameManager.Instance.ReadXp));
+			EventManager.Instance.AddAPIEvent(PirateEventCreator.UpgradeBuilding(buildingCategoryFor, this.buildingType, this.Level, (inGameCurrency != InGameCurrency.GOLD) ? 0 : priceForLevel, false, (inGameCurrency != InGameCurrency.SKULLS) ? 0 : priceForLevel, GameManager.Instance.Experience));
 		}
 		if (this.buildingType == eBuildingType.MANSION)
 		{
@@ -1664,12 +1664,12 @@ public class Building : TouchableObject
 			int priceForLevel = BuildingManager.Instance.GetPriceForLevel(this.buildingType, this.Level + 1);
 			if (BuildingManager.Instance.TypeToCurrency(this.buildingType) == InGameCurrency.GOLD)
 			{
-				if (GameManager.Instance.ReadGold >= priceForLevel)
+				if (GameManager.Instance.GetTotalGold() >= priceForLevel)
 				{
 					flag = true;
 				}
 			}
-			else if (GameManager.Instance.ReadSkulls >= priceForLevel)
+			else if (GameManager.Instance.Skulls >= priceForLevel)
 			{
 				flag = true;
 			}
@@ -1864,7 +1864,7 @@ public class Building : TouchableObject
 		{
 			return;
 		}
-		if (this.buildingType == eBuildingType.LEADERS_LOUNGE && LeaderManager.Instance.Leader != LeaderTypes.NONE && !GameManager.Instance.IsFriend)
+		if (this.buildingType == eBuildingType.LEADERS_LOUNGE && LeaderManager.Instance.Leader != LeaderTypes.NONE && !GameManager.Instance.IsFriend(GameManager.Instance.CurrentLevel.PlayerId))
 		{
 			bool flag = false;
 			if (this.leaderHealingBar == null)
@@ -1939,7 +1939,7 @@ public class Building : TouchableObject
 					// reachable.
 					num = UnityEngine.Random.Range(data.Skullmin, data.Skullmax + 1);
 					GameManager instance = GameManager.Instance;
-					instance.ReadSkulls += num;
+					instance.Skulls += num;
 				}
 				PirateEventCreator.WorkOrderCompleted(data.Name, data.Price, data.Gold, num);
 			}
@@ -1986,7 +1986,7 @@ public class Building : TouchableObject
 	/// </summary>
 	public bool CanBuild()
 	{
-		return this.Level != 0 || this.Upgrading || GameManager.Instance.ReadGold >= BuildingManager.Instance.GetPriceForLevel(this.buildingType, 1);
+		return this.Level != 0 || this.Upgrading || GameManager.Instance.GetTotalGold() >= BuildingManager.Instance.GetPriceForLevel(this.buildingType, 1);
 	}
 
 	/// <summary>
@@ -2021,21 +2021,21 @@ public class Building : TouchableObject
 						{
 							if (inGameCurrency2 == InGameCurrency.SPECIAL)
 							{
-								if (GameManager.Instance.ReadSpecialCurrency < priceForLevel)
+								if (GameManager.Instance.Shamrock < priceForLevel)
 								{
-									string message = "Missing currency! Please get at least " + (priceForLevel - GameManager.Instance.ReadSpecialCurrency) + " special currency before placing this building.";
+									string message = "Missing currency! Please get at least " + (priceForLevel - GameManager.Instance.Shamrock) + " special currency before placing this building.";
 									GUIManager.Instance.ShowOkDialog("Notification!", message, "OK", null, null, 4);
 									return;
 								}
 							}
 						}
-						else if (GameManager.Instance.ReadSkulls < priceForLevel)
+						else if (GameManager.Instance.Skulls < priceForLevel)
 						{
-							GUIManager.Instance.ShowNotEnoughSkullsDialog(priceForLevel - GameManager.Instance.ReadSkulls);
+							GUIManager.Instance.ShowNotEnoughSkullsDialog(priceForLevel - GameManager.Instance.Skulls);
 							return;
 						}
 					}
-					else if (GameManager.Instance.ReadGold < priceForLevel)
+					else if (GameManager.Instance.GetTotalGold() < priceForLevel)
 					{
 						string message2 = Language.Get("MSG_NOT_ENOUGH_GOLD");
 						GUIManager.Instance.ShowImportantMessage(ref message2);
@@ -2057,7 +2057,7 @@ public class Building : TouchableObject
 							if (inGameCurrency2 == InGameCurrency.SPECIAL)
 							{
 								GameManager instance = GameManager.Instance;
-								instance.ReadSpecialCurrency -= priceForLevel;
+								instance.Shamrock -= priceForLevel;
 								GameManager instance2 = GameManager.Instance;
 								instance2.TotalBoughtSpecialItems += priceForLevel;
 								PirateEventCreator.SendSpecialBuildingEvent(1);
@@ -2066,13 +2066,13 @@ public class Building : TouchableObject
 						else
 						{
 							GameManager instance3 = GameManager.Instance;
-							instance3.ReadSkulls -= priceForLevel;
+							instance3.Skulls -= priceForLevel;
 							EventManager.Instance.AddAPIEvent(PirateEventCreator.SkullSpecific((this.buildingType != eBuildingType.CARPENTER) ? PirateEventCreator.SkullUseTarget.Item : PirateEventCreator.SkullUseTarget.Carpenter, priceForLevel, true, this.buildingType.ToString()));
 						}
 					}
 					else
 					{
-						GameManager.Instance.RemoveGold(priceForLevel);
+						GameManager.Instance.SpendGold(priceForLevel);
 					}
 				}
 				// Must run before BeginUpgrading, which refuses to start while Moving is true.
@@ -2225,10 +2225,10 @@ public class Building : TouchableObject
 			}
 		}
 		int num4 = num;
-		if (GameManager.Instance.ReadSkulls >= num4)
+		if (GameManager.Instance.Skulls >= num4)
 		{
 			GameManager instance = GameManager.Instance;
-			instance.ReadSkulls -= num4;
+			instance.Skulls -= num4;
 			// The analytics label is built from the level and then the digit 1, with no separator.
 			EventManager.Instance.AddAPIEvent(PirateEventCreator.SkullSpecific((this.Level <= 0) ? ((this.buildingType != eBuildingType.CARPENTER) ? PirateEventCreator.SkullUseTarget.Building_Constuction : PirateEventCreator.SkullUseTarget.Carpenter) : PirateEventCreator.SkullUseTarget.Building_Upgrade, num4, true, string.Concat(new object[]
 			{
@@ -2269,7 +2269,7 @@ public class Building : TouchableObject
 			}
 			return true;
 		}
-		GUIManager.Instance.ShowNotEnoughSkullsDialog(num4 - GameManager.Instance.ReadSkulls);
+		GUIManager.Instance.ShowNotEnoughSkullsDialog(num4 - GameManager.Instance.Skulls);
 		return false;
 	}
 
@@ -2338,7 +2338,7 @@ public class Building : TouchableObject
 			this.constructionBarParent = null;
 		}
 		bool flag = false;
-		if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType == LevelType.FRIEND_VISIT && GameManager.Instance.CurrentLevel.PlayerId == GameManager.Instance.LocalPlayerId)
+		if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType == LevelType.FRIEND_VISIT && GameManager.Instance.CurrentLevel.PlayerId == GameManager.Instance.GetPlayerId())
 		{
 			flag = true;
 		}
@@ -2364,7 +2364,7 @@ public class Building : TouchableObject
 				if (flag)
 				{
 					GameManager instance = GameManager.Instance;
-					instance.ReadXp += xPGained;
+					instance.Experience += xPGained;
 					GUIManager.Instance.ShowCollectMessage3D(xPGained, "XP", this.cachedTransform.position, new Color(0.29411766f, 0.85882354f, 0.4745098f), string.Empty, true);
 				}
 			}
@@ -2406,7 +2406,7 @@ public class Building : TouchableObject
 			}
 			if (this.buildingType == eBuildingType.LIGHTHOUSE)
 			{
-				GameManager.Instance.ReloadLighthouseLocation();
+				GameManager.Instance.LoadColonies();
 			}
 			this.SetRangeIndicatorActive(false);
 		}
@@ -3751,7 +3751,7 @@ public class Building : TouchableObject
 				return;
 			}
 			GameObject gameObject = null;
-			if (!TutorialsManager.Instance.AnyMainTutorialsLeftToDo() && GameManager.Instance.EventIsActive && GameManager.Instance.CurrentEvent == eEventType.EASTER && !NetworkManager.IsGiftPickedUp)
+			if (!TutorialsManager.Instance.AnyMainTutorialsLeftToDo() && GameManager.Instance.IsEvent && GameManager.Instance.CurrentEvent == eEventType.EASTER && !NetworkManager.IsGiftPickedUp)
 			{
 				gameObject = (UnityEngine.Object.Instantiate(Resources.Load("EventPickup/PIK_EventPickup01"), this.cachedTransform.position - Vector3.up, Quaternion.identity) as GameObject);
 				if (gameObject)
@@ -3935,7 +3935,7 @@ public class Building : TouchableObject
 			else if (inGameCurrency == InGameCurrency.SKULLS)
 			{
 				GameManager instance = GameManager.Instance;
-				instance.ReadSkulls += upgradePriceToLevel / 2;
+				instance.Skulls += upgradePriceToLevel / 2;
 			}
 			EventManager.Instance.AddEvent(PirateEventCreator.UpgradeBuildingCanceled(this.buildingType.ToString(), upgradePriceToLevel - upgradePriceToLevel / 2));
 		}

@@ -203,10 +203,10 @@ public class BuildingData
 					num3 = (num2 <= 60f) ? 1 : ((num2 <= 3600f) ? ((int)Mathf.Round(0.00960452f * (num2 - 60f) + 1f)) : ((num2 <= 86400f) ? ((int)Mathf.Round(0.006884058f * (num2 - 3600f) + 30f)) : ((int)Mathf.Round(0.006095679f * (num2 - 86400f) + 640f))));
 				}
 			}
-			if (GameManager.Instance.GetSkullsAmount() >= num3)
+			if (GameManager.Instance.GetSkulls() >= num3)
 			{
 				// The argument is the current total minus the cost, not the cost itself.
-				GameManager.Instance.RemoveSkulls(GameManager.Instance.GetSkullsAmount() - num3);
+				GameManager.Instance.SetSkulls(GameManager.Instance.GetSkulls() - num3);
 				EventManager.Instance.AddAPIEvent(PirateEventCreator.SkullSpecific(PirateEventCreator.SkullUseTarget.RaidCampRaid, num3, true, raidMission.data.Name));
 				// Moving the end time to now makes GetRaidTimeLeft report zero.
 				raidMission.missionEndTime = NetworkManager.GetUtcDateTimeNow();
@@ -217,7 +217,7 @@ public class BuildingData
 			}
 			else
 			{
-				GUIManager.Instance.ShowNotEnoughSkullsDialog(num3 - GameManager.Instance.GetSkullsAmount());
+				GUIManager.Instance.ShowNotEnoughSkullsDialog(num3 - GameManager.Instance.GetSkulls());
 			}
 		}
 	}

@@ -114,7 +114,7 @@ public class BuildingInfoHitpoints : MonoBehaviour {
 
 				if (Name == bl.wn(-1075467085))
 				{
-					primaryBonus = GameManager.Instance.kdn();
+					primaryBonus = GameManager.Instance.GetGoldOfferMultiplier();
 					value *= primaryBonus;
 
 					if (primaryBonus > 1f)
@@ -124,7 +124,7 @@ public class BuildingInfoHitpoints : MonoBehaviour {
 				}
 				else if (Name == bl.wn(-1075467105))
 				{
-					secondaryBonus = GameManager.Instance.kdk();
+					secondaryBonus = GameManager.Instance.GetRumOfferMultiplier();
 					value *= secondaryBonus;
 
 					if (secondaryBonus > 1f)
@@ -138,7 +138,7 @@ public class BuildingInfoHitpoints : MonoBehaviour {
 
 					// The sights buff applies only to tower types, and only in local play on the
 					// current player's own level; everywhere else the multiplier stays 1.
-					if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType == eLevelMode.LOCALPLAY && GameManager.Instance.CurrentLevel.PlayerId == GameManager.Instance.kay())
+					if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType == eLevelMode.LOCALPLAY && GameManager.Instance.CurrentLevel.PlayerId == GameManager.Instance.GetPlayerId())
 					{
 						sightsBuff = BuffManager.Instance.aqe(true, BuffID.ADJUST_SIGHTS);
 					}
@@ -158,7 +158,7 @@ public class BuildingInfoHitpoints : MonoBehaviour {
 
 						// Walls take the fortify buff and storage-type buildings take the locks
 						// buff, under the same local-play and own-level condition.
-						if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType == eLevelMode.LOCALPLAY && GameManager.Instance.CurrentLevel.PlayerId == GameManager.Instance.kay())
+						if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType == eLevelMode.LOCALPLAY && GameManager.Instance.CurrentLevel.PlayerId == GameManager.Instance.GetPlayerId())
 						{
 							if (buildingType == eBuildingType.WALL || buildingType == eBuildingType.WALL_CORNER)
 							{

@@ -458,7 +458,7 @@ public class BuildingInfoPanel : MonoBehaviour
             BuildingLevel buildingLevelDataFor = BuildingManager.Instance.GetBuildingLevelDataFor(this.m_building.buildingType, this.m_building.Level + 1);
             if (buildingLevelDataFor != null)
             {
-                num = GameManager.Instance.GetInGameLevelValue();
+                num = GameManager.Instance.GetExperience();
                 num2 = BuildingManager.Instance.GetXPGained(buildingLevelDataFor.buildingtime);
             }
             buildingInfoHitpoints.HideAll = true;
@@ -533,8 +533,8 @@ public class BuildingInfoPanel : MonoBehaviour
                 }
                 else
                 {
-                    buildingInfoHitpoints.CurrentValue = GameManager.Instance.GetTombstoneGoldIncome();
-                    buildingInfoHitpoints.NextValue = GameManager.Instance.GetTombstoneGoldIncome();
+                    buildingInfoHitpoints.CurrentValue = GameManager.Instance.GetTotalColonyIncome();
+                    buildingInfoHitpoints.NextValue = GameManager.Instance.GetTotalColonyIncome();
                 }
                 buildingInfoHitpoints.Suffix = "per second";
                 buildingInfoHitpoints.ImageName = "Icons/Icon-Gold";
@@ -825,7 +825,7 @@ public class BuildingInfoPanel : MonoBehaviour
             int num = this.m_building.GetUpgradePriceToLevel(this.m_building.Level + 1) / 2;
             // This is the gold minus the gold capacity. A refund larger than this adds a warning
             // that storage is short.
-            int num2 = GameManager.Instance.GetGold() - GameManager.Instance.GetPlayerGoldStorageMax();
+            int num2 = GameManager.Instance.GetTotalGold() - GameManager.Instance.GetMaxGoldCapacity();
             string text = Language.Get("GENERIC_CANCEL_UPGRADE_MESSAGE", "autoloc").Replace("<amount>", num.ToString());
             if (num > num2)
             {

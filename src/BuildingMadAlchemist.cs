@@ -509,7 +509,7 @@ public class BuildingMadAlchemist : MonoBehaviour
 				// The refund is half the next level's upgrade cost, rounded down, e.g. 25 gives
 				// 12.
 				int refund = Mathf.FloorToInt(curStat.upgradeCost * 0.5f);
-				int currentDoubsons = GameManager.Instance.dmn() - GameManager.Instance.dmm();
+				int currentDoubsons = GameManager.Instance.GetMaxRumCapacity() - GameManager.Instance.GetTotalRum();
 				
 				string _body = Language.Get(bl.wn(-1075470223), bl.wn(-1075472992)).Replace(bl.wn(-1075472929), refund.ToString());
 				
@@ -739,7 +739,7 @@ public class BuildingMadAlchemist : MonoBehaviour
 		
 		// An empty or null gang id means no gang: the join/create view is shown and requests are
 		// hidden.
-		if(string.IsNullOrEmpty(GameManager.Instance.kan()))
+		if(string.IsNullOrEmpty(GameManager.Instance.GetTribeId()))
 		{
 			NGUITools.SetActive(NoGangObject, true);
 			NGUITools.SetActive(RequestDonationButton, false);
@@ -844,14 +844,14 @@ public class BuildingMadAlchemist : MonoBehaviour
 		}
 		
 		JSONObject joGang = new JSONObject(JSONObject.Type.OBJECT);
-		joGang.AddField(bl.wn(-1075467592), GameManager.Instance.kan());
+		joGang.AddField(bl.wn(-1075467592), GameManager.Instance.GetTribeId());
 		// dmo() is called with kgn() before the event and the request are sent.
 		GameManager.Instance.dmo(NetworkManager.kgn());
 		
 		// Create Gang Consumable Request Pirate Event
 		PirateEventCreator.GangConsumableRequest();
 		
-		NetworkManager.Instance.fjm(new bi(bl.wn(-1075467636) + GameManager.Instance.kay(), new Hashtable{ {bl.wn(-1075474340), joGang.Print(false)} }, null, false));
+		NetworkManager.Instance.fjm(new bi(bl.wn(-1075467636) + GameManager.Instance.GetPlayerId(), new Hashtable{ {bl.wn(-1075474340), joGang.Print(false)} }, null, false));
 		
 		// The gang tab is reselected at once and does not wait for a network reply.
 		SelectCategory(PowerupCategory.Gang);

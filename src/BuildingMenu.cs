@@ -176,7 +176,7 @@ public class BuildingMenu : MonoBehaviour
             var count = BuildingManager.Instance.GetAmountOfBuilding(building.BuildingType);
             var max = BuildingManager.Instance.GetMaxAmountOfBuilding(building.BuildingType);
             var can = BuildingManager.Instance.CanBuild(building.BuildingType);
-            if (cost <= GameManager.Instance.GoldInShip)
+            if (cost <= GameManager.Instance.GetTotalGold())
             {
                 if (can && BuildingManager.Instance.GetAvailableCarpenters() > 0)
                 {
@@ -547,7 +547,7 @@ public class BuildingMenu : MonoBehaviour
             }
 
             // Event buildings are hidden while their own event type is current.
-            if (data[i].BuildingClass == eBuildingClass.EVENT && GameManager.Instance.CurrentEventType == data[i].EventType)
+            if (data[i].BuildingClass == eBuildingClass.EVENT && GameManager.Instance.CurrentEvent == data[i].EventType)
             {
                 skippedItems += 1;
                 continue;
@@ -686,17 +686,17 @@ public class BuildingMenu : MonoBehaviour
                 switch (type)
                 {
                     case InGameCurrency.GOLD:
-                        haveEnough = (tmpPrice <= GameManager.Instance.GoldInShip) ? true : false;
+                        haveEnough = (tmpPrice <= GameManager.Instance.GetTotalGold()) ? true : false;
                         newItem._currencyIcon.spriteName = "gold_icon";
                         newItem._buttonBG.spriteName = "gold_button";
                         break;
                     case InGameCurrency.RUM:
-                        haveEnough = (tmpPrice <= GameManager.Instance.Rum) ? true : false;
+                        haveEnough = (tmpPrice <= GameManager.Instance.GetTotalRum()) ? true : false;
                         newItem._currencyIcon.spriteName = "rum_icon";
                         newItem._buttonBG.spriteName = "gold_button";
                         break;
                     case InGameCurrency.SPECIAL:
-                        haveEnough = (tmpPrice <= GameManager.Instance.EventPoints) ? true : false;
+                        haveEnough = (tmpPrice <= GameManager.Instance.Shamrock) ? true : false;
                         newItem._currencyIcon.spriteName = "eventpoints_icon";
                         newItem._buttonBG.spriteName = "gold_button";
                         break;

@@ -38,7 +38,7 @@ public class BuildingRaidCamp : ResourceBuilding
 	
 	protected override float GetBuff ()
 	{
-		return GameManager.Instance.GetGoldBuff();
+		return GameManager.Instance.GetGoldOfferMultiplier();
 	}
 	
 	public override string GetValueString()

@@ -77,7 +77,7 @@ public class BuildingWallCorner : Building
 				InGameCurrency priceCurrency = BuildingManager.Instance.GetPriceCurrency(buildingType);
 				// Without skulls the corner is paid in gold. Once _bAreSkullsRequired is set by
 				// the space check, the same price is compared against skulls instead.
-				bool flag = GameManager.Instance.GetGold() >= priceForLevel;
+				bool flag = GameManager.Instance.GetTotalGold() >= priceForLevel;
 				if (_bAreSkullsRequired)
 				{
 					priceCurrency = InGameCurrency.SKULLS;
@@ -138,7 +138,7 @@ public class BuildingWallCorner : Building
 		int num = 0;
 		// The dialog is shown for the gold still missing: the connect cost when joining an
 		// existing corner, otherwise the full segment cost.
-		num = ((!_bAreSkullsConnected) ? (_nTotalWallCost - GameManager.Instance.GetGold()) : (_nConnectWallCost - GameManager.Instance.GetGold()));
+		num = ((!_bAreSkullsConnected) ? (_nTotalWallCost - GameManager.Instance.GetTotalGold()) : (_nConnectWallCost - GameManager.Instance.GetTotalGold()));
 		UIPanel panel = GUIManager.Instance.ShowNotEnoughGoldDialog(num);
 		_useSkullsDialog = panel.GetComponent<UseSkullsDialog>();
 	}
@@ -194,7 +194,7 @@ public class BuildingWallCorner : Building
 	{
 		_sNewPos = v;
 		_oldPos = p;
-		if (!_bBuyingWithSkulls && _nConnectWallCost > GameManager.Instance.GetGold())
+		if (!_bBuyingWithSkulls && _nConnectWallCost > GameManager.Instance.GetTotalGold())
 		{
 			_bAreSkullsConnected = true;
 			useSkulls();
@@ -289,7 +289,7 @@ public class BuildingWallCorner : Building
 		{
 			// Skulls become required whenever the segment costs gold the player does not have.
 			// Exceeding the defence point limit blocks placement outright.
-			_bAreSkullsRequired = _nTotalWallCost > 0 && GameManager.Instance.GetGold() < _nTotalWallCost;
+			_bAreSkullsRequired = _nTotalWallCost > 0 && GameManager.Instance.GetTotalGold() < _nTotalWallCost;
 			if (_nTotalDefensivePointsCost > 0 && BuildingManager.Instance.GetUsedDefensivePoints() + _nTotalDefensivePointsCost > BuildingManager.Instance.GetMaxDefensivePoints())
 			{
 				canPlace = false;
@@ -521,7 +521,7 @@ public class BuildingWallCorner : Building
 		{
 			// Accepting the dialog spends all remaining gold. From there the flow resumes at the
 			// same step: either buying this corner or joining the existing corner.
-			GameManager.Instance.SpendGold(GameManager.Instance.GetGold());
+			GameManager.Instance.SpendGold(GameManager.Instance.GetTotalGold());
 			_bCheckResult = true;
 			buildingStarted = true;
 			_bBuyingWithSkulls = false;

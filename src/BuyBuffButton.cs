@@ -99,9 +99,9 @@ public class BuyBuffButton : MonoBehaviour
 		switch (_currency)
 		{
 		case InGameCurrency.GOLD:
-			if (GameManager.Instance.GetGold() < _price)
+			if (GameManager.Instance.GetTotalGold() < _price)
 			{
-				GUIManager.Instance.ShowNotEnoughGoldDialog(_price - GameManager.Instance.GetGold());
+				GUIManager.Instance.ShowNotEnoughGoldDialog(_price - GameManager.Instance.GetTotalGold());
 				return false;
 			}
 			GameManager.Instance.SpendGold(_price);
@@ -115,9 +115,9 @@ public class BuyBuffButton : MonoBehaviour
 			GameManager.Instance.Skulls -= _price;
 			return true;
 		default:
-			if (GameManager.Instance.GetRum() < _price)
+			if (GameManager.Instance.GetTotalRum() < _price)
 			{
-				GUIManager.Instance.ShowNotEnoughRumDialog(_price - GameManager.Instance.GetRum());
+				GUIManager.Instance.ShowNotEnoughRumDialog(_price - GameManager.Instance.GetTotalRum());
 				return false;
 			}
 			GameManager.Instance.SpendRum(_price);

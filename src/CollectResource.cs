@@ -146,7 +146,7 @@ public class CollectResource : MonoBehaviour
 				int premiumAmount = 0; 
 				// RequestCollect is called before the icon hides; f is the amount actually awarded
 				// and can be zero.
-				int f = GameManager.Instance.AwardRum(ownerBuilding.RequestCollect(), false, ref premiumAmount);
+				int f = GameManager.Instance.AddRum(ownerBuilding.RequestCollect(), false, ref premiumAmount);
 				StartCoroutine(HideSelf());
 				AudioManager.sharedInstance.PlaySound (Consts.AUDIO_REWARD_GOT, false);
 				if (rumParticleResource)
@@ -200,7 +200,7 @@ public class CollectResource : MonoBehaviour
 			if (!BuildingManager.Instance.AreGoldStoragesFull())
 			{
 				int premiumAmount = 0;
-				int f = GameManager.Instance.AwardGold(ownerBuilding.RequestCollect(), false, ref premiumAmount); 
+				int f = GameManager.Instance.AddGold(ownerBuilding.RequestCollect(), false, ref premiumAmount); 
 				AudioManager.sharedInstance.PlaySound (Consts.AUDIO_COIN_GOT, false);
 				StartCoroutine(HideSelf());
 				
@@ -329,12 +329,12 @@ public class CollectResource : MonoBehaviour
 			collectResourceType = Consts.UI_NTR_RUM_COLLECT;
 			// Shows the "full" sprite variant and stops the pulse tween when stores are at or
 			// above maximum.
-			if((float)GameManager.Instance.RumAmount >= GameManager.Instance.MaxRumAmount){
+			if((float)GameManager.Instance.GetTotalRum() >= GameManager.Instance.GetMaxRumCapacity()){
 				fullResource = true;
 			}
 		}else if(collectType == CollectibleType.Gold){
 			collectResourceType = Consts.UI_NTR_GOLD_COLLECT;
-			if((float)GameManager.Instance.GoldAmount >= GameManager.Instance.MaxGoldAmount){
+			if((float)GameManager.Instance.GetTotalGold() >= GameManager.Instance.GetMaxGoldCapacity()){
 				fullResource = true;
 			}
 		}

@@ -79,7 +79,7 @@ public class CollectRum : TouchableObject
 			if (!BuildingManager.Instance.AreRumStoragesFull())
 			{
 				// Stats and messages follow only when the awarded reward is above zero.
-				int reward = GameManager.Instance.AwardRum(ownerBuilding.RequestCollect(), false);
+				int reward = GameManager.Instance.AddRum(ownerBuilding.RequestCollect(), false);
 				StartCoroutine(HideSelf());
 				AudioManager.sharedInstance.PlaySound (Consts.AUDIO_REWARD_GOT, false);
 				

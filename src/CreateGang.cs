@@ -165,7 +165,7 @@ public class CreateGang : BaseTribePanel
 			NGUITools.SetActive(applyButton, true);
 			NGUITools.SetActive(cancelButton, true);
 			NGUITools.SetActive(nameBox, false);
-			NetworkManager.Instance.CallPhpMethod(new GetTribeRequest(GameManager.Instance.GetGangName(), false, BackPressed));
+			NetworkManager.Instance.CallPhpMethod(new GetTribeRequest(GameManager.Instance.GetMyTribeName(), false, BackPressed));
 		}
 		else
 		{
@@ -393,7 +393,7 @@ public class CreateGang : BaseTribePanel
 		jSONObject.AddField("gang_type", gangType);
 		jSONObject.AddField("min_notoriety", result);
 		Hashtable hashtable = new Hashtable();
-		hashtable.Add(StringTable.LookupString(-1075474902), GameManager.Instance.GetUserID());
+		hashtable.Add(StringTable.LookupString(-1075474902), GameManager.Instance.GetPlayerId());
 		hashtable.Add("data", jSONObject.Print(prettyPrint: false));
 		sendRequestId = NetworkManager.Instance.CallPhpMethodWithId(new PostRequest(StringTable.LookupString(-1075452535), hashtable, OnCreateGangResponse, false));
 	}
@@ -419,7 +419,7 @@ public class CreateGang : BaseTribePanel
 		if (jSONObject.HasField("tribe_name"))
 		{
 			string gName = jSONObject["tribe_name"].str;
-			GameManager.Instance.SetGangName(gName);
+			GameManager.Instance.SetMyTribeName(gName);
 			OnDataReceived(gName, false);
 			EventManager.Instance.AddEvent(PirateEventCreator.GangAction(PirateEventCreator.GangActionType.Create));
 		}
@@ -536,11 +536,11 @@ public class CreateGang : BaseTribePanel
 		jSONObject.AddField("emblem", Emblem);
 		jSONObject.AddField("gang_type", gangType);
 		jSONObject.AddField("min_notoriety", result);
-		jSONObject.AddField("userId", GameManager.Instance.GetUserID());
+		jSONObject.AddField("userId", GameManager.Instance.GetPlayerId());
 		Hashtable hashtable = new Hashtable();
-		hashtable.Add(StringTable.LookupString(-1075474902), GameManager.Instance.GetUserID());
+		hashtable.Add(StringTable.LookupString(-1075474902), GameManager.Instance.GetPlayerId());
 		hashtable.Add("data", jSONObject.Print(prettyPrint: false));
-		NetworkManager.Instance.CallPhpMethodWithId(new GangActionRequest(GameManager.Instance.GetGangName(), hashtable, OnChangeTribeResponse, false));
+		NetworkManager.Instance.CallPhpMethodWithId(new GangActionRequest(GameManager.Instance.GetMyTribeName(), hashtable, OnChangeTribeResponse, false));
 	}
 
 	private void OnChangeTribeResponse(string result)

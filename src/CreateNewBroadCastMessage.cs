@@ -12,7 +12,7 @@ public class CreateNewBroadCastMessage : MonoBehaviour
 	{
 		// The button shows only when the game is online and the player's gang name is not the
 		// string "0".
-		if (NetworkManager.isOnline && GameManager.Instance.player.GetGangName() != "0")
+		if (NetworkManager.isOnline && GameManager.Instance.GetMyTribeName() != "0")
 		{
 			NGUITools.SetActive(base.gameObject, true);
 		}
@@ -33,7 +33,7 @@ public class CreateNewBroadCastMessage : MonoBehaviour
 			text = text.Replace(".com", StringTable.LookupString(-1075475909));
 			jSONObject.AddField("message", text);
 			NetworkManager instance = NetworkManager.Instance;
-			string phpMethodName = "tribe/send_message?id=" + GameManager.Instance.GetUserID();
+			string phpMethodName = "tribe/send_message?id=" + GameManager.Instance.GetPlayerId();
 			Hashtable hashtable = new Hashtable();
 			hashtable.Add("data", jSONObject.Print(prettyPrint: false));
 			// The request is sent with no callback, so no reply is handled; when offline, a click

@@ -236,7 +236,7 @@ public class DailyCardGame : MonoBehaviour
 		this.animator = base.GetComponent<Animator>();
 		// Fills the configuration fields from GameManager, replacing the defaults in their
 		// initialisers. It runs in Awake, before Init and ShowJackpotButton read cardDetails.
-		GameManager.Instance.GetDailyCardgameConfiguration(out this.cardDetails, out this.jackpotChance, out this.jackpotAmount, out this.jackpotCost, out this.baseMultiplier, out this.maxBonus);
+		GameManager.Instance.GetCardGameSettings(out this.cardDetails, out this.jackpotChance, out this.jackpotAmount, out this.jackpotCost, out this.baseMultiplier, out this.maxBonus);
 		if(this.overlay) {
 			UIEventListener.Get(this.overlay).onClick += OnTapToContinue;
 		}
@@ -284,7 +284,7 @@ public class DailyCardGame : MonoBehaviour
 		}
 		
 		this.dayLabel.text = Language.Get("DAILY_CARDGAME_DAY", bl.wn(-1075472992)) + " " + streakDay.ToString();
-		this.streakLabel.text = Language.Get("DAILY_CARDGAME_STREAK", bl.wn(-1075455300)).Replace("%s", GameManager.Instance.AchievedStreak().ToString());
+		this.streakLabel.text = Language.Get("DAILY_CARDGAME_STREAK", bl.wn(-1075455300)).Replace("%s", GameManager.Instance.GetDailyRewardStreak().ToString());
 		
 		// Days 1 to 7 give no bonus. From day 8 the bonus is 10 plus 2 per extra day, so day 8
 		// gives 10 and day 20 gives 34. It reaches the cap of 100 at day 53.
@@ -338,7 +338,7 @@ public class DailyCardGame : MonoBehaviour
 		// A building is granted only on every third day from 3 to 15, and only when this day is
 		// beyond the achieved streak, so reopening the screen on the same day does not grant it
 		// twice.
-		if(streakDay > 0 && streakDay < 16 && streakDay%3 == 0 && streakDay > GameManager.Instance.AchievedStreak()) {
+		if(streakDay > 0 && streakDay < 16 && streakDay%3 == 0 && streakDay > GameManager.Instance.GetDailyRewardStreak()) {
 			ShowRewards();
 		}
 		else {
@@ -351,8 +351,8 @@ public class DailyCardGame : MonoBehaviour
 	
 	private void ShowRewards()
 	{
-		this.rewardBuilding = GameManager.Instance.CalculateDailyCardgameBuilding(streakDay);
-		GameManager.Instance.CollectDailyCardgameBuilding(streakDay);
+		this.rewardBuilding = GameManager.Instance.GetPremiumBuildingForCount(streakDay);
+		GameManager.Instance.UpdateFreePremiumBuildings(streakDay);
 		
 		if(this.buildingRewardSprite) {
 			this.buildingRewardSprite.spriteName = this.rewardBuilding.ToString().ToLower() + "_lrg";

@@ -211,8 +211,8 @@ public class DailyMissionManager : MonoBehaviour
 			jsonobject.AddField("-10", this.PrepareLocalMissionString("DESTROY_BUILDINGS", 60, 5, 35, BaseDailyMission.DailyMissionRarityData.DailyMissionRarity.UNCOMMON));
 			LocalDB.SaveString("daily_missions_local", jsonobject.Print(false));
 		}
-		NetworkManager.Instance.SendRequest(new GetCurrentDailyMissionsRequest(GameManager.Instance.GetUserID(), new Action<string>(this.OnLoadMissionsList), false));
-		NetworkManager.Instance.SendRequest(new GetDailyMissionListRequest(GameManager.Instance.GetUserID(), new Action<string>(this.OnDailyMissionsLoaded), false));
+		NetworkManager.Instance.SendRequest(new GetCurrentDailyMissionsRequest(GameManager.Instance.GetPlayerId(), new Action<string>(this.OnLoadMissionsList), false));
+		NetworkManager.Instance.SendRequest(new GetDailyMissionListRequest(GameManager.Instance.GetPlayerId(), new Action<string>(this.OnDailyMissionsLoaded), false));
 		// The handler unsubscribes itself, so a later buildings-loaded event will not send the
 		// requests again.
 		BuildingManager.Instance.onBuildingsLoaded -= this.CreateNecessaryData;
@@ -414,7 +414,7 @@ public class DailyMissionManager : MonoBehaviour
 		GameManager instance3 = GameManager.Instance;
 		instance3.SetMissionCountTotal(instance3.GetMissionCountTotal() + 1);
 		EventManager.Instance.AddAPIEvent(PirateEventCreator.DailyMission(instance, false));
-		NetworkManager.Instance.SendRequest(new RemoveDailyMissionRequest(GameManager.Instance.GetUserID(), new Hashtable
+		NetworkManager.Instance.SendRequest(new RemoveDailyMissionRequest(GameManager.Instance.GetPlayerId(), new Hashtable
 		{
 			{
 				"mission",
@@ -443,7 +443,7 @@ public class DailyMissionManager : MonoBehaviour
 		instance2.SetGems(instance2.GetGems() - this.SWAP_SKULL_COST);
 		EventManager.Instance.AddAPIEvent(PirateEventCreator.SkullSpecific(PirateEventCreator.SkullUseTarget.DailyMissionSwap, (double)this.SWAP_SKULL_COST, false, instance.MissionType.ToString()));
 		EventManager.Instance.AddAPIEvent(PirateEventCreator.FlurryDailyMissionSwap(instance.MissionType.ToString(), instance.Rarity.ToString(), instance.Progress > 0));
-		NetworkManager.Instance.SendRequest(new RemoveDailyMissionRequest(GameManager.Instance.GetUserID(), new Hashtable
+		NetworkManager.Instance.SendRequest(new RemoveDailyMissionRequest(GameManager.Instance.GetPlayerId(), new Hashtable
 		{
 			{
 				"mission",
@@ -467,7 +467,7 @@ public class DailyMissionManager : MonoBehaviour
 		{
 			return;
 		}
-		NetworkManager.Instance.SendRequest(new GetDailyMissionTimerRequest(GameManager.Instance.GetUserID(), null, new Action<string>(this.OnFindLoadNextMission), false));
+		NetworkManager.Instance.SendRequest(new GetDailyMissionTimerRequest(GameManager.Instance.GetPlayerId(), null, new Action<string>(this.OnFindLoadNextMission), false));
 	}
 
 	// Token: 0x060022B9 RID: 8889 RVA: 0x000F7C90 File Offset: 0x000F5E90
@@ -506,7 +506,7 @@ public class DailyMissionManager : MonoBehaviour
 				{
 					if (this.mMissionDatas[i].DailyMissionModified)
 					{
-						NetworkManager.Instance.SendRequest(new UpdateDailyMissionRequest(GameManager.Instance.GetUserID(), new Hashtable
+						NetworkManager.Instance.SendRequest(new UpdateDailyMissionRequest(GameManager.Instance.GetPlayerId(), new Hashtable
 						{
 							{
 								"mission",
@@ -528,7 +528,7 @@ public class DailyMissionManager : MonoBehaviour
 		{
 			return;
 		}
-		NetworkManager.Instance.SendRequest(new GetDailyMissionTimerRequest(GameManager.Instance.GetUserID(), null, new Action<string>(this.FindNetworkTime), false));
+		NetworkManager.Instance.SendRequest(new GetDailyMissionTimerRequest(GameManager.Instance.GetPlayerId(), null, new Action<string>(this.FindNetworkTime), false));
 		JSONObject jsonobject = new JSONObject(data, -2, false, false);
 		// A pending swap replaces the mission in the recorded slot and then clears the index.
 		if (this.mMissionIndex > -1)
@@ -620,7 +620,7 @@ public class DailyMissionManager : MonoBehaviour
 		}
 		if (!this.mDoneLoading)
 		{
-			NetworkManager.Instance.SendRequest(new GetCurrentDailyMissionsRequest(GameManager.Instance.GetUserID(), new Action<string>(this.OnLoadMissionsList), false));
+			NetworkManager.Instance.SendRequest(new GetCurrentDailyMissionsRequest(GameManager.Instance.GetPlayerId(), new Action<string>(this.OnLoadMissionsList), false));
 			return;
 		}
 		// The next mission is not due yet.
@@ -633,7 +633,7 @@ public class DailyMissionManager : MonoBehaviour
 		{
 			return;
 		}
-		NetworkManager.Instance.SendRequest(new GetDailyMissionTimerRequest(GameManager.Instance.GetUserID(), null, new Action<string>(this.OnFindLoadNextMission), false));
+		NetworkManager.Instance.SendRequest(new GetDailyMissionTimerRequest(GameManager.Instance.GetPlayerId(), null, new Action<string>(this.OnFindLoadNextMission), false));
 	}
 
 	// Token: 0x060022BF RID: 8895 RVA: 0x000F7FF4 File Offset: 0x000F61F4
@@ -732,7 +732,7 @@ public class DailyMissionManager : MonoBehaviour
 					return;
 				}
 			}
-			NetworkManager.Instance.SendRequest(new UpdateDailyMissionRequest(GameManager.Instance.GetUserID(), new Hashtable
+			NetworkManager.Instance.SendRequest(new UpdateDailyMissionRequest(GameManager.Instance.GetPlayerId(), new Hashtable
 			{
 				{
 					"mission",
@@ -775,7 +775,7 @@ public class DailyMissionManager : MonoBehaviour
 			{
 				return;
 			}
-			NetworkManager.Instance.SendRequest(new UpdateDailyMissionRequest(GameManager.Instance.GetUserID(), new Hashtable
+			NetworkManager.Instance.SendRequest(new UpdateDailyMissionRequest(GameManager.Instance.GetPlayerId(), new Hashtable
 			{
 				{
 					"mission",
@@ -796,7 +796,7 @@ public class DailyMissionManager : MonoBehaviour
 		{
 			BaseDailyMission instance = this.mMissionDatas[i];
 			// Every removal reply goes to OnMissionCollected, which sets _missionCollected.
-			NetworkManager.Instance.SendRequest(new RemoveDailyMissionRequest(GameManager.Instance.GetUserID(), new Hashtable
+			NetworkManager.Instance.SendRequest(new RemoveDailyMissionRequest(GameManager.Instance.GetPlayerId(), new Hashtable
 			{
 				{
 					"mission",

@@ -113,11 +113,11 @@ public class DonationItem : MonoBehaviour
 			{
 			case InGameCurrency.GOLD:
 				// The shortfall is passed on; for example a cost of 50 with 30 gold passes 20.
-				GUIManager.Instance.ShowNotEnoughGoldDialog(consumableCost - GameManager.Instance.Gold);
+				GUIManager.Instance.ShowNotEnoughGoldDialog(consumableCost - GameManager.Instance.GetTotalGold());
 				error = "ERROR_NOT_ENOUGH_CURRENCY_GOLD";
 				break;
 			case InGameCurrency.RUM:
-				GUIManager.Instance.ShowNotEnoughRumDialog(consumableCost - GameManager.Instance.Rum);
+				GUIManager.Instance.ShowNotEnoughRumDialog(consumableCost - GameManager.Instance.GetTotalRum());
 				error = "ERROR_NOT_ENOUGH_CURRENCY_RUM";
 				break;
 			case InGameCurrency.SKULLS:
@@ -156,10 +156,10 @@ public class DonationItem : MonoBehaviour
 		switch (consumableCurrency)
 		{
 		case InGameCurrency.GOLD:
-			num = GameManager.Instance.Gold;
+			num = GameManager.Instance.GetTotalGold();
 			break;
 		case InGameCurrency.RUM:
-			num = GameManager.Instance.Rum;
+			num = GameManager.Instance.GetTotalRum();
 			break;
 		case InGameCurrency.SKULLS:
 			num = GameManager.Instance.Skulls;
@@ -174,10 +174,10 @@ public class DonationItem : MonoBehaviour
 		switch (UnitManager.GetConsumableCurrency(Consumable))
 		{
 		case InGameCurrency.GOLD:
-			GameManager.Instance.DecreaseGold(consumableCost);
+			GameManager.Instance.SpendGold(consumableCost);
 			break;
 		case InGameCurrency.RUM:
-			GameManager.Instance.DecreaseRum(consumableCost);
+			GameManager.Instance.SpendRum(consumableCost);
 			break;
 		case InGameCurrency.SKULLS:
 		{

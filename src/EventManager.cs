@@ -69,7 +69,7 @@ public class EventManager : MonoBehaviour
 			m_SessionCount = value;
 			GameManager game = GameManager.Instance;
 			if (game != null)
-				RegisterCurrencies(game.GetSkulls(), game.Rum, game.GetGold(), game.GetLevel());
+				RegisterCurrencies(game.GetSkulls(), game.GetTotalRum(), game.GetTotalGold(), game.GetLevel());
 		}
 	}
 

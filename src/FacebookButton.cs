@@ -193,14 +193,14 @@ public class FacebookButton : MonoBehaviour
 			event_text = "INVITATION";
 		}
 		Hashtable hash = new Hashtable ();
-		hash.Add("ID",GameManager.Instance.getID());
+		hash.Add("ID",GameManager.Instance.GetPlayerId());
 		hash.Add("CurrentLocationName",GameManager.Instance.getCurrentLocationName());
 		if(GameManager.Instance.getFriendId() != String.Empty && GameManager.Instance.getFriendId() != String.Empty)
 		hash.Add("Has Friend",true);
 		else
 		hash.Add("Has Friend",false);
 		// A session only counts when both a stored Facebook id and a valid session exist.
-		if(GameManager.Instance.getFacebookId() != String.Empty && FacebookCombo.isSessionValid())
+		if(GameManager.Instance.GetFacebookID() != String.Empty && FacebookCombo.isSessionValid())
 		hash.Add("has Session",true);
 		else
 		hash.Add("has Session",false);

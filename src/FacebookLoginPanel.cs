@@ -30,7 +30,7 @@ public class FacebookLoginPanel : MonoBehaviour
 		{
 			// The reward badge shows only while the reward is unclaimed, no Facebook id is stored
 			// and no connection is in progress.
-			NGUITools.SetActive(facebookSkullReward,!GameManager.hasClaimedFacebookReward() && GameManager.Instance.getFacebookId() == string.Empty && !NetworkManager.isFacebookConnecting);
+			NGUITools.SetActive(facebookSkullReward,!GameManager.hasClaimedFacebookReward() && GameManager.Instance.GetFacebookID() == string.Empty && !NetworkManager.isFacebookConnecting);
 		}
 	}
 }

@@ -555,7 +555,7 @@ public class GUIManager : MonoBehaviour
 	/// </summary>
 	public void OpenGangInfoPanel(bool fromSocialHub)
 	{
-		string gangId = GameManager.Instance != null ? GameManager.Instance.GetGangID() : string.Empty;
+		string gangId = GameManager.Instance != null ? GameManager.Instance.GetTribeId() : string.Empty;
 		OpenProfilePanel(gangId, PanelContainer.ContainerID.GANGPROFILE);
 	}
 

@@ -57,8 +57,8 @@ public partial class GameManager
 	private int brawlPoints;
 	private DateTime leagueTime = DateTime.MinValue;
 	private bool leagueRewardsToShow;
-	private int lastChatMessageId;
-	private int lastChatNumber;
+	private string lastChatMessageId = string.Empty;
+	private string lastChatNumber = string.Empty;
 	private string lastTribeMessageId = string.Empty;
 	private string viewedTribeId = string.Empty;
 	private string targetPlayerName = string.Empty;
@@ -66,10 +66,6 @@ public partial class GameManager
 	private NetworkManager.SyncLocks syncLock = NetworkManager.SyncLocks.NONE;
 	private readonly List<string> pendingGangRequests = new List<string>();
 	private readonly List<string> giftedPlayers = new List<string>();
-	private readonly List<string> completedMissions = new List<string>();
-	private readonly List<string> completedPveLevels = new List<string>();
-	private readonly List<string> completedRuneEncounters = new List<string>();
-	private readonly List<string> usedConsumables = new List<string>();
 	private int gameSessionCounter;
 
 	internal int trophies;
@@ -96,14 +92,44 @@ public partial class GameManager
 	internal int ShamrockPurchaseCount;
 	internal List<string> hostileShipsDefeatedTonight = new List<string>();
 
-	/* rating prompt state (UniRate listener) */
-	internal bool ShouldRate;
+	/* rating prompt state (UniRate listener): the counters live in PlayerData, the flags of this
+	   session here */
 	internal bool Victory;
+	internal bool LevelUp;
 	internal bool ShowPopup;
-	internal int SessionCounter;
-	internal int PopUpCounter;
-	internal int LevelCriterion;
-	internal bool IsFirstLogin = true;
+
+	/// <summary>
+	/// False once the player has declined to rate.
+	/// </summary>
+	internal bool ShouldRate
+	{
+		get { return GetRatingDeclines() == 0; }
+		set { SetRatingDeclines(value ? 0 : GetRatingDeclines() + 1); }
+	}
+
+	internal int SessionCounter
+	{
+		get { return gameSessionCounter; }
+		set { gameSessionCounter = value; }
+	}
+
+	internal int PopUpCounter
+	{
+		get { return GetRatingPromptCount(); }
+		set { SetRatingPromptCount(value); }
+	}
+
+	internal int LevelCriterion
+	{
+		get { return GetRatingLastLevel(); }
+		set { SetRatingLastLevel(value); }
+	}
+
+	internal bool IsFirstLogin
+	{
+		get { return GetInitRating(); }
+		set { SetInitRating(value); }
+	}
 
 	/// <summary>
 	/// Reads the part's own fields from the loaded player record.
@@ -131,10 +157,6 @@ public partial class GameManager
 		{
 			leagueTime = ParseDate(leagueNode.str);
 		}
-		ReadList(playerObject, "missions_done", completedMissions);
-		ReadList(playerObject, "pve_done", completedPveLevels);
-		ReadList(playerObject, "runes_done", completedRuneEncounters);
-		ReadList(playerObject, "consumables_used", usedConsumables);
 		ReadList(playerObject, "gifted", giftedPlayers);
 		gameSessionCounter++;
 	}
@@ -177,10 +199,6 @@ public partial class GameManager
 		playerInfo.AddField("top_tier", lastSeasonStatsTopTier);
 		playerInfo.AddField("sessions", gameSessionCounter);
 		playerInfo.AddField("league_end", leagueTime.ToString(new CultureInfo("en-US")));
-		WriteList(playerInfo, "missions_done", completedMissions);
-		WriteList(playerInfo, "pve_done", completedPveLevels);
-		WriteList(playerInfo, "runes_done", completedRuneEncounters);
-		WriteList(playerInfo, "consumables_used", usedConsumables);
 		WriteList(playerInfo, "gifted", giftedPlayers);
 	}
 
@@ -227,7 +245,7 @@ public partial class GameManager
 	internal bool kaq()
 	{
 		TribeBasicInfo tribe = GetMyTribe();
-		return !string.IsNullOrEmpty(GetTribeId()) && tribe != null
+		return !string.IsNullOrEmpty(GetTribeId())
 			&& (tribe.role == BaseTribePanel.TribeRole.LEADER || tribe.role == BaseTribePanel.TribeRole.OFFICER);
 	}
 
@@ -240,7 +258,7 @@ public partial class GameManager
 		playerData.setTribeId(string.Empty);
 		playerData.setTribeName(string.Empty);
 		playerData.setTribeLevel(0);
-		playerData.setMyTribeInfo(null);
+		playerData.setMyTribeInfo(new TribeBasicInfo());
 		pendingGangRequests.Clear();
 		SavePlayerData(false);
 		if (onMyTribeLoaded != null)
@@ -314,6 +332,40 @@ public partial class GameManager
 		SendFriendRequest(playerId, message);
 	}
 
+	/// <summary>
+	/// The gang of the friend whose stronghold is being loaded: kept on the friend's entry.
+	/// </summary>
+	private void OnFriendStrongholdInfoLoaded(string data, string playerId)
+	{
+		if (this == null || string.IsNullOrEmpty(data) || !players.ContainsKey(playerId))
+		{
+			return;
+		}
+		JSONObject gangObject = new JSONObject(data);
+		JSONObject tribeNode = gangObject.GetField(StringTable.Get(-1075467592));
+		if (!tribeNode || !tribeNode.IsString)
+		{
+			return;
+		}
+		PlayerInfo friend = players[playerId];
+		friend.tribe = tribeNode.str;
+		players[playerId] = friend;
+	}
+
+	/// <summary>
+	/// With byMail, the address given becomes the player's e-mail, which friend requests by
+	/// e-mail carry.
+	/// </summary>
+	internal void AddFriend(bool byMail, string address)
+	{
+		if (!byMail || string.IsNullOrEmpty(address) || address == playerData.Email)
+		{
+			return;
+		}
+		playerData.Email = address;
+		SavePlayerData(false);
+	}
+
 	internal bool IsPlayerGifted(string playerId)
 	{
 		return giftedPlayers.Contains(playerId);
@@ -325,12 +377,12 @@ public partial class GameManager
 		SetMessagesLastSeenTime(NetworkManager.UTCNow);
 	}
 
-	internal void SetLastChatMessageId(int id)
+	internal void SetLastChatMessageId(string id)
 	{
 		lastChatMessageId = id;
 	}
 
-	internal void SetLastChatNumber(int id)
+	internal void SetLastChatNumber(string id)
 	{
 		lastChatNumber = id;
 	}
@@ -406,7 +458,7 @@ public partial class GameManager
 
 	#region gold, rum and skulls
 
-	private int GetGoldCapacity()
+	internal int GetMaxGoldCapacity()
 	{
 		if (BuildingManager.Instance == null)
 		{
@@ -415,23 +467,13 @@ public partial class GameManager
 		return BuildingManager.Instance.GetGoldAmountInStorages() + BuildingManager.Instance.GetGoldStorageSpace();
 	}
 
-	private int GetRumCapacity()
+	internal int GetMaxRumCapacity()
 	{
 		if (BuildingManager.Instance == null)
 		{
 			return 0;
 		}
 		return BuildingManager.Instance.GetRumAmountInStorages() + BuildingManager.Instance.GetRumStorageSpace();
-	}
-
-	internal int kbk()
-	{
-		return GetGoldCapacity();
-	}
-
-	internal int dmn()
-	{
-		return GetRumCapacity();
 	}
 
 	internal int AddGold(int amount)
@@ -645,17 +687,472 @@ public partial class GameManager
 		set { ActivateRumBuildingBonus(value); }
 	}
 
-	internal void SetNewShieldDuration(int hours)
-	{
-		ExtendShield(hours);
-	}
-
 	/// <summary>
 	/// Own shield: a shielded player may not raid anyone, whoever the target is.
 	/// </summary>
 	internal bool IsShielded(string targetId)
 	{
 		return !IsItMe(targetId) && GetShieldEndDate() > NetworkManager.UTCNow;
+	}
+
+	#endregion
+
+	#region events and offers
+
+	internal eEventType CurrentEvent
+	{
+		get { return currentEvent; }
+	}
+
+	/// <summary>
+	/// True while the event named by the app parameters runs: events enabled on the server, an
+	/// event set, started and not yet ended.
+	/// </summary>
+	internal bool IsEvent
+	{
+		get
+		{
+			DateTime now = NetworkManager.UTCNow;
+			return eventsEnabled && eventEnabled && currentEvent != eEventType.NONE
+				&& now >= currentEventStartTime && now < eventEndTime;
+		}
+	}
+
+	internal bool IsSpecialOfferActive()
+	{
+		DateTime now = NetworkManager.UTCNow;
+		return now >= featureOffersStart && now < featureOffersEnd;
+	}
+
+	/// <summary>
+	/// The offer that the special shop shows: the gold offer while it runs, else the rum offer.
+	/// </summary>
+	internal InGameCurrency CurrentSpecialOfferInfoType
+	{
+		get { return IsGoldOfferAvailable() || !IsRumOfferAvailable() ? InGameCurrency.GOLD : InGameCurrency.RUM; }
+	}
+
+	internal List<StoreData> GetStoreData(StoreCategory category)
+	{
+		List<StoreData> datas;
+		if (storeDatas != null && storeDatas.TryGetValue(category, out datas))
+		{
+			return datas;
+		}
+		return new List<StoreData>();
+	}
+
+	#endregion
+
+	#region game parameters
+
+	internal float StandardDollarPrice;
+	internal float StandardPrice;
+	internal int ChestLootMin;
+	internal int ResourceCostBrowseToplist;
+	private int maxActiveHostileShips;
+
+	internal int GetMaxActiveHostileShips
+	{
+		get { return maxActiveHostileShips; }
+	}
+
+	private static readonly string[] partParameterKeys = new string[]
+	{
+		"StandardDollarPrice", "StandardPrice", "ChestLootMin", "ResourceCostBrowseToplist", "MaxActiveHostileShips"
+	};
+
+	/// <summary>
+	/// Asks the server for the parameters that only this part reads.
+	/// </summary>
+	private void LoadPartParameters()
+	{
+		for (int i = 0; i < partParameterKeys.Length; i++)
+		{
+			NetworkManager.Instance.SendRequest(new AppParameterRequest(partParameterKeys[i], OnPartParameterLoaded, true));
+		}
+	}
+
+	private void OnPartParameterLoaded(string jsonstring)
+	{
+		if (this == null)
+		{
+			return;
+		}
+		JSONObject jsonObj = new JSONObject(jsonstring);
+		string keyField = StringTable.Get(-1075475127);
+		string valueField = StringTable.Get(-1075474625);
+		if (!jsonObj.HasField(keyField) || !jsonObj.HasField(valueField) || jsonObj[valueField].IsNull)
+		{
+			return;
+		}
+		string key = jsonObj[keyField].str;
+		if (key == partParameterKeys[0])
+		{
+			jsonObj.GetField(ref StandardDollarPrice, valueField);
+		}
+		else if (key == partParameterKeys[1])
+		{
+			jsonObj.GetField(ref StandardPrice, valueField);
+		}
+		else if (key == partParameterKeys[2])
+		{
+			jsonObj.GetField(ref ChestLootMin, valueField);
+		}
+		else if (key == partParameterKeys[3])
+		{
+			jsonObj.GetField(ref ResourceCostBrowseToplist, valueField);
+		}
+		else if (key == partParameterKeys[4])
+		{
+			jsonObj.GetField(ref maxActiveHostileShips, valueField);
+		}
+	}
+
+	/// <summary>
+	/// The items document (building and unit types) that BuildingManager and UnitManager read;
+	/// empty until it has been received.
+	/// </summary>
+	internal string xmlDocument = string.Empty;
+
+	private void LoadItemsDocument()
+	{
+		NetworkManager.Instance.EnqueueRequest(new GetConfigDataRequest("items", OnItemsDocumentLoaded));
+	}
+
+	private void OnItemsDocumentLoaded(string document)
+	{
+		if (this == null || string.IsNullOrEmpty(document))
+		{
+			return;
+		}
+		xmlDocument = document;
+	}
+
+	#endregion
+
+	#region levels and battles
+
+	/// <summary>
+	/// Loads the level of a stronghold, camp or colony for the player given; the name is the one
+	/// shown for its owner.
+	/// </summary>
+	internal void StartLoadingLevel(string levelName, LevelType levelType, string playerId, string playerName)
+	{
+		StartLoadingLevel(levelName, levelType, playerId, playerName, string.Empty);
+	}
+
+	internal void StartLoadingLevel(string levelName, LevelType levelType, string playerId, string playerName, string logEvent)
+	{
+		targetPlayerName = playerName ?? string.Empty;
+		LoadLevel(levelName, levelType, playerId ?? string.Empty, logEvent ?? string.Empty);
+	}
+
+	internal void StartLoadingLevel(int levelId, LevelType levelType, string playerId, string playerName, string logEvent)
+	{
+		targetPlayerName = playerName ?? string.Empty;
+		LoadLevel(levelId, levelType, playerId ?? string.Empty, logEvent ?? string.Empty, string.Empty);
+	}
+
+	/// <summary>
+	/// Forgets the level that was loaded, before the stronghold is loaded again from the start.
+	/// </summary>
+	internal void DeactivateLevel()
+	{
+		CancelInvoke();
+		levelData = null;
+		levelIndex = -1;
+		nextAssetBundleLevel = string.Empty;
+		nextAssetBundle = string.Empty;
+		targetPlayerName = string.Empty;
+		CurrentGameState = eGameState.NONE;
+	}
+
+	/// <summary>
+	/// Clears the state of the session (speed, visit, raid and brawl flags) when the game restarts
+	/// after the tutorial is reset.
+	/// </summary>
+	internal void ResetData()
+	{
+		SetGameSpeed(1);
+		savedGameSpeed = 1;
+		IsPlayingVisit = false;
+		arenaMode = false;
+		isStrongHoldRaid = false;
+		isArtifactHuntRaid = 0;
+		BrawlCheck = false;
+		brawlPlayerClasses = 0;
+		brawlOpponentClasses = 0;
+		brawlCurrentRanking = 0;
+		brawlTrophiesCollected = 0;
+		hostileShipsDefeatedTonight.Clear();
+		bufferedCurrency = 0;
+	}
+
+	internal void StartBattle()
+	{
+		IsPlayingVisit = false;
+		SetAttacksStarted(GetAttacksStarted() + 1);
+		CurrentGameState = eGameState.STRONGHOLD_ENEMY;
+	}
+
+	internal void ResetGangWarsBackBtn()
+	{
+		BrawlCheck = false;
+	}
+
+	/// <summary>
+	/// The map villages that the beaten village unlocks become open.
+	/// </summary>
+	internal void RemoveCompletedEncounter(List<string> colonyIds)
+	{
+		for (int i = 0; i < colonyIds.Count; i++)
+		{
+			UnlockColony(colonyIds[i]);
+		}
+	}
+
+	internal bool IsTutorialFinished()
+	{
+		return TutorialsManager.Instance != null && !TutorialsManager.Instance.AnyMainTutorialsLeftToDo();
+	}
+
+	internal bool HasTutorialReachedPVP()
+	{
+		return TutorialsManager.Instance != null
+			&& TutorialsManager.Instance.IsTutorialCompelete(TutorialsManager.Tutorial.FirstEvilPirateCampRaid);
+	}
+
+	internal bool IsTutorialLevel()
+	{
+		return levelData != null && levelData.LevelType == LevelType.EVIL_PIRATE_CAMP && !IsTutorialFinished();
+	}
+
+	/// <summary>
+	/// A mission named like a tutorial step (FIRST_EVIL_PIRATE_CAMP for FirstEvilPirateCampRaid)
+	/// is complete when that tutorial is.
+	/// </summary>
+	internal bool IsMissionCompleted(string missionName)
+	{
+		if (TutorialsManager.Instance == null || string.IsNullOrEmpty(missionName))
+		{
+			return false;
+		}
+		string key = missionName.Replace("_", string.Empty).ToUpperInvariant();
+		foreach (TutorialsManager.Tutorial tutorial in Enum.GetValues(typeof(TutorialsManager.Tutorial)))
+		{
+			if (tutorial.ToString().ToUpperInvariant().StartsWith(key))
+			{
+				return TutorialsManager.Instance.IsTutorialCompelete(tutorial);
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// The tutorial asks with its own marker; the player has used a consumable once the counter
+	/// of used consumables is above zero.
+	/// </summary>
+	internal bool isConsumableUsed(string consumableId)
+	{
+		return GetConsumablesUsed() > 0;
+	}
+
+	internal bool CanYouSeeALeaderInSquad()
+	{
+		return LeaderManager.Instance != null && SquadBuilder.CertainUnitCountInPlans(LeaderManager.Instance.Leader) > 0;
+	}
+
+	internal bool IsTeamFull()
+	{
+		return UnitManager.Instance != null && SquadBuilder.UnitCountInPlans() >= UnitManager.Instance.GetCurrentPopulation();
+	}
+
+	internal bool IsFirstCardPick()
+	{
+		return GetCardGamesPlayed() == 0;
+	}
+
+	internal void AddDailyCardGameDraws(int draws)
+	{
+		SetCardGamesPlayed(GetCardGamesPlayed() + draws);
+	}
+
+	internal string getCurrentLocationName()
+	{
+		return levelData != null ? Application.loadedLevelName : string.Empty;
+	}
+
+	/// <summary>
+	/// The owner of the friend's stronghold being visited, empty elsewhere.
+	/// </summary>
+	internal string getFriendId()
+	{
+		if (levelData == null || levelData.LevelType != LevelType.FRIEND_STRONGHOLD)
+		{
+			return string.Empty;
+		}
+		return levelData.PlayerId;
+	}
+
+	#endregion
+
+	#region session and account
+
+	private string currentGameId = string.Empty;
+
+	/// <summary>
+	/// The id of this game session, to which consumable buffs are attached on the server.
+	/// </summary>
+	internal string CurrentGameId
+	{
+		get
+		{
+			if (string.IsNullOrEmpty(currentGameId))
+			{
+				currentGameId = GetPlayerId() + "_" + gameSessionCounter.ToString(CultureInfo.InvariantCulture);
+			}
+			return currentGameId;
+		}
+	}
+
+	internal string GetUserToken()
+	{
+		return NetworkManager.Instance.GetAccessToken();
+	}
+
+	internal string GetWebsafeAuthKey()
+	{
+		return WWW.EscapeURL(GetUserToken());
+	}
+
+	/// <summary>
+	/// Forgets the player record kept on the device, before the account is reset.
+	/// </summary>
+	internal void DeletePersistance()
+	{
+		pendingSaveRequest = null;
+		string localPath = System.IO.Path.Combine(Application.persistentDataPath, "user_data");
+		if (System.IO.File.Exists(localPath))
+		{
+			System.IO.File.Delete(localPath);
+		}
+	}
+
+	private static string FacebookRewardKey
+	{
+		get { return "facebook_reward_claimed"; }
+	}
+
+	internal static bool hasClaimedFacebookReward()
+	{
+		return PlayerPrefs.GetInt(FacebookRewardKey, 0) == 1;
+	}
+
+	/// <summary>
+	/// Marks the reward for connecting to Facebook as claimed.
+	/// </summary>
+	internal void kef()
+	{
+		PlayerPrefs.SetInt(FacebookRewardKey, 1);
+		PlayerPrefs.Save();
+		SavePlayerData(false);
+	}
+
+	private DateTime lastConsumableRequest = DateTime.MinValue;
+
+	/// <summary>
+	/// Records when the player last asked the gang for a consumable.
+	/// </summary>
+	internal void dmo(DateTime requestTime)
+	{
+		lastConsumableRequest = requestTime;
+		SavePlayerData(false);
+	}
+
+	#endregion
+
+	#region friends
+
+	internal class LeaderStatistic
+	{
+		internal string playerId;
+		internal UnitTypes leader;
+		internal int notoriety;
+	}
+
+	internal class SentFriendRequest
+	{
+		internal string playerId;
+		internal string message;
+	}
+
+	internal class FriendDetails
+	{
+		internal string fb_id_;
+		internal string email;
+	}
+
+	/// <summary>
+	/// The leader and glory of each friend.
+	/// </summary>
+	internal List<LeaderStatistic> GetLeaderStatistics()
+	{
+		List<LeaderStatistic> statistics = new List<LeaderStatistic>();
+		foreach (PlayerInfo player in players.Values)
+		{
+			LeaderStatistic statistic = new LeaderStatistic();
+			statistic.playerId = player.id;
+			statistic.leader = player.leader;
+			statistic.notoriety = player.notoriety;
+			statistics.Add(statistic);
+		}
+		return statistics;
+	}
+
+	internal List<SentFriendRequest> friendRequestsSent
+	{
+		get
+		{
+			List<SentFriendRequest> sent = new List<SentFriendRequest>();
+			for (int i = 0; i < sentFriendRequests.Count; i++)
+			{
+				SentFriendRequest request = new SentFriendRequest();
+				request.playerId = sentFriendRequests[i].receiverId;
+				request.message = sentFriendRequests[i].message;
+				sent.Add(request);
+			}
+			return sent;
+		}
+	}
+
+	/// <summary>
+	/// The Facebook ids of the player and the friends, with the e-mail address where it is known
+	/// (the player's own).
+	/// </summary>
+	internal List<FriendDetails> m_FriendsListDetails
+	{
+		get
+		{
+			List<FriendDetails> details = new List<FriendDetails>();
+			FriendDetails own = new FriendDetails();
+			own.fb_id_ = GetFacebookID();
+			own.email = playerData.Email ?? string.Empty;
+			details.Add(own);
+			foreach (PlayerInfo player in players.Values)
+			{
+				FriendDetails friend = new FriendDetails();
+				friend.fb_id_ = player.facebookId;
+				friend.email = string.Empty;
+				details.Add(friend);
+			}
+			return details;
+		}
+	}
+
+	internal bool PlayerIsAlreadyFriend(string facebookId)
+	{
+		return !string.IsNullOrEmpty(facebookId) && players.Values.Any(p => p.facebookId == facebookId);
 	}
 
 	#endregion

@@ -2194,6 +2194,8 @@ public partial class GameManager : MonoBehaviour
 		LoadStoreConfig();
 		Debug.Log(StringTable.Get(-1075496871));
 		LoadAppParameters();
+		LoadPartParameters();
+		LoadItemsDocument();
 		Debug.Log(StringTable.Get(-1075496820));
 
 		StartCoroutine(ShowLoadingScreenWhenReady());
@@ -2663,12 +2665,12 @@ public partial class GameManager : MonoBehaviour
 		int nextLevel = currentLevel + 1;
 		while (levelInfos.ContainsKey(nextLevel) && levelInfos[nextLevel].requiredExperience <= GetExperience())
 		{
-			LevelUp(nextLevel);
+			RaiseLevel(nextLevel);
 			nextLevel++;
 		}
 	}
 
-	internal void LevelUp(int level)
+	internal void RaiseLevel(int level)
 	{
 		if (!levelInfos.ContainsKey(level))
 		{
@@ -3240,6 +3242,7 @@ public partial class GameManager : MonoBehaviour
 			+ StringTable.Get(-1075502155) + strongholdAgeDays
 			+ StringTable.Get(-1075502178) + sessionCount);
 
+		ReadPartFields(playerObject);
 		if (onPlayerLoaded != null)
 		{
 			onPlayerLoaded();
@@ -3950,6 +3953,8 @@ public partial class GameManager : MonoBehaviour
 			lastNotificationToken = NotificationManager.m_NotificationToken;
 		}
 		playerInfo.AddField(StringTable.Get(-1075450476), DailyMissionManager.Instance.NextTimeCardExpected.ToString(culture));
+
+		WritePartFields(playerInfo);
 
 		string playerId = playerInfo[StringTable.Get(-1075478232)].str;
 		Hashtable parameters = new Hashtable();

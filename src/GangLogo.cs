@@ -62,7 +62,7 @@ public class GangLogo : MonoBehaviour
 
 		// An empty own-gang ID never matches, so a player without a gang is not treated as owning
 		// an empty gangID.
-		return GameManager.Instance && !string.IsNullOrEmpty(GameManager.Instance.GetOwnGangID()) && GameManager.Instance.GetOwnGangID() == gangID;
+		return GameManager.Instance && !string.IsNullOrEmpty(GameManager.Instance.GetTribeId()) && GameManager.Instance.GetTribeId() == gangID;
 	}
 	
 	/// <summary>
@@ -77,7 +77,7 @@ public class GangLogo : MonoBehaviour
 		{
 			UpdateIcon();
 
-			GameManager.AtlasChanged += UpdateIcon;
+			GameManager.onMyTribeLoaded += UpdateIcon;
 		}
 	}
 	
@@ -118,7 +118,7 @@ public class GangLogo : MonoBehaviour
 
 	void OnDestroy()
 	{
-		GameManager.AtlasChanged -= UpdateIcon;
+		GameManager.onMyTribeLoaded -= UpdateIcon;
 	}
 	
 	public void SetActive(bool isActive)
@@ -171,7 +171,7 @@ public class GangLogo : MonoBehaviour
 		if (GetIsOwnGang() == true)
 		{
 			// 특정 gang의 logo를 보여주는 경우
-			if (GameManager.Instance && !string.IsNullOrEmpty(GameManager.Instance.GetOwnGangID()) )
+			if (GameManager.Instance && !string.IsNullOrEmpty(GameManager.Instance.GetTribeId()) )
 			{
 				if (autoDisplay) SetActive(true);
 				

@@ -47,11 +47,11 @@ public class GangProfile : MonoBehaviour
 
 	private static TribeBasicInfo OwnGang()
 	{
-		if (GameManager.Instance == null || GameManager.Instance.playerTribeManager == null)
+		if (GameManager.Instance == null || string.IsNullOrEmpty(GameManager.Instance.GetTribeId()))
 		{
 			return new TribeBasicInfo();
 		}
-		return GameManager.Instance.playerTribeManager.GetTribeInfo();
+		return GameManager.Instance.GetMyTribe();
 	}
 
 	public void UpdateGangInfo(string gangId)
@@ -71,7 +71,7 @@ public class GangProfile : MonoBehaviour
 		{
 			return;
 		}
-		bool ownGang = GameManager.Instance != null && _gangId == GameManager.Instance.UIPlayerTribeID;
+		bool ownGang = GameManager.Instance != null && _gangId == GameManager.Instance.GetTribeId();
 		if (logo != null)
 		{
 			logo.isOwnGang = ownGang;

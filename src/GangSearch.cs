@@ -245,7 +245,7 @@ public partial class GangSearch : BaseTribePanel
 			}
 		}
 		OnPanelOpenCb();
-		_lastQueriedPlayerInfoRequestId = NetworkManager.Instance.QueueRequest(new GangInfoRequest(GameManager.Instance.Stronghold.PlayerId, false, SQ_GetMyGangId_Callback));
+		_lastQueriedPlayerInfoRequestId = NetworkManager.Instance.QueueRequest(new GangInfoRequest(GameManager.Instance.GetPlayerId(), false, SQ_GetMyGangId_Callback));
 	}
 
 	/// <summary>
@@ -270,7 +270,7 @@ public partial class GangSearch : BaseTribePanel
 				m_notificationCountLabel.text = Language.Get(StringTable.LookupString(-1075490242), StringTable.LookupString(-1075474334));
 			}
 		}
-		GameManager.OnGangIdChanged += OnGangIdChanged;
+		GameManager.onMyTribeLoaded += OnGangIdChanged;
 	}
 
 	/// <summary>
@@ -279,9 +279,9 @@ public partial class GangSearch : BaseTribePanel
 	/// </summary>
 	private void OnGangIdChanged()
 	{
-		if (GameManager.Instance != null && _lastQueriedName != GameManager.Instance.GangId)
+		if (GameManager.Instance != null && _lastQueriedName != GameManager.Instance.GetTribeId())
 		{
-			_lastQueriedName = GameManager.Instance.GangId;
+			_lastQueriedName = GameManager.Instance.GetTribeId();
 			OnEnable();
 		}
 	}
@@ -352,7 +352,7 @@ public partial class GangSearch : BaseTribePanel
 						continue;
 					}
 					JSONObject field3 = item.GetField(StringTable.LookupString(-1075474902));
-					if (field3 != null && field3.IsString && field3.str == GameManager.Instance.Stronghold.PlayerId)
+					if (field3 != null && field3.IsString && field3.str == GameManager.Instance.GetPlayerId())
 					{
 						Debug.Log(StringTable.LookupString(-1075490186));
 						BaseTribePanel.PendingApprovalGangID = field2.str;
@@ -369,7 +369,7 @@ public partial class GangSearch : BaseTribePanel
 	/// </summary>
 	private void OnDestroy()
 	{
-		GameManager.OnGangIdChanged -= OnGangIdChanged;
+		GameManager.onMyTribeLoaded -= OnGangIdChanged;
 		if (_lastQueriedTribeRequestId != -1)
 		{
 			NetworkManager.Instance.CancelRequest(_lastQueriedTribeRequestId);
@@ -405,7 +405,7 @@ public partial class GangSearch : BaseTribePanel
 	{
 		if ((bool)m_notificationCountLabel)
 		{
-			if (GameManager.Instance.GangId != string.Empty)
+			if (GameManager.Instance.GetTribeId() != string.Empty)
 			{
 				m_notificationCountLabel.text = Language.Get(StringTable.LookupString(-1075490144), StringTable.LookupString(-1075472992));
 			}
@@ -436,9 +436,9 @@ public partial class GangSearch : BaseTribePanel
 	/// </summary>
 	internal override void ApplyToTribe(string gangId)
 	{
-		if (GameManager.Instance.GangId != string.Empty)
+		if (GameManager.Instance.GetTribeId() != string.Empty)
 		{
-			if (gangId != GameManager.Instance.GangId)
+			if (gangId != GameManager.Instance.GetTribeId())
 			{
 				EventManager.Instance.AddEvent(PirateEventCreator.GangAction(PirateEventCreator.GangActionType.Unknown));
 				return;
@@ -452,7 +452,7 @@ public partial class GangSearch : BaseTribePanel
 			EventManager.Instance.AddEvent(PirateEventCreator.GangAction(PirateEventCreator.GangActionType.Apply));
 			JSONObject jSONObject = new JSONObject(JSONObject.Type.OBJECT);
 			jSONObject.AddField(StringTable.LookupString(-1075478329), StringTable.LookupString(-1075490716));
-			jSONObject.AddField(StringTable.LookupString(-1075478232), GameManager.Instance.Stronghold.PlayerId);
+			jSONObject.AddField(StringTable.LookupString(-1075478232), GameManager.Instance.GetPlayerId());
 			// The action JSON goes into the request's form table as one printed string under a
 			// single looked-up key. The other action methods here build their requests the same
 			// way.
@@ -474,7 +474,7 @@ public partial class GangSearch : BaseTribePanel
 	internal override void ShowTribeInfo(string gangId, bool showBackButton)
 	{
 		_selectedGang = gangId;
-		_lastQueriedPlayerInfoRequestId = NetworkManager.Instance.QueueRequest(new GangInfoRequest(GameManager.Instance.Stronghold.PlayerId, false, SQ_GetMyGangId_Callback));
+		_lastQueriedPlayerInfoRequestId = NetworkManager.Instance.QueueRequest(new GangInfoRequest(GameManager.Instance.GetPlayerId(), false, SQ_GetMyGangId_Callback));
 		if ((bool)tribeInfo)
 		{
 			NGUITools.SetActive(tribeInfo, true);
@@ -547,7 +547,7 @@ public partial class GangSearch : BaseTribePanel
 					// The player's own application gets a preview row. For other applicants,
 					// approve is allowed only while the clan has 50 or fewer members. With 50
 					// members it is allowed; with 51 it is not.
-					if (memberResult.playerId == GameManager.Instance.Stronghold.PlayerId)
+					if (memberResult.playerId == GameManager.Instance.GetPlayerId())
 					{
 						component.SetApplicationPreview();
 					}
@@ -710,7 +710,7 @@ public partial class GangSearch : BaseTribePanel
 	{
 		if (!(this == null))
 		{
-			ShowTribeInfo(GameManager.Instance.GangId, true);
+			ShowTribeInfo(GameManager.Instance.GetTribeId(), true);
 		}
 	}
 
@@ -932,7 +932,7 @@ public partial class GangSearch : BaseTribePanel
 		_lastQueriedPlayerInfoRequestId = -1;
 		JSONObject jSONObject = new JSONObject(results);
 		string opponentGangId = ((!jSONObject.HasField(StringTable.LookupString(-1075467592))) ? string.Empty : jSONObject[StringTable.LookupString(-1075467592)].str);
-		if (GameManager.Instance.GangId != opponentGangId)
+		if (GameManager.Instance.GetTribeId() != opponentGangId)
 		{
 			GameManager.Instance.RefreshGangId(opponentGangId);
 		}
@@ -1112,7 +1112,7 @@ public partial class GangSearch : BaseTribePanel
 				foreach (JSONObject item in raw[membersField].list)
 				{
 					string string2 = GetString(item, StringTable.LookupString(-1075474902));
-					if (string2 == GameManager.Instance.Stronghold.PlayerId)
+					if (string2 == GameManager.Instance.GetPlayerId())
 					{
 						tribeRole = (TribeRole)Enum.Parse(typeof(TribeRole), GetString(item, StringTable.LookupString(-1075490558)), true);
 						canManage = tribeRole == TribeRole.LEADER || tribeRole == TribeRole.OFFICER || tribeRole == TribeRole.VETERAN;
@@ -1125,10 +1125,10 @@ public partial class GangSearch : BaseTribePanel
 				}
 			}
 			playerRankLabel.text = key;
-			if (@string == GameManager.Instance.GangId)
+			if (@string == GameManager.Instance.GetTribeId())
 			{
 				bool flag = false;
-				bool num3 = _selectedPlayer == GameManager.Instance.Stronghold.PlayerId;
+				bool num3 = _selectedPlayer == GameManager.Instance.GetPlayerId();
 				string applicantsField = StringTable.LookupString(-1075499618);
 				if (!num3 && raw[applicantsField] != null && raw[applicantsField].isContainer)
 				{
@@ -1199,7 +1199,7 @@ public partial class GangSearch : BaseTribePanel
 		{
 			yield return m_waitInterval;
 		}
-		if (GameManager.Instance.GangId == string.Empty && GameManager.Instance.GetPlayerNotoriety() >= _requiredNotoriety)
+		if (GameManager.Instance.GetTribeId() == string.Empty && GameManager.Instance.GetNotoriety() >= _requiredNotoriety)
 		{
 			SetInfoJoinButtonState(JoinButtonState.Join);
 		}
@@ -1325,7 +1325,7 @@ public partial class GangSearch : BaseTribePanel
 				string string2 = GetString(item2, StringTable.LookupString(-1075474902));
 				memberEntry.playerId = string2;
 				string rankKey = GetString(item2, StringTable.LookupString(-1075490558));
-				if (string2 == GameManager.Instance.Stronghold.PlayerId)
+				if (string2 == GameManager.Instance.GetPlayerId())
 				{
 					tribeRole = (TribeRole)Enum.Parse(typeof(TribeRole), rankKey, true);
 				}
@@ -1368,7 +1368,7 @@ public partial class GangSearch : BaseTribePanel
 				string string3 = GetString(item3, StringTable.LookupString(-1075474902));
 				// A clan-less player who has applied here sees only their own application, placed
 				// first. The flag then blocks the full applicant list and the join button.
-				if (string3 == GameManager.Instance.Stronghold.PlayerId && GameManager.Instance.GangId == string.Empty)
+				if (string3 == GameManager.Instance.GetPlayerId() && GameManager.Instance.GetTribeId() == string.Empty)
 				{
 					flag = true;
 					memberEntry2.playerId = string3;
@@ -1384,7 +1384,7 @@ public partial class GangSearch : BaseTribePanel
 		// The whole applicant list is added only for a viewer in this clan whose role is neither
 		// MEMBER nor the enum's zero value. Each one goes in at index 0, so applicants A, B and C
 		// end up as C, B, A in front of the members.
-		if (!flag && @string != string.Empty && @string == GameManager.Instance.GangId && tribeRole != TribeRole.MEMBER && tribeRole != 0 && jSONObject[applicantsField] != null && jSONObject[applicantsField].isContainer)
+		if (!flag && @string != string.Empty && @string == GameManager.Instance.GetTribeId() && tribeRole != TribeRole.MEMBER && tribeRole != 0 && jSONObject[applicantsField] != null && jSONObject[applicantsField].isContainer)
 		{
 			foreach (JSONObject item4 in jSONObject[applicantsField].list)
 			{
@@ -1395,7 +1395,7 @@ public partial class GangSearch : BaseTribePanel
 				item.glory = GetInt(item4, StringTable.LookupString(-1075471892));
 				item4.GetField(ref item.level, StringTable.LookupString(-1075504981));
 				item.isApplicant = true;
-				if (@string != string.Empty && @string == GameManager.Instance.GangId)
+				if (@string != string.Empty && @string == GameManager.Instance.GetTribeId())
 				{
 					list2.Insert(0, item);
 				}
@@ -1406,9 +1406,9 @@ public partial class GangSearch : BaseTribePanel
 		// applied here, there are no pending clan relationships, the lighthouse is above level 1,
 		// and the request type is not 1. Even then, the notoriety check in the coroutine has the
 		// final say.
-		if (GameManager.Instance.GangId != string.Empty)
+		if (GameManager.Instance.GetTribeId() != string.Empty)
 		{
-			if (@string == GameManager.Instance.GangId)
+			if (@string == GameManager.Instance.GetTribeId())
 			{
 				SetInfoJoinButtonState(JoinButtonState.Leave);
 			}
@@ -1417,13 +1417,13 @@ public partial class GangSearch : BaseTribePanel
 				SetInfoJoinButtonState(JoinButtonState.OtherTribe);
 			}
 		}
-		else if (_generatedMemberCount > 0 && _generatedMemberCount <= 50 && !flag && GameManager.Instance.PendingGangRelationshipGangIDs.Count == 0 && BuildingManager.Instance.GetBuildingLevel(eBuildingType.LIGHTHOUSE) > 1 && num2 != 1)
+		else if (_generatedMemberCount > 0 && _generatedMemberCount <= 50 && !flag && GameManager.Instance.GetPendingRequests().Count == 0 && BuildingManager.Instance.GetBuildingLevel(eBuildingType.LIGHTHOUSE) > 1 && num2 != 1)
 		{
 			// A fresh clan-id query is sent only if none is pending, and the coroutine then waits
 			// for it.
 			if (_lastQueriedPlayerInfoRequestId == -1)
 			{
-				_lastQueriedPlayerInfoRequestId = NetworkManager.Instance.QueueRequest(new GangInfoRequest(GameManager.Instance.Stronghold.PlayerId, false, SQ_GetMyGangId_Callback));
+				_lastQueriedPlayerInfoRequestId = NetworkManager.Instance.QueueRequest(new GangInfoRequest(GameManager.Instance.GetPlayerId(), false, SQ_GetMyGangId_Callback));
 			}
 			if (!m_lastPendingHasOnOpenBeenCalled)
 			{

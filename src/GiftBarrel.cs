@@ -191,7 +191,7 @@ public class GiftBarrel : TouchableObject
 			{
 				if (!BuildingManager.Instance.AreGoldStoragesFull())
 				{
-					GameManager.Instance.IncrementPlayerGoldValue(m_GoldAmount);
+					GameManager.Instance.AddGold(m_GoldAmount);
 					
 					if (MissionManager.Instance)
 					{
@@ -216,7 +216,7 @@ public class GiftBarrel : TouchableObject
 			{
 				if (!BuildingManager.Instance.AreRumStoragesFull())
 				{
-					GameManager.Instance.IncrementPlayerRumValue(m_RumAmount);
+					GameManager.Instance.AddRum(m_RumAmount);
 					
 					if (MissionManager.Instance)
 					{
@@ -238,7 +238,7 @@ public class GiftBarrel : TouchableObject
 			if (m_SkullAmount > 0)
 			{
 				// Skulls are added without any capacity check and reuse the gold texture.
-				GameManager.Instance.SetSkullVal( GameManager.Instance.GetSkullVal() + m_SkullAmount);
+				GameManager.Instance.SetSkulls( GameManager.Instance.GetSkulls() + m_SkullAmount);
 
 				GUIManager.Instance.ShowCollectMessage2D(m_SkullAmount, "TEXTURE_TRESURE_GOLD_COLLECT", gmgcPosition, senderText);
 			}

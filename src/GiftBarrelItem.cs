@@ -22,7 +22,7 @@ public class GiftBarrelItem : Item
 		// Only a friend's stronghold asks the server whether a gift may be sent to that player.
 		if(GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType == LevelType.FRIEND_STRONGHOLD)
 		{
-			string url = string.Format(CommonURL.HOME_GIFT_INQ_PHP, GameManager.Instance.GetUserId(), GameManager.Instance.CurrentLevel.PlayerId);
+			string url = string.Format(CommonURL.HOME_GIFT_INQ_PHP, GameManager.Instance.GetPlayerId(), GameManager.Instance.CurrentLevel.PlayerId);
 			giftReqId = NetworkManager.Instance.AddApiRequest(new HTTPRequest(url, null, delegate (string result) { HandleOnCheckRequestComplete(result); }));
 		}
 	}
@@ -132,8 +132,8 @@ public class GiftBarrelItem : Item
 				// Back-reference lets the placed barrel return to this item; author fields tell
 				// the receiver who sent it.
 				giftBarrel.m_GiftBarrelItem = this;
-				giftBarrel.Data.messageAuthorName = GameManager.Instance.GetUserNameStorage();
-				giftBarrel.Data.messageAuthor = GameManager.Instance.GetUserId();
+				giftBarrel.Data.messageAuthorName = GameManager.Instance.GetPlayerName();
+				giftBarrel.Data.messageAuthor = GameManager.Instance.GetPlayerId();
 				giftBarrel.StartMove();
 			}
 		}

@@ -121,7 +121,7 @@ public class GiftPopUp : MonoBehaviour
 		// Check if sender is exists
 		if(NetworkManager.Instance)
 		{
-			string url = string.Format(CommonURL.HOME_GIFT_INQ_PHP, GameManager.Instance.GetUserId(), _playerID);
+			string url = string.Format(CommonURL.HOME_GIFT_INQ_PHP, GameManager.Instance.GetPlayerId(), _playerID);
 			// Result decides whether gift back is allowed; the request id is not kept, so it
 			// cannot be cancelled.
 			NetworkManager.Instance.AddApiRequest(new HTTPRequest(url, null, delegate (string result) { HandleGiftCheckCompletion(result); }));
@@ -201,17 +201,17 @@ public class GiftPopUp : MonoBehaviour
 		if (GameManager.Instance != null)
 		{
 			// check storage capacity
-			if (gold > 0 && GameManager.Instance.GetGoldVal() + gold > GameManager.Instance.GetMaxGoldCapacity())
+			if (gold > 0 && GameManager.Instance.GetTotalGold() + gold > GameManager.Instance.GetMaxGoldCapacity())
 				isEnoughSpaceGold = false;
-			if (rum > 0 && GameManager.Instance.GetRumVal() + rum > GameManager.Instance.GetMaxRumCapacity())
+			if (rum > 0 && GameManager.Instance.GetTotalRum() + rum > GameManager.Instance.GetMaxRumCapacity())
 				isEnoughSpaceRum = false;
 			
 			if (isEnoughSpaceGold && isEnoughSpaceRum != false)		// if there is enough space
 			{
-				GameManager.Instance.IncrementPlayerGoldValue(gold);
-				GameManager.Instance.IncrementPlayerRumValue(rum);
+				GameManager.Instance.AddGold(gold);
+				GameManager.Instance.AddRum(rum);
 				// Skulls have no capacity limit here.
-				GameManager.Instance.SetSkullVal(GameManager.Instance.GetSkullVal() + skulls);
+				GameManager.Instance.SetSkulls(GameManager.Instance.GetSkulls() + skulls);
 
 				if(_gift)
 					_gift.RemoveBarrel();

@@ -11,7 +11,7 @@ public class GlobalChatHandler : ChatHandler
 
 	protected override string GetSendUrl()
 	{
-		return CommonURL.GLOBAL_CHAT_SEND + GameManager.Instance.GetUserId();
+		return CommonURL.GLOBAL_CHAT_SEND + GameManager.Instance.GetPlayerId();
 	}
 
 	protected override Hashtable GetPostData()

@@ -411,7 +411,7 @@ public class GridBlocker: TouchableObject
     IEnumerator ProcessPurchaseWithGold()
     {
         int cost = BlockerManager.Instance.GetNextUnblockPrice();
-        int gold = GameManager.Instance.GetGold();
+        int gold = GameManager.Instance.GetTotalGold();
 
         if (cost > gold)
         {
@@ -428,7 +428,7 @@ public class GridBlocker: TouchableObject
 
             // Balance is read again after the dialog; only if it is still short is the purchase
             // dropped.
-            gold = GameManager.Instance.GetGold();
+            gold = GameManager.Instance.GetTotalGold();
             if(cost > gold) 
             {
 				Highlight(false);

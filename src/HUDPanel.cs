@@ -50,9 +50,9 @@ public class HUDPanel : MonoBehaviour
         LanguagePanel.OnLanguageChange += MarkDirty;
         LanguagePanel.OnLanguageChange += ToolKit.ChangeLanguage;
 
-        GameManager.div += UpdateSocialIndicator;
-        GameManager.diy += UpdateSocialIndicator;
-        GameManager.dix += UpdateSocialIndicator;
+        GameManager.onNotificationsLoaded += UpdateSocialIndicator;
+        GameManager.onGangInvitationsLoaded += UpdateSocialIndicator;
+        GameManager.onMyTribeLoaded += UpdateSocialIndicator;
     }
 
     void OnLeaderLoungeHintClick(GameObject go)
@@ -74,9 +74,9 @@ public class HUDPanel : MonoBehaviour
 
         LanguagePanel.OnLanguageChange -= MarkDirty;
         LanguagePanel.OnLanguageChange -= ToolKit.ChangeLanguage;
-        GameManager.div -= UpdateSocialIndicator;
-        GameManager.diy -= UpdateSocialIndicator;
-        GameManager.dix -= UpdateSocialIndicator;
+        GameManager.onNotificationsLoaded -= UpdateSocialIndicator;
+        GameManager.onGangInvitationsLoaded -= UpdateSocialIndicator;
+        GameManager.onMyTribeLoaded -= UpdateSocialIndicator;
     }
 
     void MarkDirty()
@@ -200,11 +200,11 @@ public class HUDPanel : MonoBehaviour
             }
             if (refresh && goldMaxLabel)
             {
-                goldMaxLabel.text = Language.Get(bl.wn(-1075479740), bl.wn(-1075472992)).Replace(bl.wn(-1075472929), GameManager.Instance.kbk().ToString());
+                goldMaxLabel.text = Language.Get(bl.wn(-1075479740), bl.wn(-1075472992)).Replace(bl.wn(-1075472929), GameManager.Instance.GetMaxGoldCapacity().ToString());
             }
             if (refresh && rumMaxLabel)
             {
-                rumMaxLabel.text = Language.Get(bl.wn(-1075479740), bl.wn(-1075472992)).Replace(bl.wn(-1075472929), GameManager.Instance.dmn().ToString());
+                rumMaxLabel.text = Language.Get(bl.wn(-1075479740), bl.wn(-1075472992)).Replace(bl.wn(-1075472929), GameManager.Instance.GetMaxRumCapacity().ToString());
             }
             if ((popLabel && UnitManager.Instance) && BuildingManager.Instance)
             {
@@ -223,14 +223,14 @@ public class HUDPanel : MonoBehaviour
             }
             if (refresh && xpLabel)
             {
-                xpLabel.text = Language.Get(bl.wn(-1075472007), bl.wn(-1075472992)).Replace(bl.wn(-1075472929), GameManager.Instance.dmw().ToString());
+                xpLabel.text = Language.Get(bl.wn(-1075472007), bl.wn(-1075472992)).Replace(bl.wn(-1075472929), GameManager.Instance.GetLevel().ToString());
             }
-            if ((refresh && xpBar) && (GameManager.Instance.dmu() > 0))
+            if ((refresh && xpBar) && (GameManager.Instance.GetNextLevelExperience() > 0))
             {
                 // This is progress inside the current level: (current − level start) / (next −
                 // level start). For example, with current 150, level start 100 and next 200, the
                 // fill is 0.5. The guard above skips the bar while dmu() is 0 or less.
-                float xpProgress = ((float)(GameManager.Instance.dmt() - GameManager.Instance.dmv())) / ((float)(GameManager.Instance.dmu() - GameManager.Instance.dmv()));
+                float xpProgress = ((float)(GameManager.Instance.GetExperience() - GameManager.Instance.GetCurrentLevelExperience())) / ((float)(GameManager.Instance.GetNextLevelExperience() - GameManager.Instance.GetCurrentLevelExperience()));
                 xpBar.fillAmount = xpProgress;
             }
             if (player_levelUp && (player_levelUp.gameObject != null))
@@ -243,7 +243,7 @@ public class HUDPanel : MonoBehaviour
 
             if (refresh && notorietyLabel)
             {
-                notorietyLabel.text = GameManager.Instance.dna().ToString();
+                notorietyLabel.text = GameManager.Instance.GetNotoriety().ToString();
             }
 
             if (refresh && OffersButton)
@@ -285,7 +285,7 @@ public class HUDPanel : MonoBehaviour
             {
                 // Immunity time left is kdb() minus kgn(). At zero or below, the fixed localized
                 // text is shown instead of a time.
-                TimeSpan timeSpan = GameManager.Instance.kdb() - NetworkManager.kgn();
+                TimeSpan timeSpan = GameManager.Instance.GetShieldEndDate() - NetworkManager.kgn();
                 string immunityLabelText = Language.Get(bl.wn(-1075479727), bl.wn(-1075460689));
 
                 if (timeSpan > TimeSpan.Zero)
@@ -317,9 +317,9 @@ public class HUDPanel : MonoBehaviour
                 }
             }
 
-            if (playerName && (playerName.text.CompareTo(GameManager.Instance.kbn()) != 0))
+            if (playerName && (playerName.text.CompareTo(GameManager.Instance.GetPlayerName()) != 0))
             {
-                playerName.text = GameManager.Instance.kbn();
+                playerName.text = GameManager.Instance.GetPlayerName();
             }
             if (LeaderManager.Instance.Leader != UnitTypes.NONE)
             {
@@ -778,7 +778,7 @@ public class HUDPanel : MonoBehaviour
             }
         }
 
-        int skulls = GameManager.Instance.dmo();
+        int skulls = GameManager.Instance.GetSkulls();
         int gold;
         int skullDelta;
         int rumDelta;
@@ -812,14 +812,14 @@ public class HUDPanel : MonoBehaviour
             }
         }
 
-        gold = GameManager.Instance.kbc();
+        gold = GameManager.Instance.GetTotalGold();
         goldDelta = Mathf.Abs(gold - shownGold);
         // A change in capacity alone must still redraw the bar, even when the amount did not move.
-        capacityChanged = GameManager.Instance.kbk() != shownGoldCapacity;
+        capacityChanged = GameManager.Instance.GetMaxGoldCapacity() != shownGoldCapacity;
 
         if (goldDelta > 0 || capacityChanged)
         {
-            shownGoldCapacity = GameManager.Instance.kbk();
+            shownGoldCapacity = GameManager.Instance.GetMaxGoldCapacity();
 
             // Gold moves at least 10 per frame, so small changes finish quickly. For example, a
             // gap of 5 gives a step of 10, which the Min below cuts back to 5.
@@ -851,13 +851,13 @@ public class HUDPanel : MonoBehaviour
 
         }
 
-        rum = GameManager.Instance.dmm();
+        rum = GameManager.Instance.GetTotalRum();
         rumDelta = Mathf.Abs(rum - shownRum);
-        capacityChanged = GameManager.Instance.dmn() != shownRumCapacity;
+        capacityChanged = GameManager.Instance.GetMaxRumCapacity() != shownRumCapacity;
 
         if (rumDelta > 0 || capacityChanged)
         {
-            shownRumCapacity = GameManager.Instance.dmn();
+            shownRumCapacity = GameManager.Instance.GetMaxRumCapacity();
 
             // Rum uses the same rule as gold: at least 10 per frame, never past the target.
             step = Mathf.Max((int)(rumDelta * Time.deltaTime), 10);
@@ -878,7 +878,7 @@ public class HUDPanel : MonoBehaviour
 
             if (rumBar)
             {
-                float rumFill = Mathf.Clamp01((float)shownRum / (float)GameManager.Instance.dmn());
+                float rumFill = Mathf.Clamp01((float)shownRum / (float)GameManager.Instance.GetMaxRumCapacity());
 
                 rumBar.fillAmount = rumFill;
             }
@@ -990,13 +990,13 @@ public class HUDPanel : MonoBehaviour
                             }
                             ShowPrebattleTroops();
                             //populate loot from friend raid
-                            if (!GameManager.Instance.kdw(GameManager.Instance.CurrentLevel.PlayerId)
+                            if (!GameManager.Instance.IsFriend(GameManager.Instance.CurrentLevel.PlayerId)
                                 && NetworkManager.kgw(GameManager.Instance.CurrentLevel.PlayerId))
                             {
                                 // Get friends tribe
                                 friendTribeRequestId = NetworkManager.Instance.fjm(new cv(GameManager.Instance.CurrentLevel.PlayerId, true, OnFriendTribeInfoLoaded));
                                 // Get friend level
-                                String url = String.Format(bl.wn(-1075485537), GameManager.Instance.kay(), GameManager.Instance.CurrentLevel.PlayerId);
+                                String url = String.Format(bl.wn(-1075485537), GameManager.Instance.GetPlayerId(), GameManager.Instance.CurrentLevel.PlayerId);
                                 friendLevelRequestId = NetworkManager.Instance.fjm(new bi(url, null, OnFriendLevelLoaded, false));
                             }
                         }
@@ -1254,7 +1254,7 @@ public class HUDPanel : MonoBehaviour
 
         // Whether the leader slot is shown depends on kbx(). It takes slot 0 only when a leader is
         // set.
-        _pbLeader.SetActive(GameManager.Instance.kbx());
+        _pbLeader.SetActive(GameManager.Instance.IsLeaderReady());
 
         CombatTroopDisplay leaderDisplay = _pbLeader.GetComponent<CombatTroopDisplay>();
         if (leaderDisplay && leader != UnitTypes.NONE)
@@ -1430,11 +1430,11 @@ public class HUDPanel : MonoBehaviour
 
         // The shown values snap straight to the real values, so a load does not animate from old
         // or -1 values.
-        shownSkulls = GameManager.Instance.dmo();
-        shownGold = GameManager.Instance.kbc();
-        shownRum = GameManager.Instance.dmm();
-        shownGoldCapacity = GameManager.Instance.kbk();
-        shownRumCapacity = GameManager.Instance.dmn();
+        shownSkulls = GameManager.Instance.GetSkulls();
+        shownGold = GameManager.Instance.GetTotalGold();
+        shownRum = GameManager.Instance.GetTotalRum();
+        shownGoldCapacity = GameManager.Instance.GetMaxGoldCapacity();
+        shownRumCapacity = GameManager.Instance.GetMaxRumCapacity();
 
         if (skullLabel)
         {
@@ -1448,7 +1448,7 @@ public class HUDPanel : MonoBehaviour
 
         if (goldBar)
         {
-            float goldFill = Mathf.Clamp01((float)shownGold / (float)GameManager.Instance.kbk());
+            float goldFill = Mathf.Clamp01((float)shownGold / (float)GameManager.Instance.GetMaxGoldCapacity());
 
             goldBar.fillAmount = goldFill;
         }
@@ -1460,7 +1460,7 @@ public class HUDPanel : MonoBehaviour
 
         if (rumBar)
         {
-            float rumFill = Mathf.Clamp01((float)shownRum / (float)GameManager.Instance.dmn());
+            float rumFill = Mathf.Clamp01((float)shownRum / (float)GameManager.Instance.GetMaxRumCapacity());
 
             rumBar.fillAmount = rumFill;
         }
@@ -1476,7 +1476,7 @@ public class HUDPanel : MonoBehaviour
         // Buildings are counted only while a carpenter is free. Otherwise the indicator is hidden.
         if (BuildingManager.Instance.GetAvailableCarpenters() > 0)
         {
-            int playerGold = GameManager.Instance.kbc();
+            int playerGold = GameManager.Instance.GetTotalGold();
 
             for (index = 0; index < buildings.Count; index++)
             {
@@ -1592,20 +1592,20 @@ public class HUDPanel : MonoBehaviour
     {
         if (SocialIndicator && SocialIndicatorLabel && GameManager.Instance)
         {
-            var count = GameManager.Instance.dit.Count;
+            var count = GameManager.Instance.incomingFriendRequests.Count;
             // When kan() is null or empty, the entries from kag() are added. Otherwise requests
             // from dpj() are added only for a tribe officer or leader.
-            if (string.IsNullOrEmpty(GameManager.Instance.kan()))
+            if (string.IsNullOrEmpty(GameManager.Instance.GetTribeId()))
             {
-                count += GameManager.Instance.kag().Count;
+                count += GameManager.Instance.GetGangInvitations().Count;
             }
             else
             {
-                var tribeInfo = GameManager.Instance.djh.kig();
+                var tribeInfo = GameManager.Instance.GetMyTribe();
 
-                if (tribeInfo.role == BaseTribePanel.TribeRole.OFFICER || GameManager.Instance.djh.kig().role == BaseTribePanel.TribeRole.LEADER)
+                if (tribeInfo.role == BaseTribePanel.TribeRole.OFFICER || GameManager.Instance.GetMyTribe().role == BaseTribePanel.TribeRole.LEADER)
                 {
-                    count += GameManager.Instance.dpj();
+                    count += GameManager.Instance.GetGangJoinRequestCount();
                 }
             }
 

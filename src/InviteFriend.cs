@@ -44,7 +44,7 @@ public class InviteFriend : MonoBehaviour
 			// last match wins.
 			for (Int32 i = 0; i < GameManager.Instance.m_FriendsListDetails.Count; i++)
 			{
-				if (GameManager.Instance.m_FriendsListDetails[i].fb_id_ == GameManager.Instance.GetLocalFBId())
+				if (GameManager.Instance.m_FriendsListDetails[i].fb_id_ == GameManager.Instance.GetFacebookID())
 				{
 					text = GameManager.Instance.m_FriendsListDetails[i].email;
 				}
@@ -61,7 +61,7 @@ public class InviteFriend : MonoBehaviour
 					// clickAction still run.
 					if (this.mFacebookName != string.Empty && GameManager.Instance != null)
 					{
-						GameManager.Instance.SentFriendRequest(this.mFacebookName, mailAddress);
+						GameManager.Instance.SendFriendRequest(this.mFacebookName, mailAddress);
 					}
 					String text4 = Language.Get("FRIENDREQUEST_SENDED", "MainMenu");
 					if (GameManager.Instance != null)

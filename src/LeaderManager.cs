@@ -112,7 +112,7 @@ public class LeaderManager : MonoBehaviour
 	void Update()
 	{
 		// The player's leaders are asked for again once the player is known.
-		string user = GameManager.Instance != null ? GameManager.Instance.GetUserID() : string.Empty;
+		string user = GameManager.Instance != null ? GameManager.Instance.GetPlayerId() : string.Empty;
 		if (m_Requested && !string.IsNullOrEmpty(user) && user != m_LoadedUser)
 			LoadConfig();
 	}
@@ -132,7 +132,7 @@ public class LeaderManager : MonoBehaviour
 		if (NetworkManager.Instance == null)
 			return;
 
-		string user = GameManager.Instance != null ? GameManager.Instance.GetUserID() : string.Empty;
+		string user = GameManager.Instance != null ? GameManager.Instance.GetPlayerId() : string.Empty;
 		m_Requested = true;
 		m_LoadedUser = user ?? string.Empty;
 		Hashtable parameters = new Hashtable();
@@ -353,7 +353,7 @@ public class LeaderManager : MonoBehaviour
 
 		Hashtable form = new Hashtable();
 		form.Add(StringTable.LookupString(-1075474340), json.Print(false));
-		NetworkManager.Instance.SendRequest(new da(GameManager.Instance.GetUserID(), form));
+		NetworkManager.Instance.SendRequest(new da(GameManager.Instance.GetPlayerId(), form));
 	}
 
 	#endregion

@@ -54,8 +54,8 @@ public class LeaveMessageDialog : MonoBehaviour
 		_placing = true;
 		string message = messageInput != null ? messageInput.value : string.Empty;
 		parentBuilding.Data.messageText = message ?? string.Empty;
-		parentBuilding.Data.messageAuthor = GameManager.Instance.GetUserId();
-		parentBuilding.Data.messageAuthorName = GameManager.Instance.GetUserNameStorage();
+		parentBuilding.Data.messageAuthor = GameManager.Instance.GetPlayerId();
+		parentBuilding.Data.messageAuthorName = GameManager.Instance.GetPlayerName();
 		StartCoroutine(PlaceGift(parentBuilding));
 	}
 

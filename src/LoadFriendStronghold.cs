@@ -138,7 +138,7 @@ public class LoadFriendStronghold : MonoBehaviour
     void CheckShieldTime()
     {
         GUIManager.Instance.HideCurrentInGamePanelImmediate();
-        TimeSpan remaining = GameManager.Instance.GetShieldEndTime() - NetworkManager.GetServerTime();
+        TimeSpan remaining = GameManager.Instance.GetShieldEndDate() - NetworkManager.GetServerTime();
         if (remaining > TimeSpan.Zero)
         {
             string title = Language.Get(StringTable.Get(-1075543396), "UI");

@@ -36,14 +36,14 @@ public class LoadPVP : MonoBehaviour
 			GUIManager.Instance.CloseAllPanels(null);
 			GUIManager.Instance.HideCurrentPanel();
 			GUIManager.Instance.HideCurrentInGamePanel();
-			GameManager.Instance.StartLoadingLevel(scene, LevelType.ENEMY_STRONGHOLD, GameManager.Instance.PlayerID, GameManager.Instance.PlayerName);
+			GameManager.Instance.StartLoadingLevel(scene, LevelType.ENEMY_STRONGHOLD, GameManager.Instance.GetPlayerId(), GameManager.Instance.GetPlayerName());
 			GUIManager.Instance.ShowPanel(PanelContainer.ContainerID.HUD);
 		}
 		else if (this.target == string.Empty)
 		{
-			if (GameManager.Instance.GetGoldB() >= price)
+			if (GameManager.Instance.GetTotalGold() >= price)
 			{
-				NetworkManager.Instance.Enqueue(new NWRequestURL(URLConstants.GetRaidLoot + GameManager.Instance.PlayerID, null, OnGetTarget, false));
+				NetworkManager.Instance.Enqueue(new NWRequestURL(URLConstants.GetRaidLoot + GameManager.Instance.GetPlayerId(), null, OnGetTarget, false));
 			}
 			else
 			{
@@ -125,6 +125,6 @@ public class LoadPVP : MonoBehaviour
 		GUIManager.Instance.ShowPanel(PanelContainer.ContainerID.HUD);
 
 		if(bartered)
-			GameManager.Instance.SpendGoldB(price);
+			GameManager.Instance.SpendGold(price);
 	}
 }

@@ -81,7 +81,7 @@ public class LoadReplay : MonoBehaviour
 
 		if (string.IsNullOrEmpty(this.UserId) || this.UserId.Length < 2)
         {
-            this.UserId = GameManager.Instance.PlayerID;
+            this.UserId = GameManager.Instance.GetPlayerId();
         }
 
         if (ReplayManager.Instance.SceneName != string.Empty)

@@ -44,9 +44,9 @@ public class LoadStronghold : MonoBehaviour
 		GameManager.Instance.isArtifactHuntRaid = 1;
         if (string.IsNullOrEmpty(this.UserId) || this.UserId.Length < 2)
         {
-            this.UserId = GameManager.Instance.PlayerID;
+            this.UserId = GameManager.Instance.GetPlayerId();
         }
-        LevelType levelType = (!(GameManager.Instance.PlayerID == this.UserId)) ? LevelType.ENEMY_STRONGHOLD : LevelType.STRONGHOLD;
+        LevelType levelType = (!(GameManager.Instance.GetPlayerId() == this.UserId)) ? LevelType.ENEMY_STRONGHOLD : LevelType.STRONGHOLD;
         GameManager.Instance.StartLoadingLevel(this.scene, levelType, this.UserId, string.Empty);
 
         GUIManager.Instance.ShowPanel(PanelContainer.ContainerID.HUD);

@@ -12,7 +12,7 @@ public class LoadStrongholdSpar : MonoBehaviour
         GameManager.Instance.StartLoadingLevel(
                                 "LV_Stronghold_Var_01",
                                 LevelType.ENEMY_STRONGHOLD,
-                                GameManager.Instance.PlayerID,
+                                GameManager.Instance.GetPlayerId(),
                                 string.Empty);
 
         GUIManager.Instance.ShowPanel(PanelContainer.ContainerID.HUD);

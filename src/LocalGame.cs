@@ -53,7 +53,7 @@ public class LocalGame
 
 	private static string CurrentUser()
 	{
-		return GameManager.Instance != null ? GameManager.Instance.GetUserID() : string.Empty;
+		return GameManager.Instance != null ? GameManager.Instance.GetPlayerId() : string.Empty;
 	}
 
 	private static string Key(string user, string name)

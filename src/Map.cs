@@ -25,7 +25,7 @@ public class Map : MonoBehaviour
 
 		List<ColonyData> colonies = null;
 		if (GameManager.Instance != null)
-			colonies = GameManager.Instance.GetServerColoniesInfo();
+			colonies = GameManager.Instance.GetColoniesData();
 
 		MapVillageSpawn[] spawns = GetComponentsInChildren<MapVillageSpawn>(true);
 		for (int i = 0; i < spawns.Length; i++)

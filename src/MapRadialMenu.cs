@@ -67,7 +67,7 @@ public class MapRadialMenu : MonoBehaviour
         int gold = 0;
         int rum = 0;
 		// Loot already taken from this colony; zero when the server has no entry for it.
-		ColonyData data = GameManager.Instance.GetServerColoniesInfo().Find(delegate(ColonyData match) { return match.Id == sceneName; });
+		ColonyData data = GameManager.Instance.GetColoniesData().Find(delegate(ColonyData match) { return match.Id == sceneName; });
         if (data != null)
         {
             gold = data.GoldLooted;
@@ -76,7 +76,7 @@ public class MapRadialMenu : MonoBehaviour
 
         int currentGold = 0;
         int currentRum = 0;
-		GameManager.PveLevelData pveData = GameManager.Instance.GetPveLocationById(sceneName);
+		GameManager.PveLevelData pveData = GameManager.Instance.GetLevelPveData(sceneName);
         if (pveData != null)
         {
             currentGold = pveData.goldAmount;
@@ -105,7 +105,7 @@ public class MapRadialMenu : MonoBehaviour
 		SetColonyInfo(sceneDifficulty, sceneName, sceneID, sceneString, name, spawn);
         int gold = 0;
         int rum = 0;
-		ColonyData colonyData = GameManager.Instance.GetServerColoniesInfo().Find(delegate(ColonyData match) { return match.Id == sceneName; });
+		ColonyData colonyData = GameManager.Instance.GetColoniesData().Find(delegate(ColonyData match) { return match.Id == sceneName; });
         if (colonyData != null)
         {
             gold = colonyData.GoldLooted;
@@ -115,7 +115,7 @@ public class MapRadialMenu : MonoBehaviour
         int currentGold = 0;
         int currentRum = 0;
 		
-		GameManager.PveLevelData data = GameManager.Instance.GetPveLocationById(sceneName);
+		GameManager.PveLevelData data = GameManager.Instance.GetLevelPveData(sceneName);
         if (data != null)
         {
             currentGold = data.goldAmount;
@@ -200,7 +200,7 @@ public class MapRadialMenu : MonoBehaviour
         
         // Loot this user has taken from the given player's harbour; answered in
         // fetchCompleteOceanInfoLocal.
-        string requestString = string.Format("rank/harborLocal/1/29/{0}/{1}", GameManager.Instance.GetUserId(), uid);
+        string requestString = string.Format("rank/harborLocal/1/29/{0}/{1}", GameManager.Instance.GetPlayerId(), uid);
         requestID3 = NetworkManager.Instance.Request(new OceanLootRequest(requestString, null, fetchCompleteOceanInfoLocal, false));
     }
 	
@@ -258,7 +258,7 @@ public class MapRadialMenu : MonoBehaviour
 		pictureURL = NetworkManager.removeNetworkIDFromString(pictureURL);
 		requestID2 = NetworkManager.Instance.Request(new UserOceanInfoRequest(uid, true, fetchCompleteOceanInfo));
         
-        string requestString = string.Format("rank/harborLocal/1/29/{0}/{1}", GameManager.Instance.GetUserId(), uid);
+        string requestString = string.Format("rank/harborLocal/1/29/{0}/{1}", GameManager.Instance.GetPlayerId(), uid);
         requestID3 = NetworkManager.Instance.Request(new OceanLootRequest(requestString, null, fetchCompleteOceanInfoLocal, false));
         
         bool isLoggedInFacebook = false;
@@ -347,7 +347,7 @@ public class MapRadialMenu : MonoBehaviour
     /// </summary>
     void SetColonyInfo(eColonyDifficulty sceneDifficulty, string sceneName, int sceneID, string sceneString, string name, MapVillageSpawn spawn)
     {
-		ColonyData data = GameManager.Instance.GetServerColoniesInfo().Find(delegate(ColonyData match) { return match.Id == sceneName; });
+		ColonyData data = GameManager.Instance.GetColoniesData().Find(delegate(ColonyData match) { return match.Id == sceneName; });
 		
         if (PlayerImage)
         {

@@ -13,7 +13,7 @@ public class MapTreasure : MonoBehaviour
 		
 		
 		// Copied from LoadColonyByType to update Gold.
-		GameManager.Instance.AddPlayerResource(Gold, false);
+		GameManager.Instance.AddGold(Gold, false);
 		
 		float y, width;
 		float ratio;

@@ -1364,10 +1364,10 @@ public class MissionManager : MonoBehaviour
 		// The pending upload is replaced on every save, so only the newest snapshot is sent when
 		// the delay ends. The delay coroutine is started only when no upload is pending, so
 		// several saves inside the delay window produce one request.
-		m_MissionResetCoroutine = new DeDelayRoutineCoroutine(GameManager.Instance.GetUserID(),
+		m_MissionResetCoroutine = new DeDelayRoutineCoroutine(GameManager.Instance.GetPlayerId(),
 			new Hashtable()
 			{
-				{"id", GameManager.Instance.GetUserID()},
+				{"id", GameManager.Instance.GetPlayerId()},
 				{"data", missionList.Print(false)}
 			});
 
@@ -1409,7 +1409,7 @@ public class MissionManager : MonoBehaviour
 
 	private void LoadMissionData()
 	{
-		NetworkManager.Instance.QueueRequest(new DeHttpGetCall("data/"+GameManager.Instance.GetUserID(), OnMissionDataLoaded));		
+		NetworkManager.Instance.QueueRequest(new DeHttpGetCall("data/"+GameManager.Instance.GetPlayerId(), OnMissionDataLoaded));		
 	}
 
 	private void OnMissionDataLoaded(string responseText)

@@ -164,7 +164,7 @@ public class MissionsPanel : MonoBehaviour
 		// A battle-log request is only started when none is pending. HandleBattleLogList resets
 		// the id to -1 when the reply arrives, and the other tabs discard the pending request.
 		if(battleLogQueueID == -1)
-			battleLogQueueID = NetworkManager.Instance.DoGETRequestAndReturnToCallback( new Callbacks( GameConfig.P31_GET_BATTLE_LOG + GameManager.Instance.userID + "/", null, HandleBattleLogList, true ) );			
+			battleLogQueueID = NetworkManager.Instance.DoGETRequestAndReturnToCallback( new Callbacks( GameConfig.P31_GET_BATTLE_LOG + GameManager.Instance.GetPlayerId() + "/", null, HandleBattleLogList, true ) );			
 		
 		MissionManager.onMissionRewardsCollected -= OnDailyMissionCompleted;
 		

@@ -1265,7 +1265,7 @@ public partial class NetworkManager : MonoBehaviour{
 	
 	internal void UpdateAllUsers(){
 		
-		if(GameManager.Instance.GetCurrentUserID() == string.Empty || !IsOnline())
+		if(GameManager.Instance.GetPlayerId() == string.Empty || !IsOnline())
 		{
 			string message = ConstantLanguage.MUST_BE_LOGGED_ON_ARGUMENT;
 			GUIManager.Instance.ShowImportantMessage(ref message);
@@ -1278,7 +1278,7 @@ public partial class NetworkManager : MonoBehaviour{
 		
 		LocalDB.DeleteAll();
 		
-		Send_Request(ConstantServer.SERVER_ACCOUNT_PERSISTANCE_PREFIX + GameManager.Instance.GetCurrentUserID(), null, new Action<string>(OnUserAccountCorreclyUpdated), false, false);
+		Send_Request(ConstantServer.SERVER_ACCOUNT_PERSISTANCE_PREFIX + GameManager.Instance.GetPlayerId(), null, new Action<string>(OnUserAccountCorreclyUpdated), false, false);
 		m_AccountUpdateDone = false; 
 	} 
 	

@@ -99,7 +99,7 @@ public class NextButton : MonoBehaviour
 
 	private IEnumerator PayAndSearch()
 	{
-		int concreteFromPrefs = GameManager.Instance.GetCurrencyAmount();
+		int concreteFromPrefs = GameManager.Instance.GetTotalRum();
 		// If short, the rum dialog is shown and the coroutine waits until it closes, then checks
 		// the balance again in case the player bought more.
 		if (concreteFromPrefs < priceForNext)
@@ -114,7 +114,7 @@ public class NextButton : MonoBehaviour
 				Object.Destroy(concreteBuildingDiscount.gameObject);
 			}
 		}
-		concreteFromPrefs = GameManager.Instance.GetCurrencyAmount();
+		concreteFromPrefs = GameManager.Instance.GetTotalRum();
 		if (concreteFromPrefs < priceForNext)
 		{
 			string concreteText = Language.Get("NOT_ENOUGH_RUM", "Default");
@@ -133,7 +133,7 @@ public class NextButton : MonoBehaviour
 	{
 		if (RaidManager.Instance._attackType == RaidManager.AttackType.ORDINARY)
 		{
-			_randomRequest = NetworkManager.Instance.SendPost(new FSGetRequest("getRandomNeighbour/" + GameManager.Instance.GetNeighbourCandidate(), null, OnRandomPlayer));
+			_randomRequest = NetworkManager.Instance.SendPost(new FSGetRequest("getRandomNeighbour/" + GameManager.Instance.GetPlayerId(), null, OnRandomPlayer));
 		}
 		else if (RaidManager.Instance._attackType == RaidManager.AttackType.BRAWL_MATCH)
 		{
@@ -207,7 +207,7 @@ public class NextButton : MonoBehaviour
 		GUIManager.Instance.CloseAll();
 		GUIManager.Instance.HideCurrentPanel();
 		GUIManager.Instance.HideCurrentInGamePanel();
-		GameManager.Instance.StartNeighbourGame(scene, LevelType.FRIEND_STRONGHOLD, _uid, currentPID);
+		GameManager.Instance.StartLoadingLevel(scene, LevelType.FRIEND_STRONGHOLD, _uid, currentPID);
 		MissionManager.Instance.IncStat(MissionManager.StatsTypes.PLAYERS_VISITED, 1);
 		GUIManager.Instance.ShowPanel(PanelContainer.ContainerID.HUD);
 		PirateEventCreator.HowPlayerEndedHere = PirateEventCreator.VisitSource.NextButton;

@@ -29,7 +29,7 @@ public class NotorietyMission : BaseMission
     override public int GetCurrentValue()
     {
         // Falls back to 0 when no game manager instance exists.
-        return GameManager.Instance != null ? GameManager.Instance.dna() : 0;
+        return GameManager.Instance != null ? GameManager.Instance.GetNotoriety() : 0;
     }
 
     override public JSONObject ToJson()

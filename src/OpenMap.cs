@@ -42,6 +42,6 @@ public class OpenMap : MonoBehaviour
         GUIManager.Instance.HideCurrentInGamePanelImmediate();
         Debug.Log("loading map from Galleon");
         // The current scene name is passed along with the MAP level type.
-        GameManager.Instance.ChangeLevel(Application.loadedLevelName, LevelType.MAP);
+        GameManager.Instance.LoadLevel(Application.loadedLevelName, LevelType.MAP);
     }
 }

@@ -22,12 +22,12 @@ public class OpenProfilePanel : MonoBehaviour
 
 		switch (Type) {
 		case ProfileType.GANG:  
-            GUIManager.Instance.OpenGangProfilePanel(GameManager.Instance.GetGangProfileID(), PanelContainer.ContainerID.GANGPROFILE);
+            GUIManager.Instance.OpenGangProfilePanel(GameManager.Instance.GetTribeId(), PanelContainer.ContainerID.GANGPROFILE);
 			break;
 		case ProfileType.PLAYER:   
             // The player profile also opens through OpenGangProfilePanel, with the PLAYERPROFILE
             // container.
-            GUIManager.Instance.OpenGangProfilePanel(GameManager.Instance.GetPlayerProfileID(), PanelContainer.ContainerID.PLAYERPROFILE);
+            GUIManager.Instance.OpenGangProfilePanel(GameManager.Instance.GetPlayerId(), PanelContainer.ContainerID.PLAYERPROFILE);
 			break;
 		// NONE does nothing.
 		default:

@@ -21,7 +21,7 @@ public class PearlPanel : MonoBehaviour
 	{
 		if (pearlAmountLabel != null && GameManager.Instance != null)
 		{
-			pearlAmountLabel.text = GameManager.Instance.GetPearls().ToString();
+			pearlAmountLabel.text = GameManager.Instance.GetGems().ToString();
 		}
 		if (store == null)
 		{

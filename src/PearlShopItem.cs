@@ -92,11 +92,11 @@ public class PearlShopItem : MonoBehaviour
 		EventManager.Instance.AddEvent(PirateEventCreator.CurrencyUse(InGameCurrency.SKULLS, cost, "Store_Purchase-" + category.ToString()));
 		if (yieldtype == InGameCurrency.GOLD)
 		{
-			GameManager.Instance.AdjustGold(yield, false);
+			GameManager.Instance.AddGold(yield, false);
 		}
 		else if (yieldtype == InGameCurrency.RUM)
 		{
-			GameManager.Instance.AdjustRum(yield, false);
+			GameManager.Instance.AddRum(yield, false);
 		}
 		else if (yieldtype == InGameCurrency.SKULLS)
 		{

@@ -228,13 +228,13 @@ public class PearlStore : MonoBehaviour
 								// the item's yield. For example, a 2.0 multiplier becomes 200. A
 								// different active multiplier sends the item to the popup path
 								// instead of a buy button.
-								if (item.yieldtype == InGameCurrency.GOLD && GameManager.Instance.GetGoldBuffEndTime() > NetworkManager.GetServerTime())
+								if (item.yieldtype == InGameCurrency.GOLD && GameManager.Instance.GetGoldPotionEndDate() > NetworkManager.GetServerTime())
 								{
-									if ((int)(GameManager.Instance.GetGoldBuffMultiplier() * 100.0f) == item.yield)//Get similar gold buff active
+									if ((int)(GameManager.Instance.GetGoldPotionBonus() * 100.0f) == item.yield)//Get similar gold buff active
 									{
 										//Already has buff
 										active2x = true;
-										TimeSpan remainingTime = GameManager.Instance.GetGoldBuffEndTime().Subtract(NetworkManager.GetServerTime());
+										TimeSpan remainingTime = GameManager.Instance.GetGoldPotionEndDate().Subtract(NetworkManager.GetServerTime());
 										// Remaining time is measured against server time, not
 										// device time.
 										item._durationLabel.text = ToolKit.GetTimeAsStringHoursMinutesOnly(remainingTime);
@@ -244,13 +244,13 @@ public class PearlStore : MonoBehaviour
 										additional2x = true;
 									}
 								}
-								else if (item.yieldtype == InGameCurrency.LEADERXP && GameManager.Instance.GetXpBuffEndTime() > NetworkManager.GetServerTime())
+								else if (item.yieldtype == InGameCurrency.LEADERXP && GameManager.Instance.GetXpPotionEndDate() > NetworkManager.GetServerTime())
 								{
-									if ((int)(GameManager.Instance.GetXpBuffMultiplier() * 100.0f) == item.yield)//Get similar XP buff active
+									if ((int)(GameManager.Instance.GetXpPotionBonus() * 100.0f) == item.yield)//Get similar XP buff active
 									{
 										//Already has buff
 										active2x = true;
-										TimeSpan remainingTime = GameManager.Instance.GetXpBuffEndTime().Subtract(NetworkManager.GetServerTime());
+										TimeSpan remainingTime = GameManager.Instance.GetXpPotionEndDate().Subtract(NetworkManager.GetServerTime());
 										item._durationLabel.text = ToolKit.GetTimeAsStringHoursMinutesOnly(remainingTime);
 									}
 									else
@@ -258,13 +258,13 @@ public class PearlStore : MonoBehaviour
 										additional2x = true;
 									}
 								}
-								else if (item.yieldtype == InGameCurrency.RUM && GameManager.Instance.GetRumBuffEndTime() > NetworkManager.GetServerTime())
+								else if (item.yieldtype == InGameCurrency.RUM && GameManager.Instance.GetRumPotionEndDate() > NetworkManager.GetServerTime())
 								{
-									if ((int)(GameManager.Instance.GetRumBuffMultiplier() * 100.0f) == item.yield)//Get similar rum buff active
+									if ((int)(GameManager.Instance.GetRumPotionBonus() * 100.0f) == item.yield)//Get similar rum buff active
 									{
 										//Already has buff
 										active2x = true;
-										TimeSpan remainingTime = GameManager.Instance.GetRumBuffEndTime().Subtract(NetworkManager.GetServerTime());
+										TimeSpan remainingTime = GameManager.Instance.GetRumPotionEndDate().Subtract(NetworkManager.GetServerTime());
 										item._durationLabel.text = ToolKit.GetTimeAsStringHoursMinutesOnly(remainingTime);
 									}
 									else
@@ -440,7 +440,7 @@ public class PearlStore : MonoBehaviour
 							item.Price.text = item.price.ToString();
 							// Gold prices are checked against the player's currency, and pearl
 							// prices against pearls. Red marks a price the player can't afford.
-							if (item.price > GameManager.Instance.GetCurrency())
+							if (item.price > GameManager.Instance.GetGems())
 							{
 								item.Price.color = Color.red;
 							}
@@ -463,7 +463,7 @@ public class PearlStore : MonoBehaviour
 							item._currencyIcon.spriteName = "Prt_Store_Icon_Pearl";
 							item._buttonBG.spriteName = "Prt_PirateStore_BTN_Blue";
 							item.Price.text = item.price.ToString();
-							if (item.price > GameManager.Instance.GetPearls())
+							if (item.price > GameManager.Instance.GetGems())
 							{
 								item.Price.color = Color.red;
 							}
@@ -579,15 +579,15 @@ public class PearlStore : MonoBehaviour
 	/// </summary>
 	public void RefreshItems(string rewardTier = "")
 	{
-		bool goldCurrentlyBuffed = (GameManager.Instance.GetGoldBuffEndTime() > NetworkManager.GetServerTime());
-		bool rumCurrentlyBuffed = (GameManager.Instance.GetRumBuffEndTime() > NetworkManager.GetServerTime());
-		bool xpCurrentlyBuffed = (GameManager.Instance.GetXpBuffEndTime() > NetworkManager.GetServerTime());
+		bool goldCurrentlyBuffed = (GameManager.Instance.GetGoldPotionEndDate() > NetworkManager.GetServerTime());
+		bool rumCurrentlyBuffed = (GameManager.Instance.GetRumPotionEndDate() > NetworkManager.GetServerTime());
+		bool xpCurrentlyBuffed = (GameManager.Instance.GetXpPotionEndDate() > NetworkManager.GetServerTime());
 
 		// Multipliers are scaled to the same integer percent as yield. For example, 1.5 becomes
 		// 150.
-		int goldActiveBuffType = (int)(GameManager.Instance.GetGoldBuffMultiplier() * 100.0f);
-		int rumActiveBuffType = (int)(GameManager.Instance.GetRumBuffMultiplier() * 100.0f);
-		int xpActiveBuffType = (int)(GameManager.Instance.GetXpBuffMultiplier() * 100.0f);
+		int goldActiveBuffType = (int)(GameManager.Instance.GetGoldPotionBonus() * 100.0f);
+		int rumActiveBuffType = (int)(GameManager.Instance.GetRumPotionBonus() * 100.0f);
+		int xpActiveBuffType = (int)(GameManager.Instance.GetXpPotionBonus() * 100.0f);
 
 		PearlShopItem item = null;
 
@@ -624,7 +624,7 @@ public class PearlStore : MonoBehaviour
 
 				if (item.Price)
 				{
-					if (item.price > GameManager.Instance.GetPearls())
+					if (item.price > GameManager.Instance.GetGems())
 					{
 						item.Price.color = Color.red;
 					}

@@ -50,10 +50,10 @@ public class PlayerNaming : MonoBehaviour
 		{
 			// A blank stored name is seeded from the captain's display name, so the label never
 			// starts empty.
-			if( GameManager.Instance.PlayerName() == string.Empty )
-				GameManager.Instance.gPlayerData.SetLastUsedPlayerName( NetworkManager.Instance.GetCaptainDisplayName() );
+			if( GameManager.Instance.GetPlayerName() == string.Empty )
+				GameManager.Instance.playerData.SetLastUsedPlayerName( NetworkManager.Instance.GetCaptainDisplayName() );
 
-			nameLbl.text = GameManager.Instance.PlayerName();
+			nameLbl.text = GameManager.Instance.GetPlayerName();
 		}
 
 		if( header != null ) 
@@ -131,7 +131,7 @@ public class PlayerNaming : MonoBehaviour
 
 		Debug.Log( setData.Print() );
 
-		NetworkManager.Instance.SendRequest( new PostRequest( "captains/" + GameManager.Instance.PlayerId(),
+		NetworkManager.Instance.SendRequest( new PostRequest( "captains/" + GameManager.Instance.GetPlayerId(),
 		                             new Hashtable() { { "captain", setData.Print() } }, OnSetPlayerName, false ) );
 	}
 	
@@ -168,9 +168,9 @@ public class PlayerNaming : MonoBehaviour
 		}
 
 		// A name equal to the last used one falls through to the "name taken" branch.
-		if( success && changedName != GameManager.Instance.gPlayerData.GetLastUsedPlayerName() )
+		if( success && changedName != GameManager.Instance.playerData.GetLastUsedPlayerName() )
 		{
-			Debug.Log("DEBUG: " + GameManager.Instance.gPlayerData.GetLastUsedPlayerName() + " to " + changedName);
+			Debug.Log("DEBUG: " + GameManager.Instance.playerData.GetLastUsedPlayerName() + " to " + changedName);
 
 			if( !TutorialsManager.Instance.AnyMainTutorialsLeftToDo() )
 			{
@@ -181,7 +181,7 @@ public class PlayerNaming : MonoBehaviour
 			}
 			else
 			{
-				GameManager.Instance.gPlayerData.SetLastUsedPlayerName( changedName );
+				GameManager.Instance.playerData.SetLastUsedPlayerName( changedName );
 				// Destroy runs at the end of the frame, so the tutorial notification below still
 				// executes.
 				Destroy( gameObject );

@@ -243,7 +243,7 @@ public class PlayerProfile : BaseTribePanel{
 	private void GetCanMessagePlayer() {
 		NGUITools.SetActive(playerInviteButton, false);
 
-		if(!GameManager.Instance || !NetworkManager.Instance || string.IsNullOrEmpty(GameManager.Instance.GetTribeID())) {
+		if(!GameManager.Instance || !NetworkManager.Instance || string.IsNullOrEmpty(GameManager.Instance.GetTribeId())) {
 			clanInfoLoaded = true;
 			FinalCheck();
 			return;
@@ -256,7 +256,7 @@ public class PlayerProfile : BaseTribePanel{
 		
 		NetworkManager.Instance.SendRequest(new RequestHandlerGangMessagingLimit(NetworkManager.SERVER_URL 
 			                                                           	+ "/gangs/" 
-			                                                           	+ GameManager.Instance.GetTribeID() 
+			                                                           	+ GameManager.Instance.GetTribeId() 
 			                                                           	+ "/messages/recipients?player_id=" 
 			                                                           	+ playerID, null, GetCanMessagePlayerReply, false));
 	}
@@ -305,7 +305,7 @@ public class PlayerProfile : BaseTribePanel{
 		} else {
 			bool requestPending = false;
 			if(GameManager.Instance != null) {
-				requestPending = GameManager.Instance.IsFriendRequestPending(playerID);
+				requestPending = GameManager.Instance.HasPendingFriendRequest(playerID);
 			}
 
 			NGUITools.SetActive(pendingFriendRequest, requestPending);
@@ -371,7 +371,7 @@ public class PlayerProfile : BaseTribePanel{
         // else's.
         bool isOwnPlayerProfile = false;
         if (GameManager.Instance != null) {
-            isOwnPlayerProfile = (playerID == GameManager.Instance.GetPlayerID());
+            isOwnPlayerProfile = (playerID == GameManager.Instance.GetPlayerId());
         }
 		
 		if(XPContainer != null) {
@@ -386,8 +386,8 @@ public class PlayerProfile : BaseTribePanel{
 			// Both values are relative to the start of the current level. For example, a total of
 			// 1500, a level start of 1000 and a next requirement of 2000 give "500/1000" and a
 			// half-filled bar.
-			int currentXP = GameManager.Instance.GetPlayerLevelXpTotal() - GameManager.Instance.GetPlayerCurrentLevelXp();
-			int xpForNextLevel = GameManager.Instance.GetPlayerNextLevelRequirement() - GameManager.Instance.GetPlayerCurrentLevelXp();
+			int currentXP = GameManager.Instance.GetExperience() - GameManager.Instance.GetCurrentLevelExperience();
+			int xpForNextLevel = GameManager.Instance.GetNextLevelExperience() - GameManager.Instance.GetCurrentLevelExperience();
 
 			if (XPLabel != null) {
 				XPLabel.text = currentXP + "/" + xpForNextLevel;
@@ -431,7 +431,7 @@ public class PlayerProfile : BaseTribePanel{
 		} else {
 			bool requestPending = false;
 			if(GameManager.Instance != null) {
-				requestPending = GameManager.Instance.IsFriendRequestPending(playerID);
+				requestPending = GameManager.Instance.HasPendingFriendRequest(playerID);
 			}
 
 			NGUITools.SetActive(pendingFriendRequest, requestPending);
@@ -448,7 +448,7 @@ public class PlayerProfile : BaseTribePanel{
 		}
 
         // Show leader info if it's us.
-        if(GameManager.Instance.GetPlayerID() == id) {
+        if(GameManager.Instance.GetPlayerId() == id) {
             SetLeaderIcon(LeaderManager.Instance.Leader, LeaderManager.Instance.Leader_XPLevel);
         } else {
             SetLeaderIcon(UnitTypes.NONE, 0);
@@ -460,7 +460,7 @@ public class PlayerProfile : BaseTribePanel{
 		// hide the remove button, and this overrides the gift-based choice above.
 		if(removeFriendScript) {
 			if(GameManager.Instance) {
-                FriendType friendType = GameManager.Instance.GetPlayer(id).friendType;
+                FriendType friendType = GameManager.Instance.GetFriendById(id).friendType;
 
                 switch(friendType) {
                     case FriendType.UNKNOWN:
@@ -533,10 +533,10 @@ public class PlayerProfile : BaseTribePanel{
 		
 		// Without a clan of our own there is nothing to ask, so clan info counts as loaded at
 		// once.
-		if(string.IsNullOrEmpty(GameManager.Instance.GetTribeID())) {
+		if(string.IsNullOrEmpty(GameManager.Instance.GetTribeId())) {
 			clanInfoLoaded = true;
 		} else {
-			NetworkManager.Instance.EnqueueRequest(new RequestHandlerTribeInfo(GameManager.Instance.GetTribeID(), false, this.HandleTribeInfoReply));
+			NetworkManager.Instance.EnqueueRequest(new RequestHandlerTribeInfo(GameManager.Instance.GetTribeId(), false, this.HandleTribeInfoReply));
 		}
 		
 		FinalCheck();
@@ -557,7 +557,7 @@ public class PlayerProfile : BaseTribePanel{
 			JSONObject member = members
 				.First(x => {
 					return x.HasField(AccountManagementService.Keys.id_key) 
-						&& x[AccountManagementService.Keys.id_key].str == GameManager.Instance.GetPlayerID();
+						&& x[AccountManagementService.Keys.id_key].str == GameManager.Instance.GetPlayerId();
 				});
 
 			if(member && member.HasField(AccountManagementService.Keys.role_key)) {
@@ -625,7 +625,7 @@ public class PlayerProfile : BaseTribePanel{
 
 			// The own stronghold cannot be visited from the profile, so the enter button is
 			// disabled for the local player.
-			if(VISITING_STRONGHOLDS_ENABLED && !GameManager.Instance.IsLocalPlayer(playerID)) {
+			if(VISITING_STRONGHOLDS_ENABLED && !GameManager.Instance.IsItMe(playerID)) {
 
                 if (buttonScript) {
 					buttonScript.isEnabled = true;
@@ -644,7 +644,7 @@ public class PlayerProfile : BaseTribePanel{
 		}
 
 		// For the local player the leader was already set from LeaderManager in PanelInit.
-		if(playerID != GameManager.Instance.GetPlayerID()) {
+		if(playerID != GameManager.Instance.GetPlayerId()) {
 			
 			//get leader if available
 			JSONObject jsonObj = playerInfo.GetField(AccountManagementService.Keys.leader);
@@ -684,9 +684,9 @@ public class PlayerProfile : BaseTribePanel{
 		// The local clan's admin check matters only when viewing another player while both are in
 		// clans. In every other case that check is marked done here.
 		if (GameManager.Instance != null && NetworkManager.Instance != null
-			&& playerID != GameManager.Instance.GetPlayerID() && tribeID != string.Empty 
-			&& GameManager.Instance.GetTribeID() != string.Empty) {
-			NetworkManager.Instance.EnqueueRequest(new RequestHandlerTribeInfo(GameManager.Instance.GetTribeID(), true, this.HandleCanMessageHandler));
+			&& playerID != GameManager.Instance.GetPlayerId() && tribeID != string.Empty 
+			&& GameManager.Instance.GetTribeId() != string.Empty) {
+			NetworkManager.Instance.EnqueueRequest(new RequestHandlerTribeInfo(GameManager.Instance.GetTribeId(), true, this.HandleCanMessageHandler));
 		} else {
 			localCheckDone = true;
 		}
@@ -815,7 +815,7 @@ public class PlayerProfile : BaseTribePanel{
 				memberCount = groupInfo[AccountManagementService.Keys.members].list.Count;
 				
 				string tempMemberID = getResponseString(member, AccountManagementService.Keys.id_key);
-				if(GameManager.Instance != null && tempMemberID == GameManager.Instance.GetPlayerID()) {
+				if(GameManager.Instance != null && tempMemberID == GameManager.Instance.GetPlayerId()) {
 					// The role here is parsed ignoring case. This also updates the local player's
 					// role when they share the viewed clan.
 					myRole = (TribeRole)System.Enum.Parse(typeof(TribeRole), getResponseString(member, AccountManagementService.Keys.role_key), true);					
@@ -844,11 +844,11 @@ public class PlayerProfile : BaseTribePanel{
 		
 		bool isLocalPlayer = false;
 		if(GameManager.Instance != null) {
-			isLocalPlayer = (playerID == GameManager.Instance.GetPlayerID());
+			isLocalPlayer = (playerID == GameManager.Instance.GetPlayerId());
 		}
 		// Rank actions apply only to another member of the local player's own clan. The block
 		// below hides them in every other case.
-		if (GameManager.Instance != null && clanID == GameManager.Instance.GetTribeID() && !isLocalPlayer) {
+		if (GameManager.Instance != null && clanID == GameManager.Instance.GetTribeId() && !isLocalPlayer) {
 			
 			if(promoteButton) {
 				bool canPromote = CanPromote(myRole, playerRole);
@@ -885,7 +885,7 @@ public class PlayerProfile : BaseTribePanel{
 			}
 		}
 		
-		if(clanID != GameManager.Instance.GetTribeID() || isLocalPlayer) {
+		if(clanID != GameManager.Instance.GetTribeId() || isLocalPlayer) {
 			
 			if(promoteButton) {
 				NGUITools.SetActive(promoteButton, false);
@@ -961,7 +961,7 @@ public class PlayerProfile : BaseTribePanel{
 		myRole = TribeRole.UNKNOWN;
 		
 		//check to see if we have Tribe 
-		if(GameManager.Instance != null && GameManager.Instance.GetTribeID() != null && GameManager.Instance.GetTribeID() != string.Empty) {
+		if(GameManager.Instance != null && GameManager.Instance.GetTribeId() != null && GameManager.Instance.GetTribeId() != string.Empty) {
 			promoteThreshhold = gangData.HasField(GlobalSettings.PlayerProfileCanAdvanceMemberCountKey) ? (int)gangData[GlobalSettings.PlayerProfileCanAdvanceMemberCountKey].n : 0;
 			myTribeName = getResponseString(gangData, GlobalSettings.PlayerProfileNameKey);
 			
@@ -970,7 +970,7 @@ public class PlayerProfile : BaseTribePanel{
 				
 				foreach(JSONObject member in gangData[AccountManagementService.Keys.members].list) {
 					string tempMemberID = getResponseString(member, AccountManagementService.Keys.id_key);
-					if(GameManager.Instance != null && tempMemberID == GameManager.Instance.GetPlayerID()) {
+					if(GameManager.Instance != null && tempMemberID == GameManager.Instance.GetPlayerId()) {
 						myRole = (TribeRole)System.Enum.Parse(typeof(TribeRole), getResponseString(member, AccountManagementService.Keys.role_key), true);
 						// A rate-limit check is only needed when we are leader or officer, the
 						// viewed player has no clan, and our clan has at most 50 members.
@@ -1001,7 +1001,7 @@ public class PlayerProfile : BaseTribePanel{
 	private void HandleInviteMessage(GameObject sender) {
 		if(canPromote && canMessage) {
 			string targetID = playerID;
-			string tribeID = GameManager.Instance.GetTribeID();
+			string tribeID = GameManager.Instance.GetTribeId();
 			string title = Language.Get(GlobalSettings.InviteTitleKey, Constants.NamespaceMain);
 			// Constants.Level is the placeholder used for the player name in this text.
 			string text = Language.Get(GlobalSettings.InviteBodyKey, Constants.NamespaceMain).Replace(Constants.Level, myName).Replace(Constants.TribeName, myTribeName);
@@ -1091,7 +1091,7 @@ public class PlayerProfile : BaseTribePanel{
 	internal void HandleGiftClicked(GameObject box) {
 		// CheckNetwork returns true when offline and shows the network dialog itself. Gifting to
 		// yourself is ignored.
-		if(GUIManager.Instance && GameManager.Instance != null && playerID != GameManager.Instance.GetPlayerID() && !CheckNetwork()) {
+		if(GUIManager.Instance && GameManager.Instance != null && playerID != GameManager.Instance.GetPlayerId() && !CheckNetwork()) {
 			GUIManager.Instance.ShowSendGiftDialog(playerID);
 		}
 	}

@@ -11,7 +11,7 @@ internal sealed class PostValueRequest : NetworkRequest
 		json.AddField(StringTable.LookupString(-1075560243), value);
 		json.AddField(StringTable.LookupString(-1075475319), text);
 		this.vm = true;
-		this.vn = StringTable.LookupString(-1075560256) + global::GameManager.Instance.kay();
+		this.vn = StringTable.LookupString(-1075560256) + global::GameManager.Instance.GetPlayerId();
 		this.vo = new global::System.Collections.Hashtable();
 		this.vo.Add(StringTable.LookupString(-1075474340), json.Print(false));
 		this.vp = false;

@@ -325,7 +325,7 @@ public class QuabefenAppParameters : MonoBehaviour
             
             requestsPerAttempt = 3;  
 
-            int playerLevel = GameManager.Instance.GetPlayerKingdomLevel();
+            int playerLevel = GameManager.Instance.GetLevel();
 
             if (data.HasField("chance"))
             {
@@ -389,7 +389,7 @@ public class QuabefenAppParameters : MonoBehaviour
 
             playerKingdomLevel = 3;
 
-            int playerLevel = GameManager.Instance.GetPlayerKingdomLevel();
+            int playerLevel = GameManager.Instance.GetLevel();
             int availableCarpenters = BuildingManager.Instance.GetAvailableCarpenters();
 
             if (data.HasField("chance"))
@@ -538,7 +538,7 @@ public class QuabefenAppParameters : MonoBehaviour
 
             if (jsonData == null || !jsonData.HasField(KEY_CONVERT_GOLD))
             {
-                return GameManager.Instance.KRewardAdSkulls;
+                return GameManager.Instance.cardGameAdReward;
             }
 
             watchAdRewards = jsonData;
@@ -571,7 +571,7 @@ public class QuabefenAppParameters : MonoBehaviour
 
             if (jsonData == null || !jsonData.HasField(KEY_CONVERT_GOLD))
             {
-                return GameManager.Instance.m_dShowWatchAdButton;
+                return GameManager.showWatchAdButton;
             }
 
             watchAdButtonVisibility = jsonData;

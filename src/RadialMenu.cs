@@ -221,7 +221,7 @@ public class RadialMenu : MonoBehaviour {
                 {
                     // The displayed level is one above the stored value and never below 1. A
                     // stored -1 or 0 both show as 1.
-                    int level = GameManager.Instance.GetEventBoosterArenaLevel() + 1;
+                    int level = GameManager.Instance.GetInGameAreaLevel() + 1;
                     if (level <= 1) level = 1;
 
                     levelLabel.text = Language.Get("LEVEL_VILLAGE_LVL_PREFIX" + level + "LEVEL_VILLAGE_LVL_POSTFIX", "Info");
@@ -651,7 +651,7 @@ public class RadialMenu : MonoBehaviour {
                 NGUITools.SetActive(bar, true);
 
             // If it's the first day, we know we are not going to hit the bar with this code
-            if (GameManager.Instance.IsFirstCardPick() && GameManager.Instance.IsMyTurnToPickACard()) {
+            if (GameManager.Instance.IsFirstCardPick() && GameManager.Instance.HasFreeCardGames()) {
                 if (barFill)
                     barFill.fillAmount = 1f;
                 
@@ -889,8 +889,8 @@ public class RadialMenu : MonoBehaviour {
     }
 
     void OnReadCardClicked(GameObject btn) {
-        if (GameManager.Instance.IsFirstCardPick() && GameManager.Instance.IsMyTurnToPickACard() && !TutorialsManager.Instance.AnyMainTutorialsLeftToDo() && BuildingManager.Instance.HasLighthouse()) {
-            GameManager.Instance.PickCard();
+        if (GameManager.Instance.IsFirstCardPick() && GameManager.Instance.HasFreeCardGames() && !TutorialsManager.Instance.AnyMainTutorialsLeftToDo() && BuildingManager.Instance.HasLighthouse()) {
+            GameManager.Instance.ShowCardGame();
             GUIManager.Instance.HideCardIndicator();
         }
     }
@@ -929,7 +929,7 @@ public class RadialMenu : MonoBehaviour {
                 // fewer than that, a not-enough line is added to the text and the dialog still
                 // opens.
                 int diamondCost = Mathf.FloorToInt(upgradeStat.upgradeCost / 2f);
-                int currentSkulls = GameManager.Instance.GetPlayerSkulls() - GameManager.Instance.GetPlayerSkullsSpent();
+                int currentSkulls = GameManager.Instance.GetSkulls() - GameManager.Instance.GetTotalSkullsSpent();
                 string textContent = Language.Get("STR_INSTANT_UPGRADE_POWERUP", "Alert").Replace("@", diamondCost.ToString());
                 if (diamondCost > currentSkulls)
                 {
@@ -968,7 +968,7 @@ public class RadialMenu : MonoBehaviour {
                 // upgrade level plus one. An upgrade with no entry counts as level 0, so its stat
                 // for level 1 is used.
                 int diamondCost = Mathf.FloorToInt(upgradeStat.rumPrice / 2f);
-                int currentSkulls = GameManager.Instance.GetPlayerSkulls() - GameManager.Instance.GetPlayerSkullsSpent();
+                int currentSkulls = GameManager.Instance.GetSkulls() - GameManager.Instance.GetTotalSkullsSpent();
                 string textContent = Language.Get("STR_INSTANT_UPGRADE_POWERUP", "Alert").Replace("@", diamondCost.ToString());
                 if (diamondCost > currentSkulls)
                 {
@@ -989,7 +989,7 @@ public class RadialMenu : MonoBehaviour {
             // Integer division: a price of 15 gives 7. The amount is compared with gold left,
             // meaning gold minus gold spent.
             int diamondCost = m_activeBuilding.GetUpgradePriceToLevel(m_activeBuilding.Level + 1) / 2;
-            int currentGold = GameManager.Instance.GetGold() - GameManager.Instance.GetGoldSpent();
+            int currentGold = GameManager.Instance.GetTotalGold() - GameManager.Instance.GetTotalGoldSpent();
             string textContent = Language.Get("STR_INSTANT_COMPLETION_BODY", "Alert").Replace("@", diamondCost.ToString());
             if (diamondCost > currentGold)
             {
@@ -1659,7 +1659,7 @@ public class RadialMenu : MonoBehaviour {
             {
                 if (ExtraLabel) {
                     float mult = BuildingManager.Instance.GetProductionSpeed(m_activeBuilding.buildingType, m_activeBuilding.Level);
-                    float productionBoost = m_activeBuilding.HasGoldProduction() ? GameManager.Instance.GetGoldBoostFactor() : GameManager.Instance.GetRumBoostFactor();
+                    float productionBoost = m_activeBuilding.HasGoldProduction() ? GameManager.Instance.GetGoldOfferMultiplier() : GameManager.Instance.GetRumOfferMultiplier();
 
                     // The shown rate is the level rate times the boost, truncated. 100 at 1.25
                     // shows 125, and 10 at 1.15 shows 11.

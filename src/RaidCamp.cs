@@ -276,7 +276,7 @@ public class RaidCamp : MonoBehaviour
 				yield break;
 			}
 			int cost = mission.Price;
-			int rum = GameManager.Instance.GetRum();
+			int rum = GameManager.Instance.GetTotalRum();
 			if (rum < cost)
 			{
 				UIPanel notRumDialog = GUIManager.Instance.ShowNotEnoughRumDialog(cost - rum);
@@ -290,7 +290,7 @@ public class RaidCamp : MonoBehaviour
 				}
 			}
 			// Rum is read again because the dialog may have let the player gain rum.
-			rum = GameManager.Instance.GetRum();
+			rum = GameManager.Instance.GetTotalRum();
 			if (rum < cost)
 			{
 				string importantMessage = Language.Get("NOT_ENOUGH_RUM");

@@ -286,9 +286,9 @@ public class RaidManager : MonoBehaviour
 	{
 		m_ServerHash = colonyId ?? string.Empty;
 		currentColonyData = null;
-		if (GameManager.Instance != null && GameManager.Instance.GetServerColoniesInfo() != null)
+		if (GameManager.Instance != null && GameManager.Instance.GetColoniesData() != null)
 		{
-			currentColonyData = GameManager.Instance.GetServerColoniesInfo().Find(c => c.ColonyId == m_ServerHash || c.Id == m_ServerHash);
+			currentColonyData = GameManager.Instance.GetColoniesData().Find(c => c.ColonyId == m_ServerHash || c.Id == m_ServerHash);
 		}
 		if (currentColonyData != null)
 			m_Difficulty = currentColonyData.Difficulty;
@@ -316,7 +316,7 @@ public class RaidManager : MonoBehaviour
 		result.AddField("lost_units", lost);
 
 		Hashtable parameters = new Hashtable();
-		parameters.Add("playerID", GameManager.Instance.GetUserID());
+		parameters.Add("playerID", GameManager.Instance.GetPlayerId());
 		parameters.Add("result", result.Print(false));
 		NetworkManager.Instance.AddRequestAndExecute(new ServerRequest(SAVE_RAID_REQUEST, parameters, null, false));
 	}

@@ -18,14 +18,14 @@ public class RaidPveDailyMission : BaseDailyMission
 	/// </summary>
 	public override bool DailyMissionAvailable()
 	{
-		if (GameManager.Instance.GetAllColoniesData() == null)
+		if (GameManager.Instance.GetColoniesData() == null)
 		{
 			return false;
 		}
 		var maxAvailableStars = 0;
-		for (var i = 0; i < GameManager.Instance.GetAllColoniesData().Count; i++)
+		for (var i = 0; i < GameManager.Instance.GetColoniesData().Count; i++)
 		{
-			ColonyData item = GameManager.Instance.GetAllColoniesData()[i];
+			ColonyData item = GameManager.Instance.GetColoniesData()[i];
 			maxAvailableStars += item.Stars;
 		}
 		if (129 - maxAvailableStars < _rarity._requirement)

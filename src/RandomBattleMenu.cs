@@ -72,7 +72,7 @@ public class RandomBattleMenu : MonoBehaviour
 	/// </summary>
 	private IEnumerator ShowNotEnoughRumDialog()
 	{
-		var rum = GameManager.Instance.GetResourceStorageAmount();
+		var rum = GameManager.Instance.GetTotalRum();
 		if (rum < priceForNext)
 		{
 			UIPanel notEnoughRumDialog = GUIManager.Instance.ShowNotEnoughRumDialog(priceForNext - rum);
@@ -87,7 +87,7 @@ public class RandomBattleMenu : MonoBehaviour
 			}
 		}
 
-		rum = GameManager.Instance.GetResourceStorageAmount();
+		rum = GameManager.Instance.GetTotalRum();
 
 		if (rum < priceForNext)
 		{
@@ -96,7 +96,7 @@ public class RandomBattleMenu : MonoBehaviour
 		}
 		else
 		{
-			GameManager.Instance.ResourceStorageDrain(priceForNext);
+			GameManager.Instance.SpendRum(priceForNext);
 			LoadNext();
 			UpdateButtonColor();
 		}
@@ -129,7 +129,7 @@ public class RandomBattleMenu : MonoBehaviour
 		{
 			priceRequestID1 = NetworkManager.Instance.SendQueuedRequest(
 			new GetCommand(
-				"encounters/random?stronghold_id=" + GameManager.Instance.GetPlayerStrongholdId(),
+				"encounters/random?stronghold_id=" + GameManager.Instance.GetPlayerId(),
 				null,
 				new System.Action<string>(GetRandomEncounterSuccess),
 				false
@@ -199,7 +199,7 @@ public class RandomBattleMenu : MonoBehaviour
 		priceRequestID3 = NetworkManager.Instance.SendRequest(new GetStrongholdInfoCommand(opponentStrongholdId, true, getPlayerRumSuccess));
 
 		// Only a query string is passed here, without the endpoint path used in LoadNext.
-		string url = string.Format("source_stronghold_id={0}&destination_stronghold_id={1}&all_loot_limits=true", GameManager.Instance.GetPlayerStrongholdId(), opponentStrongholdId);
+		string url = string.Format("source_stronghold_id={0}&destination_stronghold_id={1}&all_loot_limits=true", GameManager.Instance.GetPlayerId(), opponentStrongholdId);
 		priceRequestID2 = NetworkManager.Instance.SendRequest(new GetCommand(url, null, GetEncounterBaseDataSuccess, false));
 
 		if (!NetworkManager.IsValidUserID(opponentStrongholdId))

@@ -20,7 +20,7 @@ public class ReplaySpeedButton : MonoBehaviour
         {
             // The speed changes only during a replay, but the label is refreshed after every
             // click.
-            GameManager.Instance.changeSpeed();
+            GameManager.Instance.IncreaseGameSpeed();
         }
 
         UpdateLabel();
@@ -32,6 +32,6 @@ public class ReplaySpeedButton : MonoBehaviour
     public void UpdateLabel()
     {
         // A time scale of zero or less, as when paused, shows the default speed instead of "x0".
-        m_SpeedLabel.text = "x" + (GameManager.Instance.getTimeScale() <= 0 ? GameManager.Instance.m_SpeedDefault : GameManager.Instance.getTimeScale());
+        m_SpeedLabel.text = "x" + (GameManager.Instance.GetGameSpeed() <= 0 ? GameManager.Instance.savedGameSpeed : GameManager.Instance.GetGameSpeed());
     }
 }

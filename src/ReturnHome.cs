@@ -7,12 +7,12 @@ public class ReturnHome : MonoBehaviour
         GUIManager.Instance.HideCurrentInGamePanel();
 		BuildingManager.Instance.activeBuilding = null;
 
-		string ownerId = GameManager.Instance.CurrentStrongholdId;
+		string ownerId = GameManager.Instance.GetPlayerId();
 		// Ids of two characters or fewer, as well as empty ones, are ignored: no level loads, but
 		// the HUD is still shown.
 		if (!string.IsNullOrEmpty(ownerId) && ownerId.Length > 2)
 		{
-			GameManager.Instance.GoToStrongholdLevel("Home", LevelType.PLAYER_STRONGHOLD, ownerId, string.Empty);
+			GameManager.Instance.StartLoadingLevel("Home", LevelType.PLAYER_STRONGHOLD, ownerId, string.Empty);
 		}
 
         GUIManager.Instance.ShowPanel(PanelContainer.ContainerID.HUD);

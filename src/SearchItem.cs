@@ -90,7 +90,7 @@ public class SearchItem : MonoBehaviour
 		
 		if(GameManager.Instance)
 		{
-			PlayerInfo info = GameManager.Instance.GetPlayerInfo(_playerId);
+			PlayerInfo info = GameManager.Instance.GetFriendById(_playerId);
 			switch(info.friendType)
 			{
 				case FriendType.UNKNOWN	:
@@ -143,7 +143,7 @@ public class SearchItem : MonoBehaviour
 				{
 					// A player who is already a friend skips the dialog, even when Status still
 					// reads ADD.
-					if(GameManager.Instance != null && GameManager.Instance.IsPlayerFriend(_playerId))
+					if(GameManager.Instance != null && GameManager.Instance.IsFriend(_playerId))
 					{
 						break;
 					}

@@ -55,7 +55,7 @@ public class SendGiftDialog : MonoBehaviour
 		SetupButtons();
 
 		//Get Max Gifts
-		NetworkManager.Instance.AddToQueue(new RequestGeneric("GIFT_MAX_URL" + GameManager.Instance.GetUserKey() + "/" + facebookId, null, GetMaxGiftValue_Success, false));
+		NetworkManager.Instance.AddToQueue(new RequestGeneric("GIFT_MAX_URL" + GameManager.Instance.GetPlayerId() + "/" + facebookId, null, GetMaxGiftValue_Success, false));
 
 		//Gets Pirate Name
 		NetworkManager.Instance.AddToQueue(new RequestFriendUpdate(facebookId, true, GetPirateName_Success));
@@ -210,7 +210,7 @@ public class SendGiftDialog : MonoBehaviour
 	{
 		// The click is refused while the player holds fewer than 10 skulls, even though each click
 		// adds only one.
-		if (GameManager.Instance.GetPlayerSkulls() < 10)
+		if (GameManager.Instance.GetSkulls() < 10)
 		{
 			string msg = Language.Get("L_TRANSFER_NOT_ENOUGH_FUNDS");
 			GUIManager.Instance.ShowImportantMessage(ref msg);
@@ -221,9 +221,9 @@ public class SendGiftDialog : MonoBehaviour
 
 		// Pre-increment then clamp: with maxSkull 3 and value 3, the value stays 3.
 		skullValue = Mathf.Min(maxSkull, ++skullValue);
-		if ((int)skullValue > GameManager.Instance.GetCurrentSkulls())
+		if ((int)skullValue > GameManager.Instance.GetSkulls())
 		{
-			skullValue = GameManager.Instance.GetCurrentSkulls();
+			skullValue = GameManager.Instance.GetSkulls();
 		}
 
 		UpdateSkullValue();
@@ -273,7 +273,7 @@ public class SendGiftDialog : MonoBehaviour
 	{
 		get
 		{
-			return ((int)goldValue) < maxGold && ((int)goldValue) < GameManager.Instance.GetPlayerTreasure();
+			return ((int)goldValue) < maxGold && ((int)goldValue) < GameManager.Instance.GetTotalGold();
 		}
 	}
 	
@@ -281,7 +281,7 @@ public class SendGiftDialog : MonoBehaviour
 	{
 		get
 		{
-			return (int)rumValue < maxRum && (int)rumValue < GameManager.Instance.GetPlayerRum();
+			return (int)rumValue < maxRum && (int)rumValue < GameManager.Instance.GetTotalRum();
 		}
 	}
 	
@@ -292,9 +292,9 @@ public class SendGiftDialog : MonoBehaviour
 		// Steps of 100 clamped to the cap, then to the current treasure: cap 250 and treasure 180
 		// gives 100, then 180.
 		goldValue = Mathf.Min(maxGold, goldValue + 100);
-		if ((int)goldValue > GameManager.Instance.GetPlayerTreasure())
+		if ((int)goldValue > GameManager.Instance.GetTotalGold())
 		{
-			goldValue = GameManager.Instance.GetPlayerTreasure();
+			goldValue = GameManager.Instance.GetTotalGold();
 		}
 
 		UpdateGoldValue();
@@ -305,9 +305,9 @@ public class SendGiftDialog : MonoBehaviour
 		AudioManager.sharedInstance.PlaySound("TransferResources");
 		
 		rumValue = Mathf.Min(maxRum, rumValue + 100);
-		if ((int)rumValue > GameManager.Instance.GetPlayerRum())
+		if ((int)rumValue > GameManager.Instance.GetTotalRum())
 		{
-			rumValue = GameManager.Instance.GetPlayerRum();
+			rumValue = GameManager.Instance.GetTotalRum();
 		}
 		
 		UpdateRumValue();
@@ -349,14 +349,14 @@ public class SendGiftDialog : MonoBehaviour
 		if (string.IsNullOrEmpty(targetFacebookId)) return;
 
 		JSONObject obj = new JSONObject();
-		obj.AddField("fb_messages_id", GameManager.Instance.CurrentUserId);
+		obj.AddField("fb_messages_id", GameManager.Instance.GetPlayerId());
 		obj.AddField("sent_by_uid", targetFacebookId);
 		obj.AddField("gold", (int)goldValue);
 		obj.AddField("rum", (int)rumValue);
 		obj.AddField("skull", (int)skullValue);
 		obj.AddField("message", (messageInput != null ? messageInput.value : string.Empty));
 
-		NetworkManager.Instance.AddToQueue(new RequestGeneric("GIFT_SEND_URL" + GameManager.Instance.GetUserKey(), new Hashtable { { "body", obj.Print(false) } }, Success, false));
+		NetworkManager.Instance.AddToQueue(new RequestGeneric("GIFT_SEND_URL" + GameManager.Instance.GetPlayerId(), new Hashtable { { "body", obj.Print(false) } }, Success, false));
 		
 		// Disabled right after queuing so repeated clicks cannot queue the gift again.
 		sendButton.isEnabled = false;
@@ -372,7 +372,7 @@ public class SendGiftDialog : MonoBehaviour
 
 		// True only when the current player's pirate name is non-empty and equals the name fetched
 		// for the friend.
-		bool hasPirateName = !string.IsNullOrEmpty(GameManager.Instance.GetPirateName()) && GameManager.Instance.GetPirateName() == pirateNameForFeedPost;
+		bool hasPirateName = !string.IsNullOrEmpty(GameManager.Instance.GetPlayerName()) && GameManager.Instance.GetPlayerName() == pirateNameForFeedPost;
 
 		if (friendExists && hasPirateName)
 		{
@@ -416,9 +416,9 @@ public class SendGiftDialog : MonoBehaviour
 	{
 		// Runs on the server's confirmation; gold and rum are passed to the Add methods as given,
 		// while skulls are subtracted from the current count.
-		GameManager.Instance.AddPlayerTreasure((int)goldValue);
-		GameManager.Instance.AddPlayerRum((int)rumValue);
-		GameManager.Instance.SetPlayerSkulls(GameManager.Instance.GetCurrentSkulls() - (int)skullValue);
+		GameManager.Instance.AddGold((int)goldValue);
+		GameManager.Instance.AddRum((int)rumValue);
+		GameManager.Instance.SetSkulls(GameManager.Instance.GetSkulls() - (int)skullValue);
 
 		//Close dialog
 		GUIManager.Instance.HideCurrentInGamePanel();

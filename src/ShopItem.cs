@@ -239,11 +239,11 @@ public class ShopItem : MonoBehaviour
 	{
 		if(category ==  StoreCategory.SHIELD)
 		{
-			string url = NetworkManager.serverUrl + GameManager.Instance.UserId;
+			string url = NetworkManager.serverUrl + GameManager.Instance.GetPlayerId();
 			Hashtable paramHeaders = new Hashtable();
 			paramHeaders.Add(NetworkManager.EVENT_SUBPROTOCOL_FIELD, (24 * yield));
 			paramHeaders.Add(NetworkManager.SIGNATURE_FIELD,
-				CalculateMD5Hash(GameManager.Instance.UserId + 
+				CalculateMD5Hash(GameManager.Instance.GetPlayerId() + 
 				                 NetworkManager.EVENT_SUBPROTOCOL_SHIELD_ON_REQUEST + 
 				                 (24 * yield))
 			);
@@ -255,7 +255,7 @@ public class ShopItem : MonoBehaviour
 				);
 			NetworkManager.Instance.Service(req);
 
-			GameManager.Instance.SetNewShieldDuration((24 * yield));
+			GameManager.Instance.ExtendShield((24 * yield));
 			EventManager.Instance.AddEvent (PirateEventCreator.Defending (string.Format(PirateEventCreator.qDefending_Shield_Purchase, 24 * yield)));
 
 			GUIManager.Instance.ShowPurchaseResults(true, null);
@@ -270,14 +270,14 @@ public class ShopItem : MonoBehaviour
 			{
 				float rate      = yield / 100.0f;
 				int exchange =  CurrentExchangeAmount();
-				GameManager.Instance.AdjustGold(exchange, false);
+				GameManager.Instance.AddGold(exchange, false);
 				EventManager.Instance.AddAPIEvent(PirateEventCreator.ExchangeSkulls(yieldtype, exchange, ((int)yield), "D" + ((rate) * 100.0f) + "PC"));
 			}
 			else if(yieldtype == global::InGameCurrency.RUM)
 			{
 				float rate      = yield / 100.0f;
 				int exchange =  CurrentExchangeAmount();
-				GameManager.Instance.AdjustRum(exchange, false);
+				GameManager.Instance.AddRum(exchange, false);
 				EventManager.Instance.AddAPIEvent(PirateEventCreator.ExchangeSkulls(yieldtype, exchange, ((int)yield), "D" + ((rate) * 100.0f) + "PC"));
 			}
 		}
@@ -315,7 +315,7 @@ public class ShopItem : MonoBehaviour
 				GameManager.Instance.GoldBonus = yield;
 				NGUITools.SetActive(_durationContainer, true);
 				NGUITools.SetActive(_buildButton, false);
-				System.DateTime endTime = GameManager.Instance.GoldBonusTime;
+				System.DateTime endTime = GameManager.Instance.GetGoldBuildingEndDate();
 
 				TimeSpan duration = (endTime.Subtract(NetworkManager.UtcDateTime));
 
@@ -329,7 +329,7 @@ public class ShopItem : MonoBehaviour
 				GameManager.Instance.RumBonus = yield;
 				NGUITools.SetActive(_durationContainer, true);
 				NGUITools.SetActive(_buildButton, false);
-				System.DateTime endTime = GameManager.Instance.RumBonusTime;
+				System.DateTime endTime = GameManager.Instance.GetRumBuildingEndDate();
 				
 				TimeSpan duration = (endTime.Subtract(NetworkManager.UtcDateTime));
 
@@ -437,8 +437,8 @@ public class ShopItem : MonoBehaviour
 		{
 			if(global::InGameCurrency.GOLD == yieldtype)
 			{
-				int maxStorage  = GameManager.Instance.GoldStorageCapacity;
-				int currentGold = GameManager.Instance.Gold;
+				int maxStorage  = GameManager.Instance.GetMaxGoldCapacity();
+				int currentGold = GameManager.Instance.GetTotalGold();
 				int available   = maxStorage - currentGold;
 
 				if(available < 0)
@@ -452,8 +452,8 @@ public class ShopItem : MonoBehaviour
 
 			if(global::InGameCurrency.RUM == yieldtype)
 			{
-				int maxStorage  = GameManager.Instance.GetTotalRumCapacity();
-				int currentRum  = GameManager.Instance.Rum;
+				int maxStorage  = GameManager.Instance.GetMaxRumCapacity();
+				int currentRum  = GameManager.Instance.GetTotalRum();
 				int available   = maxStorage - currentRum;
 				
 				if(available < 0)

@@ -33,7 +33,7 @@ public class ShowChatIndicator : MonoBehaviour
 
 		if(GameManager.Instance)
 		{
-			chatMessageCountHandler = GameManager.Instance.GetMessageCountHandler();
+			chatMessageCountHandler = GameManager.Instance.GetChatMessageCountHandler();
 			if(chatMessageCountHandler != null)
 			{
 				chatMessageCountHandler.OnMessagesReceived += OnUnreadTribeMessage;

@@ -27,7 +27,7 @@ public class ShowFriendInvite : MonoBehaviour
 	{
 		if (GameManager.Instance != null)
 		{
-			GameManager.Instance.HandlePearleAdd(true,coposKey);
+			GameManager.Instance.AnswerFriendRequest(true,coposKey);
 		}
 
 		FriendInviteHandleRemoveFromUIlist();
@@ -37,7 +37,7 @@ public class ShowFriendInvite : MonoBehaviour
 	{
 		if (GameManager.Instance != null)
 		{
-			GameManager.Instance.HandlePearleAdd(false,coposKey);
+			GameManager.Instance.AnswerFriendRequest(false,coposKey);
 		}
 
 		FriendInviteHandleRemoveFromUIlist();

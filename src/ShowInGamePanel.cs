@@ -118,7 +118,7 @@ public class ShowInGamePanel : MonoBehaviour
                 }
                 GameManager.Instance.UpdateSpecialShopIndicator = true;
                 GUIManager.Instance.HideSpecialIndicator();
-                if (GameManager.Instance.EndDateTime < NetworkManager.UtcDateTime)
+                if (GameManager.Instance.GetEventEndTime() < NetworkManager.UtcDateTime)
                 {
                     string title = Language.Get("S_SHOP_TIMER_DIALOG_TITLE");
                     string message = Language.Get("S_SHOP_TIMER_DIALOG_DESCRIPTION");

@@ -37,20 +37,20 @@ public class ShowLeagueTopListPanel : MonoBehaviour
 	
 	private void OnEnable ()
 	{
-		GameManager.Instance.GetMyPlayerID();
-		_mainPlayer._playerName.text = GameManager.Instance.GetMyPirateName();
+		GameManager.Instance.GetPlayerId();
+		_mainPlayer._playerName.text = GameManager.Instance.GetPlayerName();
 		_mainPlayer._brawlPoints.text = GameManager.Instance.GetMyBrawlpoints().ToString ();
-		_mainPlayer.ShowTrophy(GameManager.Instance.GetMyLeagueDivision());
+		_mainPlayer.ShowTrophy(GameManager.Instance.GetLeague());
 		header.text = Language.Get("L_TIDE");
 		
 		// The request and response are asynchronous, so the rudder display stays visible until
 		// OnTopListReturn hides it.
 		_rudderDisplay.Init (gameObject, new Vector3(900.0f, 580.0f - 130.0f, 0), new Vector3(2.0f, 2.0f, 2));
-		NetworkManager.Instance.AddCommand(new MsgGetMyLeagueTopList(GameManager.Instance.GetMyLeagueDivision(),OnTopListReturn));
-		HandleDivisionButtons (GameManager.Instance.GetMyLeagueDivision ());
+		NetworkManager.Instance.AddCommand(new MsgGetMyLeagueTopList(GameManager.Instance.GetLeague(),OnTopListReturn));
+		HandleDivisionButtons (GameManager.Instance.GetLeague ());
 		// ShowTopFromLeague sends a second request for the same division, so OnTopListReturn can
 		// run twice for one OnEnable.
-		ShowTopFromLeague (GameManager.Instance.GetMyLeagueDivision());
+		ShowTopFromLeague (GameManager.Instance.GetLeague());
 
 	}
 	
@@ -132,7 +132,7 @@ public class ShowLeagueTopListPanel : MonoBehaviour
 			leaguePlayerDisplay._brawlPoints.text = fullTopListSorting[i].brawlPoints.ToString();
 			
 			// Getting from having the list visible. Also we should not be able to attack ourself.
-			if ( _toplistFrom == GameManager.Instance.GetMyLeagueDivision() && !fullTopListSorting[i].playerID.Equals( GameManager.Instance.GetMyPlayerID() ) )
+			if ( _toplistFrom == GameManager.Instance.GetLeague() && !fullTopListSorting[i].playerID.Equals( GameManager.Instance.GetPlayerId() ) )
 			{
 				NGUITools.SetActive(leaguePlayerDisplay._fightPlayer.gameObject, true);
 				leaguePlayerDisplay._fightPlayer.SetData(fullTopListSorting[i].playerID, fullTopListSorting[i].playerName, true, "LoadingScreen");

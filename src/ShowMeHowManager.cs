@@ -354,7 +354,7 @@ public class ShowMeHowManager : MonoBehaviour
 				return eBuildingType.NONE;
 			}
 			int availableDP = BuildingManager.Instance.GetMaxDefensivePoints() - BuildingManager.Instance.GetUsedDefensivePoints();
-			int playerGold = GameManager.Instance.kbc();
+			int playerGold = GameManager.Instance.GetTotalGold();
 			List<eBuildingType> candidates = new List<eBuildingType>();
 			for (int i = 0; i < buildings.Count; i++)
 			{

@@ -107,7 +107,7 @@ public class ShowMyLeagueGroup : MonoBehaviour
             {
                 // Storing the action id keeps repeated failures from queuing more than one area
                 // visit; it is reset to -1 only after a reply with data.
-                rewardsNetworkActionId = NetworkManager.Instance.AddGeneralAction(new AreaVisitAction(GameManager.Instance.GetUserID(), CheckBrawlRewards, null, false));
+                rewardsNetworkActionId = NetworkManager.Instance.AddGeneralAction(new AreaVisitAction(GameManager.Instance.GetPlayerId(), CheckBrawlRewards, null, false));
             }
             return;
         }
@@ -121,7 +121,7 @@ public class ShowMyLeagueGroup : MonoBehaviour
             // If logged in area might not already be up-to-date (due to logged out) send a new area visit request
             if (GameManager.Instance.GetInGameArea() < 0 && rewardsNetworkActionId == -1)
             {
-                rewardsNetworkActionId = NetworkManager.Instance.AddGeneralAction(new AreaVisitAction(GameManager.Instance.GetUserID(), CheckBrawlRewards, null, false));
+                rewardsNetworkActionId = NetworkManager.Instance.AddGeneralAction(new AreaVisitAction(GameManager.Instance.GetPlayerId(), CheckBrawlRewards, null, false));
             }
             return;
         }
@@ -273,7 +273,7 @@ public class ShowMyLeagueGroup : MonoBehaviour
                 display._brawlPoints.text = _myBrawlPlayersData[userIndex].brawlPoints.ToString();
 
                 // Attack User
-                if (!_myBrawlPlayersData[userIndex].playerID.Equals(GameManager.Instance.GetUserID()))
+                if (!_myBrawlPlayersData[userIndex].playerID.Equals(GameManager.Instance.GetPlayerId()))
                 {
                     display._fightPlayer.SetData(_myBrawlPlayersData[userIndex].playerID, _myBrawlPlayersData[userIndex].playerName, true, "BRAWL_LEAGUE");
                     display._fightPlayer.SetSource(PirateEventCreator.VisitSource.TournamentMyGroup);
@@ -388,11 +388,11 @@ public class ShowMyLeagueGroup : MonoBehaviour
         JSONObject retObj = new JSONObject(result);
         if (retObj.HasField("skulls"))
         {
-            GameManager.Instance.LeagueStats.SetSkullsEarned((int)retObj["skulls"].n);
+            GameManager.Instance.playerData.SetSkullsEarned((int)retObj["skulls"].n);
         }
         if (retObj.HasField("skull_points"))
         {
-            GameManager.Instance.LeagueStats.SetSkullPointsEarned((int)retObj["skull_points"].n);
+            GameManager.Instance.playerData.SetSkullPointsEarned((int)retObj["skull_points"].n);
         }
         // Set the flag for brawl attack rewards not having been shown yet
         GameManager.Instance.SetLeagueRewardsToShow(true);

@@ -128,7 +128,7 @@ public partial class SocialHubChat : MonoBehaviour
 	/// </summary>
 	public void OpenPrevious()
 	{
-		if (previousType == ChatType.TribeChat && string.IsNullOrEmpty(GameManager.Instance.GetGangID()))
+		if (previousType == ChatType.TribeChat && string.IsNullOrEmpty(GameManager.Instance.GetTribeId()))
 		{
 			HideChat();
 			InitChannelSelection();
@@ -221,7 +221,7 @@ public partial class SocialHubChat : MonoBehaviour
 		
 		if (!NetworkManager.Shutdown)
 		{
-			bool hasTribe = GameManager.Instance.GetGangID() != string.Empty;
+			bool hasTribe = GameManager.Instance.GetTribeId() != string.Empty;
 			if (hasTribe)
 			{
 				// The returned handler is not used here; the calls appear to be made for their
@@ -332,11 +332,11 @@ public partial class SocialHubChat : MonoBehaviour
 	/// </summary>
 	private void OnRequestDonationClicked(GameObject go)
 	{
-		if(string.IsNullOrEmpty(GameManager.Instance.GetGangID()))
+		if(string.IsNullOrEmpty(GameManager.Instance.GetTribeId()))
 			return;
 		
 		JSONObject donation = new JSONObject(JSONObject.Type.OBJECT);
-		donation.AddField("gangId", GameManager.Instance.GetGangID());
+		donation.AddField("gangId", GameManager.Instance.GetTribeId());
 
 		UnitManager.Instance.CanRequestConsumable(true, (bool success) => 
 		{
@@ -375,10 +375,10 @@ public partial class SocialHubChat : MonoBehaviour
 	
 	private void OnViewGangClicked(GameObject go)
 	{
-		if (string.IsNullOrEmpty(GameManager.Instance.GetGangID()))
+		if (string.IsNullOrEmpty(GameManager.Instance.GetTribeId()))
 			return;
 		
-		GUIManager.Instance.UseGangProfilePanel(GameManager.Instance.GetGangID(), PanelContainer.ContainerID.GANGPROFILE);
+		GUIManager.Instance.UseGangProfilePanel(GameManager.Instance.GetTribeId(), PanelContainer.ContainerID.GANGPROFILE);
 	}
 	
 	/// <summary>
@@ -625,7 +625,7 @@ public partial class SocialHubChat : MonoBehaviour
 		if(!donationItem)
 			return;
 
-		donationItem.Init(chatItem.senderId, GameManager.Instance.GetGangID(), chatItem.donationId, (TribeChatHandler)chatHandler);
+		donationItem.Init(chatItem.senderId, GameManager.Instance.GetTribeId(), chatItem.donationId, (TribeChatHandler)chatHandler);
 		donationItem.parentPanel = this;
 		donationItem.Refresh(chatGo, chatItem);
 	}
@@ -661,7 +661,7 @@ public partial class SocialHubChat : MonoBehaviour
 		}
 		else if(chatHandler.GetChatType() == ChatType.TribeChat)
 		{
-			chatListItem.SetTribeItem(chatItem.senderId, GameManager.Instance.GetGangID(), (TribeChatHandler)chatHandler);
+			chatListItem.SetTribeItem(chatItem.senderId, GameManager.Instance.GetTribeId(), (TribeChatHandler)chatHandler);
 		}
 		else
 		{
@@ -771,7 +771,7 @@ public partial class SocialHubChat : MonoBehaviour
 		
 		if (tribeChatSelection)
 		{
-			tribeChatSelection.InitTribeItem(this, GameManager.Instance.GetGangPlayersInfo().name, GameManager.Instance.GetGangID(), GameManager.Instance.GetChatMessageCountHandler());
+			tribeChatSelection.InitTribeItem(this, GameManager.Instance.GetMyTribe().name, GameManager.Instance.GetTribeId(), GameManager.Instance.GetChatMessageCountHandler());
 		}
 		
 		var ids = GameManager.Instance.GetFriendIds();

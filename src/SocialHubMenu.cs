@@ -67,10 +67,10 @@ public class SocialHubMenu : MenuWindow
         UpdateGangIndicator();
         OnUpdateFriendInvite();
 
-        GameManager.OnTribeInviteRemoved += OnUpdateFriendInvite;
-        GameManager.OnFriendInviteRemoved += OnUpdateFriendInvite;
-		GameManager.OnTribeUpdated += UpdateGangIndicator;
-		GameManager.OnTribeInfoUpdated += UpdateGangIndicator;
+        GameManager.onGangInvitationsLoaded += OnUpdateFriendInvite;
+        GameManager.onNotificationsLoaded += OnUpdateFriendInvite;
+		GameManager.onMyTribeLoaded += UpdateGangIndicator;
+		GameManager.onMyTribeLoaded += UpdateGangIndicator;
         
         HUDElement.HideAllHudButtons();
     }
@@ -94,10 +94,10 @@ public class SocialHubMenu : MenuWindow
 
         if (GameManager.Instance)
         {
-            GameManager.OnTribeInviteRemoved -= OnUpdateFriendInvite;
-            GameManager.OnFriendInviteRemoved -= OnUpdateFriendInvite;
-            GameManager.OnTribeUpdated -= UpdateGangIndicator;
-            GameManager.OnTribeInfoUpdated -= UpdateGangIndicator;
+            GameManager.onGangInvitationsLoaded -= OnUpdateFriendInvite;
+            GameManager.onNotificationsLoaded -= OnUpdateFriendInvite;
+            GameManager.onMyTribeLoaded -= UpdateGangIndicator;
+            GameManager.onMyTribeLoaded -= UpdateGangIndicator;
         }
 
         HUDElement.ShowAllHudButtons();
@@ -119,7 +119,7 @@ public class SocialHubMenu : MenuWindow
 		// from the player's current tribe ID.
 		NGUITools.SetActive(_creationPanel.gameObject, false);
 
-		_profilePanel.UpdateGangInfo(GameManager.Instance.UIPlayerTribeID);
+		_profilePanel.UpdateGangInfo(GameManager.Instance.GetTribeId());
     }
     
     public void HideProfile()
@@ -148,17 +148,17 @@ public class SocialHubMenu : MenuWindow
 
 		// Example: a player with no gang and 2 pending gang invitations sees "2". In a gang, only
 		// officers and leaders see TribeInvites, so a plain member's badge stays hidden.
-		if (string.IsNullOrEmpty(GameManager.Instance.UIPlayerTribeID))
+		if (string.IsNullOrEmpty(GameManager.Instance.GetTribeId()))
 		{
-            Count = GameManager.Instance.playerInvites.Count;
+            Count = GameManager.Instance.incomingFriendRequests.Count;
 		}
 		else
 		{
-            TribeBasicInfo tribe = GameManager.Instance.playerTribeManager.GetTribeInfo();
+            TribeBasicInfo tribe = GameManager.Instance.GetMyTribe();
 
-			if (tribe.role == BaseTribePanel.TribeRole.OFFICER || GameManager.Instance.playerTribeManager.GetTribeInfo().role == BaseTribePanel.TribeRole.LEADER)
+			if (tribe.role == BaseTribePanel.TribeRole.OFFICER || GameManager.Instance.GetMyTribe().role == BaseTribePanel.TribeRole.LEADER)
 			{
-                Count = GameManager.Instance.TribeInvites;
+                Count = GameManager.Instance.GetGangInvitations().Count;
 			}
 		}
 
@@ -192,7 +192,7 @@ public class SocialHubMenu : MenuWindow
 
 		if (_friendsIndicator && _friendsIndicatorLabel)
 		{
-			int FriendCount  = GameManager.Instance.friendInvites.Count;
+			int FriendCount  = GameManager.Instance.incomingFriendRequests.Count;
 
 			if (FriendCount > 0)
 			{

@@ -58,7 +58,7 @@ public class SpecialGiftItem : Item
                     // count is read for that pair.
                     string url = string.Format("punchclub/getPurchaseCount?productId=punchclub.pig_khug.01&friend={0}&playerId={1}", new object[]
                     {
-                    GameManager.Instance.getUserId(), GameManager.Instance.CurrentLevel.PlayerId
+                    GameManager.Instance.GetPlayerId(), GameManager.Instance.CurrentLevel.PlayerId
                     });
                     // The request id is kept so OnDestroy can cancel the request if it is still
                     // pending.
@@ -213,8 +213,8 @@ public class SpecialGiftItem : Item
             {
                 building.rewardItem = this;
 
-                building.Data.messageAuthorName = GameManager.Instance.getUserName();
-                building.Data.messageAuthor = GameManager.Instance.getUserId();
+                building.Data.messageAuthorName = GameManager.Instance.GetPlayerName();
+                building.Data.messageAuthor = GameManager.Instance.GetPlayerId();
                 building.StartMove();
             }
         }

@@ -71,7 +71,7 @@ public class SpecialShopTab : MonoBehaviour
 
         if (maxReachedLabel)
         {
-            maxReachedLabel.text = Language.Get("SPECIAL_STORE_TAB_MAX_LABEL").Replace("[NUM]", GameManager.Instance.getUserName()).Replace("[PREMIUM_CURRENCY_PLURAL]", GameManager.Instance.getUserName());
+            maxReachedLabel.text = Language.Get("SPECIAL_STORE_TAB_MAX_LABEL").Replace("[NUM]", GameManager.Instance.GetPlayerName()).Replace("[PREMIUM_CURRENCY_PLURAL]", GameManager.Instance.GetPlayerName());
             NGUITools.SetActive(maxReachedLabel.gameObject, false);
         }
 
@@ -99,7 +99,7 @@ public class SpecialShopTab : MonoBehaviour
             currentPriceLabel.text = price.ToString();
 
             // The price turns red when the player has less premium currency than it costs.
-            if (price > GameManager.Instance.GetCurrentPremiumCount())
+            if (price > GameManager.Instance.GetGems())
             {
                 currentPriceLabel.color = Color.red;
             }
@@ -171,7 +171,7 @@ public class SpecialShopTab : MonoBehaviour
 
             nextPriceLabel.text = price.ToString();
 
-            if (price > GameManager.Instance.GetCurrentPremiumCount())
+            if (price > GameManager.Instance.GetGems())
             {
                 nextPriceLabel.color = Color.red;
             }

@@ -54,7 +54,7 @@ public class SpecialShopWindow : MonoBehaviour {
         // The title key is built from the event name. For example, VALENTINE gives
         // "VALENTINE_STORE_TITLE".
         titleLabel.text = Language.Get(GameManager.Instance.currentEvent.ToString().ToUpper() + "_STORE_TITLE");
-        currencyAmountLabel.text = GameManager.Instance.GetCurrentPremiumCount().ToString();
+        currencyAmountLabel.text = GameManager.Instance.GetGems().ToString();
     }
     
     /// <summary>
@@ -119,7 +119,7 @@ public class SpecialShopWindow : MonoBehaviour {
     /// </summary>
     public void Refresh()
     {
-        currencyAmountLabel.text = GameManager.Instance.GetCurrentPremiumCount().ToString();
+        currencyAmountLabel.text = GameManager.Instance.GetGems().ToString();
     }
 
     public void ShowInfo()

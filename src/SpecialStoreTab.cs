@@ -126,18 +126,18 @@ public class SpecialStoreTab : MonoBehaviour
                         {
                             // While a gold or rum boost is still running, the item shows its
                             // remaining time instead of a buy button.
-                            if (shopItem.yieldtype == InGameCurrency.GOLD && GameManager.Instance.buffs_gold > NetworkManager.GetServerTime())
+                            if (shopItem.yieldtype == InGameCurrency.GOLD && GameManager.Instance.GetGoldBuildingEndDate() > NetworkManager.GetServerTime())
                             {
                                 NGUITools.SetActive(shopItem._durationContainer, true);
                                 NGUITools.SetActive(shopItem._buildButton, false);
-                                TimeSpan duration = GameManager.Instance.buffs_gold.Subtract(NetworkManager.GetServerTime());
+                                TimeSpan duration = GameManager.Instance.GetGoldBuildingEndDate().Subtract(NetworkManager.GetServerTime());
                                 shopItem._durationLabel.text = ToolKit.GetTimeAsStringHoursMinutesOnly(duration);
                             }
-                            else if (shopItem.yieldtype == InGameCurrency.RUM && GameManager.Instance.buffs_rum > NetworkManager.GetServerTime())
+                            else if (shopItem.yieldtype == InGameCurrency.RUM && GameManager.Instance.GetRumBuildingEndDate() > NetworkManager.GetServerTime())
                             {
                                 NGUITools.SetActive(shopItem._durationContainer, true);
                                 NGUITools.SetActive(shopItem._buildButton, false);
-                                TimeSpan duration = GameManager.Instance.buffs_rum.Subtract(NetworkManager.GetServerTime());
+                                TimeSpan duration = GameManager.Instance.GetRumBuildingEndDate().Subtract(NetworkManager.GetServerTime());
                                 shopItem._durationLabel.text = ToolKit.GetTimeAsStringHoursMinutesOnly(duration);
                             }
                             else
@@ -216,7 +216,7 @@ public class SpecialStoreTab : MonoBehaviour
 
                             // MONEY offers are compared against the regular currency count.
                             // SPECIAL offers are compared against the premium count.
-                            if ((float)shopItem.price > GameManager.Instance.GetCurrentCurrencyCount())
+                            if ((float)shopItem.price > GameManager.Instance.GetGems())
                             {
                                 shopItem.Price.color = Color.red;
                             }
@@ -234,7 +234,7 @@ public class SpecialStoreTab : MonoBehaviour
                             shopItem._buttonBG.spriteName = ResourceManager.BuildingCategoryButton;
                             shopItem.Price.text = shopItem.price.ToString();
 
-                            if ((float)shopItem.price > GameManager.Instance.GetCurrentPremiumCount())
+                            if ((float)shopItem.price > GameManager.Instance.GetGems())
                             {
                                 shopItem.Price.color = Color.red;
                             }
@@ -306,7 +306,7 @@ public class SpecialStoreTab : MonoBehaviour
                 {
                     if (shopItem.Price)
                     {
-                        if ((float)shopItem.price > GameManager.Instance.GetCurrentPremiumCount())
+                        if ((float)shopItem.price > GameManager.Instance.GetGems())
                         {
                             shopItem.Price.color = Color.red;
                         }

@@ -295,7 +295,7 @@ public class TopLists : BaseTribePanel
 			item.ClanPositionLabel.text = player.position.ToString();
 		}
 		
-		bool isMe = player.playerId == GameManager.Instance.PlayerId;
+		bool isMe = player.playerId == GameManager.Instance.GetPlayerId();
 		if(item.BGGrey)
 		{
 			NGUITools.SetActive(item.BGGrey, !isMe);
@@ -369,7 +369,7 @@ public class TopLists : BaseTribePanel
 		{
 			// Asks for the top list from position 0 plus 20 entries near the player. "lat" tells
 			// the server whether a lighthouse is built.
-			mRequestHandle2 = NetworkManager.Instance.Queue(new GetTopRequest(myRequestString, GameManager.Instance.PlayerId, 120,
+			mRequestHandle2 = NetworkManager.Instance.Queue(new GetTopRequest(myRequestString, GameManager.Instance.GetPlayerId(), 120,
                                                                               new System.Collections.Hashtable {
 				                                                              {"top-pos", 0},
 				                                                              {"near-before-pos", 20},
@@ -448,7 +448,7 @@ public class TopLists : BaseTribePanel
 					JSONObject player = j1["near"].list[i];
 					if(player != null && player.HasField("id"))
 					{
-						if(player["id"].str == GameManager.Instance.PlayerId)
+						if(player["id"].str == GameManager.Instance.GetPlayerId())
 						{
 							mainPlayerPos = i;
 						}
@@ -614,14 +614,14 @@ public class TopLists : BaseTribePanel
 	/// </summary>
 	bool HasEnoughRum()
 	{
-		if(GameManager.Instance.RumSupply < GameManager.Instance.ResourceCostBrowseToplist)
+		if(GameManager.Instance.GetTotalRum() < GameManager.Instance.ResourceCostBrowseToplist)
 		{
-			GUIManager.Instance.ShowNotEnoughRumDialog(GameManager.Instance.ResourceCostBrowseToplist - GameManager.Instance.RumSupply);
+			GUIManager.Instance.ShowNotEnoughRumDialog(GameManager.Instance.ResourceCostBrowseToplist - GameManager.Instance.GetTotalRum());
 			return false;
 		}
 		else
 		{
-			GameManager.Instance.TakeRum(GameManager.Instance.ResourceCostBrowseToplist);
+			GameManager.Instance.SpendRum(GameManager.Instance.ResourceCostBrowseToplist);
 		}
 		
 		return true;
@@ -632,7 +632,7 @@ public class TopLists : BaseTribePanel
 		if(!HasEnoughRum())
 			return;
 		
-		mRequestHandle2 = NetworkManager.Instance.Queue(new ShowRequest(string.Format("toplist-globaltop-player-id/{0}?before-pos={1}", GameManager.Instance.PlayerId ,mCurrentPageStart), null, (response) => BrowseTop(response), false, 60));
+		mRequestHandle2 = NetworkManager.Instance.Queue(new ShowRequest(string.Format("toplist-globaltop-player-id/{0}?before-pos={1}", GameManager.Instance.GetPlayerId() ,mCurrentPageStart), null, (response) => BrowseTop(response), false, 60));
 	}
 	
 	/// <summary>
@@ -689,7 +689,7 @@ public class TopLists : BaseTribePanel
 			return;
 
 
-		mRequestHandle2 = NetworkManager.Instance.Queue(new ShowRequest(string.Format("toplist-globaltop/{0}?after-pos={1}", GameManager.Instance.PlayerId ,mCurrentPageEnd), null, (response) => BrowseDown(response), false, 60));
+		mRequestHandle2 = NetworkManager.Instance.Queue(new ShowRequest(string.Format("toplist-globaltop/{0}?after-pos={1}", GameManager.Instance.GetPlayerId() ,mCurrentPageEnd), null, (response) => BrowseDown(response), false, 60));
 	}
 	
 	/// <summary>
@@ -791,9 +791,9 @@ public class TopLists : BaseTribePanel
 		}
 
 		// Players without a clan have an empty ClanId and skip the extra lookup.
-		if(GameManager.Instance.ClanId != string.Empty)
+		if(GameManager.Instance.GetTribeId() != string.Empty)
 		{
-			NetworkManager.Instance.Queue(new GetClanRequest("clans/" + GameManager.Instance.ClanId, null, (response2) => 
+			NetworkManager.Instance.Queue(new GetClanRequest("clans/" + GameManager.Instance.GetTribeId(), null, (response2) => 
 			                                                 { 
 				JSONObject j2 = new JSONObject(response2);
 				int position = j2["position"]==null?-1:(int)j2["position"].n;

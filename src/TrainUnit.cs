@@ -169,7 +169,7 @@ public class TrainUnit : MonoBehaviour
 		int unitCost2 = UnitManager.Instance.GetUnitPrice(type);
 		if (ParentMenu.Building.buildingType == eBuildingType.OUTPOST)
 		{
-			int currentGold = GameManager.Instance.RaiderM_NumGold;
+			int currentGold = GameManager.Instance.GetTotalGold();
 			if (currentGold < unitCost2)
 			{
 				m_NotEnoughGold = GUIManager.Instance.ShowNotEnoughGoldDialog(unitCost2 - currentGold);
@@ -185,7 +185,7 @@ public class TrainUnit : MonoBehaviour
 					m_NotEnoughGold = null;
 				}
 			}
-			currentGold = GameManager.Instance.RaiderM_NumGold;
+			currentGold = GameManager.Instance.GetTotalGold();
 			if (currentGold < unitCost2)
 			{
 				if ((bool)GameErrors.Instance)
@@ -198,7 +198,7 @@ public class TrainUnit : MonoBehaviour
 		}
 		else
 		{
-			int rum = GameManager.Instance.RaiderM_NumRum;
+			int rum = GameManager.Instance.GetTotalRum();
 			if (rum < unitCost2)
 			{
 				m_NotEnoughGold = GUIManager.Instance.ShowNotEnoughRumDialog(unitCost2 - rum);
@@ -212,7 +212,7 @@ public class TrainUnit : MonoBehaviour
 					m_NotEnoughGold = null;
 				}
 			}
-			rum = GameManager.Instance.RaiderM_NumRum;
+			rum = GameManager.Instance.GetTotalRum();
 			if (rum < unitCost2)
 			{
 				if ((bool)GameErrors.Instance)

@@ -71,7 +71,7 @@ public class TreasurePickup : Pickup
 		}
 		if (base.m_OtherAmount > 0)
 		{
-			GameManager.Instance.AddRum(RewardEventTypes.CHEST, base.m_OtherAmount);
+			GameManager.Instance.OnRewardEvent(RewardEventTypes.CHEST, base.m_OtherAmount);
 			// Unlike the gold branch, this assumes RaidManager exists.
 			RaidManager.Instance.CollectRum(base.m_OtherAmount);
 			RaidManager.Instance.SaveRaid();

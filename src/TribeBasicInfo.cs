@@ -41,7 +41,7 @@ public struct TribeBasicInfo
 					string text = item["id"].str;
 					// Role is read only from the member entry whose id matches the local player;
 					// if none matches it stays UNKNOWN.
-					if (text == GameManager.Instance.GetGamePlayerId() && item.HasField("role"))
+					if (text == GameManager.Instance.GetPlayerId() && item.HasField("role"))
 					{
 						ToolKit.TryParseEnum(ref tR, item["role"].str);
 					}

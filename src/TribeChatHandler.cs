@@ -53,11 +53,11 @@ public partial class TribeChatHandler : ChatHandler
     /// </summary>
     public void LoadRoles()
     {
-        if (GameManager.Instance.GetTribeName() != string.Empty)
+        if (GameManager.Instance.GetMyTribeName() != string.Empty)
         {
             rolesLoaded = false;
 
-            NetworkManager.Instance.RequestServer(new GetTribeRequest(GameManager.Instance.GetTribeName(), false, OnRolesReceived));
+            NetworkManager.Instance.RequestServer(new GetTribeRequest(GameManager.Instance.GetMyTribeName(), false, OnRolesReceived));
         }
         else
         {
@@ -67,13 +67,13 @@ public partial class TribeChatHandler : ChatHandler
 
     public void Reload()
     {
-        if (GameManager.Instance.GetTribeName() != string.Empty)
+        if (GameManager.Instance.GetMyTribeName() != string.Empty)
         {
             rolesLoaded = false;
             donationsLoaded = false;
 
-            NetworkManager.Instance.RequestServer(new GetTribeRequest(GameManager.Instance.GetTribeName(), false, OnRolesReceived));
-            NetworkManager.Instance.RequestServer(new PostRequest("donations-manager/getAllDonations/" + GameManager.Instance.GetTribeName(), null, OnDonationDataReceived, false));
+            NetworkManager.Instance.RequestServer(new GetTribeRequest(GameManager.Instance.GetMyTribeName(), false, OnRolesReceived));
+            NetworkManager.Instance.RequestServer(new PostRequest("donations-manager/getAllDonations/" + GameManager.Instance.GetMyTribeName(), null, OnDonationDataReceived, false));
         }
         else
         {
@@ -88,17 +88,17 @@ public partial class TribeChatHandler : ChatHandler
         {
             // With the filter on, allowSystemMessage is left out of the query; lastId is sent as
             // fetchSince.
-            return string.Format("embeds/getTribeMessages?platform={0}&name={1}&fetchSince={2}", GameManager.Instance.GetPlayerId(), GameManager.Instance.GetTribeName(), lastId);
+            return string.Format("embeds/getTribeMessages?platform={0}&name={1}&fetchSince={2}", GameManager.Instance.GetPlayerId(), GameManager.Instance.GetMyTribeName(), lastId);
         }
         else
         {
-            return string.Format("embeds/getTribeMessages?platform={0}&name={1}&fetchSince={2}&allowSystemMessage=true", GameManager.Instance.GetPlayerId(), GameManager.Instance.GetTribeName(), lastId );
+            return string.Format("embeds/getTribeMessages?platform={0}&name={1}&fetchSince={2}&allowSystemMessage=true", GameManager.Instance.GetPlayerId(), GameManager.Instance.GetMyTribeName(), lastId );
         }
     }
 
     protected override string GetSendUrl()
     {
-        return "embeds/insertTribeMessage?name=" + GameManager.Instance.GetTribeName() + "&platform=" + GameManager.Instance.GetPlayerId();
+        return "embeds/insertTribeMessage?name=" + GameManager.Instance.GetMyTribeName() + "&platform=" + GameManager.Instance.GetPlayerId();
     }
 
     protected override Hashtable GetPostData()

@@ -187,7 +187,7 @@ public class TribeChatListItem : BaseTribePanel
             }
             else
             {
-                GUIManager.Instance.PopUpTribeProfilePanel(GameManager.Instance.GetTribeName(), PanelContainer.ContainerID.GANGPROFILE);
+                GUIManager.Instance.PopUpTribeProfilePanel(GameManager.Instance.GetMyTribeName(), PanelContainer.ContainerID.GANGPROFILE);
             }
         }
         else
@@ -267,7 +267,7 @@ public class TribeChatListItem : BaseTribePanel
         this.senderId = senderId;
         this.isTribeLink = false;
 
-        isMyself = GameManager.Instance.IsPlayerId(this.senderId);
+        isMyself = GameManager.Instance.IsItMe(this.senderId);
 
         if (isMyself)
             Collapse();
@@ -285,7 +285,7 @@ public class TribeChatListItem : BaseTribePanel
 
         NGUITools.SetActive(ShowMoreArrow, true);
 
-        isMyself = GameManager.Instance.IsPlayerId(this.senderId);
+        isMyself = GameManager.Instance.IsItMe(this.senderId);
 
         if (isMyself)
             Collapse();
@@ -305,7 +305,7 @@ public class TribeChatListItem : BaseTribePanel
             // GangInfoRequest by sender id, which LoadLogo answers.
             if (chat.senderId == GameManager.Instance.GetPlayerId())
             {
-                Logo.SetID(GameManager.Instance.GetTribeName(), true);
+                Logo.SetID(GameManager.Instance.GetMyTribeName(), true);
             }
             else if(NetworkManager.Instance)
             {

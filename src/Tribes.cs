@@ -304,7 +304,7 @@ public partial class Tribes : BaseTribePanel
 
 		// Sent here so that tribeLoopID is already pending if OnTribeInfoResponse later starts
 		// OnInfoLoop; the loop waits until the reply clears it.
-		tribeLoopID = NetworkManager.Instance.fjn(new GangInfoRequest(GameManager.Instance.kay(), false, OnPlayerGangInfoResponse));
+		tribeLoopID = NetworkManager.Instance.fjn(new GangInfoRequest(GameManager.Instance.GetPlayerId(), false, OnPlayerGangInfoResponse));
 
 		LocalizeTribeTypes();
 	}
@@ -314,7 +314,7 @@ public partial class Tribes : BaseTribePanel
 		// Three cases set the first view: a non-empty kan() only sets the header, a non-empty
 		// kag() list opens the clan at its first entry, and otherwise isJoinTribe runs its own
 		// fallback, which can end in the create editor.
-		if (GameManager.Instance.kan() != string.Empty && GameManager.Instance.kan() != String.Empty)
+		if (GameManager.Instance.GetTribeId() != string.Empty && GameManager.Instance.GetTribeId() != String.Empty)
 		{
 			// The header label is found by child name on the current in-game window; if it is not
 			// found, its text stays unchanged.
@@ -334,10 +334,10 @@ public partial class Tribes : BaseTribePanel
 				Debug.LogWarning("Tribes header not found.");
 			}
 		}
-		else if (GameManager.Instance.kag().Count != 0)
+		else if (GameManager.Instance.GetGangInvitations().Count != 0)
 		{
-			Debug.Log(GameManager.Instance.kag()[0]);
-			OpenTribeInfo(GameManager.Instance.kag()[0], false);
+			Debug.Log(GameManager.Instance.GetGangInvitations()[0]);
+			OpenTribeInfo(GameManager.Instance.GetGangInvitations()[0], false);
 
 			Transform headerTransform = GUIManager.Instance.GetCurrentInGameWindow().transform;
 
@@ -423,7 +423,7 @@ public partial class Tribes : BaseTribePanel
 	{
 		if (HeaderLbl)
 		{
-			if (GameManager.Instance.kan() != string.Empty)
+			if (GameManager.Instance.GetTribeId() != string.Empty)
 			{
 				HeaderLbl.text = Language.Get("LID_TRIBE", "Button Labels");	//Set main UI Header label to "TRIBES" instead of "GANGS"
 			}
@@ -477,9 +477,9 @@ public partial class Tribes : BaseTribePanel
 	/// </summary>
 	internal override void TryJoinTribe(string TribeId)
 	{
-		if (GameManager.Instance.kan() != string.Empty)
+		if (GameManager.Instance.GetTribeId() != string.Empty)
 		{
-			if (TribeId != GameManager.Instance.kan())
+			if (TribeId != GameManager.Instance.GetTribeId())
 			{ //not my playerTribe
 				EventManager.Instance.AddEvent(PirateEventCreator.GangAction(PirateEventCreator.GangActionType.Unknown));
 			}
@@ -500,7 +500,7 @@ public partial class Tribes : BaseTribePanel
 			// gang action.
 			JSONObject apply = new JSONObject(JSONObject.Type.OBJECT);
 			apply.AddField("cmd", "tribe_apply");
-			apply.AddField("id", GameManager.Instance.kay());
+			apply.AddField("id", GameManager.Instance.GetPlayerId());
 			NetworkManager.Instance.fjn(new GangActionRequest(TribeId, new Hashtable() { { "data", apply.Print(false) } }, OnPlayerInfoResponse, false));
 		}
 	}
@@ -574,7 +574,7 @@ public partial class Tribes : BaseTribePanel
 
 		// The request id is reset at the start of the reply, error replies included, so a failed
 		// create can be clicked again.
-		createRequestID = NetworkManager.Instance.fjn(new PostRequest(StringTable.LookupString(-1075452535), new Hashtable() { { "id", GameManager.Instance.kay() }, { "data", create.Print(false) } }, OnTribeCreationResponse, false));
+		createRequestID = NetworkManager.Instance.fjn(new PostRequest(StringTable.LookupString(-1075452535), new Hashtable() { { "id", GameManager.Instance.GetPlayerId() }, { "data", create.Print(false) } }, OnTribeCreationResponse, false));
 	}
 
 	/// <summary>
@@ -633,7 +633,7 @@ public partial class Tribes : BaseTribePanel
 			// On success the new id goes to kbv, and the new clan's info page opens in place of
 			// the editor.
 			string newTribeId = inputJSON["id"].str;	//get tribeId for new Tribe
-			GameManager.Instance.kbv(newTribeId);
+			GameManager.Instance.SetTribeId(newTribeId);
 			OpenTribeInfo(newTribeId, false);
 			OnInfoJoinClick();
 			EventManager.Instance.AddEvent(PirateEventCreator.GangAction(PirateEventCreator.GangActionType.Create));
@@ -646,13 +646,13 @@ public partial class Tribes : BaseTribePanel
 	/// </summary>
 	private void isJoinTribe(GameObject go)
 	{
-		if (GameManager.Instance.kan() != string.Empty)
+		if (GameManager.Instance.GetTribeId() != string.Empty)
 		{
-			OpenTribeInfo(GameManager.Instance.kan(), false);
+			OpenTribeInfo(GameManager.Instance.GetTribeId(), false);
 		}
-		else if (GameManager.Instance.kag().Count != 0)
+		else if (GameManager.Instance.GetGangInvitations().Count != 0)
 		{
-			OpenTribeInfo(GameManager.Instance.kag()[0], false);
+			OpenTribeInfo(GameManager.Instance.GetGangInvitations()[0], false);
 		}
 		else
 		{
@@ -675,7 +675,7 @@ public partial class Tribes : BaseTribePanel
 			NGUITools.SetActive(nameBox, false);
 			// In modify mode the current settings are requested, and OnTribeInfoResponseToModify
 			// fills the editor when they arrive.
-			NetworkManager.Instance.fjm(new GetTribeRequest(GameManager.Instance.kan(), false, OnTribeInfoResponseToModify));
+			NetworkManager.Instance.fjm(new GetTribeRequest(GameManager.Instance.GetTribeId(), false, OnTribeInfoResponseToModify));
 		}
 		else
 		{
@@ -848,7 +848,7 @@ public partial class Tribes : BaseTribePanel
 	/// </summary>
 	private void OnTribeSettingCancel(GameObject go)
 	{
-		OpenTribeInfo(GameManager.Instance.kan(), false);
+		OpenTribeInfo(GameManager.Instance.GetTribeId(), false);
 	}
 
 	/// <summary>
@@ -907,8 +907,8 @@ public partial class Tribes : BaseTribePanel
 		update.AddField("icon", newTribeIconId);
 		update.AddField("open", UserGangTypePublic);
 		update.AddField("notoriety_required", NotorietyRequired);
-		update.AddField("id", GameManager.Instance.kay());
-		NetworkManager.Instance.fjn(new GangActionRequest(tribeId, new Hashtable() { { "id", GameManager.Instance.kay() }, { "data", update.Print(false) } }, OnTribeCreationApplyResponse, false));
+		update.AddField("id", GameManager.Instance.GetPlayerId());
+		NetworkManager.Instance.fjn(new GangActionRequest(tribeId, new Hashtable() { { "id", GameManager.Instance.GetPlayerId() }, { "data", update.Print(false) } }, OnTribeCreationApplyResponse, false));
 	}
 
 	private void OnTribeCreationApplyResponse(string res)
@@ -929,7 +929,7 @@ public partial class Tribes : BaseTribePanel
 		// editor stays open.
 		if (inputJSON.HasField("id"))
 		{
-			OpenTribeInfo(GameManager.Instance.kan(), false);
+			OpenTribeInfo(GameManager.Instance.GetTribeId(), false);
 			OnInfoJoinClick();
 			EventManager.Instance.AddEvent(PirateEventCreator.GangAction(PirateEventCreator.GangActionType.Unknown));
 		}
@@ -1094,7 +1094,7 @@ public partial class Tribes : BaseTribePanel
 				// On the player's own row, the rank is parsed case-insensitively into TribeRole,
 				// and the modify button is shown only for LEADER. If the player has no row, the
 				// button keeps its earlier state.
-				if (id == GameManager.Instance.kay())
+				if (id == GameManager.Instance.GetPlayerId())
 				{
 					role = (TribeRole)Enum.Parse(typeof(TribeRole), rank, true);
 					NGUITools.SetActive(modifyButton, role == TribeRole.LEADER);
@@ -1142,7 +1142,7 @@ public partial class Tribes : BaseTribePanel
 				player.notoriety = GetInt(j, "notoriety");
 				j.GetField(ref player.level, "level_db");
 				player.applicant = true;
-				if (id == GameManager.Instance.kay())
+				if (id == GameManager.Instance.GetPlayerId())
 				{
 					noPlayer = true;
 				}
@@ -1150,14 +1150,14 @@ public partial class Tribes : BaseTribePanel
 				// Applicants are shown when the reply's clan is kan() and the role is neither
 				// MEMBER nor NONE, or when kan() is empty and the applicant is this player.
 				// Insert(0) reverses their order, so applicants A, B appear as B, A.
-				if (TribeID != string.Empty && TribeID == GameManager.Instance.kan())
+				if (TribeID != string.Empty && TribeID == GameManager.Instance.GetTribeId())
 				{
 					if (role != TribeRole.MEMBER && role != TribeRole.NONE)
 					{
 						players.Insert(0, player);
 					}
 				}
-				else if (GameManager.Instance.kan() == string.Empty && id == GameManager.Instance.kay())
+				else if (GameManager.Instance.GetTribeId() == string.Empty && id == GameManager.Instance.GetPlayerId())
 				{
 					players.Insert(0, player);
 				}
@@ -1180,7 +1180,7 @@ public partial class Tribes : BaseTribePanel
 			tp.ibl();
 			tp.ParentPanel = this;
 		}
-		if (GameManager.Instance.kag().Count != 0)
+		if (GameManager.Instance.GetGangInvitations().Count != 0)
 		{
 			if (addMemberPanel)
 			{
@@ -1201,9 +1201,9 @@ public partial class Tribes : BaseTribePanel
 
 		// For a non-empty kan(), the button shows close on that clan's own page;
 		// Button_ShowNonMember falls to the default case in SetJoinButton and hides it.
-		if (GameManager.Instance.kan() != string.Empty)
+		if (GameManager.Instance.GetTribeId() != string.Empty)
 		{
-			if (TribeID == GameManager.Instance.kan())
+			if (TribeID == GameManager.Instance.GetTribeId())
 			{
 				// Deal with Button
 				SetJoinButton(JoinButton.Button_ShowClose); //show that is joined
@@ -1213,12 +1213,12 @@ public partial class Tribes : BaseTribePanel
 				SetJoinButton(JoinButton.Button_ShowNonMember);
 			}
 		}
-		else if (memberCount > 0 && memberCount <= MaxMembers && noPlayer == false && GameManager.Instance.kag().Count == 0 && BuildingManager.Instance.GetBuildingLevel(eBuildingType.LIGHTHOUSE) > 1)
+		else if (memberCount > 0 && memberCount <= MaxMembers && noPlayer == false && GameManager.Instance.GetGangInvitations().Count == 0 && BuildingManager.Instance.GetBuildingLevel(eBuildingType.LIGHTHOUSE) > 1)
 		{
 			// Deal with Button
 			if (tribeLoopID == -1)
 			{
-				tribeLoopID = NetworkManager.Instance.fjn(new GangInfoRequest(GameManager.Instance.kay(), false, OnPlayerGangInfoResponse));
+				tribeLoopID = NetworkManager.Instance.fjn(new GangInfoRequest(GameManager.Instance.GetPlayerId(), false, OnPlayerGangInfoResponse));
 			}
 
 			if (!infoLoopStarted)
@@ -1256,7 +1256,7 @@ public partial class Tribes : BaseTribePanel
 			yield return MARK_SPEED;
 		}
 
-		if (GameManager.Instance.kan() == string.Empty && GameManager.Instance.dna() >= minGloryToEstablish)
+		if (GameManager.Instance.GetTribeId() == string.Empty && GameManager.Instance.GetNotoriety() >= minGloryToEstablish)
 		{
 			SetJoinButton(JoinButton.Button_ShowEstablish);
 		}
@@ -1309,9 +1309,9 @@ public partial class Tribes : BaseTribePanel
 		// A missing id gives an empty string, which is passed to kbv whenever it differs from
 		// kan().
 		string id = inputJSON.HasField("id") ? inputJSON["id"].str : string.Empty;
-		if (GameManager.Instance.kan() != id)
+		if (GameManager.Instance.GetTribeId() != id)
 		{
-			GameManager.Instance.kbv(id);
+			GameManager.Instance.SetTribeId(id);
 		}
 	}
 
@@ -1385,8 +1385,8 @@ public partial class Tribes : BaseTribePanel
 		JoinTribeContext context = new JoinTribeContext();
 		context.row = go;
 		context.owner = this;
-		context.tribeId = GameManager.Instance.kag()[0];
-		context.playerId = GameManager.Instance.kay();
+		context.tribeId = GameManager.Instance.GetGangInvitations()[0];
+		context.playerId = GameManager.Instance.GetPlayerId();
 		NetworkManager.Instance.fjm(new PostRequest("players?uid=" + context.tribeId, null, context.ifz, false));
 	}
 
@@ -1394,7 +1394,7 @@ public partial class Tribes : BaseTribePanel
 	{
 		// Requires kag() to hold at least one entry; the row is removed without waiting for a
 		// reply.
-		SendMultiAccept(GameManager.Instance.kay(), GameManager.Instance.kag()[0]);
+		SendMultiAccept(GameManager.Instance.GetPlayerId(), GameManager.Instance.GetGangInvitations()[0]);
 		playerApplyPanels.Remove(go);
 		DestroyImmediate(go);
 		memberListTable.Reposition();
@@ -1487,7 +1487,7 @@ public partial class Tribes : BaseTribePanel
 						// replaced with the level by plain string replacement.
 						tp.LevelLabel.text = Language.Get("LID_MAPLEVEL", "Clan screen").Replace("[color=#dafca7]{0}[/color]", j.level.ToString());
 
-						if (j.id == GameManager.Instance.kay())
+						if (j.id == GameManager.Instance.GetPlayerId())
 						{
 							tp.ibk(); //cancel application
 						}

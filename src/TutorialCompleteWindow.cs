@@ -155,11 +155,11 @@ public class TutorialCompleteWindow : MonoBehaviour
 		{
 			goldReward = (int)json["gold"].n;
 		}	
-		GameManager.Instance.SetGold(GameManager.Instance.GetGold() + goldReward);
+		GameManager.Instance.SetGold(GameManager.Instance.GetTotalGold() + goldReward);
 		
 		tpr.AddRewardCollected();
 		
-		int gold = GameManager.Instance.GetCurrentGold();
+		int gold = GameManager.Instance.GetTotalGold();
 		int numGoldChanged = BuildingManager.Instance.GetGoldStorageSpace();
 
 		// Tops gold up to the storage space when it is below it, e.g. 40 gold with 100 space adds
@@ -169,7 +169,7 @@ public class TutorialCompleteWindow : MonoBehaviour
 			GameManager.Instance.ChangeGold(numGoldChanged - gold, true);
 		}
 
-		int rum = GameManager.Instance.GetRum();
+		int rum = GameManager.Instance.GetTotalRum();
 		int numRumChanged = BuildingManager.Instance.GetRumStorageSpace();
 
 		if(rum - numRumChanged < 0)

@@ -80,12 +80,12 @@ public class TutorialConstructingBarracks : TutorialBase
 			case 0:
 			{
 				int gold = BuildingManager.Instance.GetPriceForLevel(eBuildingType.BASIC_BARRACKS, 1);
-				int currentcash = GameManager.Instance.GetCash();
+				int currentcash = GameManager.Instance.GetTotalGold();
 				// Tops cash up to exactly the level-1 price, never above it. For example, a price
 				// of 500 with 320 in hand adds 180; with 600 in hand nothing is added.
 				if (currentcash - gold < 0)
 				{
-					GameManager.Instance.ModifyCash(gold - currentcash, true);
+					GameManager.Instance.ChangeGold(gold - currentcash, true);
 				}
 				this.AdvanceStep();
 				break;

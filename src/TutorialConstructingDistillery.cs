@@ -73,12 +73,12 @@ public class TutorialConstructingDistillery : TutorialBase
 			case 0:
 			{
 				int gold = BuildingManager.Instance.GetPriceForLevel(eBuildingType.DISTILLERY, 1);
-				int currentcash = GameManager.Instance.GetCash();
+				int currentcash = GameManager.Instance.GetTotalGold();
 				// Same top-up as the barracks step: cash is raised to exactly the distillery's
 				// level-1 price only when short.
 				if (currentcash - gold < 0)
 				{
-					GameManager.Instance.ModifyCash(gold - currentcash, true);
+					GameManager.Instance.ChangeGold(gold - currentcash, true);
 				}
 				this.AdvanceStep();
 				break;

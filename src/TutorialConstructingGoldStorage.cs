@@ -92,18 +92,18 @@ public class TutorialConstructingGoldStorage : TutorialBase
 			case 0:
 			{
 				int goldcost = BuildingManager.Instance.GetPriceForLevel(eBuildingType.GOLD_STORAGE, 1);
-				int currentcash = GameManager.Instance.GetCash();
+				int currentcash = GameManager.Instance.GetTotalGold();
 				if (currentcash - goldcost < 0)
 				{
-					GameManager.Instance.ModifyCash(goldcost - currentcash, true);
+					GameManager.Instance.ChangeGold(goldcost - currentcash, true);
 				}
 				// Rum is topped up to a fixed 650, not a looked-up price, with the same
 				// only-when-short rule as gold. For example, 400 rum on hand adds 250.
 				int rumCost = 650;
-				int currentrum = GameManager.Instance.GetRum();
+				int currentrum = GameManager.Instance.GetTotalRum();
 				if (currentrum - rumCost < 0)
 				{
-					GameManager.Instance.ModifyRum(rumCost - currentrum, true);
+					GameManager.Instance.ChangeRum(rumCost - currentrum, true);
 				}
 				this.AdvanceStep();
 				break;

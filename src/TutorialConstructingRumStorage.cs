@@ -129,13 +129,13 @@ public class TutorialConstructingRumStorage : TutorialBase
         {
             case 0:
                 int price = BuildingManager.Instance.GetPriceForLevel(eBuildingType.RUM_STORAGE, 1);
-				int playergold = GameManager.Instance.GetPlayerGold();
+				int playergold = GameManager.Instance.GetTotalGold();
 				
 				// Only the shortfall is passed with true, which reads as an add: 300 gold against
 				// a price of 500 passes 200.
 				if(playergold - price < 0)
 				{
-					GameManager.Instance.SetPlayerGold(price-playergold, true);
+					GameManager.Instance.ChangeGold(price-playergold, true);
 				}
 
                 // A fixed 650 wood is guaranteed the same way: with 400 wood, 250 is passed.

@@ -132,13 +132,13 @@ public class TutorialConstructingTavern : TutorialBase
 				HUDElement.HideElement(eHUDElement.MAP);
 
 				int price = BuildingManager.Instance.GetPriceForLevel(eBuildingType.TAVERN, 1);
-				int playergold = GameManager.Instance.GetPlayerGold();
+				int playergold = GameManager.Instance.GetTotalGold();
 				
 				// Tops up only the shortfall, as in the rum storage tutorial; no wood is added
 				// here.
 				if(playergold - price < 0)
 				{
-					GameManager.Instance.SetPlayerGold(price-playergold, true);
+					GameManager.Instance.ChangeGold(price-playergold, true);
 				}
                 AdvanceStep();
                 break;

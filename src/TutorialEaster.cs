@@ -39,7 +39,7 @@ public class TutorialEaster : TutorialBase
         }
 
         // Runs only while event logic is on and the active event is Easter.
-        if(!GameManager.Instance.m_doEventLogic || GameManager.Instance.m_eventType != eEventType.EASTER)
+        if(!GameManager.Instance.IsEvent || GameManager.Instance.CurrentEvent != eEventType.EASTER)
         {
             return false;
         }

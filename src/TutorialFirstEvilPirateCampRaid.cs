@@ -126,7 +126,7 @@ public class TutorialFirstEvilPirateCampRaid : TutorialBase
                 // 60 gold adds 40.
                 if (NUMBER_UNITS_IN_CAMP - totalUnits > 0)
                 {
-                    int userGold = GameManager.Instance.PlayerGold;
+                    int userGold = GameManager.Instance.GetTotalGold();
                     int cost = UnitManager.Instance.GetUnitPrice(UnitTypes.SCALLYWAG) * (NUMBER_UNITS_IN_CAMP - totalUnits);
 
                     if (userGold < cost)

@@ -45,16 +45,16 @@ public class TutorialIntroducingCurrencies : TutorialBase
 		CurrentTutorialStep = 0;
 		
 		// set gold limit
-		int currentGold = GameManager.Instance.CurrentGold;
+		int currentGold = GameManager.Instance.GetTotalGold();
 		int goldSpace = BuildingManager.Instance.GetGoldStorageSpace();
 		if(currentGold - goldSpace < 0)
-			GameManager.Instance.SetLastGoldChange(goldSpace-currentGold, true);
+			GameManager.Instance.ChangeGold(goldSpace-currentGold, true);
 		
 		// set rum limit
-		int currentRum = GameManager.Instance.CurrentRum;
+		int currentRum = GameManager.Instance.GetTotalRum();
 		int rumSpace = BuildingManager.Instance.GetRumStorageSpace();
 		if(currentRum - rumSpace < 0)
-			GameManager.Instance.SetLastRumChange(rumSpace-currentRum, true);
+			GameManager.Instance.ChangeRum(rumSpace-currentRum, true);
 		
 		TutorialsManager.Instance.SetProgress(1, 0.66f);
 	}

@@ -172,7 +172,7 @@ public class TutorialMissions : TutorialBase
 			{
 				// The tutorial-completion event is sent to Nanigans only once, when step 7 is
 				// first shown.
-				Nanigans.TrackTutorial(GameManager.Instance.GetPlayerID());
+				Nanigans.TrackTutorial(GameManager.Instance.GetPlayerId());
 				
 				// show final UI
 				HUDElement.Unlock(eHUDElement.CHAT);

@@ -38,7 +38,7 @@ public class TutorialRifleTower : TutorialBase {
 			return false; //player needs units to fight
 		
 		//only do this tutorial if the first rune encounter has not been done yet
-		if (!GameManager.Instance.IsRuneEncounterDone("C1")) {
+		if (!GameManager.Instance.IsColonyAttempted("C1")) {
 			return true;
 			
 		} 
@@ -51,7 +51,7 @@ public class TutorialRifleTower : TutorialBase {
 			return false;
 		
 		//aborted or already played
-		if (GameManager.Instance.IsRuneEncounterDone("C1") && !TutorialsManager.Instance.InEvilPirateCamp()) {
+		if (GameManager.Instance.IsColonyAttempted("C1") && !TutorialsManager.Instance.InEvilPirateCamp()) {
 			return true;
 		}
 		

@@ -38,7 +38,7 @@ public class TutorialSea4Consumable : TutorialBase {
 			return false; //player needs units to fight
 		
 		//only do this tutorial if the camp has not been done yet
-		if (!GameManager.Instance.IsPvELevelComplete("C2")) {
+		if (!GameManager.Instance.IsColonyConquered("C2")) {
 			return true;
 		} 
 		return false;
@@ -49,7 +49,7 @@ public class TutorialSea4Consumable : TutorialBase {
 			return false;
 		
 		//aborted or already played
-		if (GameManager.Instance.IsPvELevelComplete("C2")) {
+		if (GameManager.Instance.IsColonyConquered("C2")) {
 			return true;
 		}
 		

@@ -27,7 +27,7 @@ public class TutorialSecondEvilPirateCampRaid : TutorialBase {
 			return false;
 		
 		//aborted or already played
-		if (GameManager.Instance.IsPvELevelComplete("C1")) {
+		if (GameManager.Instance.IsColonyConquered("C1")) {
 			//reset the event
 			TutorialsManager.Instance.tutorialEventStep = 0;
 			return true;
@@ -84,7 +84,7 @@ public class TutorialSecondEvilPirateCampRaid : TutorialBase {
 				//check for lack of units
 				int totalUnitsAvailable = UnitManager.Instance.GetNumberOfUnitsReadyAndInQueue(UnitTypes.SCALLYWAG);
 				if (RequestedAmount - totalUnitsAvailable > 0) {
-                    int playerCurrentGold = GameManager.Instance.GetGold();
+                    int playerCurrentGold = GameManager.Instance.GetTotalGold();
                     // Gold is topped up to exactly the cost of the missing units; with 4 of 10
                     // available at a price of 50, 300 gold is needed and only the shortfall below
                     // that is added.

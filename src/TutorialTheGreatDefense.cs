@@ -151,7 +151,7 @@ public class TutorialTheGreatDefense : TutorialBase
                 // Tops gold up just to the level 1 tower price. Example: cost 250, gold 100 adds
                 // 150; gold 300 adds nothing.
                 int cost = BuildingManager.Instance.GetPriceForLevel( eBuildingType.ARCHER_TOWER, 1);
-               	int gold = GameManager.Instance.GetGold();
+               	int gold = GameManager.Instance.GetTotalGold();
                	int extraGold = cost - gold;
                	if (extraGold>0)
                	{
@@ -394,14 +394,14 @@ public class TutorialTheGreatDefense : TutorialBase
 				{
 					// Fills gold and rum to storage capacity; a stock at or above capacity is left
 					// unchanged. Example: 800 of 1000 adds 200.
-					int currGold = GameManager.Instance.GetGold();
+					int currGold = GameManager.Instance.GetTotalGold();
 					int maxGold = BuildingManager.Instance.GetGoldStorageSpace();
 					int missingGold = maxGold - currGold;
 					if(missingGold > 0)
 					{
                         GameManager.Instance.AddGold( missingGold );	//fill gold storage
 					}
-					int currRum = GameManager.Instance.GetRum();
+					int currRum = GameManager.Instance.GetTotalRum();
 					int maxRum = BuildingManager.Instance.GetRumStorageSpace();
 					int missingRum = maxRum - currRum;
 					if(missingRum > 0)

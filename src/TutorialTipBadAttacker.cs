@@ -44,7 +44,7 @@ public class TutorialTipBadAttacker : TutorialBase
             return false;
         }
 
-        if (GameManager.Instance.LostBattlesCount() >= 1)
+        if (GameManager.Instance.GetRaidsLost() >= 1)
         {
             return true;
         }

@@ -42,7 +42,7 @@ public class TutorialTipBadDefender : TutorialBase
             return false;
         }
 
-        if (GameManager.Instance.WonBattlesCount() >= 2)
+        if (GameManager.Instance.GetRaidsWon() >= 2)
         {
             return true;
         }

@@ -251,10 +251,10 @@ public class TutorialTipFacebook : TutorialBase
 		this.AdvanceStep();
 		// The 30 bonus applies only when kbe() returns an empty string, for example 100 becomes
 		// 130.
-		if (GameManager.Instance.kbe() == string.Empty)
+		if (GameManager.Instance.GetFacebookID() == string.Empty)
 		{
 			GameManager instance = GameManager.Instance;
-			instance.dmk(instance.dmo() + 30);
+			instance.SetSkulls(instance.GetSkulls() + 30);
 		}
 		GameManager.Instance.kef();
 		// Sets step 7 directly, so completion does not depend on where AdvanceStep left the step.

@@ -51,7 +51,7 @@ public class TutorialTipLeaderDied : TutorialBase
 			return false;
 		}
 		// When kbx() is true, the tip does not start, and every later step advances at once.
-		if (GameManager.Instance.kbx())
+		if (GameManager.Instance.IsLeaderReady())
 		{
 			return false;
 		}
@@ -111,7 +111,7 @@ public class TutorialTipLeaderDied : TutorialBase
 				this.toCheckAdvancement.Clear();
 				this.toCheckAdvancement.element = eHLElement.GUIDE_DISMISSED_BUTTON;
 				// A true kbx() skips each step without waiting for a click.
-				if (TutorialsManager.Instance.IsElementClicked(ref this.toCheckAdvancement) || GameManager.Instance.kbx())
+				if (TutorialsManager.Instance.IsElementClicked(ref this.toCheckAdvancement) || GameManager.Instance.IsLeaderReady())
 				{
 					this.AdvanceStep();
 				}
@@ -126,7 +126,7 @@ public class TutorialTipLeaderDied : TutorialBase
 			{
 				this.toCheckAdvancement.Clear();
 				this.toCheckAdvancement.element = eHLElement.GUIDE_DISMISSED_BUTTON;
-				if (TutorialsManager.Instance.IsElementClicked(ref this.toCheckAdvancement) || GameManager.Instance.kbx())
+				if (TutorialsManager.Instance.IsElementClicked(ref this.toCheckAdvancement) || GameManager.Instance.IsLeaderReady())
 				{
 					this.AdvanceStep();
 				}
@@ -146,7 +146,7 @@ public class TutorialTipLeaderDied : TutorialBase
 			}
 			case 3:
 			{
-				if (GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.RADIAL_MENU || GameManager.Instance.kbx())
+				if (GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.RADIAL_MENU || GameManager.Instance.IsLeaderReady())
 				{
 					this.AdvanceStep();
 				}
@@ -196,7 +196,7 @@ public class TutorialTipLeaderDied : TutorialBase
 						flag = false;
 					}
 				}
-				if (TutorialsManager.Instance.IsElementClicked(ref this.toCheckAdvancement) || GameManager.Instance.kbx())
+				if (TutorialsManager.Instance.IsElementClicked(ref this.toCheckAdvancement) || GameManager.Instance.IsLeaderReady())
 				{
 					// A click on the info button of another building's radial menu does not
 					// advance.
@@ -225,7 +225,7 @@ public class TutorialTipLeaderDied : TutorialBase
 			{
 				this.toCheckAdvancement.Clear();
 				this.toCheckAdvancement.element = eHLElement.GUIDE_DISMISSED_BUTTON;
-				if (TutorialsManager.Instance.IsElementClicked(ref this.toCheckAdvancement) || GameManager.Instance.kbx())
+				if (TutorialsManager.Instance.IsElementClicked(ref this.toCheckAdvancement) || GameManager.Instance.IsLeaderReady())
 				{
 					this.AdvanceStep();
 				}
@@ -247,7 +247,7 @@ public class TutorialTipLeaderDied : TutorialBase
 			{
 				// Advances as soon as the info window is no longer the current panel, whether it
 				// was closed or never opened.
-				if (GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.BUILDING_INFO_WINDOW || GameManager.Instance.kbx())
+				if (GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.BUILDING_INFO_WINDOW || GameManager.Instance.IsLeaderReady())
 				{
 					this.AdvanceStep();
 				}

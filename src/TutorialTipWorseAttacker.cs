@@ -46,7 +46,7 @@ public class TutorialTipWorseAttacker : TutorialBase
 		}
 		
 		// Any value of 5 or more qualifies, including values at or above the Worst threshold of 7.
-		if(GameManager.Instance.WorseAttacker >= 5)
+		if(GameManager.Instance.GetRaidsLost() >= 5)
 		{
 			return true;
 		}

@@ -44,7 +44,7 @@ public class TutorialTipWorseDefender : TutorialBase
 			return false;
 		}
 		
-		if(GameManager.Instance.WorseDefender >= 5)
+		if(GameManager.Instance.GetDefensesLost() >= 5)
 		{
 			return true;
 		}

@@ -46,7 +46,7 @@ public class TutorialTipWorstAttacker : TutorialBase
 		}
 		
 		// Same counter as the Worse attacker tip, but with a higher threshold: 7 instead of 5.
-		if(GameManager.Instance.WorseAttacker >= 7)
+		if(GameManager.Instance.GetRaidsLost() >= 7)
 		{
 			return true;
 		}

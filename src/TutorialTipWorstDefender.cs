@@ -44,7 +44,7 @@ public class TutorialTipWorstDefender : TutorialBase
 			return false;
 		}
 		
-		if(GameManager.Instance.WorseDefender >= 7)
+		if(GameManager.Instance.GetDefensesLost() >= 7)
 		{
 			return true;
 		}

@@ -169,7 +169,7 @@ public class UnitManager : MonoBehaviour
 
 	private static string UserId()
 	{
-		return GameManager.Instance != null ? GameManager.Instance.GetUserID() : string.Empty;
+		return GameManager.Instance != null ? GameManager.Instance.GetPlayerId() : string.Empty;
 	}
 
 	#region configuration
@@ -596,7 +596,7 @@ public class UnitManager : MonoBehaviour
 		if (experience <= 0 || GameManager.Instance == null)
 			return;
 
-		GameManager.Instance.PlayerExperience = GameManager.Instance.PlayerExperience + experience;
+		GameManager.Instance.Experience = GameManager.Instance.Experience + experience;
 		if (GUIManager.Instance != null && building != null)
 			GUIManager.Instance.ShowCollectMessage3D(experience, "XP", building.transform.position, Color.green, string.Empty, true);
 	}
@@ -1419,7 +1419,7 @@ public class UnitManager : MonoBehaviour
 	/// </summary>
 	public void CanRequestConsumable(bool showMessage, Action<bool> callback)
 	{
-		bool can = Now() >= m_NextConsumableRequest && GameManager.Instance != null && !string.IsNullOrEmpty(GameManager.Instance.GetGangID());
+		bool can = Now() >= m_NextConsumableRequest && GameManager.Instance != null && !string.IsNullOrEmpty(GameManager.Instance.GetTribeId());
 		if (!can && showMessage && GUIManager.Instance != null)
 		{
 			string message = "CONSUMABLE_REQUEST_NOT_YET";

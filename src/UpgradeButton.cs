@@ -139,7 +139,7 @@ public class UpgradeButton : MonoBehaviour
 				// PocketSkull.
 				if(BuildingManager.Instance.GetBuildingGoldCostType(building.buildingType) == BuildingManager.GoldCostType.NORMAL)
 				{
-					int goldOwned = GameManager.Instance.RumPocket;
+					int goldOwned = GameManager.Instance.GetTotalRum();
 					if(goldOwned < price)
 					{
 						// The dialog gets the shortfall: a price of 500 with 320 owned asks for
@@ -155,20 +155,20 @@ public class UpgradeButton : MonoBehaviour
 					}
 					// Read again after the dialog; if it is still short, the upgrade does not
 					// start and the not-enough text is shown below.
-					goldOwned = GameManager.Instance.RumPocket;
+					goldOwned = GameManager.Instance.GetTotalRum();
 					if(price > goldOwned)
 						message = Language.Get(StringTable.LookupString(-1075464863));
 					else
 					{
 						building.BeginUpgrading();
-						GameManager.Instance.SpendRums(price);
+						GameManager.Instance.SpendRum(price);
 					}
 				}
-				else if(GameManager.Instance.PocketSkull < price)
+				else if(GameManager.Instance.GetSkulls() < price)
 				{
 					// Unlike the gold path, a skull shortfall opens its dialog and falls through
 					// without waiting.
-					GUIManager.Instance.ShowNotEnoughSkullsDialog(price - GameManager.Instance.PocketSkull);
+					GUIManager.Instance.ShowNotEnoughSkullsDialog(price - GameManager.Instance.GetSkulls());
 				}
 				else
 				{
@@ -187,7 +187,7 @@ public class UpgradeButton : MonoBehaviour
 					// BeginUpgrading, then deducts the price and records a skull-use event with
 					// the amount.
 					building.Upgrading = true;
-					GameManager.Instance.SetPocketSkull(GameManager.Instance.PocketSkull - price);
+					GameManager.Instance.SetSkulls(GameManager.Instance.GetSkulls() - price);
 					EventManager.Instance.AddAPIEvent(PirateEventCreator.SkullSpecific(PirateEventCreator.SkullUseTarget.BuildingUpgradeFinish,price,true,string.Empty));
 				}
 			}

@@ -86,7 +86,7 @@ public class UpgradeSpecialButton : MonoBehaviour
 		int price = BuildingManager.Instance.GetPriceForLevel(building.buildingType, building.Level + 1);
 		if (BuildingManager.Instance.CanBuild(building.buildingType, building.Level + 1, ref message, verbose: true))
 		{
-			int skulls = GameManager.Instance.SkullPocket;
+			int skulls = GameManager.Instance.GetSkulls();
 			// The dialog body shows the shortfall: a price of 40 with 25 skulls replaces $NUMBER$
 			// with 15. The attempt ends here with the panel still open.
 			if (price > skulls)
@@ -135,7 +135,7 @@ public class UpgradeSpecialButton : MonoBehaviour
 			// TotalSkullSpent adds the price to the running total, while SetSkull lowers the
 			// balance by the same amount.
 			GameManager.Instance.TotalSkullSpent += price;
-			GameManager.Instance.SetSkull(GameManager.Instance.SkullPocket - price);
+			GameManager.Instance.SetSkulls(GameManager.Instance.GetSkulls() - price);
 			PirateEventCreator.SendSpecialBuildingEvent(building.Level + 1);
 		}
 		if (message.Length > 0)

@@ -15,7 +15,7 @@ public class WallCost : MonoBehaviour
 		if (this.GoldCost != null && GameManager.Instance != null)
 		{
 			// Red when RamCurrent is below the cost; an exact match stays white.
-			if (GameManager.Instance.RamCurrent < cost)
+			if (GameManager.Instance.GetTotalGold() < cost)
 			{
 				this.GoldCost.color = Color.red;
 			}

@@ -82,13 +82,13 @@ public class WatchAdButton : MonoBehaviour
 		// counters, while rewardType and the sound keep their gold defaults.
 		if (zone == QuabefenAppParameters.FUSE_PEARL_AD_ZONE_ID) 
 		{
-			GameManager.Instance.CoinCollected (RewardEventTypes.AD, gold);
+			GameManager.Instance.OnRewardEvent (RewardEventTypes.AD, gold);
 			rewardType = QuabefenAppParameters.COIN_GOLD;
 			sfxEventStr = QuabefenAppParameters.AUDIO_SFX_COLLECT_1;
 		} 
 		else 
 		{ 
-			GameManager.Instance.Easter_CurrentResource += gold;
+			GameManager.Instance.Shamrock += gold;
 			GameManager.Instance.Easter_TotalResource += gold;
 		}
 

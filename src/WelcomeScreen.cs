@@ -54,7 +54,7 @@ public class WelcomeScreen : MonoBehaviour
         JSONObject playerReadMailJson = new JSONObject(JSONObject.Type.OBJECT);
 
         NetworkManager.Instance.sendRequest(new PostRequest(NetworkManager.NETWORK_API_PLAYER_READ_MAIL 
-           + GameManager.Instance.PlayerIDString
+           + GameManager.Instance.GetPlayerId()
            , new Hashtable()
            {
                {"playerReadMail", playerReadMailJson.Print(false)}

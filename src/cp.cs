@@ -9,7 +9,7 @@ internal sealed class cp : bc
 	internal cp(System.Action<string> callback = null, System.Collections.Hashtable form = null, bool silent = false)
 	{
 		vm = false;
-		vn = bl.wn(-1075487658) + GameManager.Instance.kay() + bl.wn(-1075478393) + GameManager.Instance.dnf();
+		vn = bl.wn(-1075487658) + GameManager.Instance.GetPlayerId() + bl.wn(-1075478393) + GameManager.Instance.dnf();
 		vo = form;
 		vp = silent;
 		vs += callback;

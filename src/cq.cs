@@ -9,7 +9,7 @@ internal sealed class cq : bc
 	internal cq(System.Action<string> callback = null, System.Collections.Hashtable form = null, bool silent = false)
 	{
 		vm = false;
-		vn = bl.wn(-1075487726) + GameManager.Instance.kay();
+		vn = bl.wn(-1075487726) + GameManager.Instance.GetPlayerId();
 		vo = form;
 		vp = silent;
 		vs += callback;

@@ -9,7 +9,7 @@ internal sealed class cs : bc
 	internal cs(System.Action<string> callback = null, System.Collections.Hashtable form = null, bool silent = false)
 	{
 		vm = false;
-		vn = bl.wn(-1075487610) + GameManager.Instance.kay();
+		vn = bl.wn(-1075487610) + GameManager.Instance.GetPlayerId();
 		vo = form;
 		vp = silent;
 		vs += callback;

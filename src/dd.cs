@@ -11,7 +11,7 @@ internal sealed class dd : bc
 	internal dd(string path, System.Collections.Hashtable form = null, System.Action<string> callback = null, bool silent = false)
 	{
 		vm = false;
-		vn = string.Format(bl.wn(-1075532997), GameManager.Instance.kay(), path);
+		vn = string.Format(bl.wn(-1075532997), GameManager.Instance.GetPlayerId(), path);
 		vo = form;
 		vp = silent;
 		__naf76a37dad78b08bae803ad2(bl.wn(-1075474340));

@@ -201,7 +201,7 @@ public class StartUpgrade : MonoBehaviour
                 if (BuildingManager.Instance.GetCurrencyType(building.buildingType) == InGameCurrency.GOLD)
                 {
                     // check current gold count against the price we're about to route to startBuilda
-                    int goldAmount   = GameManager.Instance.GoldAmount;                    
+                    int goldAmount   = GameManager.Instance.GetTotalGold();                    
                     // Example: a price of 500 with 300 gold shows the not-enough-gold dialog for
                     // 200, and the gold amount is read again after the dialog closes.
                     if( price > goldAmount )
@@ -224,7 +224,7 @@ public class StartUpgrade : MonoBehaviour
 
 
                     //reevaluate the gold count after the alert window may have opened
-                    goldAmount = GameManager.Instance.GoldAmount;
+                    goldAmount = GameManager.Instance.GetTotalGold();
                     if( price > goldAmount )
                     {
                         // A non-empty message makes the block at the end show the missing-gold
@@ -241,7 +241,7 @@ public class StartUpgrade : MonoBehaviour
                             building.BeginUpgrading();
 
                             //decrement the player gold count locally, update display
-                            GameManager.Instance.DecrementGoldCount(price);
+                            GameManager.Instance.SpendGold(price);
                         }
                         else
                         {
@@ -262,7 +262,7 @@ public class StartUpgrade : MonoBehaviour
                                 building.BeginUpgrading();
 
                                 //decrement the player gold count locally, update display
-                                GameManager.Instance.DecrementGoldCount(price);
+                                GameManager.Instance.SpendGold(price);
                             }
                             else
                             {
@@ -279,7 +279,7 @@ public class StartUpgrade : MonoBehaviour
                     //if the player has the skulls (and it requires skulls) then it doesnt matter if a carpenter is available or not
                     //if the player has enough skulls then they are good to go since they can press the skulls-kill-carpenter button to 
                     //free up a carpenter
-                    if (GameManager.Instance.SkullAmount >= price)
+                    if (GameManager.Instance.Skulls >= price)
                     {
                         //if the building does not require carpenters, just go ahead with it
                         if ( BuildingManager.Instance.IsCarpenterAvailable(building.buildingType) )
@@ -287,7 +287,7 @@ public class StartUpgrade : MonoBehaviour
                             // A free carpenter is still required even with enough skulls;
                             // otherwise the carpenter dialog path below runs.
                             building.BeginUpgrading();
-                            GameManager.Instance.SkullAmount -= price;
+                            GameManager.Instance.Skulls -= price;
 
                             //added for QA testing response
                             EventManager.Instance.AddAPIEvent( PirateEventCreator.SkullSpecific( PirateEventCreator.SkullUseTarget.BuildingUpgradeFinish, price, true, string.Empty ) );
@@ -307,7 +307,7 @@ public class StartUpgrade : MonoBehaviour
                             if ( BuildingManager.Instance.IsCarpenterAvailable(building.buildingType) )
                             {
                                 building.BeginUpgrading();
-                                GameManager.Instance.SkullAmount -= price;
+                                GameManager.Instance.Skulls -= price;
 
                                 //added for QA testing response
                                 EventManager.Instance.AddAPIEvent( PirateEventCreator.SkullSpecific( PirateEventCreator.SkullUseTarget.BuildingUpgradeFinish, price, true, string.Empty ) );
@@ -324,7 +324,7 @@ public class StartUpgrade : MonoBehaviour
                     else
                     {
                         //i the player doesnt have enough skulls, show the not enough dialog screen
-                        GUIManager.Instance.ShowNotEnoughSkullsDialog(price - GameManager.Instance.SkullAmount);
+                        GUIManager.Instance.ShowNotEnoughSkullsDialog(price - GameManager.Instance.Skulls);
                     }   
                 }                 
             } 

@@ -122,7 +122,7 @@ public class UniRateListener : MonoBehaviour
         RATE_Victory = true;
         if (GameManager.Instance)
         {
-            GameManager.Instance.Save(false);
+            GameManager.Instance.SavePlayerData(false);
         }
         CheckAndOpenRateDialog();
     }
@@ -132,7 +132,7 @@ public class UniRateListener : MonoBehaviour
         RATE_LevelUp = true;
         if (GameManager.Instance)
         {
-            GameManager.Instance.Save(false);
+            GameManager.Instance.SavePlayerData(false);
         }
         CheckAndOpenRateDialog();
     }
@@ -208,7 +208,7 @@ public class UniRateListener : MonoBehaviour
         RATE_LevelCriterion = 4;
         if (GameManager.Instance)
         {
-            GameManager.Instance.Save(false);
+            GameManager.Instance.SavePlayerData(false);
         }
     }
 
@@ -239,7 +239,7 @@ public class UniRateListener : MonoBehaviour
                 RATE_SessionCounter++;
                 if (GameManager.Instance)
                 {
-                    GameManager.Instance.Save(false);
+                    GameManager.Instance.SavePlayerData(false);
                 }
             }
             hasOpened = true;
@@ -298,7 +298,7 @@ public class UniRateListener : MonoBehaviour
         {
             if (RATE_Victory || RATE_LevelUp)
             {
-                if (GameManager.Instance.PlayerLevel >= RATE_LevelCriterion)
+                if (GameManager.Instance.GetLevel() >= RATE_LevelCriterion)
                 {
                     RATE_ShowPopup = true;
                     return;
@@ -311,7 +311,7 @@ public class UniRateListener : MonoBehaviour
             {
                 if (RATE_Victory || RATE_LevelUp)
                 {
-                    if (GameManager.Instance.PlayerLevel >= RATE_LevelCriterion)
+                    if (GameManager.Instance.GetLevel() >= RATE_LevelCriterion)
                     {
                         RATE_ShowPopup = true;
                         return;
@@ -326,7 +326,7 @@ public class UniRateListener : MonoBehaviour
             {
                 if (RATE_Victory || RATE_LevelUp)
                 {
-                    if (GameManager.Instance.PlayerLevel >= RATE_LevelCriterion)
+                    if (GameManager.Instance.GetLevel() >= RATE_LevelCriterion)
                     {
                         RATE_ShowPopup = true;
                         return;
@@ -345,11 +345,11 @@ public class UniRateListener : MonoBehaviour
         RATE_ShowPopup = false;
         RATE_Victory = false;
         RATE_LevelUp = false;
-        RATE_LevelCriterion = GameManager.Instance.PlayerLevel + minorLevelDif;
+        RATE_LevelCriterion = GameManager.Instance.GetLevel() + minorLevelDif;
         RATE_SessionCounter = 0;
         if (GameManager.Instance)
         {
-            GameManager.Instance.Save(false);
+            GameManager.Instance.SavePlayerData(false);
         }
     }
 
@@ -385,7 +385,7 @@ public class UniRateListener : MonoBehaviour
         RATE_ShouldRate = false;
         if (GameManager.Instance)
         {
-            GameManager.Instance.Save(false);
+            GameManager.Instance.SavePlayerData(false);
         }
         //No more open ever
     }
@@ -395,7 +395,7 @@ public class UniRateListener : MonoBehaviour
         RATE_ShouldRate = false;
         if (GameManager.Instance)
         {
-            GameManager.Instance.Save(false);
+            GameManager.Instance.SavePlayerData(false);
         }
         //No more open ever
     }
