@@ -89,7 +89,7 @@ public class BrawlEndResult : MonoBehaviour{
 		// Trophies are only added locally once the finish request answers, so closing before then
 		// grants nothing on the client.
 		GameManager.Instance.trophies += GameManager.Instance.brawlTrophiesCollected;
-		GameManager.Instance.playerData.SetBrawlSessionPlayed ( 0 );
+		GameManager.Instance.SetBrawlSessionPlayed ( 0 );
 		
 		if( panel )
 			panel.ShowBrawl();

@@ -28,13 +28,6 @@ public partial class GameManager
 	/// </summary>
 	internal static Action PlayerGloryUpdated;
 
-	/// <summary>
-	/// Raised when a player gets a gift from this player, and when the daily gifts are reset.
-	/// </summary>
-	internal static Action OnShowGift;
-
-	internal static Action OnHideGift;
-
 	internal static bool showWatchAdButton = true;
 
 	/// <summary>
@@ -55,6 +48,7 @@ public partial class GameManager
 	private int inGameArea = -1;
 	private int inGameAreaLevel;
 	private int brawlPoints;
+	private int brawlSessionsPlayed;
 	private DateTime leagueTime = DateTime.MinValue;
 	private bool leagueRewardsToShow;
 	private string lastChatMessageId = string.Empty;
@@ -65,7 +59,6 @@ public partial class GameManager
 	private int bufferedCurrency;
 	private NetworkManager.SyncLocks syncLock = NetworkManager.SyncLocks.NONE;
 	private readonly List<string> pendingGangRequests = new List<string>();
-	private readonly List<string> giftedPlayers = new List<string>();
 	private int gameSessionCounter;
 
 	internal int trophies;
@@ -150,6 +143,7 @@ public partial class GameManager
 		if (playerObject.GetField(ref value, "area", -1)) inGameArea = value;
 		if (playerObject.GetField(ref value, "area_level", 0)) inGameAreaLevel = value;
 		if (playerObject.GetField(ref value, "brawl_points", 0)) brawlPoints = value;
+		if (playerObject.GetField(ref value, "brawl_sessions", 0)) brawlSessionsPlayed = value;
 		if (playerObject.GetField(ref value, "top_tier", 0)) lastSeasonStatsTopTier = value;
 		if (playerObject.GetField(ref value, "sessions", 0)) gameSessionCounter = value;
 		JSONObject leagueNode = playerObject.GetField("league_end");
@@ -157,25 +151,13 @@ public partial class GameManager
 		{
 			leagueTime = ParseDate(leagueNode.str);
 		}
-		ReadList(playerObject, "gifted", giftedPlayers);
+		JSONObject requestNode = playerObject.GetField("consumable_request");
+		if (requestNode && requestNode.IsString)
+		{
+			lastConsumableRequest = ParseDate(requestNode.str);
+		}
+		playerObject.GetField(ref leagueRewardsToShow, "league_rewards");
 		gameSessionCounter++;
-	}
-
-	private static void ReadList(JSONObject playerObject, string field, List<string> list)
-	{
-		list.Clear();
-		JSONObject node = playerObject.GetField(field);
-		if (!node || node.list == null)
-		{
-			return;
-		}
-		for (int i = 0; i < node.list.Count; i++)
-		{
-			if (node.list[i] && node.list[i].IsString)
-			{
-				list.Add(node.list[i].str);
-			}
-		}
 	}
 
 	/// <summary>
@@ -196,20 +178,12 @@ public partial class GameManager
 		playerInfo.AddField("area", inGameArea);
 		playerInfo.AddField("area_level", inGameAreaLevel);
 		playerInfo.AddField("brawl_points", brawlPoints);
+		playerInfo.AddField("brawl_sessions", brawlSessionsPlayed);
 		playerInfo.AddField("top_tier", lastSeasonStatsTopTier);
 		playerInfo.AddField("sessions", gameSessionCounter);
 		playerInfo.AddField("league_end", leagueTime.ToString(new CultureInfo("en-US")));
-		WriteList(playerInfo, "gifted", giftedPlayers);
-	}
-
-	private static void WriteList(JSONObject playerInfo, string field, List<string> list)
-	{
-		JSONObject node = new JSONObject(JSONObject.Type.ARRAY);
-		for (int i = 0; i < list.Count; i++)
-		{
-			node.Add(list[i]);
-		}
-		playerInfo.AddField(field, node);
+		playerInfo.AddField("consumable_request", lastConsumableRequest.ToString(new CultureInfo("en-US")));
+		playerInfo.AddField("league_rewards", leagueRewardsToShow);
 	}
 
 	#endregion
@@ -366,11 +340,6 @@ public partial class GameManager
 		SavePlayerData(false);
 	}
 
-	internal bool IsPlayerGifted(string playerId)
-	{
-		return giftedPlayers.Contains(playerId);
-	}
-
 	internal void ShowTribeMessage(string messageId)
 	{
 		lastTribeMessageId = messageId;
@@ -447,6 +416,45 @@ public partial class GameManager
 	internal DateTime GetLeagueTime()
 	{
 		return leagueTime;
+	}
+
+	/// <summary>
+	/// Skulls won in the league: credited to the player.
+	/// </summary>
+	internal void SetSkullsEarned(int skulls)
+	{
+		if (skulls > 0)
+		{
+			SetSkulls(GetSkulls() + skulls);
+		}
+	}
+
+	/// <summary>
+	/// Skull points won in the league: added to the player's brawl points.
+	/// </summary>
+	internal void SetSkullPointsEarned(int points)
+	{
+		brawlPoints += points;
+		SavePlayerData(false);
+	}
+
+	internal void SetBrawlSessionPlayed(int sessions)
+	{
+		brawlSessionsPlayed = sessions;
+		SavePlayerData(false);
+	}
+
+	/// <summary>
+	/// "tutorial" while the main tutorials still run in the player's stronghold, else the name of
+	/// the level that is loaded.
+	/// </summary>
+	internal string GetCurrentStrongholdLevel()
+	{
+		if (!IsTutorialFinished())
+		{
+			return "tutorial";
+		}
+		return Application.loadedLevelName;
 	}
 
 	internal void SetLeagueRewardsToShow(bool show)

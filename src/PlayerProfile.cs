@@ -172,8 +172,8 @@ public class PlayerProfile : BaseTribePanel{
 
         // Gift state decides both the friend buttons and whether messaging is enabled. Both gift
         // events therefore redraw them.
-        GameManager.OnHideGift += RefreshFriendButtons;
-        GameManager.OnShowGift += RefreshFriendButtons;
+        GameManager.onFriendsListLoaded += RefreshFriendButtons;
+        GameManager.onFriendsListLoaded += RefreshFriendButtons;
     }
 
     private void OnDisable() {
@@ -209,8 +209,8 @@ public class PlayerProfile : BaseTribePanel{
 			UIEventListener.Get(MSGButton).onClick -= HandleMessageClicked;
 		}
 
-        GameManager.OnHideGift -= RefreshFriendButtons;
-        GameManager.OnShowGift -= RefreshFriendButtons;
+        GameManager.onFriendsListLoaded -= RefreshFriendButtons;
+        GameManager.onFriendsListLoaded -= RefreshFriendButtons;
 
         // Show all HUD buttons if we have previously disabled them.
         HUDElement.ShowAllHudButtons();
@@ -293,7 +293,7 @@ public class PlayerProfile : BaseTribePanel{
 			return;
 		}
 
-		if(GameManager.Instance != null && GameManager.Instance.IsPlayerGifted(playerID)) {
+		if(GameManager.Instance != null && GameManager.Instance.IsFriend(playerID)) {
 			NGUITools.SetActive(pendingFriendRequest, false);
 			if(inviteFriendScript != null) {
 				NGUITools.SetActive(inviteFriendScript.gameObject, false);
@@ -416,7 +416,7 @@ public class PlayerProfile : BaseTribePanel{
 			NGUITools.SetActive(playerInviteButton, false);
 		}
 
-        if (GameManager.Instance != null && GameManager.Instance.IsPlayerGifted(playerID)) {
+        if (GameManager.Instance != null && GameManager.Instance.IsFriend(playerID)) {
 			NGUITools.SetActive(pendingFriendRequest, false);
 			
 			if(inviteFriendScript != null) {

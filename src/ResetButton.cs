@@ -7,7 +7,7 @@ public class ResetButton : MonoBehaviour
 	{
 		// Shown only when the Facebook login flag is set and the player is not in the tutorial
 		// stronghold level.
-		if (NetworkManager.kUsingFB && GameManager.Instance.playerData.GetCurrentStrongholdLevel() != "tutorial") {
+		if (NetworkManager.kUsingFB && GameManager.Instance.GetCurrentStrongholdLevel() != "tutorial") {
 			NGUITools.SetActive(gameObject, true);
 		}else{
 			NGUITools.SetActive(gameObject, false);
@@ -17,7 +17,7 @@ public class ResetButton : MonoBehaviour
 	void OnClick()
 	{
 		// Reset everything
-		if (GameManager.Instance.playerData.GetCurrentStrongholdLevel() != "tutorial") 
+		if (GameManager.Instance.GetCurrentStrongholdLevel() != "tutorial") 
 		{
 			// Cloud data is reset only for a logged-in player, but the rating state is reset in
 			// any case outside the tutorial.

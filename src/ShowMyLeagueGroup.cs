@@ -388,11 +388,11 @@ public class ShowMyLeagueGroup : MonoBehaviour
         JSONObject retObj = new JSONObject(result);
         if (retObj.HasField("skulls"))
         {
-            GameManager.Instance.playerData.SetSkullsEarned((int)retObj["skulls"].n);
+            GameManager.Instance.SetSkullsEarned((int)retObj["skulls"].n);
         }
         if (retObj.HasField("skull_points"))
         {
-            GameManager.Instance.playerData.SetSkullPointsEarned((int)retObj["skull_points"].n);
+            GameManager.Instance.SetSkullPointsEarned((int)retObj["skull_points"].n);
         }
         // Set the flag for brawl attack rewards not having been shown yet
         GameManager.Instance.SetLeagueRewardsToShow(true);
