@@ -24,7 +24,7 @@ public partial class GameManager
 	internal static Action PedingRequestsChanged;
 
 	/// <summary>
-	/// Raised when the player's glory (notoriety) changes.
+	/// Raised when the player's glory (notoriety) has been loaded.
 	/// </summary>
 	internal static Action PlayerGloryUpdated;
 
@@ -129,23 +129,22 @@ public partial class GameManager
 	/// </summary>
 	private void ReadPartFields(JSONObject playerObject)
 	{
-		int value = 0;
-		if (playerObject.GetField(ref value, "notoriety", 0)) playerData.Notoriety = value;
-		if (playerObject.GetField(ref value, "wall_level", 1)) wallLevel = value;
-		if (playerObject.GetField(ref value, "planks", 0)) planks = value;
-		if (playerObject.GetField(ref value, "event_currency", 0)) eventCurrency = value;
-		if (playerObject.GetField(ref value, "event_currency_total", 0)) eventCurrencyTotal = value;
-		if (playerObject.GetField(ref value, "mini_ships", 0)) miniShipCount = value;
-		if (playerObject.GetField(ref value, "missions_total", 0)) missionCountTotal = value;
-		if (playerObject.GetField(ref value, "trophies", 0)) trophies = value;
-		if (playerObject.GetField(ref value, "rank", 0)) rank = value;
-		if (playerObject.GetField(ref value, "max_rank", 0)) maxRank = value;
-		if (playerObject.GetField(ref value, "area", -1)) inGameArea = value;
-		if (playerObject.GetField(ref value, "area_level", 0)) inGameAreaLevel = value;
-		if (playerObject.GetField(ref value, "brawl_points", 0)) brawlPoints = value;
-		if (playerObject.GetField(ref value, "brawl_sessions", 0)) brawlSessionsPlayed = value;
-		if (playerObject.GetField(ref value, "top_tier", 0)) lastSeasonStatsTopTier = value;
-		if (playerObject.GetField(ref value, "sessions", 0)) gameSessionCounter = value;
+		playerData.Notoriety = ReadInt(playerObject, "notoriety", 0);
+		wallLevel = ReadInt(playerObject, "wall_level", 1);
+		planks = ReadInt(playerObject, "planks", 0);
+		eventCurrency = ReadInt(playerObject, "event_currency", 0);
+		eventCurrencyTotal = ReadInt(playerObject, "event_currency_total", 0);
+		miniShipCount = ReadInt(playerObject, "mini_ships", 0);
+		missionCountTotal = ReadInt(playerObject, "missions_total", 0);
+		trophies = ReadInt(playerObject, "trophies", 0);
+		rank = ReadInt(playerObject, "rank", 0);
+		maxRank = ReadInt(playerObject, "max_rank", 0);
+		inGameArea = ReadInt(playerObject, "area", -1);
+		inGameAreaLevel = ReadInt(playerObject, "area_level", 0);
+		brawlPoints = ReadInt(playerObject, "brawl_points", 0);
+		brawlSessionsPlayed = ReadInt(playerObject, "brawl_sessions", 0);
+		lastSeasonStatsTopTier = ReadInt(playerObject, "top_tier", 0);
+		gameSessionCounter = ReadInt(playerObject, "sessions", 0);
 		JSONObject leagueNode = playerObject.GetField("league_end");
 		if (leagueNode && leagueNode.IsString)
 		{
@@ -156,8 +155,25 @@ public partial class GameManager
 		{
 			lastConsumableRequest = ParseDate(requestNode.str);
 		}
-		playerObject.GetField(ref leagueRewardsToShow, "league_rewards");
+		if (playerObject.HasField("league_rewards"))
+		{
+			playerObject.GetField(ref leagueRewardsToShow, "league_rewards");
+		}
 		gameSessionCounter++;
+		if (PlayerGloryUpdated != null)
+		{
+			PlayerGloryUpdated();
+		}
+	}
+
+	private static int ReadInt(JSONObject playerObject, string field, int fallback)
+	{
+		int value = fallback;
+		if (playerObject.HasField(field))
+		{
+			playerObject.GetField(ref value, field);
+		}
+		return value;
 	}
 
 	/// <summary>
@@ -265,20 +281,41 @@ public partial class GameManager
 	}
 
 	/// <summary>
-	/// Drops the pending join requests for the tribe the player now belongs to and tells the
-	/// panels that the list changed.
+	/// Asks the server again for the join requests to the player's tribe; the answer refreshes
+	/// GetPendingRequests and raises PedingRequestsChanged.
 	/// </summary>
 	internal void ProcessPendingRequests()
 	{
-		string tribeId = GetTribeId();
-		if (!string.IsNullOrEmpty(tribeId))
+		if (string.IsNullOrEmpty(GetTribeId()))
 		{
 			pendingGangRequests.Clear();
+			if (PedingRequestsChanged != null)
+			{
+				PedingRequestsChanged();
+			}
+			return;
 		}
-		else
+		NetworkManager.Instance.SendRequest(new GangRequest(GetTribeId(), false, OnGangJoinRequestsLoaded));
+	}
+
+	/// <summary>
+	/// Keeps the ids of the join requests to the player's tribe (entries are ids or objects with
+	/// an id).
+	/// </summary>
+	private void ReadPendingRequests(JSONObject requests)
+	{
+		pendingGangRequests.Clear();
+		for (int i = 0; i < requests.list.Count; i++)
 		{
-			List<string> invitations = GetGangInvitations();
-			pendingGangRequests.RemoveAll(id => invitations.Contains(id));
+			JSONObject request = requests.list[i];
+			if (request.IsString)
+			{
+				pendingGangRequests.Add(request.str);
+			}
+			else if (request.HasField("id") && request["id"].IsString)
+			{
+				pendingGangRequests.Add(request["id"].str);
+			}
 		}
 		if (PedingRequestsChanged != null)
 		{
@@ -370,27 +407,9 @@ public partial class GameManager
 		return playerData.Notoriety;
 	}
 
-	internal void SetNotoriety(int value)
-	{
-		playerData.Notoriety = value;
-		SavePlayerData(false);
-		if (PlayerGloryUpdated != null)
-		{
-			PlayerGloryUpdated();
-		}
-	}
-
 	internal int Rank
 	{
 		get { return rank; }
-		set
-		{
-			rank = value;
-			if (rank > maxRank)
-			{
-				maxRank = rank;
-			}
-		}
 	}
 
 	internal int GetMaxRank()
@@ -617,16 +636,15 @@ public partial class GameManager
 		get { return eventCurrency; }
 		set
 		{
-			if (value > eventCurrency)
-			{
-				eventCurrencyTotal += value - eventCurrency;
-			}
 			eventCurrency = Mathf.Max(0, value);
 			SavePlayerData(false);
 			CacheUpdateFrame = UnityEngine.Time.frameCount;
 		}
 	}
 
+	/// <summary>
+	/// All the event currency collected during the event.
+	/// </summary>
 	internal int Easter_TotalResource
 	{
 		get { return eventCurrencyTotal; }

@@ -3862,6 +3862,7 @@ public partial class GameManager : MonoBehaviour
 		if (jsonObject[StringTable.Get(-1075499618)] != null && jsonObject[StringTable.Get(-1075499618)].isContainer)
 		{
 			SetGangJoinRequestCount(jsonObject[StringTable.Get(-1075499618)].list.Count);
+			ReadPendingRequests(jsonObject[StringTable.Get(-1075499618)]);
 		}
 		isLoadingGangInvitations = false;
 		if (onMyTribeLoaded != null)
