@@ -239,12 +239,23 @@ public partial class GameManager
 			&& (tribe.role == BaseTribePanel.TribeRole.LEADER || tribe.role == BaseTribePanel.TribeRole.OFFICER);
 	}
 
+	/// <summary>
+	/// Leaves the player's gang: the leave command goes to the gang, and the player's tribe is
+	/// cleared here at once.
+	/// </summary>
 	internal void LeaveGang(string gangId)
 	{
-		if (GetTribeId() != gangId)
+		if (string.IsNullOrEmpty(gangId) || GetTribeId() != gangId)
 		{
 			return;
 		}
+		JSONObject leaveRequest = new JSONObject(JSONObject.Type.OBJECT);
+		leaveRequest.AddField("cmd", "tribe_leave");
+		leaveRequest.AddField("id", GetPlayerId());
+		Hashtable parameters = new Hashtable();
+		parameters.Add("id", GetPlayerId());
+		parameters.Add("data", leaveRequest.Print(false));
+		NetworkManager.Instance.SendRequest(new GangActionRequest(gangId, parameters, null, false));
 		playerData.setTribeId(string.Empty);
 		playerData.setTribeName(string.Empty);
 		playerData.setTribeLevel(0);
@@ -321,11 +332,6 @@ public partial class GameManager
 		{
 			PedingRequestsChanged();
 		}
-	}
-
-	internal bool IsConsumerPlayer(string playerId)
-	{
-		return !IsItMe(playerId) && IsFriend(playerId);
 	}
 
 	internal bool IsUserIDFriendOwner(string playerId)

@@ -982,7 +982,7 @@ public partial class GangSearch : BaseTribePanel
 			if ((bool)visitButton)
 			{
 				UIButton component = visitButton.GetComponent<UIButton>();
-				if (flag && !GameManager.Instance.IsConsumerPlayer(_selectedPlayer))
+				if (flag && !GameManager.Instance.IsItMe(_selectedPlayer))
 				{
 					if ((bool)component)
 					{
