@@ -847,9 +847,13 @@ public partial class GameManager
 	/// </summary>
 	internal string xmlDocument = string.Empty;
 
+	/// <summary>
+	/// Asks for the items document under the same id as the copy shipped with the game, which
+	/// GetConfigDataRequest reads when offline.
+	/// </summary>
 	private void LoadItemsDocument()
 	{
-		NetworkManager.Instance.EnqueueRequest(new GetConfigDataRequest("items", OnItemsDocumentLoaded));
+		NetworkManager.Instance.EnqueueRequest(new GetConfigDataRequest(StringTable.Get(-1075449933), OnItemsDocumentLoaded));
 	}
 
 	private void OnItemsDocumentLoaded(string document)
