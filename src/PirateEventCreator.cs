@@ -21,7 +21,8 @@ public class PirateEventCreator
 		RandomBattle,
 		Toplist,
 		TournamentMyGroup,
-		TournamentTopList
+		TournamentTopList,
+		Map
 	}
 
 	public enum SkullUseTarget
