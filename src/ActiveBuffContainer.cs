@@ -38,7 +38,7 @@ public class ActiveBuffContainer
         // can be issued.
         if (m_BuffsRequestID != -1 && NetworkManager.Instance != null)
         {
-            NetworkManager.Instance.CancelPersistentRequest(m_BuffsRequestID);
+            NetworkManager.Instance.CancelOfflineRequest(m_BuffsRequestID);
             m_BuffsRequestID = -1;
 
             if (m_PeekInfoMode && BuffManager.OnStopCountDown != null)
@@ -88,7 +88,7 @@ public class ActiveBuffContainer
     {
         for (int i = 0; i < m_ActiveBuffs.Count; i++)
         {
-            if (buffid == m_ActiveBuffs[i].buff.rowingtype && m_ActiveBuffs[i].expirationTime > NetworkManager.UniversalTime.Time)
+            if (buffid == m_ActiveBuffs[i].buff.rowingtype && m_ActiveBuffs[i].expirationTime > NetworkManager.GetServerTime())
             {
                 return 1.0f + (m_ActiveBuffs[i].buff.increase / 100.0f);
             }
@@ -104,7 +104,7 @@ public class ActiveBuffContainer
         float totalIncrease = 0.0f;
         for (int i = 0; i < m_ActiveBuffs.Count; i++)
         {
-            if (category == m_ActiveBuffs[i].buff.buffyieldtype && m_ActiveBuffs[i].expirationTime > NetworkManager.UniversalTime.Time)
+            if (category == m_ActiveBuffs[i].buff.buffyieldtype && m_ActiveBuffs[i].expirationTime > NetworkManager.GetServerTime())
             {
                 totalIncrease += (m_ActiveBuffs[i].buff.increase / 100.0f);
             }
@@ -119,7 +119,7 @@ public class ActiveBuffContainer
 	{
 		for (int i = 0; i < m_ActiveBuffs.Count; i++)
 		{
-			if (buffid == m_ActiveBuffs[i].buff.rowingtype && m_ActiveBuffs[i].expirationTime > NetworkManager.UniversalTime.Time)
+			if (buffid == m_ActiveBuffs[i].buff.rowingtype && m_ActiveBuffs[i].expirationTime > NetworkManager.GetServerTime())
 			{
 				return true;
 			}
@@ -140,7 +140,7 @@ public class ActiveBuffContainer
         {
             if (buffid == m_ActiveBuffs[i].buff.rowingtype)
             {
-                if (m_ActiveBuffs[i].expirationTime > NetworkManager.UniversalTime.Time)
+                if (m_ActiveBuffs[i].expirationTime > NetworkManager.GetServerTime())
                 {
                     return m_ActiveBuffs[i];
                 }
@@ -170,7 +170,7 @@ public class ActiveBuffContainer
         {
             return false;
         }
-        assignedID = m_BuffsRequestID = NetworkManager.Instance.CallPersistentFunction(new ServerRequest(Commands.GetBuffsInfo + gameSessionId, null, OnActiveBuffsInfoReceived, false));
+        assignedID = m_BuffsRequestID = NetworkManager.Instance.Send_Request(new ServerRequest(Commands.GetBuffsInfo + gameSessionId, null, OnActiveBuffsInfoReceived, false));
 
         // A session other than the current game switches to peek mode. Nothing here switches it
         // back off.
@@ -193,7 +193,7 @@ public class ActiveBuffContainer
         }
 
         //ignore any result provided by a request that has already finished.
-        if (m_BuffsRequestID != NetworkManager.Instance.LastPersistendRequestID)
+        if (m_BuffsRequestID != NetworkManager.Instance.m_LastRequestID)
         {
             return;
         }
@@ -257,7 +257,7 @@ public class ActiveBuffContainer
                 // the past, so the buff is skipped.
                 DateTime.TryParse(obj.str, new CultureInfo("en-US"), DateTimeStyles.None, out currValue.expirationTime);
 
-                if (currValue.expirationTime > NetworkManager.UniversalTime.Time)
+                if (currValue.expirationTime > NetworkManager.GetServerTime())
                 {
                     m_ActiveBuffs.Add(currValue);
                 }
@@ -265,7 +265,7 @@ public class ActiveBuffContainer
                 if (GameManager.Instance != null && !m_PeekInfoMode)
                 {
                     //this cannot be done within Buff.Activate() since it doesn't support peek mode.
-                    if (currValue.expirationTime > NetworkManager.UniversalTime.Time)
+                    if (currValue.expirationTime > NetworkManager.GetServerTime())
                     {
                         ScheduleExpirationNotification(buffid, currValue);
                     }
@@ -302,7 +302,7 @@ public class ActiveBuffContainer
         if (buff.buff.buffcategory != BuffCategory.OFFERS)
         {
             // The delay runs in seconds until expiry. Something 2 hours away becomes 7200.
-            TimeSpan wait = buff.expirationTime.Subtract(NetworkManager.UniversalTime.Time);
+            TimeSpan wait = buff.expirationTime.Subtract(NetworkManager.GetServerTime());
 
             NotificationManager.Instance.CancelScheduledNotificationsByGroup(buffID.ToString().ToUpper());
 
@@ -335,7 +335,7 @@ public class ActiveBuffContainer
         ActiveBuff abuff = new ActiveBuff();
         abuff.Init();
         abuff.buff = sbuff;
-        abuff.expirationTime = NetworkManager.UniversalTime.Time + new TimeSpan((int)sbuff.duration, 0, 0);
+        abuff.expirationTime = NetworkManager.GetServerTime() + new TimeSpan((int)sbuff.duration, 0, 0);
         m_ActiveBuffs.Add(abuff);
 
         ScheduleExpirationNotification(buffid, abuff.expirationTime);
@@ -363,7 +363,7 @@ public class ActiveBuffContainer
         ActiveBuff abuff = new ActiveBuff();
         abuff.Init();
         abuff.buff = sbuff;
-        abuff.expirationTime = NetworkManager.UniversalTime.Time + new TimeSpan((int)sbuff.duration, 0, 0);
+        abuff.expirationTime = NetworkManager.GetServerTime() + new TimeSpan((int)sbuff.duration, 0, 0);
         m_ActiveBuffs.Add(abuff);
 
         // This overload only registers the buff on the server. No local notification is scheduled.
@@ -384,7 +384,7 @@ public class ActiveBuffContainer
         JSONObject obj = new JSONObject(JSONObject.Type.OBJECT);
         obj.AddField("rowingtype", buffID.ToString());
         obj.AddField("expirationdate", DateTime.ToString(new CultureInfo("en-US")));
-        NetworkManager.Instance.CallPersistentFunction(new ServerRequest(Commands.AttachConsumeableToProfile + GameManager.Instance.CurrentGameId, new Hashtable { { "buffs", obj.ToString() } }));
+        NetworkManager.Instance.Send_Request(new ServerRequest(Commands.AttachConsumeableToProfile + GameManager.Instance.CurrentGameId, new Hashtable { { "buffs", obj.ToString() } }));
     }
     /// <summary>
     /// Only the first entry with a matching rowingtype is removed. The break is needed because
@@ -408,7 +408,7 @@ public class ActiveBuffContainer
         {
             JSONObject obj = new JSONObject(JSONObject.Type.OBJECT);
             obj.AddField("rowingtype", buff.rowingtype.ToString());
-            NetworkManager.Instance.CallPersistentFunction(new ServerRequest(Commands.RemoveExpiredBuffs + GameManager.Instance.CurrentGameId, new Hashtable { { "buffs", obj.ToString() } }));
+            NetworkManager.Instance.Send_Request(new ServerRequest(Commands.RemoveExpiredBuffs + GameManager.Instance.CurrentGameId, new Hashtable { { "buffs", obj.ToString() } }));
         }
         if (m_PeekInfoMode && BuffManager.OnStopCountDown != null)
         {

@@ -23,12 +23,12 @@ namespace Requests
 
 		internal override int __ncf8b53b2856dac17193eb496()
 		{
-			return NetworkManager.Instance.fjm(this.vn, this.vo, new global::System.Action<string>(this.__ncf8b53b2856dac17193eb496), this.vp, false);
+			return NetworkManager.Instance.Send_Request(this.vn, this.vo, new global::System.Action<string>(this.__ncf8b53b2856dac17193eb496), this.vp, false);
 		}
 
 		internal override void __n6a1131e37be14ebc0abb0be8()
 		{
-			NetworkManager.Instance.fjm(this.vn, this.vo, new global::System.Action<string>(this.__ncf8b53b2856dac17193eb496), this.vp, false);
+			NetworkManager.Instance.Send_Request(this.vn, this.vo, new global::System.Action<string>(this.__ncf8b53b2856dac17193eb496), this.vp, false);
 		}
 
 		protected override void __ncf8b53b2856dac17193eb496(string response)

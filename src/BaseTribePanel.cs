@@ -220,7 +220,7 @@ public class BaseTribePanel : MonoBehaviour
         }
         // Rank is the zero-based list position plus one, so the first result shows rank 1.
         return new TribeData(json.GetField("id").str, rank + 1, 
-		                     NetworkManager.Base64Decode(nameObj.str), NetworkManager.UrlDecode(json.GetField("description").str),
+		                     NetworkManager.Base64Decode(nameObj.str), NetworkManager.UnEscapeURL(json.GetField("description").str),
 			notoriety, count, 
 						primaryColor, secondaryColor, emblem,Type);
     }
@@ -319,7 +319,7 @@ public class BaseTribePanel : MonoBehaviour
         json.AddField("action", requestType);
         json.AddField("playerID", GameManager.Instance.GetCitadelID());
 
-        NetworkManager.Instance.MakeRequest(new PostPacket(requestKey, new Hashtable {{"data", json.Print(false)}}, callback, false));
+        NetworkManager.Instance.Send_Request(new PostPacket(requestKey, new Hashtable {{"data", json.Print(false)}}, callback, false));
     }
 
     protected virtual void CancelRequest(string requestType, string requestKey, Action<string> callback)
@@ -329,7 +329,7 @@ public class BaseTribePanel : MonoBehaviour
         json.AddField("action", requestType);
         json.AddField("citadelIDToCancel", GameManager.Instance.GetCitadelID());
 
-        NetworkManager.Instance.MakeRequest(new PostPacket(requestKey, new Hashtable { { "data", json.Print(false) } }, callback, false));
+        NetworkManager.Instance.Send_Request(new PostPacket(requestKey, new Hashtable { { "data", json.Print(false) } }, callback, false));
     }
 
 	protected virtual void RetreatRequest(string requestType, string requestKey, Action<string> callback)
@@ -339,7 +339,7 @@ public class BaseTribePanel : MonoBehaviour
         json.AddField("action", requestType);
         json.AddField("citadelID", GameManager.Instance.GetCitadelID());
 
-        NetworkManager.Instance.MakeRequest(new PostPacket(requestKey, new Hashtable { { "data", json.Print(false) } }, callback, false));
+        NetworkManager.Instance.Send_Request(new PostPacket(requestKey, new Hashtable { { "data", json.Print(false) } }, callback, false));
         // Cached responses under both the key and the request type are removed so the next read
         // goes to the server.
         Cache.Remove(requestKey);

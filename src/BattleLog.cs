@@ -31,7 +31,7 @@ public class BattleLog : MonoBehaviour
 		_grid = _container.GetComponentInChildren<UIGrid>();
 
 		// Get tha stronghold info
-		mCurrentLogGetRequestId = NetworkManager.Instance.Get(new Requests.ApiRequest(NetworkManager.ROUT_LOGGET + GameManager.Instance.GetWebsafeAuthKey(), null, OnBattleLogData, true));
+		mCurrentLogGetRequestId = NetworkManager.Instance.Send_Request(new Requests.ApiRequest(NetworkManager.ROUT_LOGGET + GameManager.Instance.GetWebsafeAuthKey(), null, OnBattleLogData, true));
 
 		// Double check visibility.
 		HUDElement.HideElement(eHUDElement.BLACK_MARKET);
@@ -49,12 +49,12 @@ public class BattleLog : MonoBehaviour
 	void OnDestroy()
 	{
 		// Pending requests are cancelled so their callbacks never reach this destroyed object.
-		NetworkManager.Instance.Cancel(mCurrentLogGetRequestId);
+		NetworkManager.Instance.CancelOfflineRequest(mCurrentLogGetRequestId);
 
 		foreach (var kv in _replayButtons)
 		{
 			//Cancel the replay load
-			NetworkManager.Instance.Cancel(kv.Key);
+			NetworkManager.Instance.CancelOfflineRequest(kv.Key);
 		}
 
 		// Only unlocked elements are shown again; showing every element would reveal features the
@@ -135,7 +135,7 @@ public class BattleLog : MonoBehaviour
 				{
 					// Each replay button starts hidden and is shown only once OnReplayData
 					// receives a non-empty replay id for this request.
-					int requestId = NetworkManager.Instance.Get(new Requests.ApiRequest(NetworkManager.ROUT_GETREPLAY + angularLog["replay_file_path"].str, null, OnReplayData, false));
+					int requestId = NetworkManager.Instance.Send_Request(new Requests.ApiRequest(NetworkManager.ROUT_GETREPLAY + angularLog["replay_file_path"].str, null, OnReplayData, false));
 					_replayButtons.Add(requestId, replay);
 				}
 
@@ -177,7 +177,7 @@ public class BattleLog : MonoBehaviour
 
 					// The button is removed when the target id fails the check, so it cannot load
 					// a stronghold for a bad id.
-					if (!NetworkManager.IsNonNegW(tid))
+					if (!NetworkManager.IsValidGUID(tid))
 					{
 						Debug.LogError(name + ":Got bad friend:" + tid + ", Destroying this button just to be safe.");
 						Destroy(targetCommand.gameObject);
@@ -195,7 +195,7 @@ public class BattleLog : MonoBehaviour
 					// Show_Profile_Button
 					profile.playerId = GetFieldText(angularLog, "battlelog_target_id");
 
-					if (!NetworkManager.IsNonNegW(profile.playerId))
+					if (!NetworkManager.IsValidGUID(profile.playerId))
 					{
 						Debug.LogError(name + ":Got bad friend:" + profile.playerId + ", Destroying this button just to be safe.");
 						Destroy(profile.gameObject);
@@ -344,7 +344,7 @@ public class BattleLog : MonoBehaviour
 			return;
 
 		// Replay file found - so reset button interaction.
-		int index = NetworkManager.Instance.request_id;
+		int index = NetworkManager.Instance.m_LastRequestID;
 		Debug.Log(this.name + ":OnReplayData:" + index + "::::" + json["replay"].str);
 		GameObject button = _replayButtons.ContainsKey(index) ? _replayButtons[index] : null;
 		if (button != null)

@@ -35,7 +35,7 @@ public class BeginAttack : MonoBehaviour
 
 		string errorMessage = string.Empty;
 
-		if (!NetworkManager.bOnline)
+		if (!NetworkManager.Instance.IsOnline())
 		{
 			errorMessage = Language.Get("AI_SKIRMISH_OFFLINE");
 			GUIManager.Instance.ShowImportantMessage(ref errorMessage);
@@ -81,7 +81,7 @@ public class BeginAttack : MonoBehaviour
 			return;
 		}
 
-		if (!NetworkManager.IsNonNegW(target))
+		if (!NetworkManager.IsValidGUID(target))
 		{
 			Debug.LogError(name + ":Get_Battle:Got bad target:" + target + ", Destroying this button just to be safe.");
 			return;
@@ -106,7 +106,7 @@ public class BeginAttack : MonoBehaviour
 
 		EventManager.Instance.AddAPIEvent(PirateEventCreator.FlurryPvpPreview("Attack Matchmaking"));
 
-		NetworkManager.Instance.Get(new Requests.ApiRequest(NetworkManager.ROUT_SYS_START_ATTACK + GameManager.Instance.GetWebsafeAuthKey(), new Hashtable() {
+		NetworkManager.Instance.Send_Request(new Requests.ApiRequest(NetworkManager.ROUT_SYS_START_ATTACK + GameManager.Instance.GetWebsafeAuthKey(), new Hashtable() {
             { "battle_start_request", json.Print() }
         }, OnBeginAttack, false));
 	}

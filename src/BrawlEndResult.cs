@@ -54,7 +54,7 @@ public class BrawlEndResult : MonoBehaviour{
 	
 	public void Collect()
 	{
-		NetworkManager.Instance.SendRequest( new BrawlFinishedRequest( DoCelebration , null , false ) );
+		NetworkManager.Instance.Send_Request( new BrawlFinishedRequest( DoCelebration , null , false ) );
 	}
 		
 	void DoCelebration( string result )

@@ -117,7 +117,7 @@ public class BuffManager : MonoBehaviour
 		if( BuildingManager.Instance.HasLighthouse() == false )
 			return;
 		
-		NetworkManager.Instance.SendRequest( new GetRequest( "buffs/static" , null , HandleStaicBuffsReceived , false ) );
+		NetworkManager.Instance.Send_Request( new GetRequest( "buffs/static" , null , HandleStaicBuffsReceived , false ) );
 		BuildingManager.Instance.onBuildingsLoaded -= OnBuildingsLoaded;
 	}
 
@@ -220,7 +220,7 @@ public class BuffManager : MonoBehaviour
 			// Buffs past their end time, by network time, are removed once per second.
 			for( int i = 0; i < _MyActiveBuffs.mActiveBuffs.Count; ++i )
 			{
-				if( _MyActiveBuffs.mActiveBuffs[i].endTime < NetworkManager.GetNetworkTime() )
+				if( _MyActiveBuffs.mActiveBuffs[i].endTime < NetworkManager.GetServerTime() )
 				{
 					// buff has expired
 					_MyActiveBuffs.RemoveActiveBuff(_MyActiveBuffs.mActiveBuffs[i].contextID , true , true );

@@ -101,7 +101,7 @@ public class Building : TouchableObject
 					string key = "RemoveGiftBarrel";
 					Hashtable hashtable = new Hashtable();
 					hashtable.Add("buildingID", a.Data.Id);
-					instance.AddRequestAndExecute(new ServerRequest(key, hashtable, null, false));
+					instance.Send_Request2(new ServerRequest(key, hashtable, null, false));
 				}
 				else if (a.buildingType == eBuildingType.SPECIAL_GIFT)
 				{
@@ -109,7 +109,7 @@ public class Building : TouchableObject
 					string key2 = "RemoveSpecialGiftSpot";
 					Hashtable hashtable2 = new Hashtable();
 					hashtable2.Add("buildingID", a.Data.Id);
-					instance2.AddRequestAndExecute(new ServerRequest(key2, hashtable2, null, false));
+					instance2.Send_Request2(new ServerRequest(key2, hashtable2, null, false));
 				}
 				else if (!a.evilCampBuilding && !a.enemyBuilding)
 				{
@@ -119,7 +119,7 @@ public class Building : TouchableObject
 					string key3 = string.Empty;
 					Hashtable hashtable3 = new Hashtable();
 					hashtable3.Add("buildingID", a.Data.Id);
-					instance3.AddRequestAndExecute(new RemoveBuildingRequest(key3, hashtable3, null, false));
+					instance3.Send_Request2(new RemoveBuildingRequest(key3, hashtable3, null, false));
 				}
 			}
 		}
@@ -1400,7 +1400,7 @@ public class Building : TouchableObject
 	/// </summary>
 	public void UpdateConstruction()
 	{
-		if (!this.enemyBuilding && !this.Moving && this.Upgrading && NetworkManager.UtcNow >= this.ConstructionReady)
+		if (!this.enemyBuilding && !this.Moving && this.Upgrading && NetworkManager.GetServerTime() >= this.ConstructionReady)
 		{
 			if (GameManager.Instance != null && !GameManager.ApplicationIsRestarting)
 			{
@@ -1926,7 +1926,7 @@ public class Building : TouchableObject
 		{
 			return;
 		}
-		if (NetworkManager.Instance.IsTimeAfter(NetworkManager.UtcNow, this.data.ActiveRaidMission.missionEndTime))
+		if (NetworkManager.Instance.IsTime1GTTime2(NetworkManager.GetServerTime(), this.data.ActiveRaidMission.missionEndTime))
 		{
 			MissionManager.RaidCampMission data = this.data.ActiveRaidMission.data;
 			if (data != null)
@@ -2186,7 +2186,7 @@ public class Building : TouchableObject
 			Debug.LogWarning("WARNING! Can't buy upgrade while application is restarting");
 			return false;
 		}
-		TimeSpan timeSpan = this.ConstructionReady - NetworkManager.UtcNow;
+		TimeSpan timeSpan = this.ConstructionReady - NetworkManager.GetServerTime();
 		double totalMinutes = timeSpan.TotalMinutes;
 		int num;
 		if (TutorialsManager.Instance && TutorialsManager.Instance.AnyMainTutorialsLeftToDo())
@@ -3068,9 +3068,9 @@ public class Building : TouchableObject
 		}
 		DateTime dateTime = this.ConstructionStarted.AddSeconds((double)num);
 		int num2 = 0;
-		if (dateTime > NetworkManager.UtcNow)
+		if (dateTime > NetworkManager.GetServerTime())
 		{
-			num2 = (int)(dateTime - NetworkManager.UtcNow).TotalSeconds;
+			num2 = (int)(dateTime - NetworkManager.GetServerTime()).TotalSeconds;
 		}
 		if (num2 > 1)
 		{
@@ -3150,7 +3150,7 @@ public class Building : TouchableObject
 				original.transform.rotation = this.cachedTransform.rotation;
 			}
 		}
-		this.ConstructionStarted = NetworkManager.UtcNow;
+		this.ConstructionStarted = NetworkManager.GetServerTime();
 		float num = 0f;
 		BuildingLevel buildingLevelDataFor = BuildingManager.Instance.GetBuildingLevelDataFor(this.buildingType, this.Level + 1);
 		if (buildingLevelDataFor != null)
@@ -3524,7 +3524,7 @@ public class Building : TouchableObject
 			return;
 		}
 		int num = 0;
-		while (this.data.IsTraining() && NetworkManager.Instance.IsTimeAfter(NetworkManager.UtcNow, this.data.UnitQueueNextTime))
+		while (this.data.IsTraining() && NetworkManager.Instance.IsTime1GTTime2(NetworkManager.GetServerTime(), this.data.UnitQueueNextTime))
 		{
 			UnitTypes unitTypes;
 			bool flag = this.data.DeQueueUnit(out unitTypes);
@@ -3649,9 +3649,9 @@ public class Building : TouchableObject
 	public TimeSpan GetConstructionTimeLeft()
 	{
 		TimeSpan result = new TimeSpan(0L);
-		if (this.ConstructionReady > NetworkManager.UtcNow)
+		if (this.ConstructionReady > NetworkManager.GetServerTime())
 		{
-			result = this.ConstructionReady - NetworkManager.UtcNow;
+			result = this.ConstructionReady - NetworkManager.GetServerTime();
 		}
 		return result;
 	}

@@ -109,7 +109,7 @@ public class BuildingCollectable : Building
 		
         // Start and ready share one timestamp with zero build time, so construction is done at
         // once.
-        DateTime Now = NetworkManager.PeekNextGlobalTime();
+        DateTime Now = NetworkManager.GetServerTime();
         ConstructionReady = Now;
         ConstructionStarted = Now;
         BuildingTime = 0.0f;

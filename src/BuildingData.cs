@@ -24,14 +24,14 @@ public class BuildingData
 
 		public string id;
 
-		public DateTime missionEndTime = NetworkManager.GetUtcDateTimeNow();
+		public DateTime missionEndTime = NetworkManager.GetServerTime();
 	}
 
-	public DateTime ItemCollectedTime = NetworkManager.GetUtcDateTimeNow();
+	public DateTime ItemCollectedTime = NetworkManager.GetServerTime();
 
-	public DateTime ItemGenNextTime = NetworkManager.GetUtcDateTimeNow().AddSeconds(1);
+	public DateTime ItemGenNextTime = NetworkManager.GetServerTime().AddSeconds(1);
 
-	public DateTime UnitQueueNextTime = NetworkManager.GetUtcDateTimeNow().AddMinutes(1);
+	public DateTime UnitQueueNextTime = NetworkManager.GetServerTime().AddMinutes(1);
 
 	public LinkedList<QueueItem> UnitQueue = new LinkedList<QueueItem>();
 
@@ -157,7 +157,7 @@ public class BuildingData
 		raidMission.id = d.Id;
 		// Duration is in hours, so a mission with Duration 3 ends three hours from the current
 		// network time.
-		raidMission.missionEndTime = NetworkManager.GetUtcDateTimeNow().AddHours(d.Duration);
+		raidMission.missionEndTime = NetworkManager.GetServerTime().AddHours(d.Duration);
 		if ((bool)BuildingManager.Instance)
 		{
 			BuildingManager.Instance.SetBuildingData(this);
@@ -209,7 +209,7 @@ public class BuildingData
 				GameManager.Instance.RemoveSkulls(GameManager.Instance.GetSkullsAmount() - num3);
 				EventManager.Instance.AddAPIEvent(PirateEventCreator.SkullSpecific(PirateEventCreator.SkullUseTarget.RaidCampRaid, num3, true, raidMission.data.Name));
 				// Moving the end time to now makes GetRaidTimeLeft report zero.
-				raidMission.missionEndTime = NetworkManager.GetUtcDateTimeNow();
+				raidMission.missionEndTime = NetworkManager.GetServerTime();
 				if ((bool)BuildingManager.Instance)
 				{
 					BuildingManager.Instance.SetBuildingData(this);
@@ -233,10 +233,10 @@ public class BuildingData
 		{
 			return timeSpan;
 		}
-		DateTime utcDateTimeNow = NetworkManager.GetUtcDateTimeNow();
+		DateTime utcDateTimeNow = NetworkManager.GetServerTime();
 		DateTime dateTime = utcDateTimeNow;
 		NetworkManager instance = NetworkManager.Instance;
-		timeSpan = instance.RoundToSeconds(raidMission.missionEndTime, NetworkManager.GetUtcDateTimeNow());
+		timeSpan = instance.RoundToSeconds(raidMission.missionEndTime, NetworkManager.GetServerTime());
 		dateTime = dateTime.AddSeconds(timeSpan.TotalSeconds);
 		timeSpan = NetworkManager.Instance.RoundToSeconds(dateTime, utcDateTimeNow);
 		return timeSpan;
@@ -244,7 +244,7 @@ public class BuildingData
 
 	public TimeSpan GetRaidTimeTotal(int durationHours)
 	{
-		DateTime utcDateTimeNow = NetworkManager.GetUtcDateTimeNow();
+		DateTime utcDateTimeNow = NetworkManager.GetServerTime();
 		DateTime dateTime = utcDateTimeNow;
 		dateTime = dateTime.AddHours(durationHours);
 		return NetworkManager.Instance.RoundToSeconds(dateTime, utcDateTimeNow);
@@ -388,7 +388,7 @@ public class BuildingData
 		// running end time.
 		if (UnitQueue.Count == 0)
 		{
-			UnitQueueNextTime = NetworkManager.GetUtcDateTimeNow().AddSeconds(UnitManager.Instance.GetTrainingTime(unitType));
+			UnitQueueNextTime = NetworkManager.GetServerTime().AddSeconds(UnitManager.Instance.GetTrainingTime(unitType));
 		}
 		// Units of the same type are merged into the first entry of that type, so an entry can
 		// hold several units and its position in the queue doesn't change.
@@ -472,7 +472,7 @@ public class BuildingData
 		}
 		else
 		{
-			UnitQueueNextTime = NetworkManager.GetUtcDateTimeNow();
+			UnitQueueNextTime = NetworkManager.GetServerTime();
 			Debug.Log("unit ready and NO remaining queue for unit. nextqueue = " + UnitQueueNextTime.ToString());
 		}
 		BuildingManager.Instance.SetBuildingData(this);
@@ -525,7 +525,7 @@ public class BuildingData
 			instance.UnitSpawned(spawns);
 		}
 		UnitQueue.Clear();
-		UnitQueueNextTime = NetworkManager.GetUtcDateTimeNow();
+		UnitQueueNextTime = NetworkManager.GetServerTime();
 		BuildingManager.Instance.SetBuildingData(this);
 		UpdateQueueNotification();
 		return true;
@@ -611,11 +611,11 @@ public class BuildingData
 				if (UnitQueue.Count > 0)
 				{
 					UnitTypes type = UnitQueue.First().type;
-					UnitQueueNextTime = NetworkManager.GetUtcDateTimeNow().AddSeconds(UnitManager.Instance.GetTrainingTime(type));
+					UnitQueueNextTime = NetworkManager.GetServerTime().AddSeconds(UnitManager.Instance.GetTrainingTime(type));
 				}
 				else
 				{
-					UnitQueueNextTime = NetworkManager.GetUtcDateTimeNow();
+					UnitQueueNextTime = NetworkManager.GetServerTime();
 				}
 				UpdateQueueNotification();
 				return true;
@@ -633,10 +633,10 @@ public class BuildingData
 		{
 			return timeSpan;
 		}
-		DateTime utcDateTimeNow = NetworkManager.GetUtcDateTimeNow();
+		DateTime utcDateTimeNow = NetworkManager.GetServerTime();
 		DateTime dateTime = utcDateTimeNow;
 		NetworkManager instance = NetworkManager.Instance;
-		timeSpan = instance.RoundToSeconds(UnitQueueNextTime, NetworkManager.GetUtcDateTimeNow());
+		timeSpan = instance.RoundToSeconds(UnitQueueNextTime, NetworkManager.GetServerTime());
 		dateTime = dateTime.AddSeconds(timeSpan.TotalSeconds);
 		timeSpan = NetworkManager.Instance.RoundToSeconds(dateTime, utcDateTimeNow);
 		return timeSpan;
@@ -654,7 +654,7 @@ public class BuildingData
 		{
 			return timeSpan;
 		}
-		DateTime utcDateTimeNow = NetworkManager.GetUtcDateTimeNow();
+		DateTime utcDateTimeNow = NetworkManager.GetServerTime();
 		DateTime dateTime = utcDateTimeNow;
 		double num = 0.0;
 		int num2 = 0;
@@ -664,7 +664,7 @@ public class BuildingData
 			{
 				if (!forceSkipCurrentQueueTime)
 				{
-					timeSpan = NetworkManager.Instance.RoundToSeconds(UnitQueueNextTime, NetworkManager.GetUtcDateTimeNow());
+					timeSpan = NetworkManager.Instance.RoundToSeconds(UnitQueueNextTime, NetworkManager.GetServerTime());
 					num += timeSpan.TotalSeconds;
 				}
 				else
@@ -699,7 +699,7 @@ public class BuildingData
 		{
 			return timeSpan;
 		}
-		DateTime utcDateTimeNow = NetworkManager.GetUtcDateTimeNow();
+		DateTime utcDateTimeNow = NetworkManager.GetServerTime();
 		DateTime dateTime = utcDateTimeNow;
 		foreach (QueueItem unitQueue in UnitQueue)
 		{

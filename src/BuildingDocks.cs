@@ -67,12 +67,12 @@ public class BuildingDocks : Building
 		{
 			return;
 		}
-		if (!Moving && !Upgrading && NetworkManager.GetUtcDateTimeNow() >= Data.ItemGenNextTime)
+		if (!Moving && !Upgrading && NetworkManager.GetServerTime() >= Data.ItemGenNextTime)
 		{
 			// Catches up on all time since the last tick, plus the one second of that tick, so
 			// frame gaps or a paused app produce no less gold.
-			float num = (float)(NetworkManager.GetUtcDateTimeNow() - Data.ItemGenNextTime).TotalSeconds + 1f;
-			Data.ItemGenNextTime = NetworkManager.GetUtcDateTimeNow().AddSeconds(1.0);
+			float num = (float)(NetworkManager.GetServerTime() - Data.ItemGenNextTime).TotalSeconds + 1f;
+			Data.ItemGenNextTime = NetworkManager.GetServerTime().AddSeconds(1.0);
 			UpdateData(false);
 			// Storage is checked before adding and then clamped, so the amount never ends above
 			// ItemStorageSpace.

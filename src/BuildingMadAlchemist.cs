@@ -471,7 +471,7 @@ public class BuildingMadAlchemist : MonoBehaviour
 		timerLabel.text = ToolKit.GetTimeAsString(timer);
 		
 		double min = timer.TotalMinutes;
-		int cost = NetworkManager.Instance.RealTimeCostInSkulls(min, RequestType.Normal);
+		int cost = QuabefenAppParameters.AmountToSkulls(min, QuabefenAppParameters.ResourceToSkullsType.TIME, false);
 		
 		// A cost under one skull shows the text for free instead of 0.
 		if(cost < 1)
@@ -846,12 +846,12 @@ public class BuildingMadAlchemist : MonoBehaviour
 		JSONObject joGang = new JSONObject(JSONObject.Type.OBJECT);
 		joGang.AddField(bl.wn(-1075467592), GameManager.Instance.kan());
 		// dmo() is called with kgn() before the event and the request are sent.
-		GameManager.Instance.dmo(NetworkManager.kgn());
+		GameManager.Instance.dmo(NetworkManager.GetServerTime());
 		
 		// Create Gang Consumable Request Pirate Event
 		PirateEventCreator.GangConsumableRequest();
 		
-		NetworkManager.Instance.fjm(new bi(bl.wn(-1075467636) + GameManager.Instance.kay(), new Hashtable{ {bl.wn(-1075474340), joGang.Print(false)} }, null, false));
+		NetworkManager.Instance.Send_Request(new bi(bl.wn(-1075467636) + GameManager.Instance.kay(), new Hashtable{ {bl.wn(-1075474340), joGang.Print(false)} }, null, false));
 		
 		// The gang tab is reselected at once and does not wait for a network reply.
 		SelectCategory(PowerupCategory.Gang);

@@ -38,7 +38,7 @@ public abstract class ChatHandler : MonoBehaviour
 		// fetch is queued at a time.
 		if(reqIds.Count == 0)
 		{
-			reqIds.Add(NetworkManager.Instance.Request(new PostRequest(GetRequestUrl(), GetPostData(), OnMessagesReceived)));
+			reqIds.Add(NetworkManager.Instance.Send_Request(new PostRequest(GetRequestUrl(), GetPostData(), OnMessagesReceived)));
 		}
 	}
 	
@@ -52,7 +52,7 @@ public abstract class ChatHandler : MonoBehaviour
 			return;
 		}
 
-		if (NetworkManager.Instance.HasBlackListedWords(message))
+		if (NetworkManager.Instance.Censur_HasBadWords(ref message))
 		{
 			string error = Language.Get("ALERT_MSG_NOT_ALLOWED", "WORDING");
 			GUIManager.Instance.ShowImportantMessage(ref error);
@@ -61,9 +61,9 @@ public abstract class ChatHandler : MonoBehaviour
 		}
 
 		JSONObject jsonObj = new JSONObject(JSONObject.Type.OBJECT);
-		jsonObj.AddField("message", NetworkManager.Base64Encode(NetworkManager.Instance.RemoveSwearWords(ref message)));
+		jsonObj.AddField("message", NetworkManager.Base64Encode(NetworkManager.Instance.CensurCensorText(ref message)));
 
-		reqIds.Add(NetworkManager.Instance.Request(new PostRequest(GetSendUrl(), new Hashtable
+		reqIds.Add(NetworkManager.Instance.Send_Request(new PostRequest(GetSendUrl(), new Hashtable
 		    {
 				{"data", jsonObj.Print()}
 			}, OnMessageSent)));
@@ -73,7 +73,7 @@ public abstract class ChatHandler : MonoBehaviour
 	{
 		// Assumes the request that just finished is the one the manager reports as last. If
 		// another id is removed instead, that entry stays and polling stays blocked.
-		reqIds.Remove(NetworkManager.Instance.LastId);
+		reqIds.Remove(NetworkManager.Instance.m_LastRequestID);
 		// Polls right after a send, as long as nothing else is pending, so the new message shows
 		// without waiting a full cycle.
 		RequestMessages();
@@ -81,7 +81,7 @@ public abstract class ChatHandler : MonoBehaviour
 
 	protected virtual void OnMessagesReceived(string data)
 	{
-		reqIds.Remove(NetworkManager.Instance.LastId);
+		reqIds.Remove(NetworkManager.Instance.m_LastRequestID);
 		if(String.IsNullOrEmpty(data))
 		{
 			return;
@@ -230,7 +230,7 @@ public abstract class ChatHandler : MonoBehaviour
 
 	public void GetTribeInfo(string tribeId, Action<TribeBasicInfo> callback)
 	{
-		NetworkManager.Instance.Request(
+		NetworkManager.Instance.Send_Request(
 			new TribeBasicInfoRequest(tribeId, true, info =>
 				{
 					callback(info);
@@ -241,7 +241,7 @@ public abstract class ChatHandler : MonoBehaviour
 	{
 		foreach(int reqId in reqIds)
 		{
-			NetworkManager.Instance.Cancel(reqId);
+			NetworkManager.Instance.CancelOfflineRequest(reqId);
 		}
 	}
 

@@ -27,7 +27,7 @@ internal sealed class ConditionalDataRequest : NetworkRequest {
 				return -1;
 			}
 		}
-		return NetworkManager.Instance.fjm(vn,vo,new Action<string>(RaiseCompleted),vp,false);
+		return NetworkManager.Instance.Send_Request(vn,vo,new Action<string>(RaiseCompleted),vp,false);
 	}
 	
 	internal override void ApplyLocally() {

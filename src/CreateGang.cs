@@ -165,7 +165,7 @@ public class CreateGang : BaseTribePanel
 			NGUITools.SetActive(applyButton, true);
 			NGUITools.SetActive(cancelButton, true);
 			NGUITools.SetActive(nameBox, false);
-			NetworkManager.Instance.CallPhpMethod(new GetTribeRequest(GameManager.Instance.GetGangName(), false, BackPressed));
+			NetworkManager.Instance.Send_Request(new GetTribeRequest(GameManager.Instance.GetGangName(), false, BackPressed));
 		}
 		else
 		{
@@ -343,7 +343,7 @@ public class CreateGang : BaseTribePanel
 		// The name is sanitised before the empty and profanity checks, so a name that only held
 		// stripped characters is rejected as invalid.
 		string text = (!(nameBoxInput != null)) ? string.Empty : nameBoxInput.value;
-		text = NetworkManager.SanitizeInput(text);
+		text = NetworkManager.ModifyString(text);
 		if (string.IsNullOrEmpty(text))
 		{
 			string important = Language.Get("!!INVALID_NAME_ERROR_PARENT", StringTable.LookupString(-1075472879));
@@ -351,7 +351,7 @@ public class CreateGang : BaseTribePanel
 			Debug.LogWarning(StringTable.LookupString(-1075452684));
 			return;
 		}
-		if (NetworkManager.Instance.ContainsProfanity(text))
+		if (NetworkManager.Instance.Censur_HasBadWords(ref text))
 		{
 			string important2 = Language.Get("!!INVALID_NAME_ERROR", StringTable.LookupString(-1075472879));
 			GUIManager.Instance.ShowImportantMessage(ref important2);
@@ -360,8 +360,8 @@ public class CreateGang : BaseTribePanel
 		}
 		// The description is encoded before it is checked and is sent in encoded form;
 		// BackPressed(string) decodes it when it is loaded back.
-		string text2 = NetworkManager.EncodeString(descBoxText.text);
-		if (NetworkManager.Instance.ContainsProfanity(text2))
+		string text2 = NetworkManager.Base64Encode(descBoxText.text);
+		if (NetworkManager.Instance.Censur_HasBadWords(ref text2))
 		{
 			string important3 = Language.Get("DESCRIP_INVALID_CHAR", StringTable.LookupString(-1075472879));
 			GUIManager.Instance.ShowImportantMessage(ref important3);
@@ -395,7 +395,7 @@ public class CreateGang : BaseTribePanel
 		Hashtable hashtable = new Hashtable();
 		hashtable.Add(StringTable.LookupString(-1075474902), GameManager.Instance.GetUserID());
 		hashtable.Add("data", jSONObject.Print(prettyPrint: false));
-		sendRequestId = NetworkManager.Instance.CallPhpMethodWithId(new PostRequest(StringTable.LookupString(-1075452535), hashtable, OnCreateGangResponse, false));
+		sendRequestId = NetworkManager.Instance.Send_Request(new PostRequest(StringTable.LookupString(-1075452535), hashtable, OnCreateGangResponse, false));
 	}
 
 	private void OnCreateGangResponse(string response)
@@ -471,7 +471,7 @@ public class CreateGang : BaseTribePanel
 		{
 			// Decoding undoes the EncodeString used on send, and the result is censored again
 			// before it is shown.
-			text = NetworkManager.DecodeString(GetTribeData(response, "gang_desc"));
+			text = NetworkManager.Base64Decode(GetTribeData(response, "gang_desc"));
 			text = NetworkManager.CensureInput(text, "cantused");
 			DescriptionInput.value = text;
 			descBoxText.text = text;
@@ -507,8 +507,8 @@ public class CreateGang : BaseTribePanel
 			_mainRudderScript.SetActive(true);
 		}
 		NGUITools.SetActive(base.gameObject, false);
-		string text = NetworkManager.EncodeString(descBoxText.text);
-		if (NetworkManager.Instance.ContainsProfanity(text))
+		string text = NetworkManager.Base64Encode(descBoxText.text);
+		if (NetworkManager.Instance.Censur_HasBadWords(ref text))
 		{
 			string important = Language.Get("DESCRIP_INVALID_CHAR", StringTable.LookupString(-1075472879));
 			GUIManager.Instance.ShowImportantMessage(ref important);
@@ -540,7 +540,7 @@ public class CreateGang : BaseTribePanel
 		Hashtable hashtable = new Hashtable();
 		hashtable.Add(StringTable.LookupString(-1075474902), GameManager.Instance.GetUserID());
 		hashtable.Add("data", jSONObject.Print(prettyPrint: false));
-		NetworkManager.Instance.CallPhpMethodWithId(new GangActionRequest(GameManager.Instance.GetGangName(), hashtable, OnChangeTribeResponse, false));
+		NetworkManager.Instance.Send_Request(new GangActionRequest(GameManager.Instance.GetGangName(), hashtable, OnChangeTribeResponse, false));
 	}
 
 	private void OnChangeTribeResponse(string result)

@@ -12,7 +12,7 @@ public class CreateNewBroadCastMessage : MonoBehaviour
 	{
 		// The button shows only when the game is online and the player's gang name is not the
 		// string "0".
-		if (NetworkManager.isOnline && GameManager.Instance.player.GetGangName() != "0")
+		if (NetworkManager.Instance.IsOnline() && GameManager.Instance.player.GetGangName() != "0")
 		{
 			NGUITools.SetActive(base.gameObject, true);
 		}
@@ -24,7 +24,7 @@ public class CreateNewBroadCastMessage : MonoBehaviour
 
 	private void OnClick()
 	{
-		if (NetworkManager.isOnline)
+		if (NetworkManager.Instance.IsOnline())
 		{
 			JSONObject jSONObject = new JSONObject(JSONObject.Type.OBJECT);
 			// Newlines are removed and every ".com" is replaced with a looked-up string before the
@@ -38,7 +38,7 @@ public class CreateNewBroadCastMessage : MonoBehaviour
 			hashtable.Add("data", jSONObject.Print(prettyPrint: false));
 			// The request is sent with no callback, so no reply is handled; when offline, a click
 			// does nothing.
-			instance.CallPhpMethod(new PostRequest(phpMethodName, hashtable, null, false));
+			instance.Send_Request(new PostRequest(phpMethodName, hashtable, null, false));
 		}
 	}
 }

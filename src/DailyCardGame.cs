@@ -602,7 +602,7 @@ public class DailyCardGame : MonoBehaviour
 		request.AddField("claimed", usedDraws);
 		request.AddField("result", isJackpotCard);
 		
-		NetworkManager.Instance.RequestDaily(new RequestDailyDrawCard(bl.wn(-1075453224) + GameManager.Instance.GetDailyRewardStreak(), new Hashtable {
+		NetworkManager.Instance.Send_Request(new RequestDailyDrawCard(bl.wn(-1075453224) + GameManager.Instance.GetDailyRewardStreak(), new Hashtable {
 			{"data", request.Print(false)}
 		}, null, false));
 		

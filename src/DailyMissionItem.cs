@@ -111,9 +111,9 @@ public class DailyMissionItem : MonoBehaviour
 				}
 				else if (_mission == null)
 				{
-					// Time left until the next card is due, measured against NetworkManager.Time;
+					// Time left until the next card is due, measured against NetworkManager.GetServerTime();
 					// zero or less means a new mission should be requested now.
-					TimeSpan timeSpan = instance.NextTimeCardExpected - NetworkManager.Time;
+					TimeSpan timeSpan = instance.NextTimeCardExpected - NetworkManager.GetServerTime();
 					if (timeSpan <= TimeSpan.Zero)
 					{
 						timeSpan = TimeSpan.Zero;
@@ -156,7 +156,7 @@ public class DailyMissionItem : MonoBehaviour
 							// The minutes part is 60 minus the current minute of the server clock,
 							// not taken from timeSpan, so at minute 0 it shows 60; the hours come
 							// from the remaining time.
-							_hiddenLabel.text = Language.Get("DAILY_MISSION_COUNTDOWN", "Missions").Replace("{HH}", timeSpan.Hours.ToString()).Replace("{MM}", (60 - NetworkManager.Time.Minute).ToString());
+							_hiddenLabel.text = Language.Get("DAILY_MISSION_COUNTDOWN", "Missions").Replace("{HH}", timeSpan.Hours.ToString()).Replace("{MM}", (60 - NetworkManager.GetServerTime().Minute).ToString());
 							if (!_hiddenLabel.cachedGameObject.activeSelf)
 							{
 								_hiddenLabel.gameObject.SetActive(value: true);

@@ -159,7 +159,7 @@ public class DailyMissionManager : MonoBehaviour
 		// ID.
 		GameManager.onPlayerLoaded += this.InitializeMissions;
 		// This is the starting point for the save throttle in SaveData.
-		this.mGlobalUpdateSaveTimer = NetworkManager.FindCurrentTime();
+		this.mGlobalUpdateSaveTimer = NetworkManager.GetServerTime();
 	}
 
 	// Token: 0x060022A8 RID: 8872 RVA: 0x000F74D1 File Offset: 0x000F56D1
@@ -174,8 +174,8 @@ public class DailyMissionManager : MonoBehaviour
 		// The config requests go out at once, while the mission lists wait until buildings have
 		// loaded.
 		this.mDoneLoading = false;
-		NetworkManager.Instance.SendRequestNow(new GetVariableRequest("daily_mission_swap_cost", new Action<string>(this.OnLoadConfig), true));
-		NetworkManager.Instance.SendRequestNow(new GetVariableRequest("daily_mission_max_count", new Action<string>(this.OnLoadConfig), true));
+		NetworkManager.Instance.Send_Request2(new GetVariableRequest("daily_mission_swap_cost", new Action<string>(this.OnLoadConfig), true));
+		NetworkManager.Instance.Send_Request2(new GetVariableRequest("daily_mission_max_count", new Action<string>(this.OnLoadConfig), true));
 		// The building manager may not exist yet when the player loads, so the coroutine waits a
 		// frame at a time until it appears.
 		while (BuildingManager.Instance == null)
@@ -211,8 +211,8 @@ public class DailyMissionManager : MonoBehaviour
 			jsonobject.AddField("-10", this.PrepareLocalMissionString("DESTROY_BUILDINGS", 60, 5, 35, BaseDailyMission.DailyMissionRarityData.DailyMissionRarity.UNCOMMON));
 			LocalDB.SaveString("daily_missions_local", jsonobject.Print(false));
 		}
-		NetworkManager.Instance.SendRequest(new GetCurrentDailyMissionsRequest(GameManager.Instance.GetUserID(), new Action<string>(this.OnLoadMissionsList), false));
-		NetworkManager.Instance.SendRequest(new GetDailyMissionListRequest(GameManager.Instance.GetUserID(), new Action<string>(this.OnDailyMissionsLoaded), false));
+		NetworkManager.Instance.Send_Request(new GetCurrentDailyMissionsRequest(GameManager.Instance.GetUserID(), new Action<string>(this.OnLoadMissionsList), false));
+		NetworkManager.Instance.Send_Request(new GetDailyMissionListRequest(GameManager.Instance.GetUserID(), new Action<string>(this.OnDailyMissionsLoaded), false));
 		// The handler unsubscribes itself, so a later buildings-loaded event will not send the
 		// requests again.
 		BuildingManager.Instance.onBuildingsLoaded -= this.CreateNecessaryData;
@@ -414,7 +414,7 @@ public class DailyMissionManager : MonoBehaviour
 		GameManager instance3 = GameManager.Instance;
 		instance3.SetMissionCountTotal(instance3.GetMissionCountTotal() + 1);
 		EventManager.Instance.AddAPIEvent(PirateEventCreator.DailyMission(instance, false));
-		NetworkManager.Instance.SendRequest(new RemoveDailyMissionRequest(GameManager.Instance.GetUserID(), new Hashtable
+		NetworkManager.Instance.Send_Request(new RemoveDailyMissionRequest(GameManager.Instance.GetUserID(), new Hashtable
 		{
 			{
 				"mission",
@@ -443,7 +443,7 @@ public class DailyMissionManager : MonoBehaviour
 		instance2.SetGems(instance2.GetGems() - this.SWAP_SKULL_COST);
 		EventManager.Instance.AddAPIEvent(PirateEventCreator.SkullSpecific(PirateEventCreator.SkullUseTarget.DailyMissionSwap, (double)this.SWAP_SKULL_COST, false, instance.MissionType.ToString()));
 		EventManager.Instance.AddAPIEvent(PirateEventCreator.FlurryDailyMissionSwap(instance.MissionType.ToString(), instance.Rarity.ToString(), instance.Progress > 0));
-		NetworkManager.Instance.SendRequest(new RemoveDailyMissionRequest(GameManager.Instance.GetUserID(), new Hashtable
+		NetworkManager.Instance.Send_Request(new RemoveDailyMissionRequest(GameManager.Instance.GetUserID(), new Hashtable
 		{
 			{
 				"mission",
@@ -467,7 +467,7 @@ public class DailyMissionManager : MonoBehaviour
 		{
 			return;
 		}
-		NetworkManager.Instance.SendRequest(new GetDailyMissionTimerRequest(GameManager.Instance.GetUserID(), null, new Action<string>(this.OnFindLoadNextMission), false));
+		NetworkManager.Instance.Send_Request(new GetDailyMissionTimerRequest(GameManager.Instance.GetUserID(), null, new Action<string>(this.OnFindLoadNextMission), false));
 	}
 
 	// Token: 0x060022B9 RID: 8889 RVA: 0x000F7C90 File Offset: 0x000F5E90
@@ -500,13 +500,13 @@ public class DailyMissionManager : MonoBehaviour
 		{
 			// Throttle check: with a 3-second tick, the send runs when the last send time is at
 			// most now plus 3 seconds.
-			if (this.mGlobalUpdateSaveTimer <= NetworkManager.FindCurrentTime() + this.mGlobalUpdateSaveTick)
+			if (this.mGlobalUpdateSaveTimer <= NetworkManager.GetServerTime() + this.mGlobalUpdateSaveTick)
 			{
 				for (int i = 0; i < this.mMissionDatas.Count; i++)
 				{
 					if (this.mMissionDatas[i].DailyMissionModified)
 					{
-						NetworkManager.Instance.SendRequest(new UpdateDailyMissionRequest(GameManager.Instance.GetUserID(), new Hashtable
+						NetworkManager.Instance.Send_Request(new UpdateDailyMissionRequest(GameManager.Instance.GetUserID(), new Hashtable
 						{
 							{
 								"mission",
@@ -515,7 +515,7 @@ public class DailyMissionManager : MonoBehaviour
 						}, new Action<string>(this.OnLoadAddedMission), false));
 					}
 				}
-				this.mGlobalUpdateSaveTimer = NetworkManager.FindCurrentTime();
+				this.mGlobalUpdateSaveTimer = NetworkManager.GetServerTime();
 			}
 		}
 	}
@@ -528,7 +528,7 @@ public class DailyMissionManager : MonoBehaviour
 		{
 			return;
 		}
-		NetworkManager.Instance.SendRequest(new GetDailyMissionTimerRequest(GameManager.Instance.GetUserID(), null, new Action<string>(this.FindNetworkTime), false));
+		NetworkManager.Instance.Send_Request(new GetDailyMissionTimerRequest(GameManager.Instance.GetUserID(), null, new Action<string>(this.FindNetworkTime), false));
 		JSONObject jsonobject = new JSONObject(data, -2, false, false);
 		// A pending swap replaces the mission in the recorded slot and then clears the index.
 		if (this.mMissionIndex > -1)
@@ -620,11 +620,11 @@ public class DailyMissionManager : MonoBehaviour
 		}
 		if (!this.mDoneLoading)
 		{
-			NetworkManager.Instance.SendRequest(new GetCurrentDailyMissionsRequest(GameManager.Instance.GetUserID(), new Action<string>(this.OnLoadMissionsList), false));
+			NetworkManager.Instance.Send_Request(new GetCurrentDailyMissionsRequest(GameManager.Instance.GetUserID(), new Action<string>(this.OnLoadMissionsList), false));
 			return;
 		}
 		// The next mission is not due yet.
-		if (this.mLastCheckTimer > NetworkManager.FindCurrentTime())
+		if (this.mLastCheckTimer > NetworkManager.GetServerTime())
 		{
 			return;
 		}
@@ -633,7 +633,7 @@ public class DailyMissionManager : MonoBehaviour
 		{
 			return;
 		}
-		NetworkManager.Instance.SendRequest(new GetDailyMissionTimerRequest(GameManager.Instance.GetUserID(), null, new Action<string>(this.OnFindLoadNextMission), false));
+		NetworkManager.Instance.Send_Request(new GetDailyMissionTimerRequest(GameManager.Instance.GetUserID(), null, new Action<string>(this.OnFindLoadNextMission), false));
 	}
 
 	// Token: 0x060022BF RID: 8895 RVA: 0x000F7FF4 File Offset: 0x000F61F4
@@ -660,15 +660,15 @@ public class DailyMissionManager : MonoBehaviour
 		// value, but only when no new mission is being requested.
 		if (jsonobject.HasField("next_mission_time") && string.IsNullOrEmpty(jsonobject["next_mission_time"].str))
 		{
-			this.mLastCheckTimer = NetworkManager.FindCurrentTime();
+			this.mLastCheckTimer = NetworkManager.GetServerTime();
 		}
 		else if (jsonobject.HasField("next_mission_time"))
 		{
-			this.mLastCheckTimer = NetworkManager.ParseServerTime(jsonobject["next_mission_time"].str);
+			this.mLastCheckTimer = NetworkManager.StringToData(jsonobject["next_mission_time"].str);
 		}
 		else if (!DailyMissionManager.Instance.LoadingNewMission)
 		{
-			this.mLastCheckTimer = NetworkManager.FindCurrentTime();
+			this.mLastCheckTimer = NetworkManager.GetServerTime();
 		}
 	}
 
@@ -678,7 +678,7 @@ public class DailyMissionManager : MonoBehaviour
 		this.FindNetworkTime(data);
 		// A swap in progress skips the schedule check; a normal draw waits until the next mission
 		// time.
-		if (this.mMissionIndex < 0 && this.mLastCheckTimer > NetworkManager.FindCurrentTime())
+		if (this.mMissionIndex < 0 && this.mLastCheckTimer > NetworkManager.GetServerTime())
 		{
 			return;
 		}
@@ -732,7 +732,7 @@ public class DailyMissionManager : MonoBehaviour
 					return;
 				}
 			}
-			NetworkManager.Instance.SendRequest(new UpdateDailyMissionRequest(GameManager.Instance.GetUserID(), new Hashtable
+			NetworkManager.Instance.Send_Request(new UpdateDailyMissionRequest(GameManager.Instance.GetUserID(), new Hashtable
 			{
 				{
 					"mission",
@@ -775,7 +775,7 @@ public class DailyMissionManager : MonoBehaviour
 			{
 				return;
 			}
-			NetworkManager.Instance.SendRequest(new UpdateDailyMissionRequest(GameManager.Instance.GetUserID(), new Hashtable
+			NetworkManager.Instance.Send_Request(new UpdateDailyMissionRequest(GameManager.Instance.GetUserID(), new Hashtable
 			{
 				{
 					"mission",
@@ -796,7 +796,7 @@ public class DailyMissionManager : MonoBehaviour
 		{
 			BaseDailyMission instance = this.mMissionDatas[i];
 			// Every removal reply goes to OnMissionCollected, which sets _missionCollected.
-			NetworkManager.Instance.SendRequest(new RemoveDailyMissionRequest(GameManager.Instance.GetUserID(), new Hashtable
+			NetworkManager.Instance.Send_Request(new RemoveDailyMissionRequest(GameManager.Instance.GetUserID(), new Hashtable
 			{
 				{
 					"mission",

@@ -17,7 +17,7 @@ internal sealed class DeleteDailyMissionRequest : NetworkRequest {
 	}
 	
 	internal override int SendRequest () {
-		return NetworkManager.Instance.fjm(vn,vo,new Action<string>(RaiseCompleted),vp,false);
+		return NetworkManager.Instance.Send_Request(vn,vo,new Action<string>(RaiseCompleted),vp,false);
 	}
 	
 	internal override void ApplyLocally() {

@@ -145,7 +145,7 @@ public class DonationItem : MonoBehaviour
 		// The donation is counted and logged when the request is sent, before any reply.
 		instance.GangDonationThisSession = instance.GangDonationThisSession + 1;
 		PirateEventCreator.GangConsumableDonate(Consumable);
-		NetworkManager.Instance.AddRequest(new PostRequest("v2/user/" + user, new Hashtable { { "armory", json.Print() } }, onGangDonate, false));
+		NetworkManager.Instance.Send_Request(new PostRequest("v2/user/" + user, new Hashtable { { "armory", json.Print() } }, onGangDonate, false));
 	}
 
 	private bool PlayerHasSufficientCurrency(PowerupType consumable)

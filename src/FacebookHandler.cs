@@ -25,7 +25,7 @@ public class FacebookHandler : MonoBehaviour
 		// Non-numeric ids are mapped to a Facebook user id first.
 		if(!Id.IsNumber())
 		{
-			Id = NetworkManager.getFacebookUserId(Id);
+			Id = NetworkManager.removeNetworkIDFromString(Id);
 		}
 		NGUITools.SetActive(t.cachedGameObject,false);
 		Facebook.instance.fetchProfileImageForUserId(Id,delegate(Texture2D obj) {

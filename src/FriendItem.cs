@@ -151,7 +151,7 @@ public class FriendItem : MonoBehaviour
 		if (a_rInvitation.ValueTwo != string.Empty)
 		{
 			GetTribeRequest crsiClanRequest = new GetTribeRequest(a_rInvitation.ValueTwo, false, SetClanInfo);
-			NetworkManager.Instance.SendMiscRequest(crsiClanRequest);
+			NetworkManager.Instance.Send_Request(crsiClanRequest);
 		}
 	}
 	

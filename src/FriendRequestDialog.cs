@@ -143,7 +143,7 @@ public class FriendRequestDialog : MonoBehaviour
             EventDelegate.Add( messageInput.onChange, OnInputChange );
         }
 
-        NetworkManager.Instance.Send( new PlayerRequest( playerID, true, UpdatePlayerInfo ) );
+        NetworkManager.Instance.Send_Request( new PlayerRequest( playerID, true, UpdatePlayerInfo ) );
     }
 
     protected int GetInt( JSONObject jsonObj, string key )
@@ -204,7 +204,7 @@ public class FriendRequestDialog : MonoBehaviour
         if ( playerClan != string.Empty
             && NetworkManager.Instance != null )
         {
-            NetworkManager.Instance.Send( new TribeRequest( playerClan, true, UpdateClanInfo ) );
+            NetworkManager.Instance.Send_Request( new TribeRequest( playerClan, true, UpdateClanInfo ) );
         }
         else
         {
@@ -310,7 +310,7 @@ public class FriendRequestDialog : MonoBehaviour
             nMessageInput = NetworkManager.ValidateString( nMessageInput );
             // removes new lines from the string
             nMessageInput = NetworkManager.RemoveNewLine( nMessageInput, string.Empty );
-            NetworkManager.Instance.ValidateString( ref nMessageInput );
+            NetworkManager.Instance.CensurCensorText(ref nMessageInput );
         }
         else
         {
@@ -320,7 +320,7 @@ public class FriendRequestDialog : MonoBehaviour
         string finalString = nMessageInput.Replace( '\n', ' ' );
         if ( NetworkManager.Instance != null
             && GUIManager.Instance != null
-            && NetworkManager.Instance.ContainsBadWord( finalString ) )
+            && NetworkManager.Instance.Censur_HasBadWords(ref finalString ) )
         {
             string displayText = Language.Get( "BADWORD_FILTER", "levelScreen" );
             GUIManager.Instance.ShowImportantMessage( ref displayText );

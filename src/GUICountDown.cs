@@ -19,7 +19,7 @@ public class GUICountDown : MonoBehaviour
 
 		// The end time is fixed against network time, so every client counts down to the same
 		// moment whatever its frame rate.
-		InitialTime = (NetworkManager.NowTime()) + System.TimeSpan.FromSeconds(_timeLeft);
+		InitialTime = (NetworkManager.GetServerTime()) + System.TimeSpan.FromSeconds(_timeLeft);
         transform.parent = GUIManager.Instance.uiAnchor.transform;
         timeLeft = _timeLeft;
         positionWS = _positionWS;
@@ -42,12 +42,12 @@ public class GUICountDown : MonoBehaviour
         if (label != null)
 		{
 			//While time has not yet gone off yet, keep showing the Timer
-			while(InitialTime > (NetworkManager.NowTime()))
+			while(InitialTime > (NetworkManager.GetServerTime()))
             {
                 Vector3 screenPosition = ToolKit.GetPositionOnScreen(positionWS);
                 countDownRoot.transform.localPosition = screenPosition;
 				// Shows the seconds left, e.g. 2500 ms left shows 2.5 before formatting.
-				label.text = ((float)(InitialTime - (NetworkManager.NowTime())).TotalMilliseconds/1000).ToString(BLHashStrings.hash_enum_f6fe07c3a6fb4b1ca9a74e1fb032d876_key);
+				label.text = ((float)(InitialTime - (NetworkManager.GetServerTime())).TotalMilliseconds/1000).ToString(BLHashStrings.hash_enum_f6fe07c3a6fb4b1ca9a74e1fb032d876_key);
                 yield return tick;
             }
 

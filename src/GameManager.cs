@@ -321,12 +321,12 @@ public partial class GameManager : MonoBehaviour
 
 	private void OnApplicationPause(bool isPaused)
 	{
-		Debug.LogWarning(name + ".OnApplicationPause: " + isPaused + ", " + Time.realtimeSinceStartup + ", " + NetworkManager.UTCNow);
+		Debug.LogWarning(name + ".OnApplicationPause: " + isPaused + ", " + Time.realtimeSinceStartup + ", " + NetworkManager.GetServerTime());
 		if (isPaused)
 		{
 			wasPaused = true;
 			lastPauseTime = Time.realtimeSinceStartup;
-			lastPauseTimeUTC = NetworkManager.UTCNow;
+			lastPauseTimeUTC = NetworkManager.GetServerTime();
 			if (playerData != null && !string.IsNullOrEmpty(playerData.getPlayerId()))
 			{
 				Debug.Log("- UPLOADING PLAYER DATA FOR OTHER PLAYERS");
@@ -337,7 +337,7 @@ public partial class GameManager : MonoBehaviour
 		{
 			additionalSecondsPaused = Time.realtimeSinceStartup - lastPauseTime;
 
-			TimeSpan timeSpanPaused = NetworkManager.Instance.TimeBetweenDates(NetworkManager.UTCNow, lastPauseTimeUTC);
+			TimeSpan timeSpanPaused = NetworkManager.Instance.GetTimeDiff(NetworkManager.GetServerTime(), lastPauseTimeUTC);
 
 			Debug.Log("Time span in background: " + timeSpanPaused);
 
@@ -1016,7 +1016,7 @@ public partial class GameManager : MonoBehaviour
 
 	internal bool IsLeaderReady()
 	{
-		return LeaderManager.Instance.Leader_RespawnTime <= NetworkManager.UTCNow;
+		return LeaderManager.Instance.Leader_RespawnTime <= NetworkManager.GetServerTime();
 	}
 
 	#region skulls
@@ -2198,12 +2198,12 @@ public partial class GameManager : MonoBehaviour
 
 		StartCoroutine(ShowLoadingScreenWhenReady());
 		StartCoroutine(WaitForPlayerAndStartGame());
-		if (!notificationsPollStarted && !NetworkManager.offline)
+		if (!notificationsPollStarted && !NetworkManager.m_OfflineMode)
 		{
 			StartCoroutine(PollFriendRequests());
 		}
 
-		if (!NetworkManager.offline)
+		if (!NetworkManager.m_OfflineMode)
 		{
 			StartCoroutine(PollGangInvitations());
 			StartCoroutine(PollChat());
@@ -2281,14 +2281,14 @@ public partial class GameManager : MonoBehaviour
 
 	private void LoadGameParameters()
 	{
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075496625), OnGameParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075496532), OnGameParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075496527), OnGameParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075496546), OnGameParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075496477), OnGameParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075496502), OnGameParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075496402), OnGameParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075496416), OnGameParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075496625), OnGameParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075496532), OnGameParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075496527), OnGameParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075496546), OnGameParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075496477), OnGameParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075496502), OnGameParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075496402), OnGameParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075496416), OnGameParameterLoaded, true));
 	}
 
 	private void OnGameParameterLoaded(string jsonstring)
@@ -2456,7 +2456,7 @@ public partial class GameManager : MonoBehaviour
 
 	public void LoadColonies()
 	{
-		NetworkManager.Instance.SendRequest(new ColoniesRequest(StringTable.Get(-1075447259) + Instance.GetPlayerId(), OnColoniesLoaded, false));
+		NetworkManager.Instance.Send_Request(new ColoniesRequest(StringTable.Get(-1075447259) + Instance.GetPlayerId(), OnColoniesLoaded, false));
 	}
 
 	void OnPveDataLoaded(string json, string hash)
@@ -2500,7 +2500,7 @@ public partial class GameManager : MonoBehaviour
 
 	internal void LoadOfflinePveData()
 	{
-		NetworkManager.Instance.SendRequest(new DocumentRequest(StringTable.Get(-1075496194), OnPveDataLoaded, false));
+		NetworkManager.Instance.Send_Request(new DocumentRequest(StringTable.Get(-1075496194), OnPveDataLoaded, false));
 	}
 
 	internal PveLevelData GetLevelPveData(string levelKey)
@@ -2580,7 +2580,7 @@ public partial class GameManager : MonoBehaviour
 			Hashtable parameters = new Hashtable();
 			parameters.Add(StringTable.Get(-1075474902), Instance.GetPlayerId());
 			parameters.Add(StringTable.Get(-1075474340), newColonyJSON.Print(false));
-			NetworkManager.Instance.SendRequest(new CreateColonyRequest(parameters, null, false));
+			NetworkManager.Instance.Send_Request(new CreateColonyRequest(parameters, null, false));
 		}
 		colonyDatas.Add(newColonyData);
 		return newColonyData;
@@ -2608,7 +2608,7 @@ public partial class GameManager : MonoBehaviour
 		Hashtable parameters = new Hashtable();
 		parameters.Add(StringTable.Get(-1075474902), Instance.GetPlayerId());
 		parameters.Add(StringTable.Get(-1075474340), colonyJson.Print(false));
-		NetworkManager.Instance.EnqueueRequest(new UpdateColonyRequest(targetData.ColonyId, parameters, null, false));
+		NetworkManager.Instance.Send_Request(new UpdateColonyRequest(targetData.ColonyId, parameters, null, false));
 	}
 
 	#endregion
@@ -2617,7 +2617,7 @@ public partial class GameManager : MonoBehaviour
 
 	internal void LoadLevelConfig()
 	{
-		NetworkManager.Instance.EnqueueRequest(new DocumentRequest(StringTable.Get(-1075496242), OnLevelConfigLoaded, false));
+		NetworkManager.Instance.Send_Request(new DocumentRequest(StringTable.Get(-1075496242), OnLevelConfigLoaded, false));
 	}
 
 	private void OnLevelConfigLoaded(string data, string hash)
@@ -2724,11 +2724,11 @@ public partial class GameManager : MonoBehaviour
 
 	internal void LoadPlayer()
 	{
-		if (!string.IsNullOrEmpty(NetworkManager.Instance.GetUniqueId()))
+		if (!string.IsNullOrEmpty(NetworkManager.Instance.GetDeviceId()))
 		{
-			playerData.setUniqueId(NetworkManager.Instance.GetUniqueId());
+			playerData.setUniqueId(NetworkManager.Instance.GetDeviceId());
 		}
-		if (NetworkManager.offline)
+		if (NetworkManager.m_OfflineMode)
 		{
 			if (LocalDB.HasKey(StringTable.Get(-1075502020)))
 			{
@@ -2740,13 +2740,13 @@ public partial class GameManager : MonoBehaviour
 			else
 			{
 				Debug.Log(name + StringTable.Get(-1075501967));
-				NetworkManager.Instance.EnqueueRequest(new NewPlayerRequest(OnPlayerRecordLoaded, true));
+				NetworkManager.Instance.Send_Request(new NewPlayerRequest(OnPlayerRecordLoaded, true));
 			}
 		}
 		else
 		{
 			string deviceId = NetworkManager.Instance.GetDeviceId();
-			if (NetworkManager.HasReplacementGuid(deviceId))
+			if (NetworkManager.IsValidGUID(deviceId))
 			{
 				if (playerData.getPlayerId() == deviceId)
 				{
@@ -2768,7 +2768,7 @@ public partial class GameManager : MonoBehaviour
 				else
 				{
 					Debug.Log(name + StringTable.Get(-1075501744));
-					NetworkManager.Instance.EnqueueRequest(new NewPlayerRequest(OnPlayerRecordLoaded, true));
+					NetworkManager.Instance.Send_Request(new NewPlayerRequest(OnPlayerRecordLoaded, true));
 				}
 			}
 		}
@@ -2793,7 +2793,7 @@ public partial class GameManager : MonoBehaviour
 			Debug.Log(StringTable.Get(-1075501672) + localPath);
 			File.WriteAllText(localPath, record.Print(false));
 		}
-		NetworkManager.Instance.EnqueueRequest(new PlayerDataRequest(idNode.str, OnPlayerDataLoaded, true));
+		NetworkManager.Instance.Send_Request(new PlayerDataRequest(idNode.str, OnPlayerDataLoaded, true));
 	}
 
 	private DateTime ParseDate(string text)
@@ -2837,7 +2837,7 @@ public partial class GameManager : MonoBehaviour
 				File.Delete(localPath);
 			}
 			TutorialsManager.Instance.ForcedStart = true;
-			NetworkManager.Instance.EnqueueRequest(new NewPlayerRequest(OnPlayerRecordLoaded, true));
+			NetworkManager.Instance.Send_Request(new NewPlayerRequest(OnPlayerRecordLoaded, true));
 			return;
 		}
 
@@ -3051,7 +3051,7 @@ public partial class GameManager : MonoBehaviour
 		}
 		else if (playerData.getTutorialStage() > 1)
 		{
-			NetworkManager.Instance.EnqueueRequest(new PlayerStatsRequest(Instance.GetPlayerId(), OnEventStatsLoaded, null, false));
+			NetworkManager.Instance.Send_Request(new PlayerStatsRequest(Instance.GetPlayerId(), OnEventStatsLoaded, null, false));
 		}
 		if (playerObject.HasField(StringTable.Get(-1075502602)))
 		{
@@ -3124,7 +3124,7 @@ public partial class GameManager : MonoBehaviour
 
 		if (playerObject.HasField(StringTable.Get(-1075502425)) && playerObject[StringTable.Get(-1075502425)].IsString)
 		{
-			playerData.setMessagesLastSeenTime(NetworkManager.Parse(playerObject[StringTable.Get(-1075502425)].str));
+			playerData.setMessagesLastSeenTime(NetworkManager.StringToData(playerObject[StringTable.Get(-1075502425)].str));
 		}
 		else
 		{
@@ -3150,7 +3150,7 @@ public partial class GameManager : MonoBehaviour
 		JSONObject facebookNode = playerObject.GetField(StringTable.Get(-1075502453));
 		if (facebookNode && facebookNode.IsString)
 		{
-			playerData.setFacebookId(NetworkManager.FacebookIDFromScrambled(facebookNode.str));
+			playerData.setFacebookId(NetworkManager.Base64Decode(facebookNode.str));
 		}
 
 		JSONObject tribeNameNode = playerObject.GetField(StringTable.Get(-1075502443));
@@ -3170,21 +3170,21 @@ public partial class GameManager : MonoBehaviour
 		JSONObject createdNode = playerObject.GetField(StringTable.Get(-1075502398));
 		if (createdNode && createdNode.IsString)
 		{
-			DateTime createdAt = NetworkManager.UTCNow;
+			DateTime createdAt = NetworkManager.GetServerTime();
 			if (DateTime.TryParse(createdNode.str, out createdAt))
 			{
-				strongholdAgeDays = (int)(NetworkManager.UTCNow - createdAt).TotalDays;
+				strongholdAgeDays = (int)(NetworkManager.GetServerTime() - createdAt).TotalDays;
 			}
 		}
 
 		JSONObject shieldNode = playerObject.GetField(StringTable.Get(-1075502384));
 		if (shieldNode && shieldNode.IsString)
 		{
-			playerData.setShieldEndDate(NetworkManager.Parse(shieldNode.str));
+			playerData.setShieldEndDate(NetworkManager.StringToData(shieldNode.str));
 		}
 		else
 		{
-			playerData.setShieldEndDate(NetworkManager.UTCNow);
+			playerData.setShieldEndDate(NetworkManager.GetServerTime());
 		}
 
 		JSONObject uniqueIdNode = playerObject.GetField(StringTable.Get(-1075502297));
@@ -3192,9 +3192,9 @@ public partial class GameManager : MonoBehaviour
 		{
 			playerData.setUniqueId(uniqueIdNode.str);
 		}
-		else if (!string.IsNullOrEmpty(NetworkManager.Instance.GetUniqueId()))
+		else if (!string.IsNullOrEmpty(NetworkManager.Instance.GetDeviceId()))
 		{
-			playerData.setUniqueId(NetworkManager.Instance.GetUniqueId());
+			playerData.setUniqueId(NetworkManager.Instance.GetDeviceId());
 		}
 		else
 		{
@@ -3245,7 +3245,7 @@ public partial class GameManager : MonoBehaviour
 			onPlayerLoaded();
 		}
 
-		NetworkManager.Instance.EnqueueRequest(new CardSheetRequest(Instance.GetPlayerId(), OnCardSheetLoaded));
+		NetworkManager.Instance.Send_Request(new CardSheetRequest(Instance.GetPlayerId(), OnCardSheetLoaded));
 		NGAnalyticsSender.playerLoaded = true;
 
 		// initializeFacebook
@@ -3256,12 +3256,12 @@ public partial class GameManager : MonoBehaviour
 
 		FacebookManager.sessionOpenedEvent += OnFacebookSessionOpened;
 
-		if (!NetworkManager.offline)
+		if (!NetworkManager.m_OfflineMode)
 		{
 			Hashtable parameters = new Hashtable();
 			parameters.Add(StringTable.Get(-1075502144), 0);
 			parameters.Add(StringTable.Get(-1075502124), 100);
-			NetworkManager.Instance.SendRequest(new CachedApiRequest(StringTable.Get(-1075502096) + GetPlayerId(), parameters, OnFriendsLoaded, true, 180));
+			NetworkManager.Instance.Send_Request(new CachedApiRequest(StringTable.Get(-1075502096) + GetPlayerId(), parameters, OnFriendsLoaded, true, 180));
 		}
 
 		GetMyTribeInfo();
@@ -3275,7 +3275,7 @@ public partial class GameManager : MonoBehaviour
 	{
 		if (GetTribeId() != string.Empty)
 		{
-			NetworkManager.Instance.SendRequest(new GangRequest(GetTribeId(), true, OnMyTribeInfoLoaded));
+			NetworkManager.Instance.Send_Request(new GangRequest(GetTribeId(), true, OnMyTribeInfoLoaded));
 		}
 		else
 		{
@@ -3322,7 +3322,7 @@ public partial class GameManager : MonoBehaviour
 	{
 		if (!string.IsNullOrEmpty(GetPlayerId()))
 		{
-			NetworkManager.Instance.EnqueueRequest(new PlayerGangRequest(GetPlayerId(), false, OnMyGangLoaded));
+			NetworkManager.Instance.Send_Request(new PlayerGangRequest(GetPlayerId(), false, OnMyGangLoaded));
 		}
 	}
 
@@ -3359,7 +3359,7 @@ public partial class GameManager : MonoBehaviour
 	{
 		if (eventEndRequestId == -1)
 		{
-			eventEndRequestId = NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075499992), OnEventEndTimeLoaded, cached));
+			eventEndRequestId = NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075499992), OnEventEndTimeLoaded, cached));
 		}
 	}
 
@@ -3376,7 +3376,7 @@ public partial class GameManager : MonoBehaviour
 		}
 		else
 		{
-			eventEndTime = NetworkManager.UTCNow.ToUniversalTime();
+			eventEndTime = NetworkManager.GetServerTime().ToUniversalTime();
 		}
 		eventEndRequestId = -1;
 	}
@@ -3385,7 +3385,7 @@ public partial class GameManager : MonoBehaviour
 	{
 		if (eventStartRequestId == -1)
 		{
-			eventStartRequestId = NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075499982), OnEventStartTimeLoaded, cached));
+			eventStartRequestId = NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075499982), OnEventStartTimeLoaded, cached));
 		}
 	}
 
@@ -3417,11 +3417,11 @@ public partial class GameManager : MonoBehaviour
 	{
 		if (eventStatsRequestId == -1)
 		{
-			eventStatsRequestId = NetworkManager.Instance.SendRequest(new PlayerEventStatsRequest(GetPlayerId(), OnEventStatsRefreshed, null, false));
+			eventStatsRequestId = NetworkManager.Instance.Send_Request(new PlayerEventStatsRequest(GetPlayerId(), OnEventStatsRefreshed, null, false));
 		}
 		if (eventEnabledRequestId == -1)
 		{
-			eventEnabledRequestId = NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075500010), OnEventEnabledLoaded, false));
+			eventEnabledRequestId = NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075500010), OnEventEnabledLoaded, false));
 		}
 		eventEndTime = DateTime.MaxValue;
 		RequestEventEndTime(false);
@@ -3502,9 +3502,9 @@ public partial class GameManager : MonoBehaviour
 
 	internal void GoOnline()
 	{
-		if (NetworkManager.offline)
+		if (NetworkManager.m_OfflineMode)
 		{
-			NetworkManager.Instance.SendRequest(new ServerTimeRequest(StringTable.Get(-1075499857), null, OnServerTimeLoaded, false));
+			NetworkManager.Instance.Send_Request(new ServerTimeRequest(StringTable.Get(-1075499857), null, OnServerTimeLoaded, false));
 		}
 		else
 		{
@@ -3512,7 +3512,7 @@ public partial class GameManager : MonoBehaviour
 			onlineJson.AddField(StringTable.Get(-1075477118), Instance.GetPlayerId());
 			Hashtable parameters = new Hashtable();
 			parameters.Add(StringTable.Get(-1075474340), onlineJson.Print(false));
-			NetworkManager.Instance.SendRequest(new ApiRequest(StringTable.Get(-1075499869) + Instance.GetPlayerId(), parameters, OnOnlineDataSaved, false));
+			NetworkManager.Instance.Send_Request(new ApiRequest(StringTable.Get(-1075499869) + Instance.GetPlayerId(), parameters, OnOnlineDataSaved, false));
 			if (!notificationsPollStarted)
 			{
 				StartCoroutine(PollFriendRequests());
@@ -3537,15 +3537,15 @@ public partial class GameManager : MonoBehaviour
 			return;
 		}
 		DateTime localTime = DateTime.UtcNow;
-		DateTime serverTime = NetworkManager.Parse(timeNode.str);
-		TimeSpan difference = NetworkManager.Instance.TimeBetweenDates(serverTime, localTime);
+		DateTime serverTime = NetworkManager.StringToData(timeNode.str);
+		TimeSpan difference = NetworkManager.Instance.GetTimeDiff(serverTime, localTime);
 		LocalGame.SyncTime(difference);
-		NetworkManager.Instance.SendRequest(new SyncPlayerRequest(GetPlayerId(), OnPlayerSynced));
+		NetworkManager.Instance.Send_Request(new SyncPlayerRequest(GetPlayerId(), OnPlayerSynced));
 	}
 
 	private void OnPlayerSynced(string data)
 	{
-		NetworkManager.offline = false;
+		NetworkManager.m_OfflineMode = false;
 		JSONObject jsonObj = new JSONObject(data);
 		int coins = 0;
 		if (jsonObj && jsonObj.GetField(ref coins, StringTable.Get(-1075471892)))
@@ -3575,12 +3575,12 @@ public partial class GameManager : MonoBehaviour
 			return;
 		}
 
-		if (!NetworkManager.offline)
+		if (!NetworkManager.m_OfflineMode)
 		{
 			Hashtable parameters = new Hashtable();
 			parameters.Add(StringTable.Get(-1075502144), 0);
 			parameters.Add(StringTable.Get(-1075502124), 100);
-			NetworkManager.Instance.EnqueueRequest(new ApiRequest(StringTable.Get(-1075502096) + GetPlayerId(), parameters, OnFriendsLoaded, true));
+			NetworkManager.Instance.Send_Request(new ApiRequest(StringTable.Get(-1075502096) + GetPlayerId(), parameters, OnFriendsLoaded, true));
 		}
 	}
 
@@ -3669,7 +3669,7 @@ public partial class GameManager : MonoBehaviour
 		if (!isLoadingFriendRequests)
 		{
 			isLoadingFriendRequests = true;
-			NetworkManager.Instance.EnqueueRequest(new ApiRequest(StringTable.Get(-1075499825) + Instance.GetPlayerId(), null, OnFriendRequestsLoaded, false));
+			NetworkManager.Instance.Send_Request(new ApiRequest(StringTable.Get(-1075499825) + Instance.GetPlayerId(), null, OnFriendRequestsLoaded, false));
 			Debug.LogWarning(StringTable.Get(-1075499817));
 		}
 	}
@@ -3697,11 +3697,11 @@ public partial class GameManager : MonoBehaviour
 			isLoadingGangInvitations = true;
 			if (string.IsNullOrEmpty(GetTribeId()))
 			{
-				NetworkManager.Instance.EnqueueRequest(new ApiRequest(StringTable.Get(-1075495641) + GetPlayerId() + StringTable.Get(-1075495628), null, OnGangInvitationsLoaded, false));
+				NetworkManager.Instance.Send_Request(new ApiRequest(StringTable.Get(-1075495641) + GetPlayerId() + StringTable.Get(-1075495628), null, OnGangInvitationsLoaded, false));
 			}
 			else
 			{
-				NetworkManager.Instance.SendRequest(new GangRequest(GetTribeId(), false, OnGangJoinRequestsLoaded));
+				NetworkManager.Instance.Send_Request(new GangRequest(GetTribeId(), false, OnGangJoinRequestsLoaded));
 			}
 			yield return delayForUpdateCache;
 		}
@@ -3731,9 +3731,9 @@ public partial class GameManager : MonoBehaviour
 			if (GetTribeId() != string.Empty)
 			{
 				string gangPollUrl = string.Format(StringTable.Get(-1075495603), GetPlayerId(), GetTribeId(), GetMyTribeName());
-				NetworkManager.Instance.SendRequest(new ApiRequest(gangPollUrl, null, chatMessageCountHandler.OnGangPollCompleted, false));
+				NetworkManager.Instance.Send_Request(new ApiRequest(gangPollUrl, null, chatMessageCountHandler.OnGangPollCompleted, false));
 			}
-			NetworkManager.Instance.EnqueueRequest(new ApiRequest(StringTable.Get(-1075495505) + GetPlayerId(), null, chatMessageCountHandler.OnPlayerPollCompleted, false));
+			NetworkManager.Instance.Send_Request(new ApiRequest(StringTable.Get(-1075495505) + GetPlayerId(), null, chatMessageCountHandler.OnPlayerPollCompleted, false));
 			yield return delayForUpdateCache;
 		}
 	}
@@ -3903,8 +3903,8 @@ public partial class GameManager : MonoBehaviour
 
 		playerInfo.AddField(StringTable.Get(-1075474490), PlayerData.PLAYER_DATA_VERSION);
 		playerInfo.AddField(StringTable.Get(-1075478232), playerData.getPlayerId());
-		playerInfo.AddField(StringTable.Get(-1075478483), NetworkManager.EncodeName(playerData.getName()));
-		playerInfo.AddField(StringTable.Get(-1075502453), NetworkManager.FacebookIDToScrambled(playerData.getFacebookId()));
+		playerInfo.AddField(StringTable.Get(-1075478483), NetworkManager.EscapeURL(playerData.getName()));
+		playerInfo.AddField(StringTable.Get(-1075502453), NetworkManager.Base64Encode(playerData.getFacebookId()));
 		playerInfo.AddField("gold", playerData.getGold());
 		playerInfo.AddField("rum", playerData.getRum());
 		playerInfo.AddField(StringTable.Get(-1075460572), playerData.getSkulls());
@@ -3940,7 +3940,7 @@ public partial class GameManager : MonoBehaviour
 		playerInfo.AddField(StringTable.Get(-1075502236), currentEvent.ToString());
 		playerInfo.AddField(StringTable.Get(-1075502614), playerData.getLanguage());
 		playerInfo.AddField(StringTable.Get(-1075502502), playerData.getFlag());
-		if (NetworkManager.offline)
+		if (NetworkManager.m_OfflineMode)
 		{
 			playerInfo.AddField(StringTable.Get(-1075502496), playerData.getOfflineProgress());
 		}
@@ -3958,7 +3958,7 @@ public partial class GameManager : MonoBehaviour
 		if (immediately)
 		{
 			pendingSaveRequest = null;
-			NetworkManager.Instance.SendRequestNow(new SavePlayerRequest(playerId, parameters, OnPlayerDataSaved, false));
+			NetworkManager.Instance.Send_Request2(new SavePlayerRequest(playerId, parameters, OnPlayerDataSaved, false));
 		}
 		else
 		{
@@ -3987,7 +3987,7 @@ public partial class GameManager : MonoBehaviour
 		yield return new WaitForSeconds(1.5f);
 		if (pendingSaveRequest != null)
 		{
-			NetworkManager.Instance.EnqueueRequest(pendingSaveRequest);
+			NetworkManager.Instance.Send_Request(pendingSaveRequest);
 		}
 		pendingSaveRequest = null;
 	}
@@ -4005,7 +4005,7 @@ public partial class GameManager : MonoBehaviour
 	{
 		if (levelType == LevelType.FRIEND_STRONGHOLD)
 		{
-			NetworkManager.Instance.EnqueueRequest(new PlayerGangRequest(playerId, true, data => OnFriendStrongholdInfoLoaded(data, playerId)));
+			NetworkManager.Instance.Send_Request(new PlayerGangRequest(playerId, true, data => OnFriendStrongholdInfoLoaded(data, playerId)));
 			playerData.setFriendStrongholdVisits(playerData.getFriendStrongholdVisits() + 1);
 		}
 		levelData = new LevelData(id, levelType, playerId, logEvent);
@@ -4151,7 +4151,7 @@ public partial class GameManager : MonoBehaviour
 		{
 			ReplayManager.Instance.SetIsReplay(false);
 			ShowPendingLevelUp();
-			NetworkManager.Instance.EnqueueRequest(new CardGameInfoRequest(Instance.GetPlayerId(), OnCardGameInfoLoaded));
+			NetworkManager.Instance.Send_Request(new CardGameInfoRequest(Instance.GetPlayerId(), OnCardGameInfoLoaded));
 			if (onPlayerStrongholdLoaded != null)
 			{
 				onPlayerStrongholdLoaded();
@@ -4208,7 +4208,7 @@ public partial class GameManager : MonoBehaviour
 
 	private void TryGoOnline()
 	{
-		if (NetworkManager.offline && BuildingManager.Instance.HasLighthouse() && NetworkManager.hasConnection)
+		if (NetworkManager.m_OfflineMode && BuildingManager.Instance.HasLighthouse() && NetworkManager.Instance.IsOnline())
 		{
 			GoOnline();
 		}
@@ -4279,7 +4279,7 @@ public partial class GameManager : MonoBehaviour
 		adminReset.AddField(StringTable.Get(-1075478232), Instance.GetPlayerId());
 		Hashtable parameters = new Hashtable();
 		parameters.Add(StringTable.Get(-1075474340), adminReset.Print(false));
-		NetworkManager.Instance.EnqueueRequest(new ResetPlayerRequest(url, parameters, null, false));
+		NetworkManager.Instance.Send_Request(new ResetPlayerRequest(url, parameters, null, false));
 		SetTribeId(string.Empty);
 	}
 
@@ -4289,7 +4289,7 @@ public partial class GameManager : MonoBehaviour
 	{
 		if (GetPlayerId() != null)
 		{
-			NetworkManager.Instance.SendRequest(new ApiRequest(StringTable.Get(-1075472256) + GetPlayerId(), null, OnAttackNoticesLoaded, true));
+			NetworkManager.Instance.Send_Request(new ApiRequest(StringTable.Get(-1075472256) + GetPlayerId(), null, OnAttackNoticesLoaded, true));
 		}
 	}
 
@@ -4332,7 +4332,7 @@ public partial class GameManager : MonoBehaviour
 	{
 		if (GetPlayerId() != null)
 		{
-			NetworkManager.Instance.SendRequest(new ApiRequest(StringTable.Get(-1075499300) + GetPlayerId(), null, OnBroadcastLoaded, true));
+			NetworkManager.Instance.Send_Request(new ApiRequest(StringTable.Get(-1075499300) + GetPlayerId(), null, OnBroadcastLoaded, true));
 		}
 	}
 
@@ -4394,76 +4394,76 @@ public partial class GameManager : MonoBehaviour
 	internal void ClaimGoldOfferReward(int value, int hours)
 	{
 		AddGoldOfferBonus(value / 100f);
-		SetGoldOfferEndDate(NetworkManager.UTCNow + new TimeSpan(hours, 0, 0));
+		SetGoldOfferEndDate(NetworkManager.GetServerTime() + new TimeSpan(hours, 0, 0));
 		SavePlayerData(false);
 	}
 
 	internal void ClaimRumOfferReward(int value, int hours)
 	{
 		AddRumOfferBonus(value / 100f);
-		SetRumOfferEndDate(NetworkManager.UTCNow + new TimeSpan(hours, 0, 0));
+		SetRumOfferEndDate(NetworkManager.GetServerTime() + new TimeSpan(hours, 0, 0));
 		SavePlayerData(false);
 	}
 
 	internal void ClaimGoldPotionReward(int value, int hours)
 	{
-		SetGoldPotionEndDate(NetworkManager.UTCNow + new TimeSpan(hours, 0, 0));
+		SetGoldPotionEndDate(NetworkManager.GetServerTime() + new TimeSpan(hours, 0, 0));
 		SetGoldPotionBonus(value / 100f);
 		SavePlayerData(false);
 	}
 
 	internal void ClaimRumPotionReward(int value, int hours)
 	{
-		SetRumPotionEndDate(NetworkManager.UTCNow + new TimeSpan(hours, 0, 0));
+		SetRumPotionEndDate(NetworkManager.GetServerTime() + new TimeSpan(hours, 0, 0));
 		SetRumPotionBonus(value / 100f);
 		SavePlayerData(false);
 	}
 
 	internal void ClaimXpPotionReward(int value, int hours)
 	{
-		SetXpPotionEndDate(NetworkManager.UTCNow + new TimeSpan(hours, 0, 0));
+		SetXpPotionEndDate(NetworkManager.GetServerTime() + new TimeSpan(hours, 0, 0));
 		SetXpPotionBonus(value / 100f);
 		SavePlayerData(false);
 	}
 
 	internal void ActivateGoldBuildingBonus(int value)
 	{
-		SetGoldBuildingEndDate(NetworkManager.UTCNow.AddHours(Instance.plantBonusHours));
+		SetGoldBuildingEndDate(NetworkManager.GetServerTime().AddHours(Instance.plantBonusHours));
 		SetGoldBuildingBonus(value / 100f);
 		SavePlayerData(false);
 	}
 
 	internal void ActivateRumBuildingBonus(int value)
 	{
-		SetRumBuildingEndDate(NetworkManager.UTCNow.AddHours(Instance.plantBonusHours));
+		SetRumBuildingEndDate(NetworkManager.GetServerTime().AddHours(Instance.plantBonusHours));
 		SetRumBuildingBonus(value / 100f);
 		SavePlayerData(false);
 	}
 
 	internal bool IsGoldOfferAvailable()
 	{
-		return GetGoldOfferEndDate() >= NetworkManager.UTCNow;
+		return GetGoldOfferEndDate() >= NetworkManager.GetServerTime();
 	}
 
 	internal bool IsRumOfferAvailable()
 	{
-		return GetRumOfferEndDate() >= NetworkManager.UTCNow;
+		return GetRumOfferEndDate() >= NetworkManager.GetServerTime();
 	}
 
 	internal float GetGoldOfferMultiplier()
 	{
 		float multiplier = 1f;
-		if (NetworkManager.UTCNow < GetGoldOfferEndDate())
+		if (NetworkManager.GetServerTime() < GetGoldOfferEndDate())
 		{
 			multiplier += GetGoldOfferBonus();
 		}
 
-		if (NetworkManager.UTCNow < GetGoldBuildingEndDate())
+		if (NetworkManager.GetServerTime() < GetGoldBuildingEndDate())
 		{
 			multiplier += GetGoldBuildingBonus();
 		}
 
-		if (NetworkManager.UTCNow < GetGoldPotionEndDate())
+		if (NetworkManager.GetServerTime() < GetGoldPotionEndDate())
 		{
 			multiplier += GetGoldPotionBonus();
 		}
@@ -4479,17 +4479,17 @@ public partial class GameManager : MonoBehaviour
 	internal float GetRumOfferMultiplier()
 	{
 		float multiplier = 1f;
-		if (NetworkManager.UTCNow < GetRumOfferEndDate())
+		if (NetworkManager.GetServerTime() < GetRumOfferEndDate())
 		{
 			multiplier += GetRumOfferBonus();
 		}
 
-		if (NetworkManager.UTCNow < GetRumBuildingEndDate())
+		if (NetworkManager.GetServerTime() < GetRumBuildingEndDate())
 		{
 			multiplier += GetRumBuildingBonus();
 		}
 
-		if (NetworkManager.UTCNow < GetRumPotionEndDate())
+		if (NetworkManager.GetServerTime() < GetRumPotionEndDate())
 		{
 			multiplier += GetRumPotionBonus();
 		}
@@ -4518,7 +4518,7 @@ public partial class GameManager : MonoBehaviour
 
 	private void LoadStoreConfig()
 	{
-		NetworkManager.Instance.EnqueueRequest(new DocumentRequest(StringTable.Get(-1075499209), OnStoreConfigLoaded, false));
+		NetworkManager.Instance.Send_Request(new DocumentRequest(StringTable.Get(-1075499209), OnStoreConfigLoaded, false));
 	}
 
 	private void OnStoreConfigLoaded(string data, string hash)
@@ -4609,22 +4609,22 @@ public partial class GameManager : MonoBehaviour
 
 	private void LoadAppParameters()
 	{
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075456624), OnAppParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075499121), OnAppParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075499011), OnAppParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075499055), OnAppParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075501006), OnAppParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075500959), OnAppParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075500972), OnAppParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075500917), OnAppParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075500802), OnAppParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075500755), OnAppParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075500752), OnAppParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075500777), OnAppParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075500677), OnAppParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075500734), OnAppParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075509621), OnAppParameterLoaded, true));
-		NetworkManager.Instance.SendRequest(new AppParameterRequest(StringTable.Get(-1075500634), OnAppParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075456624), OnAppParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075499121), OnAppParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075499011), OnAppParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075499055), OnAppParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075501006), OnAppParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075500959), OnAppParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075500972), OnAppParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075500917), OnAppParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075500802), OnAppParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075500755), OnAppParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075500752), OnAppParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075500777), OnAppParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075500677), OnAppParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075500734), OnAppParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075509621), OnAppParameterLoaded, true));
+		NetworkManager.Instance.Send_Request(new AppParameterRequest(StringTable.Get(-1075500634), OnAppParameterLoaded, true));
 	}
 
 	private void OnAppParameterLoaded(string jsonstring)
@@ -4648,7 +4648,7 @@ public partial class GameManager : MonoBehaviour
 		else if (key == StringTable.Get(-1075499011))
 		{
 			featureOffersEnd = Convert.ToDateTime(jsonObj[valueField].str.Replace(" UTC", string.Empty)).ToUniversalTime();
-			if (featureOffersEnd < NetworkManager.UTCNow && LocalDB.HasKey(StringTable.Get(-1075495499)))
+			if (featureOffersEnd < NetworkManager.GetServerTime() && LocalDB.HasKey(StringTable.Get(-1075495499)))
 			{
 				StartCoroutine(ClearExpiredOfferData());
 			}
@@ -4663,9 +4663,9 @@ public partial class GameManager : MonoBehaviour
 		else if (key.StartsWith(StringTable.Get(-1075500660)) && key.EndsWith(StringTable.Get(-1075500562)))
 		{
 			DateTime dt = Convert.ToDateTime(jsonObj[valueField].str.Replace(" UTC", string.Empty)).ToUniversalTime();
-			if (dt > NetworkManager.UTCNow)
+			if (dt > NetworkManager.GetServerTime())
 			{
-				int sec = (int)dt.Subtract(NetworkManager.UTCNow).TotalSeconds;
+				int sec = (int)dt.Subtract(NetworkManager.GetServerTime()).TotalSeconds;
 				int notificationIndex = int.Parse(key.Split(new char[] { '_' })[3]);
 				string text = Language.Get(StringTable.Get(-1075500551) + notificationIndex, StringTable.Get(-1075462170));
 				NotificationManager.Instance.Schedule(sec, text, StringTable.Get(-1075500607), 1);
@@ -4771,10 +4771,10 @@ public partial class GameManager : MonoBehaviour
 
 	internal void ExtendShield(int hours)
 	{
-		TimeSpan remaining = Instance.GetShieldEndDate() - NetworkManager.UTCNow;
+		TimeSpan remaining = Instance.GetShieldEndDate() - NetworkManager.GetServerTime();
 		if (remaining < TimeSpan.Zero)
 		{
-			playerData.setShieldEndDate(NetworkManager.UTCNow);
+			playerData.setShieldEndDate(NetworkManager.GetServerTime());
 		}
 		playerData.setShieldEndDate(playerData.getShieldEndDate().AddHours(hours));
 		Debug.Log(StringTable.Get(-1075500482) + playerData.getShieldEndDate());
@@ -4782,7 +4782,7 @@ public partial class GameManager : MonoBehaviour
 
 	internal void ResetShield()
 	{
-		playerData.setShieldEndDate(NetworkManager.UTCNow);
+		playerData.setShieldEndDate(NetworkManager.GetServerTime());
 		Debug.Log(StringTable.Get(-1075500515));
 	}
 
@@ -4836,12 +4836,12 @@ public partial class GameManager : MonoBehaviour
 		for (int i = 0; i < result.data.Count; i++)
 		{
 			FacebookFriend friend = result.data[i];
-			string scrambledId = NetworkManager.FacebookIDToScrambled(friend.id);
+			string scrambledId = NetworkManager.Base64Encode(friend.id);
 			idsJson.Add(scrambledId);
 		}
 		Hashtable parameters = new Hashtable();
 		parameters.Add(StringTable.Get(-1075474340), friendsJson.Print(false));
-		NetworkManager.Instance.EnqueueRequest(new ApiRequest(StringTable.Get(-1075500449) + Instance.GetPlayerId(), parameters, LoadFriends, false));
+		NetworkManager.Instance.Send_Request(new ApiRequest(StringTable.Get(-1075500449) + Instance.GetPlayerId(), parameters, LoadFriends, false));
 	}
 
 	#endregion
@@ -4857,7 +4857,7 @@ public partial class GameManager : MonoBehaviour
 		players.Remove(friendId);
 		Hashtable parameters = new Hashtable();
 		parameters.Add(StringTable.Get(-1075500408), friendId);
-		NetworkManager.Instance.EnqueueRequest(new ApiRequest(StringTable.Get(-1075500381) + Instance.GetPlayerId(), parameters, LoadFriends, false));
+		NetworkManager.Instance.Send_Request(new ApiRequest(StringTable.Get(-1075500381) + Instance.GetPlayerId(), parameters, LoadFriends, false));
 	}
 
 	internal void SendFriendRequest(string receiverId, string message)
@@ -4877,7 +4877,7 @@ public partial class GameManager : MonoBehaviour
 		sentFriendRequests.Add(request);
 		Hashtable parameters = new Hashtable();
 		parameters.Add(StringTable.Get(-1075474340), requestJson.Print(false));
-		NetworkManager.Instance.EnqueueRequest(new ApiRequest(StringTable.Get(-1075499825) + Instance.GetPlayerId(), parameters, LoadFriendRequests, false));
+		NetworkManager.Instance.Send_Request(new ApiRequest(StringTable.Get(-1075499825) + Instance.GetPlayerId(), parameters, LoadFriendRequests, false));
 	}
 
 	internal void AnswerFriendRequest(bool accept, string requestId)
@@ -4908,11 +4908,11 @@ public partial class GameManager : MonoBehaviour
 			parameters.Add(StringTable.Get(-1075474340), answerJson.Print(false));
 			if (accept)
 			{
-				NetworkManager.Instance.EnqueueRequest(new ApiRequest(url + request.receiverId, parameters, LoadFriends, false));
+				NetworkManager.Instance.Send_Request(new ApiRequest(url + request.receiverId, parameters, LoadFriends, false));
 			}
 			else
 			{
-				NetworkManager.Instance.EnqueueRequest(new ApiRequest(url + request.receiverId, parameters, LoadFriendRequests, false));
+				NetworkManager.Instance.Send_Request(new ApiRequest(url + request.receiverId, parameters, LoadFriendRequests, false));
 			}
 		}
 	}
@@ -5134,7 +5134,7 @@ public partial class GameManager : MonoBehaviour
 			signature += Convert.ToString(hashBytes[i], 16).PadLeft(2, '0');
 		}
 		parameters.Add(StringTable.Get(-1075475127), signature.PadLeft(32, '0'));
-		NetworkManager.Instance.EnqueueRequest(new ApiRequest(StringTable.Get(-1075500035) + Instance.GetPlayerId(), parameters, null, false));
+		NetworkManager.Instance.Send_Request(new ApiRequest(StringTable.Get(-1075500035) + Instance.GetPlayerId(), parameters, null, false));
 		Instance.ExtendShield(hours);
 		if (logEvent)
 		{

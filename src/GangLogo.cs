@@ -190,7 +190,7 @@ public class GangLogo : MonoBehaviour
 			// server로부터 gang의 정보를 가져옴
 			if (NetworkManager.Instance && !string.IsNullOrEmpty(gangID) )
 			{
-				NetworkManager.Instance.RequestGangProfile(new gang_profile_first(gangID, false, UpdateSprite));
+				NetworkManager.Instance.Send_Request(new gang_profile_first(gangID, false, UpdateSprite));
 			}
 			else
 			{
@@ -233,7 +233,7 @@ public class GangLogo : MonoBehaviour
 		}
 		if (packetResult.HasField(NetworkLabel.LabelGangName))
 		{
-			tempString = NetworkManager.DecodeString(packetResult[NetworkLabel.LabelGangName].str);
+			tempString = NetworkManager.Base64Decode(packetResult[NetworkLabel.LabelGangName].str);
 		}
 		
 		SetLogo(tempColor1, tempColor2, tempInt, tempString);

@@ -229,7 +229,7 @@ public partial class GangSearch : BaseTribePanel
 		if ((bool)searchInput)
 		{
 			searchInput.characterLimit = 24;
-			EventDelegate.Add(searchInput.onChange, NetworkManager.KeyboardValueChange);
+			EventDelegate.Add(searchInput.onChange, NetworkManager.RemoveSpecialCharacters);
 		}
 		if ((bool)rudderScript)
 		{
@@ -245,7 +245,7 @@ public partial class GangSearch : BaseTribePanel
 			}
 		}
 		OnPanelOpenCb();
-		_lastQueriedPlayerInfoRequestId = NetworkManager.Instance.QueueRequest(new GangInfoRequest(GameManager.Instance.Stronghold.PlayerId, false, SQ_GetMyGangId_Callback));
+		_lastQueriedPlayerInfoRequestId = NetworkManager.Instance.Send_Request(new GangInfoRequest(GameManager.Instance.Stronghold.PlayerId, false, SQ_GetMyGangId_Callback));
 	}
 
 	/// <summary>
@@ -296,7 +296,7 @@ public partial class GangSearch : BaseTribePanel
 		{
 			m_freshOnEnable = true;
 			Debug.Log(StringTable.LookupString(-1075490296));
-			NetworkManager.Instance.SendRequest(new PostRequest(StringTable.LookupString(-1075452535), null, OnGetPendingDone, false));
+			NetworkManager.Instance.Send_Request(new PostRequest(StringTable.LookupString(-1075452535), null, OnGetPendingDone, false));
 		}
 	}
 
@@ -372,7 +372,7 @@ public partial class GangSearch : BaseTribePanel
 		GameManager.OnGangIdChanged -= OnGangIdChanged;
 		if (_lastQueriedTribeRequestId != -1)
 		{
-			NetworkManager.Instance.CancelRequest(_lastQueriedTribeRequestId);
+			NetworkManager.Instance.CancelOfflineRequest(_lastQueriedTribeRequestId);
 			_lastQueriedTribeRequestId = -1;
 		}
 		if ((bool)tribeBackButton)
@@ -456,7 +456,7 @@ public partial class GangSearch : BaseTribePanel
 			// The action JSON goes into the request's form table as one printed string under a
 			// single looked-up key. The other action methods here build their requests the same
 			// way.
-			NetworkManager.Instance.QueueRequest(new GangActionRequest(gangId, new Hashtable
+			NetworkManager.Instance.Send_Request(new GangActionRequest(gangId, new Hashtable
 			{
 				{
 					StringTable.LookupString(-1075474340),
@@ -474,7 +474,7 @@ public partial class GangSearch : BaseTribePanel
 	internal override void ShowTribeInfo(string gangId, bool showBackButton)
 	{
 		_selectedGang = gangId;
-		_lastQueriedPlayerInfoRequestId = NetworkManager.Instance.QueueRequest(new GangInfoRequest(GameManager.Instance.Stronghold.PlayerId, false, SQ_GetMyGangId_Callback));
+		_lastQueriedPlayerInfoRequestId = NetworkManager.Instance.Send_Request(new GangInfoRequest(GameManager.Instance.Stronghold.PlayerId, false, SQ_GetMyGangId_Callback));
 		if ((bool)tribeInfo)
 		{
 			NGUITools.SetActive(tribeInfo, true);
@@ -496,7 +496,7 @@ public partial class GangSearch : BaseTribePanel
 			rudderScript.SetActive(true, 20);
 			m_ShowRudder = true;
 		}
-		NetworkManager.Instance.SendRequest(new GetTribeRequest(gangId, false, OnClanProfileDone));
+		NetworkManager.Instance.Send_Request(new GetTribeRequest(gangId, false, OnClanProfileDone));
 	}
 
 	/// <summary>
@@ -586,7 +586,7 @@ public partial class GangSearch : BaseTribePanel
 	{
 		if (_lastQueriedTribeRequestId != -1)
 		{
-			NetworkManager.Instance.CancelRequest(_lastQueriedTribeRequestId);
+			NetworkManager.Instance.CancelOfflineRequest(_lastQueriedTribeRequestId);
 			_lastQueriedTribeRequestId = -1;
 		}
 		if ((bool)tribeInfo)
@@ -615,7 +615,7 @@ public partial class GangSearch : BaseTribePanel
 		JSONObject jSONObject = new JSONObject(JSONObject.Type.OBJECT);
 		jSONObject.AddField(StringTable.LookupString(-1075478329), StringTable.LookupString(-1075490371));
 		jSONObject.AddField(StringTable.LookupString(-1075478232), playerId);
-		NetworkManager.Instance.QueueRequest(new GangActionRequest(_selectedGang, new Hashtable
+		NetworkManager.Instance.Send_Request(new GangActionRequest(_selectedGang, new Hashtable
 		{
 			{
 				StringTable.LookupString(-1075474340),
@@ -644,7 +644,7 @@ public partial class GangSearch : BaseTribePanel
 		applyContext.tribeId = tribeId;
 		applyContext.actionButton = actionButton;
 		applyContext.owner = this;
-		NetworkManager.Instance.SendRequest(new PostRequest(StringTable.LookupString(-1075490474) + _selectedGang, null, applyContext.OnTribeDetailLoaded, false));
+		NetworkManager.Instance.Send_Request(new PostRequest(StringTable.LookupString(-1075490474) + _selectedGang, null, applyContext.OnTribeDetailLoaded, false));
 	}
 
 	/// <summary>
@@ -682,7 +682,7 @@ public partial class GangSearch : BaseTribePanel
 			m_memberObjList.Remove(scrollListObj);
 			UnityEngine.Object.DestroyImmediate(scrollListObj);
 			m_memberTable.Reposition();
-			NetworkManager.Instance.QueueRequest(new GangActionRequest(_selectedGang, new Hashtable
+			NetworkManager.Instance.Send_Request(new GangActionRequest(_selectedGang, new Hashtable
 			{
 				{
 					StringTable.LookupString(-1075474340),
@@ -692,7 +692,7 @@ public partial class GangSearch : BaseTribePanel
 		}
 		else
 		{
-			NetworkManager.Instance.QueueRequest(new GangActionRequest(_selectedGang, new Hashtable
+			NetworkManager.Instance.Send_Request(new GangActionRequest(_selectedGang, new Hashtable
 			{
 				{
 					StringTable.LookupString(-1075474340),
@@ -748,7 +748,7 @@ public partial class GangSearch : BaseTribePanel
 			m_memberObjList.Remove(scrollListObj);
 			UnityEngine.Object.DestroyImmediate(scrollListObj);
 			m_memberTable.Reposition();
-			_lastQueriedTribeRequestId = NetworkManager.Instance.QueueRequest(new GangActionRequest(_selectedGang, new Hashtable
+			_lastQueriedTribeRequestId = NetworkManager.Instance.Send_Request(new GangActionRequest(_selectedGang, new Hashtable
 			{
 				{
 					StringTable.LookupString(-1075474340),
@@ -758,7 +758,7 @@ public partial class GangSearch : BaseTribePanel
 		}
 		else
 		{
-			NetworkManager.Instance.QueueRequest(new GangActionRequest(_selectedGang, new Hashtable
+			NetworkManager.Instance.Send_Request(new GangActionRequest(_selectedGang, new Hashtable
 			{
 				{
 					StringTable.LookupString(-1075474340),
@@ -810,7 +810,7 @@ public partial class GangSearch : BaseTribePanel
 			string text = ((!searchLabel) ? string.Empty : searchLabel.text);
 			// The text is sanitized before it is URL-escaped, so the escaping covers the final
 			// string that is sent.
-			NetworkManager.Instance.QueueRequest(new PostRequest(StringTable.LookupString(-1075490173) + WWW.EscapeURL(NetworkManager.SanitizeInput(text)), null, OnGetNewTribesDone, false));
+			NetworkManager.Instance.Send_Request(new PostRequest(StringTable.LookupString(-1075490173) + WWW.EscapeURL(NetworkManager.ModifyString(text)), null, OnGetNewTribesDone, false));
 		}
 		SearchResultsLabel.text = string.Empty;
 	}
@@ -827,7 +827,7 @@ public partial class GangSearch : BaseTribePanel
 			rudderScript.SetActive(true, 20);
 			m_ShowRudder = true;
 		}
-		NetworkManager.Instance.QueueRequest(new PostRequest(StringTable.LookupString(-1075490173) + WWW.EscapeURL(NetworkManager.SanitizeInput(text)), null, OnGetNewTribesDone, false));
+		NetworkManager.Instance.Send_Request(new PostRequest(StringTable.LookupString(-1075490173) + WWW.EscapeURL(NetworkManager.ModifyString(text)), null, OnGetNewTribesDone, false));
 	}
 
 	/// <summary>
@@ -912,7 +912,7 @@ public partial class GangSearch : BaseTribePanel
 			List<BaseTribePanel.TribeData> outtribeResults = new List<BaseTribePanel.TribeData>();
 			ParseTribeResults(raw, ref outtribeResults);
 			string text = ((!searchLabel) ? string.Empty : searchLabel.text);
-			text = NetworkManager.SanitizeInput(text);
+			text = NetworkManager.ModifyString(text);
 			if ((bool)searchLabel && (bool)searchLabel.gameObject)
 			{
 				NGUITools.SetActive(searchLabel.gameObject, true);
@@ -952,7 +952,7 @@ public partial class GangSearch : BaseTribePanel
 			string text = GetString(jSONObject, StringTable.LookupString(-1075467592));
 			if (text != string.Empty)
 			{
-				NetworkManager.Instance.SendRequest(new GetTribeRequest(text, false, OnTribeProfileDone));
+				NetworkManager.Instance.Send_Request(new GetTribeRequest(text, false, OnTribeProfileDone));
 			}
 			else
 			{
@@ -1296,10 +1296,10 @@ public partial class GangSearch : BaseTribePanel
 		{
 			_requiredNotoriety = (int)jSONObject[StringTable.LookupString(-1075452506)].n;
 		}
-		clanName.text = NetworkManager.RestoreCachedSeperators(GetString(jSONObject, StringTable.LookupString(-1075478483)));
+		clanName.text = NetworkManager.UnEscapeURL(GetString(jSONObject, StringTable.LookupString(-1075478483)));
 		// The description is read through the network manager's value helper, then a looked-up
 		// delimiter is stripped before the text is shown.
-		string text2 = NetworkManager.SB_GetValue(GetString(jSONObject, StringTable.LookupString(-1075478362)));
+		string text2 = NetworkManager.Base64Decode(GetString(jSONObject, StringTable.LookupString(-1075478362)));
 		text2 = NetworkManager.StripStringDelimitor(text2, StringTable.LookupString(-1075452445));
 		clanDescription.text = text2;
 		Color color2 = (clanIcon.color = EnumToColor(emblem));
@@ -1423,7 +1423,7 @@ public partial class GangSearch : BaseTribePanel
 			// for it.
 			if (_lastQueriedPlayerInfoRequestId == -1)
 			{
-				_lastQueriedPlayerInfoRequestId = NetworkManager.Instance.QueueRequest(new GangInfoRequest(GameManager.Instance.Stronghold.PlayerId, false, SQ_GetMyGangId_Callback));
+				_lastQueriedPlayerInfoRequestId = NetworkManager.Instance.Send_Request(new GangInfoRequest(GameManager.Instance.Stronghold.PlayerId, false, SQ_GetMyGangId_Callback));
 			}
 			if (!m_lastPendingHasOnOpenBeenCalled)
 			{

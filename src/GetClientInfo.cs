@@ -37,12 +37,12 @@ internal sealed class di : bc
 
 	internal override int __ncf8b53b2856dac17193eb496()
 	{
-		return NetworkManager.Instance.fjm(vn, vo, this.__ncf8b53b2856dac17193eb496, vp, false);
+		return NetworkManager.Instance.Send_Request(vn, vo, this.__ncf8b53b2856dac17193eb496, vp, false);
 	}
 
 	internal override void __n6a1131e37be14ebc0abb0be8()
 	{
-		string deviceId = NetworkManager.Instance.kgk();
+		string deviceId = NetworkManager.Instance.GetDeviceId();
 		// With no stored device id, a fresh GUID is used, so each such offline start gets a new
 		// identity.
 		if (string.IsNullOrEmpty(deviceId))
@@ -112,7 +112,7 @@ internal sealed class dj : bc
 
 	internal override int __ncf8b53b2856dac17193eb496()
 	{
-		return NetworkManager.Instance.fjm(vn, vo, this.__ncf8b53b2856dac17193eb496, vp, false);
+		return NetworkManager.Instance.Send_Request(vn, vo, this.__ncf8b53b2856dac17193eb496, vp, false);
 	}
 
 	internal override void __n6a1131e37be14ebc0abb0be8()

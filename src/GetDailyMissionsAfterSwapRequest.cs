@@ -16,7 +16,7 @@ internal sealed class GetDailyMissionsAfterSwapRequest : NetworkRequest {
 	}
 	
 	internal override int SendRequest() {
-		return NetworkManager.Instance.fjm(vn,vo,new Action<string>(RaiseCompleted),vp,false);
+		return NetworkManager.Instance.Send_Request(vn,vo,new Action<string>(RaiseCompleted),vp,false);
 	}
 	internal override void ApplyLocally() {
 		string response = LocalGame.GetDailyMissionsAfterSwap(vn.Replace(StringTable.LookupString(-1075450091),string.Empty));

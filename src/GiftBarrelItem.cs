@@ -23,7 +23,7 @@ public class GiftBarrelItem : Item
 		if(GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType == LevelType.FRIEND_STRONGHOLD)
 		{
 			string url = string.Format(CommonURL.HOME_GIFT_INQ_PHP, GameManager.Instance.GetUserId(), GameManager.Instance.CurrentLevel.PlayerId);
-			giftReqId = NetworkManager.Instance.AddApiRequest(new HTTPRequest(url, null, delegate (string result) { HandleOnCheckRequestComplete(result); }));
+			giftReqId = NetworkManager.Instance.Send_Request(new HTTPRequest(url, null, delegate (string result) { HandleOnCheckRequestComplete(result); }));
 		}
 	}
 
@@ -86,7 +86,7 @@ public class GiftBarrelItem : Item
 
 		// Cancels the pending check so its callback does not run on a destroyed item.
 		if(giftReqId != -1)
-			NetworkManager.Instance.RemoveApiRequest(giftReqId);
+			NetworkManager.Instance.CancelOfflineRequest(giftReqId);
 	}
 
 	private void Activate()

@@ -124,7 +124,7 @@ public class GiftPopUp : MonoBehaviour
 			string url = string.Format(CommonURL.HOME_GIFT_INQ_PHP, GameManager.Instance.GetUserId(), _playerID);
 			// Result decides whether gift back is allowed; the request id is not kept, so it
 			// cannot be cancelled.
-			NetworkManager.Instance.AddApiRequest(new HTTPRequest(url, null, delegate (string result) { HandleGiftCheckCompletion(result); }));
+			NetworkManager.Instance.Send_Request(new HTTPRequest(url, null, delegate (string result) { HandleGiftCheckCompletion(result); }));
 		}
 		else
 		{

@@ -88,7 +88,7 @@ public class HUDPanel : MonoBehaviour
     {
         // The pending tribe request is cancelled so its callback does not arrive after this panel
         // is gone. tribeRequestId is -1 once OnTribeLoaded has already run.
-        NetworkManager.Instance.fjm(tribeRequestId);
+        NetworkManager.Instance.CancelOfflineRequest(tribeRequestId);
         UnregisterEvents();
     }
 
@@ -285,7 +285,7 @@ public class HUDPanel : MonoBehaviour
             {
                 // Immunity time left is kdb() minus kgn(). At zero or below, the fixed localized
                 // text is shown instead of a time.
-                TimeSpan timeSpan = GameManager.Instance.kdb() - NetworkManager.kgn();
+                TimeSpan timeSpan = GameManager.Instance.kdb() - NetworkManager.GetServerTime();
                 string immunityLabelText = Language.Get(bl.wn(-1075479727), bl.wn(-1075460689));
 
                 if (timeSpan > TimeSpan.Zero)
@@ -991,13 +991,13 @@ public class HUDPanel : MonoBehaviour
                             ShowPrebattleTroops();
                             //populate loot from friend raid
                             if (!GameManager.Instance.kdw(GameManager.Instance.CurrentLevel.PlayerId)
-                                && NetworkManager.kgw(GameManager.Instance.CurrentLevel.PlayerId))
+                                && NetworkManager.IsValidGUID(GameManager.Instance.CurrentLevel.PlayerId))
                             {
                                 // Get friends tribe
-                                friendTribeRequestId = NetworkManager.Instance.fjm(new cv(GameManager.Instance.CurrentLevel.PlayerId, true, OnFriendTribeInfoLoaded));
+                                friendTribeRequestId = NetworkManager.Instance.Send_Request(new cv(GameManager.Instance.CurrentLevel.PlayerId, true, OnFriendTribeInfoLoaded));
                                 // Get friend level
                                 String url = String.Format(bl.wn(-1075485537), GameManager.Instance.kay(), GameManager.Instance.CurrentLevel.PlayerId);
-                                friendLevelRequestId = NetworkManager.Instance.fjm(new bi(url, null, OnFriendLevelLoaded, false));
+                                friendLevelRequestId = NetworkManager.Instance.Send_Request(new bi(url, null, OnFriendLevelLoaded, false));
                             }
                         }
                     }
@@ -1007,11 +1007,11 @@ public class HUDPanel : MonoBehaviour
                         // pending. Both ids are -1 once their callbacks have run.
                         if (friendLevelRequestId != -1)
                         {
-                            NetworkManager.Instance.fjm(friendLevelRequestId);
+                            NetworkManager.Instance.CancelOfflineRequest(friendLevelRequestId);
                         }
                         if (friendTribeRequestId != -1)
                         {
-                            NetworkManager.Instance.fjm(friendTribeRequestId);
+                            NetworkManager.Instance.CancelOfflineRequest(friendTribeRequestId);
                         }
                     }
                 }
@@ -1137,7 +1137,7 @@ public class HUDPanel : MonoBehaviour
         // with the symbol hidden.
         if (tribeId != string.Empty)
         {
-            tribeRequestId = NetworkManager.Instance.fjm(new cw(tribeId, true, OnTribeLoaded));
+            tribeRequestId = NetworkManager.Instance.Send_Request(new cw(tribeId, true, OnTribeLoaded));
         }
         else
         {
@@ -1218,7 +1218,7 @@ public class HUDPanel : MonoBehaviour
                 symbolIndex = (int)jsonResult[bl.wn(-1075478451)].n;
             }
 
-            _pbTribeName.text = NetworkManager.fjq(GetJsonString(jsonResult, bl.wn(-1075478483)));
+            _pbTribeName.text = NetworkManager.PrepareUserName_UNTRIMMED(GetJsonString(jsonResult, bl.wn(-1075478483)));
 
             _pbTribeIcon.color = _pbTribeBGCenter.color = _pbTribeBGRight.color = BaseTribePanel.EnumToColor(bgColor);
             _pbTribeSymbol.color = _pbTribeEdge.color = BaseTribePanel.EnumToColor(symbolColor);

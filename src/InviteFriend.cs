@@ -25,7 +25,7 @@ public class InviteFriend : MonoBehaviour
 	}
 	private void OnClick()
 	{
-		if (NetworkManager.DeviceIsOffline)
+		if (!NetworkManager.Instance.IsInternetReachable())
 		{
 			String action = Language.Get("NO_INTERNET_TITLE", "TribeSelection");
 			String message = Language.Get("NO_INTERNET_DESC", "TribeSelection");
@@ -76,7 +76,7 @@ public class InviteFriend : MonoBehaviour
 				return;
 			}
 			GameManager.Instance.AddFriend(true, text);
-			NetworkManager.Instance.NetGetMailByFacebookId(new GetMailByFacebookIdRequest(this.mFacebookName, true, delegate(String response)
+			NetworkManager.Instance.Send_Request(new GetMailByFacebookIdRequest(this.mFacebookName, true, delegate(String response)
 			{
 				// The response can arrive after this component is destroyed; Unity's overloaded
 				// null check catches that.

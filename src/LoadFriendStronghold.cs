@@ -52,7 +52,7 @@ public class LoadFriendStronghold : MonoBehaviour
 
         _loadingLevel = true;
         
-        if (!NetworkManager.CheckValidFBID(targetId))
+        if (!NetworkManager.IsValidGUID(targetId))
         {
             Debug.LogError(name + ": invalid target (" + targetId + ")");
             return;
@@ -76,7 +76,7 @@ public class LoadFriendStronghold : MonoBehaviour
         if (name.ToLower().Contains("recompensa"))
         {
             confirmationPanel = GUIManager.Instance.ShowPurchaseConnectingDialog();
-            NetworkManager.Instance.Enqueue(new NWRequestURL(URLConstants.RaidTakeOverShip + targetId, null, OnReqStatusResponse, false));
+            NetworkManager.Instance.Send_Request(new NWRequestURL(URLConstants.RaidTakeOverShip + targetId, null, OnReqStatusResponse, false));
             return;
         }
 
@@ -97,7 +97,7 @@ public class LoadFriendStronghold : MonoBehaviour
 
     void GoForRaid()
     {
-        _requestStatusURLID = NetworkManager.Instance.Enqueue(new NWRequestURL(URLConstants.RaidTakeOverShip + targetId, null, LoadLevelFriendStrongholdJson, false));
+        _requestStatusURLID = NetworkManager.Instance.Send_Request(new NWRequestURL(URLConstants.RaidTakeOverShip + targetId, null, LoadLevelFriendStrongholdJson, false));
         PirateEventCreator.HowPlayerEndedHere = _source;
     }
 
@@ -114,7 +114,7 @@ public class LoadFriendStronghold : MonoBehaviour
         }
         else
         {
-            NetworkManager.Instance.Enqueue(new NWRequestURL(URLConstants.RaidTakeOverShipLock + targetId, null, OnLockResponse, false));
+            NetworkManager.Instance.Send_Request(new NWRequestURL(URLConstants.RaidTakeOverShipLock + targetId, null, OnLockResponse, false));
         }
     }
 

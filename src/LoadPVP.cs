@@ -43,7 +43,7 @@ public class LoadPVP : MonoBehaviour
 		{
 			if (GameManager.Instance.GetGoldB() >= price)
 			{
-				NetworkManager.Instance.Enqueue(new NWRequestURL(URLConstants.GetRaidLoot + GameManager.Instance.PlayerID, null, OnGetTarget, false));
+				NetworkManager.Instance.Send_Request(new NWRequestURL(URLConstants.GetRaidLoot + GameManager.Instance.PlayerID, null, OnGetTarget, false));
 			}
 			else
 			{
@@ -53,12 +53,12 @@ public class LoadPVP : MonoBehaviour
 		}
 		else
 		{
-			if (!NetworkManager.CheckValidFBID(this.target))
+			if (!NetworkManager.IsValidGUID(this.target))
 			{
 				Debug.LogError(base.name + ": invalid target (" + this.target + ")");
 				return;
 			}
-			NetworkManager.Instance.EnqueueRequest(new NWRequestURL(URLConstants.RaidTakeOverShip + this.target, null, OnReqStatusResponse, false));
+			NetworkManager.Instance.Send_Request(new NWRequestURL(URLConstants.RaidTakeOverShip + this.target, null, OnReqStatusResponse, false));
 		}
 	}
 
@@ -72,12 +72,12 @@ public class LoadPVP : MonoBehaviour
 		
 		target = _json["id"].str; 
 		playerName = !_json.HasField("name")? string.Empty : _json["name"].str;
-		if (!NetworkManager.CheckValidFBID(target))
+		if (!NetworkManager.IsValidGUID(target))
 		{
 			Debug.LogError(base.name + ": invalid target (" + target + ")");
 			return;
 		}
-        NetworkManager.Instance.EnqueueRequest(new NWRequestURL(URLConstants.RaidTakeOverShip + this.target, null, OnReqStatusResponse, false));
+        NetworkManager.Instance.Send_Request(new NWRequestURL(URLConstants.RaidTakeOverShip + this.target, null, OnReqStatusResponse, false));
 		bartered = true;
     }
 
@@ -96,7 +96,7 @@ public class LoadPVP : MonoBehaviour
 		}
 		else
 		{
-			NetworkManager.Instance.EnqueueRequest(new NWRequestURL(URLConstants.RaidTakeOverShipLock + this.target, null, OnGetLockResponse, false));
+			NetworkManager.Instance.Send_Request(new NWRequestURL(URLConstants.RaidTakeOverShipLock + this.target, null, OnGetLockResponse, false));
 		}
 	}
 
@@ -119,7 +119,7 @@ public class LoadPVP : MonoBehaviour
 		GUIManager.Instance.HideCurrentPanel();
 		GUIManager.Instance.HideCurrentInGamePanel();
 
-		NetworkManager.Instance.Enqueue(new NWRequestURL(URLConstants.RaidSetShipHP + this.target, null, null, false));
+		NetworkManager.Instance.Send_Request(new NWRequestURL(URLConstants.RaidSetShipHP + this.target, null, null, false));
 		GameManager.Instance.StartLoadingLevel(scene, LevelType.ENEMY_STRONGHOLD, target, playerName);
 
 		GUIManager.Instance.ShowPanel(PanelContainer.ContainerID.HUD);

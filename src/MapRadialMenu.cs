@@ -56,9 +56,9 @@ public class MapRadialMenu : MonoBehaviour
 		
 		// Cancels all three outstanding requests so their callbacks do not touch this destroyed
 		// menu.
-		NetworkManager.Instance.CancelRequestByID(requestID3);
-		NetworkManager.Instance.CancelRequestByID(requestID2);
-		NetworkManager.Instance.CancelRequestByID(requestID1);
+		NetworkManager.Instance.CancelOfflineRequest(requestID3);
+		NetworkManager.Instance.CancelOfflineRequest(requestID2);
+		NetworkManager.Instance.CancelOfflineRequest(requestID1);
 	}
 	
 	internal void SetData(eColonyDifficulty sceneDifficulty, string sceneName, int sceneID, string sceneString, string name, MapVillageSpawn spawn)
@@ -196,12 +196,12 @@ public class MapRadialMenu : MonoBehaviour
         }
 		
 		// Ids are kept so OnDestroy can cancel these; callbacks reset them to -1.
-		requestID2 = NetworkManager.Instance.Request(new UserOceanInfoRequest(uid, true, fetchCompleteOceanInfo));
+		requestID2 = NetworkManager.Instance.Send_Request(new UserOceanInfoRequest(uid, true, fetchCompleteOceanInfo));
         
         // Loot this user has taken from the given player's harbour; answered in
         // fetchCompleteOceanInfoLocal.
         string requestString = string.Format("rank/harborLocal/1/29/{0}/{1}", GameManager.Instance.GetUserId(), uid);
-        requestID3 = NetworkManager.Instance.Request(new OceanLootRequest(requestString, null, fetchCompleteOceanInfoLocal, false));
+        requestID3 = NetworkManager.Instance.Send_Request(new OceanLootRequest(requestString, null, fetchCompleteOceanInfoLocal, false));
     }
 	
 	internal void SetFriendData(string uid, string name, string pictureURL)
@@ -256,10 +256,10 @@ public class MapRadialMenu : MonoBehaviour
 		
 		// The network id prefix is removed before the value is used for the Facebook lookup.
 		pictureURL = NetworkManager.removeNetworkIDFromString(pictureURL);
-		requestID2 = NetworkManager.Instance.Request(new UserOceanInfoRequest(uid, true, fetchCompleteOceanInfo));
+		requestID2 = NetworkManager.Instance.Send_Request(new UserOceanInfoRequest(uid, true, fetchCompleteOceanInfo));
         
         string requestString = string.Format("rank/harborLocal/1/29/{0}/{1}", GameManager.Instance.GetUserId(), uid);
-        requestID3 = NetworkManager.Instance.Request(new OceanLootRequest(requestString, null, fetchCompleteOceanInfoLocal, false));
+        requestID3 = NetworkManager.Instance.Send_Request(new OceanLootRequest(requestString, null, fetchCompleteOceanInfoLocal, false));
         
         bool isLoggedInFacebook = false;
     	isLoggedInFacebook = FacebookCombo.isSessionValid();
@@ -450,7 +450,7 @@ public class MapRadialMenu : MonoBehaviour
 					symbolNo = (int)json["tribeEmblemSymbolIndex"].n; 
 				}
 				
-				TribeName.text = NetworkManager.CleanString(GetCleanStringFromJSON(json,"name"));
+				TribeName.text = NetworkManager.ModifyString(GetCleanStringFromJSON(json,"name"));
 				TribeIcon.color = BaseTribePanel.EnumToColor(bgColor);
 				TribeBGCenter.color = TribeBGRight.color = TribeIcon.color;
 				
@@ -504,7 +504,7 @@ public class MapRadialMenu : MonoBehaviour
         // The tribe request is only made once the reply carries a player id.
         if (playerIDField != null && !string.IsNullOrEmpty(playerIDField.str))
         {
-			requestID1 = NetworkManager.Instance.Request(new UserTribeRequest(playerIDField.str, true, ReceiveUserTribeInfo));
+			requestID1 = NetworkManager.Instance.Send_Request(new UserTribeRequest(playerIDField.str, true, ReceiveUserTribeInfo));
         }
 	}
 	

@@ -319,7 +319,7 @@ public class MissionManager : MonoBehaviour
 
     private void Start()
     {
-        NetworkManager.onDoneLoadingGameConfig += OnDoneLoadingGameConfig;
+        NetworkManager.OnNetworkQueueRetrieved += OnDoneLoadingGameConfig;
     }
 
     private void OnDoneLoadingGameConfig()
@@ -329,17 +329,17 @@ public class MissionManager : MonoBehaviour
 
 	    // The handler is removed after the first config load, so the definitions are requested
 	    // only once.
-	    NetworkManager.onDoneLoadingGameConfig -= OnDoneLoadingGameConfig;
+	    NetworkManager.OnNetworkQueueRetrieved -= OnDoneLoadingGameConfig;
     }
 
     public void LoadMissions()
     {
-        NetworkManager.Instance.QueueRequest(new DeHttpCall("GetUserMissions", CreateMissions));
+        NetworkManager.Instance.Send_Request(new DeHttpCall("GetUserMissions", CreateMissions));
     }
 
     public void LoadRaidCampMissions()
     {
-        NetworkManager.Instance.QueueRequest(new DeHttpCall("GetRaidCamps", CreateRaidCampMissions));
+        NetworkManager.Instance.Send_Request(new DeHttpCall("GetRaidCamps", CreateRaidCampMissions));
     }
 
 	private void CreateMissions(string a_responseText, string a_configId)
@@ -1386,7 +1386,7 @@ public class MissionManager : MonoBehaviour
 		// A pause may already have fired and cleared the pending upload, in which case nothing is
 		// queued here.
 		if(m_MissionResetCoroutine != null)
-			NetworkManager.Instance.QueueRequest(m_MissionResetCoroutine);
+			NetworkManager.Instance.Send_Request(m_MissionResetCoroutine);
 
 		// Clearing this lets the next save start a new delay coroutine.
 		m_MissionResetCoroutine = null;
@@ -1402,14 +1402,14 @@ public class MissionManager : MonoBehaviour
 		{
 			// This fires the upload at once instead of queueing it, since the delay coroutine may
 			// not run again before the app is suspended.
-			NetworkManager.Instance.FireRequest(m_MissionResetCoroutine);
+			NetworkManager.Instance.Send_Request(m_MissionResetCoroutine);
 			m_MissionResetCoroutine = null;
 		}
 	}
 
 	private void LoadMissionData()
 	{
-		NetworkManager.Instance.QueueRequest(new DeHttpGetCall("data/"+GameManager.Instance.GetUserID(), OnMissionDataLoaded));		
+		NetworkManager.Instance.Send_Request(new DeHttpGetCall("data/"+GameManager.Instance.GetUserID(), OnMissionDataLoaded));		
 	}
 
 	private void OnMissionDataLoaded(string responseText)

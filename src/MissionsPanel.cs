@@ -124,7 +124,7 @@ public class MissionsPanel : MonoBehaviour
 	{		
 		ActivateCorrectTab(TabOptions.DAILY_MISSION);
 
-		NetworkManager.Instance.DiscardRequestPendingResponseWithID(battleLogQueueID);
+		NetworkManager.Instance.CancelOfflineRequest(battleLogQueueID);
 		_title.text = Language.Get( "DAILY_MISSIONS_TITLE" );
 		
 		CreateDailyMissionItems();
@@ -139,7 +139,7 @@ public class MissionsPanel : MonoBehaviour
 	{
 		ActivateCorrectTab(TabOptions.ACHIEVEMENT);
 		
-		NetworkManager.Instance.DiscardRequestPendingResponseWithID(battleLogQueueID);
+		NetworkManager.Instance.CancelOfflineRequest(battleLogQueueID);
 		_title.text = Language.Get( "ACHIEVEMENTS_TITLE" );		
 		
 		CreateAchievementItems();
@@ -164,7 +164,7 @@ public class MissionsPanel : MonoBehaviour
 		// A battle-log request is only started when none is pending. HandleBattleLogList resets
 		// the id to -1 when the reply arrives, and the other tabs discard the pending request.
 		if(battleLogQueueID == -1)
-			battleLogQueueID = NetworkManager.Instance.DoGETRequestAndReturnToCallback( new Callbacks( GameConfig.P31_GET_BATTLE_LOG + GameManager.Instance.userID + "/", null, HandleBattleLogList, true ) );			
+			battleLogQueueID = NetworkManager.Instance.Send_Request( new Callbacks( GameConfig.P31_GET_BATTLE_LOG + GameManager.Instance.userID + "/", null, HandleBattleLogList, true ) );			
 		
 		MissionManager.onMissionRewardsCollected -= OnDailyMissionCompleted;
 		
@@ -253,7 +253,7 @@ public class MissionsPanel : MonoBehaviour
 	void FillCardAndPlayAnimation(ref GameObject card, BaseDailyMission mission, DailyMissionItem.Animations animation, bool showHiddenTime)
 	{
 		DailyMissionItem missionItem = card.GetComponent<DailyMissionItem>();
-		TimeSpan remainingCardWait = DailyMissionManager.Instance.NextTimeCardExpected - NetworkManager.Now;
+		TimeSpan remainingCardWait = DailyMissionManager.Instance.NextTimeCardExpected - NetworkManager.GetServerTime();
 		if( missionItem != null )
 		{
 			missionItem._swapButton.SetActive(true);
@@ -269,7 +269,7 @@ public class MissionsPanel : MonoBehaviour
 					// The hours come from NextTimeCardExpected, but the minutes are always 60
 					// minus the current clock minute, not the minutes of remainingCardWait. At
 					// 14:20 with 2h10m left, this reads 2 hours and 40 minutes.
-					missionItem._hiddenLabel.text = Language.Get("STR_CARD_PILE_EXPIRES").Replace("<<1>>", remainingCardWait.Hours.ToString()).Replace("<<2>>", (60-NetworkManager.Now.Minute).ToString());
+					missionItem._hiddenLabel.text = Language.Get("STR_CARD_PILE_EXPIRES").Replace("<<1>>", remainingCardWait.Hours.ToString()).Replace("<<2>>", (60-NetworkManager.GetServerTime().Minute).ToString());
 					missionItem._hidden.SetActive(true);
 				}
 				else
@@ -516,7 +516,7 @@ public class MissionsPanel : MonoBehaviour
 				{
 					if( content.HasField("ReplayId") )
 					{
-						int qID = NetworkManager.Instance.DoGETRequestAndReturnToCallback( new Callbacks( GameConfig.P31_GET_BATTLE_REPLAY + content["ReplayId"].str, null, HandleReplayList, false ) );
+						int qID = NetworkManager.Instance.Send_Request( new Callbacks( GameConfig.P31_GET_BATTLE_REPLAY + content["ReplayId"].str, null, HandleReplayList, false ) );
 						replaysAwaiting.Add(qID, battleLogItem._replayButton);
 					}
 					NGUITools.SetActive(battleLogItem._replayButton, false);
@@ -530,7 +530,7 @@ public class MissionsPanel : MonoBehaviour
 				{
 					// Hours use TotalHours so that attacks older than a day still read in hours,
 					// for example 27h 5m rather than 3h 5m.
-					TimeSpan difference = NetworkManager.Now - System.Convert.ToDateTime(content.GetField("Date").str);
+					TimeSpan difference = NetworkManager.GetServerTime() - System.Convert.ToDateTime(content.GetField("Date").str);
 					int hours = (int)difference.TotalHours;
 					int minutes = difference.Minutes;
 					battleLogItem._attackTime.text = Language.Get("STR_X_HOURS_Y_MINUTES_AGO").Replace("<<1>>", hours.ToString()).Replace("<<2>>", minutes.ToString());
@@ -555,7 +555,7 @@ public class MissionsPanel : MonoBehaviour
 						button.SetSource(PirateEventCreator.VisitSource.BattleLog);
 						// An attacker id that fails the user-id check has its attack-back button
 						// removed, so a visit to an invalid stronghold cannot start.
-						if(!NetworkManager.IsOfficialUserId(userID))
+						if(!NetworkManager.IsValidGUID(userID))
 						{
 							Debug.LogError(name + " : Malformed attacker id, couldn't be used as a user ID : " + userID + " not creating attack back button.");
 							Destroy(button.gameObject);
@@ -751,7 +751,7 @@ public class MissionsPanel : MonoBehaviour
 		if(String.IsNullOrEmpty(json["Data"].str))
 			return;
 
-		int qID = NetworkManager.Instance.CurrentQueueId;
+		int qID = NetworkManager.Instance.m_LastRequestID;
 		Debug.Log(name + " response received for queue ID " + qID + " with data " + json["Data"].str);
 
 		var replayObj = replaysAwaiting.ContainsKey(qID) ? replaysAwaiting[qID] : null;
@@ -951,10 +951,10 @@ public class MissionsPanel : MonoBehaviour
 	/// </summary>
 	private void OnDestroy()
 	{
-		NetworkManager.Instance.DiscardRequestPendingResponseWithID(battleLogQueueID);
+		NetworkManager.Instance.CancelOfflineRequest(battleLogQueueID);
 		foreach(var request in replaysAwaiting)
 		{
-			NetworkManager.Instance.DiscardRequestPendingResponseWithID(request.Key);
+			NetworkManager.Instance.CancelOfflineRequest(request.Key);
 		}
 
 		if(HUDElement.IsUnlocked(eHUDElement.BLACK_MARKET))

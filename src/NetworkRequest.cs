@@ -87,7 +87,7 @@ public class NetworkRequest
 	/// </summary>
 	internal virtual int SendRequest()
 	{
-		return NetworkManager.Instance.fjm(this.vn, this.vo, new global::System.Action<string>(this.__ncf8b53b2856dac17193eb496), this.vp, false);
+		return NetworkManager.Instance.Send_Request(this.vn, this.vo, new global::System.Action<string>(this.__ncf8b53b2856dac17193eb496), this.vp, false);
 	}
 
 	/// <summary>

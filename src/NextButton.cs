@@ -44,8 +44,8 @@ public class NextButton : MonoBehaviour
 	{
 		// Both request ids start as or return to -1 when idle; cancelling keeps late replies from
 		// reaching a destroyed button.
-		NetworkManager.Instance.CancelCallbacks(_randomRequest);
-		NetworkManager.Instance.CancelCallbacks(_neighbourRequest);
+		NetworkManager.Instance.CancelOfflineRequest(_randomRequest);
+		NetworkManager.Instance.CancelOfflineRequest(_neighbourRequest);
 		if (_go != null)
 		{
 			UIEventListener.Get(_go).onClick -= OnClick;
@@ -63,7 +63,7 @@ public class NextButton : MonoBehaviour
 		{
 			return;
 		}
-		if (!NetworkManager._isConnected)
+		if (!NetworkManager.Instance.IsOnline())
 		{
 			string concreteText = Language.Get("SERVER_CONN_NO_INTERNET", "Default");
 			GUIManager.Instance.ShowImportantMessage(ref concreteText);
@@ -133,11 +133,11 @@ public class NextButton : MonoBehaviour
 	{
 		if (RaidManager.Instance._attackType == RaidManager.AttackType.ORDINARY)
 		{
-			_randomRequest = NetworkManager.Instance.SendPost(new FSGetRequest("getRandomNeighbour/" + GameManager.Instance.GetNeighbourCandidate(), null, OnRandomPlayer));
+			_randomRequest = NetworkManager.Instance.Send_Request(new FSGetRequest("getRandomNeighbour/" + GameManager.Instance.GetNeighbourCandidate(), null, OnRandomPlayer));
 		}
 		else if (RaidManager.Instance._attackType == RaidManager.AttackType.BRAWL_MATCH)
 		{
-			NetworkManager.Instance.SendRequest(new BrawlGetRandomFriendRequest("BRAWLER_NOT_AVAILABLE", OnBrawlPlayer));
+			NetworkManager.Instance.Send_Request(new BrawlGetRandomFriendRequest("BRAWLER_NOT_AVAILABLE", OnBrawlPlayer));
 		}
 	}
 
@@ -147,7 +147,7 @@ public class NextButton : MonoBehaviour
 		// Only a brawl reply flagged as an error falls back to an ordinary random friend request.
 		if (jSONObject["error"].b)
 		{
-			_randomRequest = NetworkManager.Instance.SendPost(new RandomFriendRequest(OnRandomPlayer));
+			_randomRequest = NetworkManager.Instance.Send_Request(new RandomFriendRequest(OnRandomPlayer));
 		}
 	}
 
@@ -195,7 +195,7 @@ public class NextButton : MonoBehaviour
 		}
 		else
 		{
-			_neighbourRequest = NetworkManager.Instance.SendPost(new FSGetRequest("getNeighbour/" + _uid, null, OnNeighbourLoaded));
+			_neighbourRequest = NetworkManager.Instance.Send_Request(new FSGetRequest("getNeighbour/" + _uid, null, OnNeighbourLoaded));
 		}
 	}
 

@@ -14,12 +14,12 @@ internal sealed class NextDailyMissionTimeRequest : NetworkRequest {
 		jvp ();
 	}
 	internal override int SendRequest() {
-		return NetworkManager.Instance.fjm(vn,vo,new Action<string>(RaiseCompleted),vp,false);
+		return NetworkManager.Instance.Send_Request(vn,vo,new Action<string>(RaiseCompleted),vp,false);
 	}
 	
 	/// <summary>
 	/// The stored progress JSON goes into one field. The next expected time is computed from the
-	/// stored time field when present, otherwise from NetworkManager.kgn() formatted with a
+	/// stored time field when present, otherwise from NetworkManager.GetServerTime() formatted with a
 	/// looked-up culture.
 	/// </summary>
 	internal override void ApplyLocally() {
@@ -34,7 +34,7 @@ internal sealed class NextDailyMissionTimeRequest : NetworkRequest {
 			result.AddField(StringTable.LookupString(-1075450476),LocalGame.NextTimeExpected(time[StringTable.LookupString(-1075450476)].Print(false)).ToString());
 		}
 		else {
-			result.AddField(StringTable.LookupString(-1075450476),LocalGame.NextTimeExpected(NetworkManager.kgn().ToString(new System.Globalization.CultureInfo(StringTable.LookupString(-1075472399)))).ToString());
+			result.AddField(StringTable.LookupString(-1075450476),LocalGame.NextTimeExpected(NetworkManager.GetServerTime().ToString(new System.Globalization.CultureInfo(StringTable.LookupString(-1075472399)))).ToString());
 		}
 		// The combined object is printed compactly and delivered through RaiseCompleted and the
 		// callback.

@@ -8,7 +8,7 @@ public class OpenNewMessagePanel : MonoBehaviour {
     /// </summary>
     void Start()
     {
-        if (NetworkManager.isConnected && GameManager.Instance.UserProfile.GetGangname() != "DEFAULT_GANG")
+        if (NetworkManager.Instance.IsOnline() && GameManager.Instance.UserProfile.GetGangname() != "DEFAULT_GANG")
         {
             NGUITools.SetActive(this.gameObject, true);
         }

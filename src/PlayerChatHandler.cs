@@ -53,7 +53,7 @@ public class PlayerChatHandler : ChatHandler
             Debug.Log("cannot send empty message to chat!");
             return;
         }
-        else if (NetworkManager.Instance.IsStringProfane(message))
+        else if (NetworkManager.Instance.Censur_HasBadWords(ref message))
         {
             var msg2 = Language.Get("CHAT_PROFANING_FILTER_ERROR", "Notification");
             GUIManager.Instance.ShowImportantMessage(ref msg2);
@@ -63,18 +63,18 @@ public class PlayerChatHandler : ChatHandler
 
         var env = new Hashtable
         {
-            { "message", NetworkManager.ToUnicode(NetworkManager.Instance.FilterText(ref message)) },
+            { "message", NetworkManager.ToUnicode(NetworkManager.Instance.CensurCensorText(ref message)) },
             { "senderName", GameManager.Instance.GetPlayerName() },
             { "receiverName", OtherPlayer }
         };
-        reqIds.Add(NetworkManager.Instance.SendRequest(new NetworkManager.CacheLessGetRequest(GetSendUrl(), env, OnMessageSent, false)));
+        reqIds.Add(NetworkManager.Instance.Send_Request(new GetRequest(GetSendUrl(), env, OnMessageSent, false)));
     }
 
     protected override void OnMessagesReceived(string response)
     {
         // Removes the id of the request that is finishing now, based on the manager's current
         // operation.
-        reqIds.Remove(NetworkManager.Instance.reqOp);
+        reqIds.Remove(NetworkManager.Instance.m_LastRequestID);
         if (string.IsNullOrEmpty(response))
         {
             return;

@@ -109,7 +109,7 @@ public class PlayerData
       {
         // The stored value is whatever ConvertEmailToBase64 returns, so the getter does not give
         // back the string that was assigned.
-        _email = NetworkManager.ConvertEmailToBase64(value);
+        _email = NetworkManager.Base64Encode(value);
       }
     }
 	private string _emailEncrypted = string.Empty;
@@ -356,7 +356,7 @@ public class PlayerData
     /// Starts at the current time when the object is built, not at a minimum date, so a fresh
     /// profile counts as just played.
     /// </summary>
-    private DateTime _timeLastPlayedStrategicCampaign = NetworkManager.Now;
+    private DateTime _timeLastPlayedStrategicCampaign = NetworkManager.GetServerTime();
     internal DateTime TimeLastPlayedStrategicCampaign
     {
       get
@@ -656,7 +656,7 @@ public class PlayerData
 	#endregion
 
 	//plundering cooldowns
-	private DateTime _plunderBattleCooldown = NetworkManager.Now;
+	private DateTime _plunderBattleCooldown = NetworkManager.GetServerTime();
     internal DateTime PlunderBattleCooldown
     {
       get
@@ -1462,7 +1462,7 @@ public class PlayerData
 
 
     private int _minPvPLeveStatus = 0;
-    private DateTime _minPvPDate = NetworkManager.Now;
+    private DateTime _minPvPDate = NetworkManager.GetServerTime();
     private int _eventIndex = -1;
     private int _eventOrder = -1;
 

@@ -20,7 +20,7 @@ internal sealed class PlayerDataRequest : NetworkRequest {
 	}
 
 	internal override int SendRequest() {
-		return NetworkManager.Instance.fjm(vn,vo,new Action<string>(RaiseCompleted),vp,false);
+		return NetworkManager.Instance.Send_Request(vn,vo,new Action<string>(RaiseCompleted),vp,false);
 	}
 
 	/// <summary>

@@ -93,7 +93,7 @@ public class PlayerNaming : MonoBehaviour
 			return;
 		}
 		
-		if ( NetworkManager.Instance.HasBadWord( nameLbl.text ) )
+		if ( NetworkManager.Instance.IsCensoredOrNotName( nameLbl.text ) )
 		{
 			init = false;
 			
@@ -131,7 +131,7 @@ public class PlayerNaming : MonoBehaviour
 
 		Debug.Log( setData.Print() );
 
-		NetworkManager.Instance.SendRequest( new PostRequest( "captains/" + GameManager.Instance.PlayerId(),
+		NetworkManager.Instance.Send_Request( new PostRequest( "captains/" + GameManager.Instance.PlayerId(),
 		                             new Hashtable() { { "captain", setData.Print() } }, OnSetPlayerName, false ) );
 	}
 	

@@ -254,7 +254,7 @@ public class PlayerProfile : BaseTribePanel{
 			return;
 		}
 		
-		NetworkManager.Instance.SendRequest(new RequestHandlerGangMessagingLimit(NetworkManager.SERVER_URL 
+		NetworkManager.Instance.Send_Request(new RequestHandlerGangMessagingLimit(NetworkManager.m_BuildVersion 
 			                                                           	+ "/gangs/" 
 			                                                           	+ GameManager.Instance.GetTribeID() 
 			                                                           	+ "/messages/recipients?player_id=" 
@@ -325,7 +325,7 @@ public class PlayerProfile : BaseTribePanel{
 	/// FinalCheck sees every reply.
 	/// </summary>
 	internal override void PanelInit (string id) {
-		if (NetworkManager.NoNetwork) {
+		if (NetworkManager.m_OfflineMode) {
 			Debug.LogError("GOT A SHOW WITH NO NETWORK!!!");
 			return;
 		}
@@ -454,7 +454,7 @@ public class PlayerProfile : BaseTribePanel{
             SetLeaderIcon(UnitTypes.NONE, 0);
         }
 		
-		NetworkManager.Instance.SendRequest(new RequestHandlerPlayerInfo(id, true, this.HandlePlayerInfoReply));
+		NetworkManager.Instance.Send_Request(new RequestHandlerPlayerInfo(id, true, this.HandlePlayerInfoReply));
 		
 		// Only in-game friends can be removed here. Facebook, Game Center and unknown friend types
 		// hide the remove button, and this overrides the gift-based choice above.
@@ -536,7 +536,7 @@ public class PlayerProfile : BaseTribePanel{
 		if(string.IsNullOrEmpty(GameManager.Instance.GetTribeID())) {
 			clanInfoLoaded = true;
 		} else {
-			NetworkManager.Instance.EnqueueRequest(new RequestHandlerTribeInfo(GameManager.Instance.GetTribeID(), false, this.HandleTribeInfoReply));
+			NetworkManager.Instance.Send_Request(new RequestHandlerTribeInfo(GameManager.Instance.GetTribeID(), false, this.HandleTribeInfoReply));
 		}
 		
 		FinalCheck();
@@ -580,7 +580,7 @@ public class PlayerProfile : BaseTribePanel{
 
 		// An unavailable reply returns without setting playerLoaded, so the content stays hidden
 		// behind the rudder.
-		if(responseString == NetworkManager.UNAVAILABLE_RESPONSE) {
+		if(responseString == NetworkManager.FAILED_RESULT) {
 			Debug.LogWarning("Player Info JSON NOT LOADED!");
 			return;
 		}
@@ -593,7 +593,7 @@ public class PlayerProfile : BaseTribePanel{
 		// A clan ID means that clan's emblem and member list are loaded. Otherwise the panel shows
 		// the no-clan look.
 		if(tribeID != string.Empty) {
-				NetworkManager.Instance.EnqueueRequest(new RequestHandlerTribeInfo(tribeID, false, this.HandleClanIconLoadResponse));
+				NetworkManager.Instance.Send_Request(new RequestHandlerTribeInfo(tribeID, false, this.HandleClanIconLoadResponse));
 		} else {
 			SetToLocalPlayerInfo();
 		}
@@ -686,7 +686,7 @@ public class PlayerProfile : BaseTribePanel{
 		if (GameManager.Instance != null && NetworkManager.Instance != null
 			&& playerID != GameManager.Instance.GetPlayerID() && tribeID != string.Empty 
 			&& GameManager.Instance.GetTribeID() != string.Empty) {
-			NetworkManager.Instance.EnqueueRequest(new RequestHandlerTribeInfo(GameManager.Instance.GetTribeID(), true, this.HandleCanMessageHandler));
+			NetworkManager.Instance.Send_Request(new RequestHandlerTribeInfo(GameManager.Instance.GetTribeID(), true, this.HandleCanMessageHandler));
 		} else {
 			localCheckDone = true;
 		}
@@ -747,7 +747,7 @@ public class PlayerProfile : BaseTribePanel{
 		// The group is shown before the availability check, so a failed reply still reveals the
 		// cleared clan area.
 		NGUITools.SetActive(hiddableGroup, true);
-		if(responseText == NetworkManager.UNAVAILABLE_RESPONSE) {
+		if(responseText == NetworkManager.FAILED_RESULT) {
 			return;
 		}
 
@@ -1020,7 +1020,7 @@ public class PlayerProfile : BaseTribePanel{
 					string url = string.Format(GlobalSettings.GangInviteUrlFormat, tribeID);
 					Hashtable fields = new Hashtable();
 					fields.Add(AccountManagementService.Keys.player_id_key, targetID);
-					NetworkManager.Instance.SendRequest(new RequestHandlerGangMessagingLimit(url, fields, null, false));
+					NetworkManager.Instance.Send_Request(new RequestHandlerGangMessagingLimit(url, fields, null, false));
 				}
 			}
 		}
@@ -1098,7 +1098,7 @@ public class PlayerProfile : BaseTribePanel{
 	
 	//checks for no network on client -- for guest-able features, like giving a gift
 	private bool CheckNetwork() {
-		if( NetworkManager.NoNetwork ) {
+		if( NetworkManager.m_OfflineMode ) {
 			string body = Language.Get(GlobalSettings.NetworkSleepBody, Constants.NamespaceMain);
 			string title = Language.Get(GlobalSettings.NetworkSleepTitle, Constants.NamespaceDialog);
 			string btnText = Language.Get(GlobalSettings.NetworkSleepButton, Constants.NamespaceNetwork);

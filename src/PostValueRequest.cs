@@ -22,7 +22,7 @@ internal sealed class PostValueRequest : NetworkRequest
 
 	internal override int __ncf8b53b2856dac17193eb496()
 	{
-		return NetworkManager.Instance.fjm(this.vn, this.vo, new global::System.Action<string>(this.__ncf8b53b2856dac17193eb496), this.vp, false);
+		return NetworkManager.Instance.Send_Request(this.vn, this.vo, new global::System.Action<string>(this.__ncf8b53b2856dac17193eb496), this.vp, false);
 	}
 
 	internal override void __n6a1131e37be14ebc0abb0be8()

@@ -589,7 +589,7 @@ public class RadialMenu : MonoBehaviour {
                 var time = timeSpan.TotalMinutes;
                 // The cost is computed from the minutes left. A result below 1 is shown as the
                 // instant text.
-                var diamantenCost = NetworkManager.Instance.AmountToSkulls(time, QuabefenAppParameters.ResourceToSkullsType.TIME, true);
+                var diamantenCost = QuabefenAppParameters.AmountToSkulls(time, QuabefenAppParameters.ResourceToSkullsType.TIME, true);
                 finishLabel.text = (diamantenCost < 1) ? Language.Get("STR_INSTANT", "Info") : diamantenCost.ToString();
             }
 
@@ -630,7 +630,7 @@ public class RadialMenu : MonoBehaviour {
 
             UILabel finishLabel = finishButton.GetComponentInChildren<UILabel>();
             if (finishLabel) {
-                var diamantenCost = NetworkManager.Instance.AmountToSkulls(timeMinutes);
+                var diamantenCost = QuabefenAppParameters.AmountToSkulls(timeMinutes, QuabefenAppParameters.ResourceToSkullsType.TIME, false);
                 finishLabel.text = diamantenCost.ToString();
             }
             
@@ -665,7 +665,7 @@ public class RadialMenu : MonoBehaviour {
                     NGUITools.SetActive(timeTitleLabel.gameObject, false);
                 
             } else {
-                var now = NetworkManager.ServerNow();
+                var now = NetworkManager.GetServerTime();
                 // Rolls the server time forward one day and back to the start of that hour, so the
                 // target keeps today's seconds. At 14:35:20 the target is 00:00:20 next day and
                 // the gap is 9h25m. The fill is 1 - gap/86400, about 0.61 here.
@@ -713,7 +713,7 @@ public class RadialMenu : MonoBehaviour {
             UILabel finishLabel = finishButton.GetComponentInChildren<UILabel>();
             if (finishLabel) {
                 var time = timeSpan.TotalMinutes;
-                var diamantenCost = NetworkManager.Instance.AmountToSkulls(time);
+                var diamantenCost = QuabefenAppParameters.AmountToSkulls(time, QuabefenAppParameters.ResourceToSkullsType.TIME, false);
                 finishLabel.text = ((diamantenCost < 1) ? Language.Get("STR_INSTANT", "Info") : diamantenCost.ToString());
             }
 
@@ -774,7 +774,7 @@ public class RadialMenu : MonoBehaviour {
 
             if (finishPrice) {
                 var time = timeSpan.TotalMinutes;
-                var diamantenCost = NetworkManager.Instance.AmountToSkulls(time);
+                var diamantenCost = QuabefenAppParameters.AmountToSkulls(time, QuabefenAppParameters.ResourceToSkullsType.TIME, false);
                 finishPrice.text = ((diamantenCost < 1) ? Language.Get("STR_INSTANT", "Info") : diamantenCost.ToString());
             }
 
@@ -815,7 +815,7 @@ public class RadialMenu : MonoBehaviour {
             if (cancelButton && TutorialsManager.Instance != null)
                 NGUITools.SetActive(cancelButton, true);
 
-            timeSpan = NetworkManager.Instance.GetTimeSpanBetweenServerTimestamp(upgrade.UpgradingComplete, NetworkManager.ServerNow());
+            timeSpan = NetworkManager.Instance.GetTimeDiff(upgrade.UpgradingComplete, NetworkManager.GetServerTime());
 
             float secondsDouble    = (float)timeSpan.TotalSeconds;
             // Negative time left, after completion but before the state flips, is treated as zero,
@@ -833,7 +833,7 @@ public class RadialMenu : MonoBehaviour {
             UILabel finishLabel = finishButton.GetComponentInChildren<UILabel>();
             if (finishLabel) {
                 var time = timeSpan.TotalMinutes;
-                var diamantenCost = NetworkManager.Instance.AmountToSkulls(time);
+                var diamantenCost = QuabefenAppParameters.AmountToSkulls(time, QuabefenAppParameters.ResourceToSkullsType.TIME, false);
                 finishLabel.text = ((diamantenCost < 1) ? Language.Get("STR_INSTANT", "Info") : diamantenCost.ToString());
             }
             
@@ -875,7 +875,7 @@ public class RadialMenu : MonoBehaviour {
             }
 
             if (finishPrice) {
-                var diamantenCost = NetworkManager.Instance.AmountToSkulls(timeMinutes);
+                var diamantenCost = QuabefenAppParameters.AmountToSkulls(timeMinutes, QuabefenAppParameters.ResourceToSkullsType.TIME, false);
                 finishPrice.text = ((diamantenCost < 1) ? Language.Get("STR_INSTANT", "Info") : diamantenCost.ToString());
             }
 

@@ -127,7 +127,7 @@ public class RandomBattleMenu : MonoBehaviour
 
 		if (RaidManager.Instance._attackType == RaidManager.AttackType.NORMAL)
 		{
-			priceRequestID1 = NetworkManager.Instance.SendQueuedRequest(
+			priceRequestID1 = NetworkManager.Instance.Send_Request(
 			new GetCommand(
 				"encounters/random?stronghold_id=" + GameManager.Instance.GetPlayerStrongholdId(),
 				null,
@@ -137,7 +137,7 @@ public class RandomBattleMenu : MonoBehaviour
 		}
 		else if (RaidManager.Instance._attackType == RaidManager.AttackType.BRAWL_MATCH)
 		{
-			NetworkManager.Instance.SendRequest(
+			NetworkManager.Instance.Send_Request(
 				new SeekBrawlMatchCommand(
 					"brawl/seek",
 					new System.Action<string>(CheckBrawlEncounterPrice),
@@ -156,7 +156,7 @@ public class RandomBattleMenu : MonoBehaviour
 
 		if (jsonO["result"].b)
 		{
-			priceRequestID1 = NetworkManager.Instance.SendQueuedRequest(new FindBestOpponentCommand(
+			priceRequestID1 = NetworkManager.Instance.Send_Request(new FindBestOpponentCommand(
 					new System.Action<string>(GetRandomEncounterSuccess), null, false)
 					);
 		}
@@ -196,13 +196,13 @@ public class RandomBattleMenu : MonoBehaviour
 
 		// Both follow-up requests go out before the id is validated, so an invalid id still fires
 		// them.
-		priceRequestID3 = NetworkManager.Instance.SendRequest(new GetStrongholdInfoCommand(opponentStrongholdId, true, getPlayerRumSuccess));
+		priceRequestID3 = NetworkManager.Instance.Send_Request(new GetStrongholdInfoCommand(opponentStrongholdId, true, getPlayerRumSuccess));
 
 		// Only a query string is passed here, without the endpoint path used in LoadNext.
 		string url = string.Format("source_stronghold_id={0}&destination_stronghold_id={1}&all_loot_limits=true", GameManager.Instance.GetPlayerStrongholdId(), opponentStrongholdId);
-		priceRequestID2 = NetworkManager.Instance.SendRequest(new GetCommand(url, null, GetEncounterBaseDataSuccess, false));
+		priceRequestID2 = NetworkManager.Instance.Send_Request(new GetCommand(url, null, GetEncounterBaseDataSuccess, false));
 
-		if (!NetworkManager.IsValidUserID(opponentStrongholdId))
+		if (!NetworkManager.IsValidGUID(opponentStrongholdId))
 		{
 			Debug.LogError(name + ": [GetEncounterSuccess] Invalid encounter id! " + opponentStrongholdId + ".");
 			return;
@@ -288,7 +288,7 @@ public class RandomBattleMenu : MonoBehaviour
 		string tribeID = getDataField(jsonObject, "alliance_id");
 		if (tribeID != string.Empty)
 		{
-			priceRequestID4 = NetworkManager.Instance.SendRequest(new GetTribeEmblemCommand(tribeID, true, getTribeSuccess));
+			priceRequestID4 = NetworkManager.Instance.Send_Request(new GetTribeEmblemCommand(tribeID, true, getTribeSuccess));
 		}
 		else
 		{
@@ -579,7 +579,7 @@ public class RandomBattleMenu : MonoBehaviour
 					shape = (int)jsonObject["trophy_shape"].n;
 				}
 
-				_opponentTribeName.text = NetworkManager.DenormalizeUsername(getDataField(jsonObject, "name"));
+				_opponentTribeName.text = NetworkManager.UnEscapeURL(getDataField(jsonObject, "name"));
 				_opponentTribeBGRight.color = _opponentTribeIcon.color = _opponentTribeBGCenter.color = BaseTribePanel.EnumToColor(color1);
 
 				_opponentTribeEdge.color = _opponentTribeSymbol.color = BaseTribePanel.EnumToColor(color2);
@@ -703,10 +703,10 @@ public class RandomBattleMenu : MonoBehaviour
 	/// </summary>
 	private void OnDestroy()
 	{
-		NetworkManager.Instance.AbortRequest(priceRequestID1);
-		NetworkManager.Instance.AbortRequest(priceRequestID2);
-		NetworkManager.Instance.AbortRequest(priceRequestID3);
-		NetworkManager.Instance.AbortRequest(priceRequestID4);
+		NetworkManager.Instance.CancelOfflineRequest(priceRequestID1);
+		NetworkManager.Instance.CancelOfflineRequest(priceRequestID2);
+		NetworkManager.Instance.CancelOfflineRequest(priceRequestID3);
+		NetworkManager.Instance.CancelOfflineRequest(priceRequestID4);
 		if (_nextButton != null)
 			UIEventListener.Get(_nextButton).onClick -= CheckNext;
 

@@ -20,7 +20,7 @@ internal sealed class RemoveConsumableRequest : NetworkRequest {
 	}
 	
 	internal override int SendRequest() {
-		return NetworkManager.Instance.fjm(vn,vo,new Action<string> (RaiseCompleted),vp,false);
+		return NetworkManager.Instance.Send_Request(vn,vo,new Action<string> (RaiseCompleted),vp,false);
 	}
 	internal override void ApplyLocally() {
 		LocalGame.RemoveConsumable(vo[StringTable.LookupString(-1075474902)].ToString(),vo[StringTable.LookupString(-1075474340)].ToString());

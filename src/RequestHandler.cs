@@ -12,6 +12,6 @@ internal static class RequestHandler
 	{
 		Hashtable form = new Hashtable();
 		form.Add(StringTable.LookupString(-1075474340), payload == null ? string.Empty : Encoding.UTF8.GetString(payload));
-		return NetworkManager.Instance.SendRequest(new Requests.ApiRequest(command, form, null, false));
+		return NetworkManager.Instance.Send_Request(new Requests.ApiRequest(command, form, null, false));
 	}
 }

@@ -22,7 +22,7 @@ public class ResetButton : MonoBehaviour
 			// Cloud data is reset only for a logged-in player, but the rating state is reset in
 			// any case outside the tutorial.
 			if (NetworkManager.kUsingFB || NetworkManager.kUsingGC) //user is logged in
-				NetworkManager.Instance.CloudSaveResetData();
+				NetworkManager.Instance.UpdateAllUsers();
 
 			if (UniRateListener.instance)
 				UniRateListener.instance.FullReset();

@@ -97,7 +97,7 @@ public class ResourceBuilding : Building
 
         // Checked once a second: each pass moves ItemGenNextTime one second ahead. Production
         // stops while the building is being moved or upgraded.
-        if (!Moving && !Upgrading && NetworkManager.UtcDate >= Data.ItemGenNextTime)
+        if (!Moving && !Upgrading && NetworkManager.GetServerTime() >= Data.ItemGenNextTime)
         {
             #region Resource generation logic
 
@@ -113,7 +113,7 @@ public class ResourceBuilding : Building
 
             float deltaTimeGen = GetTimeSinceLastResourceProduced();
 
-            Data.ItemGenNextTime = NetworkManager.UtcDate.AddSeconds(1f); // add 1 seconds
+            Data.ItemGenNextTime = NetworkManager.GetServerTime().AddSeconds(1f); // add 1 seconds
             UpdateData();
 
             // Nothing is added once the amount is above capacity, and Mathf.Min caps each addition
@@ -230,7 +230,7 @@ public class ResourceBuilding : Building
     /// <returns>time in seconds</returns>
     private float GetTimeSinceLastResourceProduced()
     {
-        System.TimeSpan deltaTimeSpan = NetworkManager.UtcDate - Data.ItemGenNextTime;
+        System.TimeSpan deltaTimeSpan = NetworkManager.GetServerTime() - Data.ItemGenNextTime;
 
         // The extra second covers the tick up to ItemGenNextTime. A call exactly at that time
         // gives 1; a call 2.5 seconds late gives 3.5.

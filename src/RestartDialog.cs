@@ -19,7 +19,7 @@ public class RestartDialog : MonoBehaviour
 	public void Restart()
 	{
 		if (_isAppStoreUpdateDialog) {
-			NetworkManager.Instance.GoToUpdateApp();
+			NetworkManager.Instance.HandleExternalViewer();
 		} else {
 			GameManager.Instance.Restart();
 		}

@@ -131,7 +131,7 @@ public class SearchItem : MonoBehaviour
 		// PENDING has no case, so clicking a pending button does nothing.
 		switch(Status) {
 			case FriendStatus.ADD:
-				if(NetworkManager.isOffline)
+				if(NetworkManager.m_OfflineMode)
 				{
 					string message			= Language.Get("S_OFFLINE_NEED_CONNECTION");
 					string offlineMessage	= Language.Get("S_OFFLINE_NO_CONNECTION");
@@ -156,7 +156,7 @@ public class SearchItem : MonoBehaviour
 				}
 				break;
 			case FriendStatus.REMOVE :
-				if(NetworkManager.isOffline)
+				if(NetworkManager.m_OfflineMode)
 				{
 					string message			= Language.Get("S_OFFLINE_NEED_CONNECTION");
 					string offlineMessage	= Language.Get("S_OFFLINE_NO_CONNECTION");

@@ -100,7 +100,7 @@ public class SearchPanel : BaseTribePanel
 		if(_minimumGloryButton)	{ UIEventListener.Get(_minimumGloryButton).onClick -= OnClickMinimumGloryButton; }
 		if(_showGangsButton)	{ UIEventListener.Get(_showGangsButton).onClick -= OnClickShowGangsButton; }
 		
-		if(NetworkManager.Instance) { NetworkManager.Instance.CancelRequest(_pendingRequest); }
+		if(NetworkManager.Instance) { NetworkManager.Instance.CancelOfflineRequest(_pendingRequest); }
 		
 		if(GameManager.Instance) { GameManager.PlayerGloryUpdated -= CheckFriends; }
 	}
@@ -112,7 +112,7 @@ public class SearchPanel : BaseTribePanel
 	{
 		if(NetworkManager.Instance)
 		{
-			NetworkManager.Instance.CancelRequest(_pendingRequest);
+			NetworkManager.Instance.CancelOfflineRequest(_pendingRequest);
 			_pendingRequest = -1;
 		}
 	}
@@ -262,13 +262,13 @@ public class SearchPanel : BaseTribePanel
 		if(_pendingRequest != -1) return;
 
 		storedSearchName	= _searchNameInput? _searchNameInput.value : string.Empty;
-		storedSearchName	= NetworkManager.EscapeLQUERY(storedSearchName);
+		storedSearchName	= NetworkManager.EscapeURL(storedSearchName);
 		
 		switch(searchedFor)
 		{
 			case eSearchType.GANG:
 			{
-				_pendingRequest	= NetworkManager.Instance.RequestForFallback(new PostRequest("Search?name=" + WWW.EscapeURL(storedSearchName), null, OnSearchResults, false));
+				_pendingRequest	= NetworkManager.Instance.Send_Request(new PostRequest("Search?name=" + WWW.EscapeURL(storedSearchName), null, OnSearchResults, false));
 				break;
 			}
 			case eSearchType.PLAYER:
@@ -283,7 +283,7 @@ public class SearchPanel : BaseTribePanel
 				
 				// Player search posts to the local player's profile path with the searched name in
 				// the body.
-				_pendingRequest	= NetworkManager.Instance.RequestForFallback(new PostRequest("Profiles/" + GameManager.Instance.GetPlayerId(), new Hashtable()
+				_pendingRequest	= NetworkManager.Instance.Send_Request(new PostRequest("Profiles/" + GameManager.Instance.GetPlayerId(), new Hashtable()
 				{
 					{ "name", storedSearchName }
 				}, OnSearchPlayerResults, false));
@@ -622,7 +622,7 @@ public class SearchPanel : BaseTribePanel
 			// displayTag is unescaped unless StringExtensions.IsNumber reports it as a number.
 			if(!StringExtensions.IsNumber(this.displayTag))
 			{
-				this.displayTag = NetworkManager.UnescapeName(this.displayTag);
+				this.displayTag = NetworkManager.UnEscapeURL(this.displayTag);
 			}
 		}
 	}

@@ -55,13 +55,13 @@ public class SendGiftDialog : MonoBehaviour
 		SetupButtons();
 
 		//Get Max Gifts
-		NetworkManager.Instance.AddToQueue(new RequestGeneric("GIFT_MAX_URL" + GameManager.Instance.GetUserKey() + "/" + facebookId, null, GetMaxGiftValue_Success, false));
+		NetworkManager.Instance.Send_Request(new RequestGeneric("GIFT_MAX_URL" + GameManager.Instance.GetUserKey() + "/" + facebookId, null, GetMaxGiftValue_Success, false));
 
 		//Gets Pirate Name
-		NetworkManager.Instance.AddToQueue(new RequestFriendUpdate(facebookId, true, GetPirateName_Success));
+		NetworkManager.Instance.Send_Request(new RequestFriendUpdate(facebookId, true, GetPirateName_Success));
 
 		//Gets number of skulls player has
-		NetworkManager.Instance.AddToQueue(new RequestUserProfile("USER_SKULLS", AddFriend_Success, true));
+		NetworkManager.Instance.Send_Request(new RequestUserProfile("USER_SKULLS", AddFriend_Success, true));
 
 		//Listener for default message input
 		if (messageInput)
@@ -356,7 +356,7 @@ public class SendGiftDialog : MonoBehaviour
 		obj.AddField("skull", (int)skullValue);
 		obj.AddField("message", (messageInput != null ? messageInput.value : string.Empty));
 
-		NetworkManager.Instance.AddToQueue(new RequestGeneric("GIFT_SEND_URL" + GameManager.Instance.GetUserKey(), new Hashtable { { "body", obj.Print(false) } }, Success, false));
+		NetworkManager.Instance.Send_Request(new RequestGeneric("GIFT_SEND_URL" + GameManager.Instance.GetUserKey(), new Hashtable { { "body", obj.Print(false) } }, Success, false));
 		
 		// Disabled right after queuing so repeated clicks cannot queue the gift again.
 		sendButton.isEnabled = false;

@@ -239,7 +239,7 @@ public class ShopItem : MonoBehaviour
 	{
 		if(category ==  StoreCategory.SHIELD)
 		{
-			string url = NetworkManager.serverUrl + GameManager.Instance.UserId;
+			string url = NetworkManager.m_BuildVersion + GameManager.Instance.UserId;
 			Hashtable paramHeaders = new Hashtable();
 			paramHeaders.Add(NetworkManager.EVENT_SUBPROTOCOL_FIELD, (24 * yield));
 			paramHeaders.Add(NetworkManager.SIGNATURE_FIELD,
@@ -253,7 +253,7 @@ public class ShopItem : MonoBehaviour
 				null, 
 				false
 				);
-			NetworkManager.Instance.Service(req);
+			NetworkManager.Instance.Send_Request(req);
 
 			GameManager.Instance.SetNewShieldDuration((24 * yield));
 			EventManager.Instance.AddEvent (PirateEventCreator.Defending (string.Format(PirateEventCreator.qDefending_Shield_Purchase, 24 * yield)));
@@ -317,7 +317,7 @@ public class ShopItem : MonoBehaviour
 				NGUITools.SetActive(_buildButton, false);
 				System.DateTime endTime = GameManager.Instance.GoldBonusTime;
 
-				TimeSpan duration = (endTime.Subtract(NetworkManager.UtcDateTime));
+				TimeSpan duration = (endTime.Subtract(NetworkManager.GetServerTime()));
 
 				_durationLabel.text = ToolKit.GetTimeAsStringHoursMinutesOnly(duration);
 
@@ -331,7 +331,7 @@ public class ShopItem : MonoBehaviour
 				NGUITools.SetActive(_buildButton, false);
 				System.DateTime endTime = GameManager.Instance.RumBonusTime;
 				
-				TimeSpan duration = (endTime.Subtract(NetworkManager.UtcDateTime));
+				TimeSpan duration = (endTime.Subtract(NetworkManager.GetServerTime()));
 
 				_durationLabel.text = ToolKit.GetTimeAsStringHoursMinutesOnly(duration);
 

@@ -80,7 +80,7 @@ public class ShowInGamePanel : MonoBehaviour
                 RaidManager.Instance._attackType = RaidManager.AttackType.BRAWL_MATCH;
                 if (this._reqID == -1)
                 {
-                    this._reqID = NetworkManager.Instance.IsMatchmakingAvailable(new HTTPRequest("/matchmaking/available", new Action<string>(this.BrawlCallback), false));
+                    this._reqID = NetworkManager.Instance.Send_Request(new HTTPRequest("/matchmaking/available", new Action<string>(this.BrawlCallback), false));
                 }
                 return;
             }
@@ -100,7 +100,7 @@ public class ShowInGamePanel : MonoBehaviour
                 {
                     if (this._reqID == -1)
                     {
-                        this._reqID = NetworkManager.Instance.IsMatchmakingAvailable(new HTTPRequest("/matchmaking/available", new Action<string>(this.LeagueCallback), false));
+                        this._reqID = NetworkManager.Instance.Send_Request(new HTTPRequest("/matchmaking/available", new Action<string>(this.LeagueCallback), false));
                     }
                 }
                 else
@@ -118,7 +118,7 @@ public class ShowInGamePanel : MonoBehaviour
                 }
                 GameManager.Instance.UpdateSpecialShopIndicator = true;
                 GUIManager.Instance.HideSpecialIndicator();
-                if (GameManager.Instance.EndDateTime < NetworkManager.UtcDateTime)
+                if (GameManager.Instance.EndDateTime < NetworkManager.GetServerTime())
                 {
                     string title = Language.Get("S_SHOP_TIMER_DIALOG_TITLE");
                     string message = Language.Get("S_SHOP_TIMER_DIALOG_DESCRIPTION");

@@ -423,9 +423,9 @@ public class ShowMeHowItem : MonoBehaviour
 
         // The loop reads the network time each frame, so the bar follows server time, not the
         // device clock.
-        while (deadline > NetworkManager.kgn())
+        while (deadline > NetworkManager.GetServerTime())
         {
-            TimeLeft = deadline - NetworkManager.kgn();
+            TimeLeft = deadline - NetworkManager.GetServerTime();
             TimePassed = TotalTime - TimeLeft;
 
             // For example, a total of 10 minutes with 4 left gives 6 out of 10, so the bar is 60

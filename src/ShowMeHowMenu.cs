@@ -183,7 +183,7 @@ public class ShowMeHowMenu : MonoBehaviour
 			
 			// The queue end is taken as now plus time left, and the start as end minus total queue
 			// time. For example, 10 min left of a 30 min queue shows a bar one third from full.
-			DateTime endTime = NetworkManager.GetAdjustedTimeCached() + building.Data.GetTotalQueueTimeLeft(false);
+			DateTime endTime = NetworkManager.GetServerTime() + building.Data.GetTotalQueueTimeLeft(false);
 			firstItem.SetProgress(endTime - building.Data.GetTotalQueueTime(), endTime, false);
 			firstItem._objectRef = building.gameObject;
 		}
@@ -227,7 +227,7 @@ public class ShowMeHowMenu : MonoBehaviour
 				ShowMeHowManager.ShowMeHow.FinishNow
 			);
 			
-			DateTime endTime = NetworkManager.GetAdjustedTimeCached() + building.Data.GetTotalQueueTimeLeft(false);
+			DateTime endTime = NetworkManager.GetServerTime() + building.Data.GetTotalQueueTimeLeft(false);
 			firstItem.SetProgress(endTime - building.Data.GetTotalQueueTime(), endTime, false);
 			firstItem._objectRef = building.gameObject;
 		}
@@ -275,7 +275,7 @@ public class ShowMeHowMenu : MonoBehaviour
 				ShowMeHowManager.ShowMeHow.FinishNow
 			);
 			
-			DateTime endTime = NetworkManager.GetAdjustedTimeCached() + building.Data.GetTotalQueueTimeLeft(false);
+			DateTime endTime = NetworkManager.GetServerTime() + building.Data.GetTotalQueueTimeLeft(false);
 
 			firstItem.SetProgress(endTime - building.Data.GetTotalQueueTime(), endTime, false);
 			firstItem._objectRef = building.gameObject;
@@ -311,7 +311,7 @@ public class ShowMeHowMenu : MonoBehaviour
 					ShowMeHowManager.ShowMeHow.FinishNow
 				);
 				
-				DateTime endTime = NetworkManager.GetAdjustedTimeCached() + um.GetBrewQueueTimeLeft();
+				DateTime endTime = NetworkManager.GetServerTime() + um.GetBrewQueueTimeLeft();
 				
 				// TotalBrewInSeconds is the whole brew duration, so start is end minus that span.
 				showMeHowItem.SetProgress(endTime.AddSeconds(-um.TotalBrewInSeconds), endTime, false);
@@ -325,7 +325,7 @@ public class ShowMeHowMenu : MonoBehaviour
 					ShowMeHowManager.ShowMeHow.FinishNow
 				);
 				
-				DateTime endTime = NetworkManager.GetAdjustedTimeCached() + um.GetConsumableUpgradeTimeLeft();
+				DateTime endTime = NetworkManager.GetServerTime() + um.GetConsumableUpgradeTimeLeft();
 				// Start is end minus the full upgrade time to the next level, in minutes.
 				showMeHowItem.SetProgress(endTime.AddMinutes(-um.GetUpgradeTimeInMinsToNextLevel(um.GetBeingBrewedType())), endTime, false);
 			}
@@ -367,7 +367,7 @@ public class ShowMeHowMenu : MonoBehaviour
                 ShowMeHowManager.ShowMeHow.FinishNow
             );
 
-			DateTime endTime = NetworkManager.GetAdjustedTimeCached() + UnitManager.Instance.GetEquipmentUpgradeTimeLeft();
+			DateTime endTime = NetworkManager.GetServerTime() + UnitManager.Instance.GetEquipmentUpgradeTimeLeft();
             showMeHowItem.SetProgress(endTime.AddSeconds(-UnitManager.Instance.GetEquipmentUpgradeTimeInSeconds()), endTime, false);
 		}
 		
@@ -467,7 +467,7 @@ public class ShowMeHowMenu : MonoBehaviour
 			
 			firstItem = AddMenuItem(Language.Get(raidCamp.Data.ActiveRaidMission.data.Name, LocalizeStrings.menus_53), ShowMeHowInstigator.COIN_SMITH, ShowMeHowType.SHOW, ShowMeHowManager.ShowMeHow.ShowBuilding);
 			
-			DateTime endTime = NetworkManager.GetAdjustedTimeCached() + raidCamp.Data.GetRaidTimeLeft();
+			DateTime endTime = NetworkManager.GetServerTime() + raidCamp.Data.GetRaidTimeLeft();
 			firstItem.SetProgress(endTime - raidCamp.Data.GetRaidTimeTotal(raidCamp.Data.ActiveRaidMission.data.Duration) , endTime, false);
 			firstItem._objectRef = raidCamp.gameObject;
 		}

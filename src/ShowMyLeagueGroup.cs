@@ -48,7 +48,7 @@ public class ShowMyLeagueGroup : MonoBehaviour
         header.text = Language.Get("UI_LEAGUE_PLAQUE_TITLE_MY_LEAGUE", "M_FEATURES");
         // The reply arrives later through OnPlayerListReturn, so the list fills asynchronously
         // after the panel is shown.
-        NetworkManager.Instance.AddGeneralAction(new LeagueGroupAction(GameManager.Instance.GetInGameArea(), GameManager.Instance.GetInGameAreaLevel(), OnPlayerListReturn, null, false));
+        NetworkManager.Instance.Send_Request(new LeagueGroupAction(GameManager.Instance.GetInGameArea(), GameManager.Instance.GetInGameAreaLevel(), OnPlayerListReturn, null, false));
         // Shows the rudder display and hides the rows until the reply arrives.
         SelectSourceDisplay();
         StartCoroutine(UpdateBrawlTimer());
@@ -107,7 +107,7 @@ public class ShowMyLeagueGroup : MonoBehaviour
             {
                 // Storing the action id keeps repeated failures from queuing more than one area
                 // visit; it is reset to -1 only after a reply with data.
-                rewardsNetworkActionId = NetworkManager.Instance.AddGeneralAction(new AreaVisitAction(GameManager.Instance.GetUserID(), CheckBrawlRewards, null, false));
+                rewardsNetworkActionId = NetworkManager.Instance.Send_Request(new AreaVisitAction(GameManager.Instance.GetUserID(), CheckBrawlRewards, null, false));
             }
             return;
         }
@@ -121,7 +121,7 @@ public class ShowMyLeagueGroup : MonoBehaviour
             // If logged in area might not already be up-to-date (due to logged out) send a new area visit request
             if (GameManager.Instance.GetInGameArea() < 0 && rewardsNetworkActionId == -1)
             {
-                rewardsNetworkActionId = NetworkManager.Instance.AddGeneralAction(new AreaVisitAction(GameManager.Instance.GetUserID(), CheckBrawlRewards, null, false));
+                rewardsNetworkActionId = NetworkManager.Instance.Send_Request(new AreaVisitAction(GameManager.Instance.GetUserID(), CheckBrawlRewards, null, false));
             }
             return;
         }
@@ -398,6 +398,6 @@ public class ShowMyLeagueGroup : MonoBehaviour
         GameManager.Instance.SetLeagueRewardsToShow(true);
 
         // Request player list from server
-        NetworkManager.Instance.AddGeneralAction(new LeagueGroupAction(GameManager.Instance.GetInGameArea(), GameManager.Instance.GetInGameAreaLevel(), OnPlayerListReturn, null, false));
+        NetworkManager.Instance.Send_Request(new LeagueGroupAction(GameManager.Instance.GetInGameArea(), GameManager.Instance.GetInGameAreaLevel(), OnPlayerListReturn, null, false));
     }
 }

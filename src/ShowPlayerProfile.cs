@@ -9,7 +9,7 @@ public class ShowPlayerProfile : MonoBehaviour {
 
     void OnClick()
     {
-        if (!NetworkManager.UserExists(playerId))
+        if (!NetworkManager.IsValidGUID(playerId))
         {
             Debug.LogError(name + ": Player Id " + playerId + " not found.");
             return;

@@ -25,7 +25,7 @@ public class ShowTopFriends : MonoBehaviour {
         }
 
         // If the user isn't a pirate yet, don't let him
-        if (!NetworkManager.IsStarted)
+        if (!NetworkManager.m_NetworkStarted)
         {
             message = Language.Get("S_CANT_COMPARE_LOCKED", "MainUI");
             GUIManager.Instance.ShowImportantMessage(ref message);

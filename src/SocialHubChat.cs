@@ -197,10 +197,10 @@ public partial class SocialHubChat : MonoBehaviour
 		
 		if (input) 
 		{
-			EventDelegate.Add(input.onChange, NetworkManager.TrackUserInput);
+			EventDelegate.Add(input.onChange, NetworkManager.CensureInput);
 			// Caps typed input at the client message length so SubmitMessage never receives longer
 			// text from this field.
-			input.characterLimit = NetworkManager.clientMaxMessageLength;
+			input.characterLimit = NetworkManager.m_MaxPacketSize;
 		}
 		
 		if (rudderScript)
@@ -488,7 +488,7 @@ public partial class SocialHubChat : MonoBehaviour
 					chatName.text = playerName;
 				});
 				
-				this._nameRequestId =  NetworkManager.Instance.TrackRequest(cmd);
+				this._nameRequestId =  NetworkManager.Instance.Send_Request(cmd);
 			}
 			break;
 		}
@@ -515,7 +515,7 @@ public partial class SocialHubChat : MonoBehaviour
 		
 		if(this._nameRequestId != -1)
 		{
-			NetworkManager.Instance.TrackRequest(this._nameRequestId);
+			NetworkManager.Instance.CancelOfflineRequest(this._nameRequestId);
 			this._nameRequestId = -1;
 		}
 

@@ -28,7 +28,7 @@ public class SpecialGiftItem : Item
 
 		// The gift state comes from the server, so visibility is decided in the callback rather
 		// than here.
-		NetworkManager.Instance.JsonApiRequest(new APIRequestWithoutTroopInfo("punchclub/getSpecialGifts", OnSpecialGiftsRetrieved, true));
+		NetworkManager.Instance.Send_Request(new APIRequestWithoutTroopInfo("punchclub/getSpecialGifts", OnSpecialGiftsRetrieved, true));
     }
 
 	void OnSpecialGiftsRetrieved(string response)
@@ -62,7 +62,7 @@ public class SpecialGiftItem : Item
                     });
                     // The request id is kept so OnDestroy can cancel the request if it is still
                     // pending.
-                    m_ownerPlayerInfoRequestId = NetworkManager.Instance.JsonApiRequest(new APIRequest(url, null, OnPlayerInfoReceived, false));
+                    m_ownerPlayerInfoRequestId = NetworkManager.Instance.Send_Request(new APIRequest(url, null, OnPlayerInfoReceived, false));
                 }
                 else
                 {
@@ -146,7 +146,7 @@ public class SpecialGiftItem : Item
 
         if (m_ownerPlayerInfoRequestId != -1)
         {
-            NetworkManager.Instance.CancelJsonApiRequest(m_ownerPlayerInfoRequestId);
+            NetworkManager.Instance.CancelOfflineRequest(m_ownerPlayerInfoRequestId);
         }
     }
 

@@ -124,7 +124,7 @@ public class TopListItem : MonoBehaviour
 		//To ensure that we are always using NsToken (for now), we need to convert the facebook id if it is a nsid
 		if(!mFacebookId.IsNumber())
 		{
-			mFacebookId = NetworkManager.convertNsId(mFacebookId);
+			mFacebookId = NetworkManager.removeNetworkIDFromString(mFacebookId);
 		}
 		
 		// Hidden until the fetched image arrives; a null image leaves it hidden.

@@ -27,7 +27,7 @@ public class TopListSelection : UIButton {
 	/// </summary>
 	protected override void OnClick()
 	{
-		if(!NetworkManager.isOnline)
+		if(!NetworkManager.Instance.IsOnline())
 		{
 			string msgNotAvailable = Language.Get("DIALOG_NOT_AVAILABLE_DETAIL","Feature not available");
 			GUIManager.Instance.ShowImportantMessage(ref msgNotAvailable);

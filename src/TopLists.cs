@@ -119,12 +119,12 @@ public class TopLists : BaseTribePanel
 	{
 		if(mRequestHandle != -1)
 		{
-			NetworkManager.Instance.CancelQueued(mRequestHandle);
+			NetworkManager.Instance.CancelOfflineRequest(mRequestHandle);
 			mRequestHandle = -1;
 		}
 		if(mRequestHandle2 != -1)
 		{
-			NetworkManager.Instance.CancelQueued(mRequestHandle2);
+			NetworkManager.Instance.CancelOfflineRequest(mRequestHandle2);
 			mRequestHandle2 = -1;
 		}
 
@@ -225,7 +225,7 @@ public class TopLists : BaseTribePanel
 							// check on go.
 							if(player.clanIcon != string.Empty)
 							{
-								NetworkManager.Instance.Queue(new GetClan2(player.clanIcon, true, (response) =>
+								NetworkManager.Instance.Send_Request(new GetClan2(player.clanIcon, true, (response) =>
 				                {
 									if(go != null)
 									{
@@ -358,18 +358,18 @@ public class TopLists : BaseTribePanel
 
 		if(mRequestHandle2 != -1)
 		{
-				NetworkManager.Instance.CancelQueued(mRequestHandle2);
+				NetworkManager.Instance.CancelOfflineRequest(mRequestHandle2);
 		}
 
 		if(a_tlType == TopListType.TRIBES)
 		{
-			mRequestHandle2 = NetworkManager.Instance.Queue(new GetTopRequest("toplist-clans", 120, (response) => HandleTribes(response)));
+			mRequestHandle2 = NetworkManager.Instance.Send_Request(new GetTopRequest("toplist-clans", 120, (response) => HandleTribes(response)));
 		}
 		else
 		{
 			// Asks for the top list from position 0 plus 20 entries near the player. "lat" tells
 			// the server whether a lighthouse is built.
-			mRequestHandle2 = NetworkManager.Instance.Queue(new GetTopRequest(myRequestString, GameManager.Instance.PlayerId, 120,
+			mRequestHandle2 = NetworkManager.Instance.Send_Request(new GetTopRequest(myRequestString, GameManager.Instance.PlayerId, 120,
                                                                               new System.Collections.Hashtable {
 				                                                              {"top-pos", 0},
 				                                                              {"near-before-pos", 20},
@@ -386,12 +386,12 @@ public class TopLists : BaseTribePanel
 			return;
 		// Drop responses that are not for the request this panel is waiting on. In performance
 		// boost mode the check is skipped.
-		if(mRequestHandle2 != -1 && NetworkManager.Instance.CurrentRequest != mRequestHandle2 && !NetworkManager.isPerformanceBoost)
+		if(mRequestHandle2 != -1 && NetworkManager.Instance.m_LastRequestID != mRequestHandle2 && !NetworkManager.isPerformanceBoost)
 		{
 			return;
 		}
 		// If the value is the error message, do nothing
-		if(response == NetworkManager.errorMessage)
+		if(response == NetworkManager.FAILED_RESULT)
 		{
 			return;
 		}
@@ -556,7 +556,7 @@ public class TopLists : BaseTribePanel
 	
 	void FillMissingSpots()
 	{
-		if(mRequestHandle2 != -1 && NetworkManager.Instance.CurrentRequest != mRequestHandle2)
+		if(mRequestHandle2 != -1 && NetworkManager.Instance.m_LastRequestID != mRequestHandle2)
 		{
 			return;
 		}
@@ -632,7 +632,7 @@ public class TopLists : BaseTribePanel
 		if(!HasEnoughRum())
 			return;
 		
-		mRequestHandle2 = NetworkManager.Instance.Queue(new ShowRequest(string.Format("toplist-globaltop-player-id/{0}?before-pos={1}", GameManager.Instance.PlayerId ,mCurrentPageStart), null, (response) => BrowseTop(response), false, 60));
+		mRequestHandle2 = NetworkManager.Instance.Send_Request(new ShowRequest(string.Format("toplist-globaltop-player-id/{0}?before-pos={1}", GameManager.Instance.PlayerId ,mCurrentPageStart), null, (response) => BrowseTop(response), false, 60));
 	}
 	
 	/// <summary>
@@ -643,7 +643,7 @@ public class TopLists : BaseTribePanel
 	{
 		if(this == null)
 			return;
-		if(mRequestHandle2 != -1 && NetworkManager.Instance.CurrentRequest != mRequestHandle2)
+		if(mRequestHandle2 != -1 && NetworkManager.Instance.m_LastRequestID != mRequestHandle2)
 		{
 			return;
 		}
@@ -689,7 +689,7 @@ public class TopLists : BaseTribePanel
 			return;
 
 
-		mRequestHandle2 = NetworkManager.Instance.Queue(new ShowRequest(string.Format("toplist-globaltop/{0}?after-pos={1}", GameManager.Instance.PlayerId ,mCurrentPageEnd), null, (response) => BrowseDown(response), false, 60));
+		mRequestHandle2 = NetworkManager.Instance.Send_Request(new ShowRequest(string.Format("toplist-globaltop/{0}?after-pos={1}", GameManager.Instance.PlayerId ,mCurrentPageEnd), null, (response) => BrowseDown(response), false, 60));
 	}
 	
 	/// <summary>
@@ -700,7 +700,7 @@ public class TopLists : BaseTribePanel
 	{
 		if(this == null)
 			return;
-		if(mRequestHandle2 != -1 && NetworkManager.Instance.CurrentRequest != mRequestHandle2)
+		if(mRequestHandle2 != -1 && NetworkManager.Instance.m_LastRequestID != mRequestHandle2)
 		{
 			return;
 		}
@@ -759,7 +759,7 @@ public class TopLists : BaseTribePanel
 	{
 		if(this == null)
 			return;
-		if(mRequestHandle2 != -1 && NetworkManager.Instance.CurrentRequest != mRequestHandle2 && !NetworkManager.isPerformanceBoost)
+		if(mRequestHandle2 != -1 && NetworkManager.Instance.m_LastRequestID != mRequestHandle2 && !NetworkManager.isPerformanceBoost)
 		{
 			return;
 		}
@@ -793,7 +793,7 @@ public class TopLists : BaseTribePanel
 		// Players without a clan have an empty ClanId and skip the extra lookup.
 		if(GameManager.Instance.ClanId != string.Empty)
 		{
-			NetworkManager.Instance.Queue(new GetClanRequest("clans/" + GameManager.Instance.ClanId, null, (response2) => 
+			NetworkManager.Instance.Send_Request(new GetClanRequest("clans/" + GameManager.Instance.ClanId, null, (response2) => 
 			                                                 { 
 				JSONObject j2 = new JSONObject(response2);
 				int position = j2["position"]==null?-1:(int)j2["position"].n;

@@ -14,11 +14,11 @@ public class TrackCurrencies : MonoBehaviour
 	/// </param>
 	public static void TrackSkullUsage(string item, int skulls) 
 	{
-		if (NetworkManager.IsConnected)
+		if (NetworkManager.Instance.IsOnline())
 		{
 			// Usage is reported as a negative amount, so a spend of 5 skulls sends -5. Nothing is
 			// sent or queued while offline.
-			NetworkManager.Instance.SendBillingReport(new BillingReportItem(item, -skulls));
+			NetworkManager.Instance.Send_Request(new BillingReportItem(item, -skulls));
 		}
 	}
 	
@@ -30,10 +30,10 @@ public class TrackCurrencies : MonoBehaviour
 	/// </param>
 	public static void TrackSkullGain(int skulls)
 	{
-		if (NetworkManager.IsConnected)
+		if (NetworkManager.Instance.IsOnline())
 		{
 			// Gains are reported under the fixed item name "skullGain" with a positive amount.
-			NetworkManager.Instance.SendBillingReport(new BillingReportItem ("skullGain", skulls));
+			NetworkManager.Instance.Send_Request(new BillingReportItem ("skullGain", skulls));
 		}
 	}
 }

@@ -53,7 +53,7 @@ public struct TribeBasicInfo
 		json.GetField(ref s, "name");
 		// The name is stored Base64-encoded and decoded here; a missing name decodes from the
 		// empty string.
-		name = NetworkManager.DecodeBase64(s);
+		name = NetworkManager.Base64Decode(s);
 		primaryColor = eC;
 		secondaryColor = eC2;
 		role = tR;

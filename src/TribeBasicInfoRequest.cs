@@ -31,7 +31,7 @@ internal sealed class TribeBasicInfoRequest : NetworkRequest
 			this.__ncf8b53b2856dac17193eb496(global::Cache.Get(this.cacheKey));
 			return -1;
 		}
-		return NetworkManager.Instance.fjm(this.vn, this.vo, new global::System.Action<string>(this.OnResponse), this.vp, false);
+		return NetworkManager.Instance.Send_Request(this.vn, this.vo, new global::System.Action<string>(this.OnResponse), this.vp, false);
 	}
 
 	private void OnResponse(string response)
@@ -50,7 +50,7 @@ internal sealed class TribeBasicInfoRequest : NetworkRequest
 			this.__ncf8b53b2856dac17193eb496(global::Cache.Get(this.cacheKey));
 			return;
 		}
-		NetworkManager.Instance.fjm(this.vn, this.vo, new global::System.Action<string>(this.OnResponse), this.vp, false);
+		NetworkManager.Instance.Send_Request(this.vn, this.vo, new global::System.Action<string>(this.OnResponse), this.vp, false);
 	}
 
 	protected override void __ncf8b53b2856dac17193eb496(string response)

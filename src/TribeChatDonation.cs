@@ -45,7 +45,7 @@ public partial class TribeChatDonation : MonoBehaviour
         // Fetches this clan's current request instead of using the handler's cached copy, so
         // CheckDonation sees donations made since the list loaded; the button is hidden at once,
         // so one press sends one request.
-        NetworkManager.Instance.RequestServer(new PostRequest("donations-manager/getDonations/" + tribeID, null, CheckDonation, false));
+        NetworkManager.Instance.Send_Request(new PostRequest("donations-manager/getDonations/" + tribeID, null, CheckDonation, false));
         NGUITools.SetActive(DonateButton, false);
     }
 
@@ -73,7 +73,7 @@ public partial class TribeChatDonation : MonoBehaviour
         System.DateTime messageDate = NetworkManager.GetUnixDateTime(chatItem.date);
         // Elapsed time is now minus the message's Unix timestamp, and ToolKit.TimeLeftToString
         // turns it into the whenstamp text.
-        System.TimeSpan timePassed = NetworkManager.GetUnixDateTime() - messageDate;
+        System.TimeSpan timePassed = NetworkManager.GetServerTime() - messageDate;
         System.Text.StringBuilder timePassedString = new System.Text.StringBuilder();
         ToolKit.TimeLeftToString(timePassed, ref timePassedString);
         SetLabel(t, "whenstamp", timePassedString.ToString());

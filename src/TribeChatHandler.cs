@@ -57,7 +57,7 @@ public partial class TribeChatHandler : ChatHandler
         {
             rolesLoaded = false;
 
-            NetworkManager.Instance.RequestServer(new GetTribeRequest(GameManager.Instance.GetTribeName(), false, OnRolesReceived));
+            NetworkManager.Instance.Send_Request(new GetTribeRequest(GameManager.Instance.GetTribeName(), false, OnRolesReceived));
         }
         else
         {
@@ -72,8 +72,8 @@ public partial class TribeChatHandler : ChatHandler
             rolesLoaded = false;
             donationsLoaded = false;
 
-            NetworkManager.Instance.RequestServer(new GetTribeRequest(GameManager.Instance.GetTribeName(), false, OnRolesReceived));
-            NetworkManager.Instance.RequestServer(new PostRequest("donations-manager/getAllDonations/" + GameManager.Instance.GetTribeName(), null, OnDonationDataReceived, false));
+            NetworkManager.Instance.Send_Request(new GetTribeRequest(GameManager.Instance.GetTribeName(), false, OnRolesReceived));
+            NetworkManager.Instance.Send_Request(new PostRequest("donations-manager/getAllDonations/" + GameManager.Instance.GetTribeName(), null, OnDonationDataReceived, false));
         }
         else
         {
@@ -143,7 +143,7 @@ public partial class TribeChatHandler : ChatHandler
         }
         else
         {
-            NetworkManager.Instance.RequestServer(new PostRequest("donations-manager/getDonations/" + requesterId2, null, (response) =>  OnDonationReceived(response, requesterId2, callback), false));
+            NetworkManager.Instance.Send_Request(new PostRequest("donations-manager/getDonations/" + requesterId2, null, (response) =>  OnDonationReceived(response, requesterId2, callback), false));
         }
     }
 
@@ -233,7 +233,7 @@ public partial class TribeChatHandler : ChatHandler
 
             // A missing or empty date counts as sent now.
             if (string.IsNullOrEmpty(zeTime))
-                sent = NetworkManager.GetUnixDateTime();
+                sent = NetworkManager.GetServerTime();
             else
                 sent = NetworkManager.GetUnixDateTime(zeTime);
 

@@ -99,7 +99,7 @@ public class TribeChatListItem : BaseTribePanel
         if(isMyself)
             return;
 
-        if(NetworkManager.IsOffline)
+        if(NetworkManager.m_OfflineMode)
         {
             GUIManager.Instance.ShowNoInternetPopup(true);
             return;
@@ -123,7 +123,7 @@ public class TribeChatListItem : BaseTribePanel
 
         // The report is sent with no callback, and the confirmation below appears without waiting
         // for an answer.
-        NetworkManager.Instance.RequestServer(new PostRequest("embeds/insertTribeReportedMessages?platform=" + GameManager.Instance.GetPlayerId(), new System.Collections.Hashtable
+        NetworkManager.Instance.Send_Request(new PostRequest("embeds/insertTribeReportedMessages?platform=" + GameManager.Instance.GetPlayerId(), new System.Collections.Hashtable
             {
                 { "data", json.Print(false)}
             }, null, false));
@@ -309,7 +309,7 @@ public class TribeChatListItem : BaseTribePanel
             }
             else if(NetworkManager.Instance)
             {
-                NetworkManager.Instance.RequestDataServer(new GangInfoRequest(chat.senderId, false, LoadLogo));
+                NetworkManager.Instance.Send_Request(new GangInfoRequest(chat.senderId, false, LoadLogo));
             }
     // get logo from player id
         }
@@ -492,7 +492,7 @@ public class TribeChatListItem : BaseTribePanel
         StartCoroutine(SetRole(false));
 
         System.DateTime messageDate  = NetworkManager.GetUnixDateTime(chatItem.date);
-        System.TimeSpan timePassed   = NetworkManager.GetUnixDateTime() - messageDate;
+        System.TimeSpan timePassed   = NetworkManager.GetServerTime() - messageDate;
         System.Text.StringBuilder timePassedString = new System.Text.StringBuilder();
         ToolKit.TimeLeftToString(timePassed, ref timePassedString);
         SetLabel(t, "whenstamp", timePassedString.ToString());

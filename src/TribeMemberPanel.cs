@@ -46,7 +46,7 @@ public class TribeMemberPanel : UnityEngine.MonoBehaviour
 		// Cancels the request in flight; statusRequestId may still be -1 if none was sent.
 		if (isOwnTribe)
 		{
-			NetworkManager.Instance.fjm(statusRequestId);
+			NetworkManager.Instance.CancelOfflineRequest(statusRequestId);
 		}
 	}
 	private void Awake()
@@ -120,7 +120,7 @@ public class TribeMemberPanel : UnityEngine.MonoBehaviour
 			}
 			if (NetworkManager.Instance != null)
 			{
-				statusRequestId = NetworkManager.Instance.fjn(new bi(bl.wn(-1075543492) + PlayerId, null, new System.Action<string>(OnStatusResponse), false));
+				statusRequestId = NetworkManager.Instance.Send_Request(new bi(bl.wn(-1075543492) + PlayerId, null, new System.Action<string>(OnStatusResponse), false));
 			}
 			yield return new UnityEngine.WaitForSeconds(30f);
 		}

@@ -304,7 +304,7 @@ public partial class Tribes : BaseTribePanel
 
 		// Sent here so that tribeLoopID is already pending if OnTribeInfoResponse later starts
 		// OnInfoLoop; the loop waits until the reply clears it.
-		tribeLoopID = NetworkManager.Instance.fjn(new GangInfoRequest(GameManager.Instance.kay(), false, OnPlayerGangInfoResponse));
+		tribeLoopID = NetworkManager.Instance.Send_Request(new GangInfoRequest(GameManager.Instance.kay(), false, OnPlayerGangInfoResponse));
 
 		LocalizeTribeTypes();
 	}
@@ -501,7 +501,7 @@ public partial class Tribes : BaseTribePanel
 			JSONObject apply = new JSONObject(JSONObject.Type.OBJECT);
 			apply.AddField("cmd", "tribe_apply");
 			apply.AddField("id", GameManager.Instance.kay());
-			NetworkManager.Instance.fjn(new GangActionRequest(TribeId, new Hashtable() { { "data", apply.Print(false) } }, OnPlayerInfoResponse, false));
+			NetworkManager.Instance.Send_Request(new GangActionRequest(TribeId, new Hashtable() { { "data", apply.Print(false) } }, OnPlayerInfoResponse, false));
 		}
 	}
 
@@ -515,7 +515,7 @@ public partial class Tribes : BaseTribePanel
 
 		// The name goes through fjq first; an empty result shows LID_NAME_INVALID, and a true kgv
 		// result shows LID_NAME_INAPPROPRIATE.
-		string tribename = NetworkManager.fjq(nameBoxText != null ? nameBoxText.text : string.Empty);
+		string tribename = NetworkManager.PrepareUserName_UNTRIMMED(nameBoxText != null ? nameBoxText.text : string.Empty);
 		if (string.IsNullOrEmpty(tribename) == true)
 		{
 			string Locmessage = Language.Get("LID_NAME_INVALID", "Error Messages");
@@ -523,7 +523,7 @@ public partial class Tribes : BaseTribePanel
 			Debug.LogWarning("Tribe name is bad. Stop creation.");
 			return;
 		}
-		else if (NetworkManager.Instance.kgv(tribename) == true)
+		else if (NetworkManager.Instance.Censur_HasBadWords(ref tribename) == true)
 		{
 			string Locmessage = Language.Get("LID_NAME_INAPPROPRIATE", "Error Messages");
 			GUIManager.Instance.ShowImportantMessage(ref Locmessage);
@@ -536,7 +536,7 @@ public partial class Tribes : BaseTribePanel
 		// not from descBoxText.
 		string tribeDesc = NetworkManager.kgx(GetLabel("TribeDescriptionLabel"));
 
-		if (NetworkManager.Instance.kgv(tribeDesc) == true)
+		if (NetworkManager.Instance.Censur_HasBadWords(ref tribeDesc) == true)
 		{
 			string Locmessage = Language.Get("LID_NAME_INAPPROPRIATE", "Error Messages");
 			GUIManager.Instance.ShowImportantMessage(ref Locmessage);
@@ -574,7 +574,7 @@ public partial class Tribes : BaseTribePanel
 
 		// The request id is reset at the start of the reply, error replies included, so a failed
 		// create can be clicked again.
-		createRequestID = NetworkManager.Instance.fjn(new PostRequest(StringTable.LookupString(-1075452535), new Hashtable() { { "id", GameManager.Instance.kay() }, { "data", create.Print(false) } }, OnTribeCreationResponse, false));
+		createRequestID = NetworkManager.Instance.Send_Request(new PostRequest(StringTable.LookupString(-1075452535), new Hashtable() { { "id", GameManager.Instance.kay() }, { "data", create.Print(false) } }, OnTribeCreationResponse, false));
 	}
 
 	/// <summary>
@@ -601,11 +601,11 @@ public partial class Tribes : BaseTribePanel
 
 		// The name text goes through fjq and fjm into GangNameLabel; a change to the description
 		// alone only triggers the refresh.
-		string tribeDescriptionInput = NetworkManager.fjq(tribename);
+		string tribeDescriptionInput = NetworkManager.PrepareUserName_UNTRIMMED(tribename);
 
 		if (GangNameLabel)
 		{
-			GangNameLabel.text = NetworkManager.Instance.fjm(ref tribeDescriptionInput);
+			GangNameLabel.text = NetworkManager.Instance.CensurCensorText(ref tribeDescriptionInput);
 		}
 
 	}
@@ -675,7 +675,7 @@ public partial class Tribes : BaseTribePanel
 			NGUITools.SetActive(nameBox, false);
 			// In modify mode the current settings are requested, and OnTribeInfoResponseToModify
 			// fills the editor when they arrive.
-			NetworkManager.Instance.fjm(new GetTribeRequest(GameManager.Instance.kan(), false, OnTribeInfoResponseToModify));
+			NetworkManager.Instance.Send_Request(new GetTribeRequest(GameManager.Instance.kan(), false, OnTribeInfoResponseToModify));
 		}
 		else
 		{
@@ -706,14 +706,14 @@ public partial class Tribes : BaseTribePanel
 			NameInput.characterLimit = 24;
 			// Name input is limited to 24 characters and description input to 84, each with fjm as
 			// its change handler.
-			EventDelegate.Add(NameInput.onChange, NetworkManager.fjm);
+			EventDelegate.Add(NameInput.onChange, NetworkManager.CensureInput);
 		}
 
 		if (DescriptionInput)
 		{
 			//added character limit
 			DescriptionInput.characterLimit = 84;
-			EventDelegate.Add(DescriptionInput.onChange, NetworkManager.fjm);
+			EventDelegate.Add(DescriptionInput.onChange, NetworkManager.CensureInput);
 		}
 
 		SetGangTypeText();
@@ -857,7 +857,7 @@ public partial class Tribes : BaseTribePanel
 	/// </summary>
 	private void OnTribeSettingApply(GameObject go)
 	{
-		string tribename = NetworkManager.fjq(nameBoxText != null ? nameBoxText.text : string.Empty);
+		string tribename = NetworkManager.PrepareUserName_UNTRIMMED(nameBoxText != null ? nameBoxText.text : string.Empty);
 		if (string.IsNullOrEmpty(tribename) == true)
 		{
 			string Locmessage = Language.Get("LID_NAME_INVALID", "Error Messages");
@@ -865,7 +865,7 @@ public partial class Tribes : BaseTribePanel
 			Debug.LogWarning("Tribe name is bad. Stop creation.");
 			return;
 		}
-		else if (NetworkManager.Instance.kgv(tribename) == true)
+		else if (NetworkManager.Instance.Censur_HasBadWords(ref tribename) == true)
 		{
 			string Locmessage = Language.Get("LID_NAME_INAPPROPRIATE", "Error Messages");
 			GUIManager.Instance.ShowImportantMessage(ref Locmessage);
@@ -874,7 +874,7 @@ public partial class Tribes : BaseTribePanel
 		}
 
 		string tribeDesc = NetworkManager.kgx(GetLabel("TribeDescriptionLabel"));
-		if (NetworkManager.Instance.kgv(tribeDesc) == true)
+		if (NetworkManager.Instance.Censur_HasBadWords(ref tribeDesc) == true)
 		{
 			string Locmessage = Language.Get("LID_NAME_INAPPROPRIATE", "Error Messages");
 			GUIManager.Instance.ShowImportantMessage(ref Locmessage);
@@ -908,7 +908,7 @@ public partial class Tribes : BaseTribePanel
 		update.AddField("open", UserGangTypePublic);
 		update.AddField("notoriety_required", NotorietyRequired);
 		update.AddField("id", GameManager.Instance.kay());
-		NetworkManager.Instance.fjn(new GangActionRequest(tribeId, new Hashtable() { { "id", GameManager.Instance.kay() }, { "data", update.Print(false) } }, OnTribeCreationApplyResponse, false));
+		NetworkManager.Instance.Send_Request(new GangActionRequest(tribeId, new Hashtable() { { "id", GameManager.Instance.kay() }, { "data", update.Print(false) } }, OnTribeCreationApplyResponse, false));
 	}
 
 	private void OnTribeCreationApplyResponse(string res)
@@ -967,15 +967,15 @@ public partial class Tribes : BaseTribePanel
 		{
 			// The name is written to the child label TribeNameLabel; the nameBox input stays
 			// hidden in modify mode.
-			SetLabel(cachedTransform, "TribeNameLabel", NetworkManager.fjq(GetString(jsonInfo, "name")));
+			SetLabel(cachedTransform, "TribeNameLabel", NetworkManager.PrepareUserName_UNTRIMMED(GetString(jsonInfo, "name")));
 		}
 
 		if (jsonInfo.HasField("description"))
 		{
 			// The description goes through kgz and then fjm with the label name before it reaches
 			// descBoxText.
-			tribeDesc = NetworkManager.kgz(GetString(jsonInfo, "description"));
-			tribeDesc = NetworkManager.fjm(tribeDesc, "TribeDescriptionLabel" );
+			tribeDesc = NetworkManager.Base64Decode(GetString(jsonInfo, "description"));
+			tribeDesc = NetworkManager.CensureInput(tribeDesc, "TribeDescriptionLabel" );
 			descBoxText.text = tribeDesc;
 		}
 	}
@@ -1002,7 +1002,7 @@ public partial class Tribes : BaseTribePanel
 			rudderUsed = true;
 		}
 
-		NetworkManager.Instance.fjm(new GetTribeRequest(TribeId, false, OnTribeInfoResponse));
+		NetworkManager.Instance.Send_Request(new GetTribeRequest(TribeId, false, OnTribeInfoResponse));
 	}
 
 	private void OnTribeInfoResponse(string res)
@@ -1048,15 +1048,15 @@ public partial class Tribes : BaseTribePanel
 		}
 
 		// Same filtering on the name as in the editor.
-		string name = NetworkManager.fjq(GetString(jsonInfo, "name"));  //filterout harmfulChars
+		string name = NetworkManager.PrepareUserName_UNTRIMMED(GetString(jsonInfo, "name"));  //filterout harmfulChars
 
 		clanName.text = name;
 		if (headerName) {
 			headerName.text = name;
 		}
 
-		string description = NetworkManager.kgz(GetString(jsonInfo, "description"));
-		description = NetworkManager.fjm(description, "TribeDescriptionLabel" );
+		string description = NetworkManager.Base64Decode(GetString(jsonInfo, "description"));
+		description = NetworkManager.CensureInput(description, "TribeDescriptionLabel" );
 		clanDescription.text = description;
 
 		//change sprites of emblem.
@@ -1218,7 +1218,7 @@ public partial class Tribes : BaseTribePanel
 			// Deal with Button
 			if (tribeLoopID == -1)
 			{
-				tribeLoopID = NetworkManager.Instance.fjn(new GangInfoRequest(GameManager.Instance.kay(), false, OnPlayerGangInfoResponse));
+				tribeLoopID = NetworkManager.Instance.Send_Request(new GangInfoRequest(GameManager.Instance.kay(), false, OnPlayerGangInfoResponse));
 			}
 
 			if (!infoLoopStarted)
@@ -1332,7 +1332,7 @@ public partial class Tribes : BaseTribePanel
 		context.playerId = playerId;
 		context.row = go;
 		context.owner = this;
-		NetworkManager.Instance.fjm(new PostRequest("players?uid=" + tribeId, null, context.igd, false));
+		NetworkManager.Instance.Send_Request(new PostRequest("players?uid=" + tribeId, null, context.igd, false));
 	}
 
 	internal override void OnInfoPanelClosed(GameObject go)
@@ -1364,7 +1364,7 @@ public partial class Tribes : BaseTribePanel
 		leaveTribeRequest.AddField("id", playerId);
 		// Sent without a callback, and the row is removed at once without waiting for the server's
 		// answer.
-		NetworkManager.Instance.fjn(new GangActionRequest(tribeId, new Hashtable() { { "data", leaveTribeRequest.Print(false) } }, null, false));
+		NetworkManager.Instance.Send_Request(new GangActionRequest(tribeId, new Hashtable() { { "data", leaveTribeRequest.Print(false) } }, null, false));
 		if (go != null)
 		{
 			playerApplyPanels.Remove(go);
@@ -1387,7 +1387,7 @@ public partial class Tribes : BaseTribePanel
 		context.owner = this;
 		context.tribeId = GameManager.Instance.kag()[0];
 		context.playerId = GameManager.Instance.kay();
-		NetworkManager.Instance.fjm(new PostRequest("players?uid=" + context.tribeId, null, context.ifz, false));
+		NetworkManager.Instance.Send_Request(new PostRequest("players?uid=" + context.tribeId, null, context.ifz, false));
 	}
 
 	internal override void __n2affde9a6626e357d60e513f(string playerId, GameObject go)
@@ -1405,7 +1405,7 @@ public partial class Tribes : BaseTribePanel
 		// The player id fills the URL template, and tribe_id is posted as a form field with no
 		// callback.
 		string url = string.Format(StringTable.LookupString(-1075490322), playerId);
-		NetworkManager.Instance.fjn(new PostRequest(url, new Hashtable() { { "tribe_id", tribeId } }, null, false));
+		NetworkManager.Instance.Send_Request(new PostRequest(url, new Hashtable() { { "tribe_id", tribeId } }, null, false));
 	}
 
 	internal override void OnMemberRemoved(string playerId, GameObject go)

@@ -94,7 +94,7 @@ public class TutorialCompleteWindow : MonoBehaviour
 					// second collect.
 					UIEventListener.Get(parentPanel).onClick -= OnOpenChest;
 				}
-				NetworkManager.Instance.AddCommand(new CollectReward("reward_type=tutorial", OnCollectReward, true));
+				NetworkManager.Instance.Send_Request(new CollectReward("reward_type=tutorial", OnCollectReward, true));
 			}
 		}
 	}

@@ -289,7 +289,7 @@ public partial class TutorialsManager : MonoBehaviour
     public void LoadTutorialProgress()
     {
         m_LoadingStarted = true;
-        NetworkManager.Instance.AddWebReq(new WebReqProfileRequestSendOptimized("TutorialsManager - Loading progress (for opening or accepting marketing suggestion!)" + GameManager.Instance.PlayerID, new Action<string>(onDataRequestF), false));
+        NetworkManager.Instance.Send_Request(new WebReqProfileRequestSendOptimized("TutorialsManager - Loading progress (for opening or accepting marketing suggestion!)" + GameManager.Instance.PlayerID, new Action<string>(onDataRequestF), false));
     }
 
     private void onDataRequestF(string r)
@@ -492,7 +492,7 @@ public partial class TutorialsManager : MonoBehaviour
     {
         if (!this.m_completedTutorials.Contains(tutorial))
         {
-            NetworkManager.Instance.AddWebReq(new WebReqUserTutorialCompleted(GameManager.Instance.PlayerID, new Hashtable
+            NetworkManager.Instance.Send_Request(new WebReqUserTutorialCompleted(GameManager.Instance.PlayerID, new Hashtable
             {
                     {
                         "progress",
@@ -608,7 +608,7 @@ public partial class TutorialsManager : MonoBehaviour
             Debug.LogWarning("TutorialsManager :: cacheHint :: index out of range !");
             return false;
         }
-        NetworkManager.Instance.AddWebReq(new WebReqUserTutorialCompleted(GameManager.Instance.PlayerID, new Hashtable
+        NetworkManager.Instance.Send_Request(new WebReqUserTutorialCompleted(GameManager.Instance.PlayerID, new Hashtable
             {
                 {
                     "progress",
@@ -825,7 +825,7 @@ public partial class TutorialsManager : MonoBehaviour
         }
         if (tutorial != null)
         {
-            NetworkManager.Instance.AddWebReq(new WebReqUserTutorialCompleted(GameManager.Instance.PlayerID, new Hashtable
+            NetworkManager.Instance.Send_Request(new WebReqUserTutorialCompleted(GameManager.Instance.PlayerID, new Hashtable
                 {
                     {
                         "progress",

@@ -351,7 +351,7 @@ public class UpgradeUnitPanel : MonoBehaviour {
 
 			// The instant-finish price is derived by NetworkManager from the remaining minutes,
 			// which may be fractional.
-			int instantFinishPrice = NetworkManager.Instance.DurationToHardCurrencyPrice(timeLeft.TotalMinutes);
+			int instantFinishPrice = QuabefenAppParameters.AmountToSkulls(timeLeft.TotalMinutes, QuabefenAppParameters.ResourceToSkullsType.TIME, false);
 			SetInstantFinishPrice(instantFinishPrice);
 
 			float secondsLeft = (float)timeLeft.TotalSeconds;

@@ -27,7 +27,7 @@ internal sealed class UploadSyncDataRequest : NetworkRequest
 
 	internal override void __n6a1131e37be14ebc0abb0be8()
 	{
-		if (!NetworkManager.Instance.kgr())
+		if (!NetworkManager.Instance.IsAccountUpdateDone())
 		{
 			// When kgr() returns false, the upload is abandoned before the sync data is read, and
 			// the handler gets the same table string as the no-argument override.
@@ -55,7 +55,7 @@ internal sealed class UploadSyncDataRequest : NetworkRequest
 		this.vo.Add(StringTable.LookupString(-1075545064), hash.PadLeft(32, '0'));
 		this.vo.Add(StringTable.LookupString(-1075544980), global::UnityEngine.SystemInfo.deviceUniqueIdentifier);
 		base.__naf76a37dad78b08bae803ad2(StringTable.LookupString(-1075474340));
-		NetworkManager.Instance.fjm(this.vn, this.vo, new global::System.Action<string>(this.__ncf8b53b2856dac17193eb496), this.vp, false);
+		NetworkManager.Instance.Send_Request(this.vn, this.vo, new global::System.Action<string>(this.__ncf8b53b2856dac17193eb496), this.vp, false);
 	}
 
 	protected override void __ncf8b53b2856dac17193eb496(string response)

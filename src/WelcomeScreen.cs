@@ -53,7 +53,7 @@ public class WelcomeScreen : MonoBehaviour
     {
         JSONObject playerReadMailJson = new JSONObject(JSONObject.Type.OBJECT);
 
-        NetworkManager.Instance.sendRequest(new PostRequest(NetworkManager.NETWORK_API_PLAYER_READ_MAIL 
+        NetworkManager.Instance.Send_Request(new PostRequest(NetworkManager.NETWORK_API_PLAYER_READ_MAIL 
            + GameManager.Instance.PlayerIDString
            , new Hashtable()
            {

@@ -18,7 +18,7 @@ internal sealed class cs : bc
 
 	internal override int __ncf8b53b2856dac17193eb496()
 	{
-		return NetworkManager.Instance.fjm(vn, vo, this.__ncf8b53b2856dac17193eb496, vp, false);
+		return NetworkManager.Instance.Send_Request(vn, vo, this.__ncf8b53b2856dac17193eb496, vp, false);
 	}
 
 	/// <summary>

@@ -29,7 +29,7 @@ internal sealed class cv : bc
 			__ncf8b53b2856dac17193eb496(Cache.Get(cacheKey));
 			return -1;
 		}
-		return NetworkManager.Instance.fjm(vn, vo, this.OnResponse, vp, false);
+		return NetworkManager.Instance.Send_Request(vn, vo, this.OnResponse, vp, false);
 	}
 
 	private void OnResponse(string response)
@@ -54,7 +54,7 @@ internal sealed class cv : bc
 		}
 		else
 		{
-			NetworkManager.Instance.fjm(vn, vo, this.OnResponse, vp, false);
+			NetworkManager.Instance.Send_Request(vn, vo, this.OnResponse, vp, false);
 		}
 	}
 

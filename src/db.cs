@@ -32,9 +32,9 @@ internal sealed class db : bc
 	{
 		if (yk)
 		{
-			return NetworkManager.Instance.fjm(NetworkManager.fhq + vn + bl.wn(-1075542346), vo, this.OnEncryptedData, vp, true);
+			return NetworkManager.Instance.Send_Request(NetworkManager.fhq + vn + bl.wn(-1075542346), vo, this.OnEncryptedData, vp, true);
 		}
-		return NetworkManager.Instance.fjm(vn, vo, this.OnPlainData, vp, false);
+		return NetworkManager.Instance.Send_Request(vn, vo, this.OnPlainData, vp, false);
 	}
 
 	/// <summary>
@@ -46,11 +46,11 @@ internal sealed class db : bc
 		DeliverStoredData();
 		if (yk)
 		{
-			NetworkManager.Instance.fjm(NetworkManager.fhq + vn + bl.wn(-1075542346), vo, this.StoreEncryptedData, vp, true);
+			NetworkManager.Instance.Send_Request(NetworkManager.fhq + vn + bl.wn(-1075542346), vo, this.StoreEncryptedData, vp, true);
 		}
 		else
 		{
-			NetworkManager.Instance.fjm(vn, vo, this.StoreData, vp, false);
+			NetworkManager.Instance.Send_Request(vn, vo, this.StoreData, vp, false);
 		}
 	}
 

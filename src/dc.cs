@@ -15,7 +15,7 @@ internal sealed class dc : bc
 
 	internal override int __ncf8b53b2856dac17193eb496()
 	{
-		return NetworkManager.Instance.fjm(vn, vo, this.__ncf8b53b2856dac17193eb496, vp, false);
+		return NetworkManager.Instance.Send_Request(vn, vo, this.__ncf8b53b2856dac17193eb496, vp, false);
 	}
 
 	internal override void __n6a1131e37be14ebc0abb0be8()

@@ -16,12 +16,12 @@ internal sealed class dg : bc
 
 	internal override int __ncf8b53b2856dac17193eb496()
 	{
-		return NetworkManager.Instance.fjm(vn, vo, this.__ncf8b53b2856dac17193eb496, vp, false);
+		return NetworkManager.Instance.Send_Request(vn, vo, this.__ncf8b53b2856dac17193eb496, vp, false);
 	}
 
 	internal override void __n6a1131e37be14ebc0abb0be8()
 	{
-		NetworkManager.Instance.fjm(vn, vo, this.__ncf8b53b2856dac17193eb496, vp, false);
+		NetworkManager.Instance.Send_Request(vn, vo, this.__ncf8b53b2856dac17193eb496, vp, false);
 	}
 
 	protected override void __ncf8b53b2856dac17193eb496(string response)

@@ -17,7 +17,7 @@ public class StartGame : MonoBehaviour {
 	void OnClick()
     {
         //if we dont have internet connection, give an alert window
-        if (!NetworkManager.Instance.IsInternetActive())
+        if (!NetworkManager.Instance.IsInternetReachable())
         {
             // ShowImportantMessage takes the key by reference, which needs a variable, so a local
             // is used instead of a literal.
