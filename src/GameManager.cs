@@ -2177,7 +2177,7 @@ public partial class GameManager : MonoBehaviour
 
 		gameObject.AddComponent<CallStateBridge>();
 
-		NetworkManager.onPlayerCredentialReceived += OnPlayerCredentialReceived;
+		NetworkManager.OnNetworkQueueRetrieved += OnPlayerCredentialReceived;
 	}
 
 	void OnPlayerCredentialReceived()
@@ -2256,7 +2256,7 @@ public partial class GameManager : MonoBehaviour
 
 	void OnDestroy()
 	{
-		NetworkManager.onPlayerCredentialReceived -= OnPlayerCredentialReceived;
+		NetworkManager.OnNetworkQueueRetrieved -= OnPlayerCredentialReceived;
 		SocialManager.onAuthenticated -= AuthenticatedEvent;
 		SocialManager.onFriendsLoaded -= FriendsLoadedEvent;
 

@@ -151,7 +151,8 @@ public partial class NetworkManager : MonoBehaviour{
 		
 		m_ConnectionList = new List<KeyValuePair<string, string>>();
 		
-		m_ConnectionList.Add(new KeyValuePair<string, string>("Local", "http://127.0.0.1:32300/api/talsavia_gold_rush_test_v1/"));
+		// GAME_SERVER_PORT points the "Local" connection at another port of this machine (a test's own listener).
+		m_ConnectionList.Add(new KeyValuePair<string, string>("Local", "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "32300") + "/api/talsavia_gold_rush_test_v1/"));
 		
 		// m_SelectedConnection must index into m_ConnectionList. Only index 0 exists here.
 		m_BuildVersion = m_ConnectionList[m_SelectedConnection].Value;

@@ -534,7 +534,7 @@ public partial class Tribes : BaseTribePanel
 
 		// The description is read from the child label named TribeDescriptionLabel through kgx,
 		// not from descBoxText.
-		string tribeDesc = NetworkManager.kgx(GetLabel("TribeDescriptionLabel"));
+		string tribeDesc = NetworkManager.Base64Encode(GetLabel("TribeDescriptionLabel"));
 
 		if (NetworkManager.Instance.Censur_HasBadWords(ref tribeDesc) == true)
 		{
@@ -873,7 +873,7 @@ public partial class Tribes : BaseTribePanel
 			return;
 		}
 
-		string tribeDesc = NetworkManager.kgx(GetLabel("TribeDescriptionLabel"));
+		string tribeDesc = NetworkManager.Base64Encode(GetLabel("TribeDescriptionLabel"));
 		if (NetworkManager.Instance.Censur_HasBadWords(ref tribeDesc) == true)
 		{
 			string Locmessage = Language.Get("LID_NAME_INAPPROPRIATE", "Error Messages");
