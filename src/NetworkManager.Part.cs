@@ -409,7 +409,8 @@ public partial class NetworkManager
 		}
 
 		/// <summary>
-		/// The callback will not be called; the request itself still runs its course.
+		/// The callback will not be called: the queue counts the task as finished and drops it,
+		/// aborting its request if still under way.
 		/// </summary>
 		internal void Cancel()
 		{
