@@ -17,6 +17,7 @@ public partial class NetworkManager
 	internal const string ROUT_GETREPLAY = "replay/get/";
 	internal const string NETWORK_API_PLAYER_READ_MAIL = "player/read-mail/";
 	internal const string fhq = "secure/";
+	internal const string ROUT_BILLING_REPORT = "billing/report";
 	internal static readonly string[] KEYS = new string[] { "points" };
 	internal const int KEY_POINT = 0;
 	internal const string KEY_PLAYER_ID = "playerId";
@@ -93,6 +94,18 @@ public partial class NetworkManager
 		if(!m_UpdateRunning)
 			OnNetworkStarted_Event();
 		Debug.Log(name + " -> GetUTCTime -> server time -> " + GetServerTime().ToString(Communications.DATETIME_FORMAT));
+	}
+
+	/// <summary>
+	/// Posts one entry of the skull billing report (item and amount) to the server; returns the
+	/// request id.
+	/// </summary>
+	internal int SendBillingReport(BillingReportItem report)
+	{
+		Hashtable form = new Hashtable();
+		form.Add("item", report.item);
+		form.Add("amount", report.amount.ToString(System.Globalization.CultureInfo.InvariantCulture));
+		return Send_Request(ROUT_BILLING_REPORT, form, null, false, false);
 	}
 
 	/// <summary>

@@ -18,7 +18,7 @@ public class TrackCurrencies : MonoBehaviour
 		{
 			// Usage is reported as a negative amount, so a spend of 5 skulls sends -5. Nothing is
 			// sent or queued while offline.
-			NetworkManager.Instance.Send_Request(new BillingReportItem(item, -skulls));
+			NetworkManager.Instance.SendBillingReport(new BillingReportItem(item, -skulls));
 		}
 	}
 	
@@ -33,7 +33,7 @@ public class TrackCurrencies : MonoBehaviour
 		if (NetworkManager.Instance.IsOnline())
 		{
 			// Gains are reported under the fixed item name "skullGain" with a positive amount.
-			NetworkManager.Instance.Send_Request(new BillingReportItem ("skullGain", skulls));
+			NetworkManager.Instance.SendBillingReport(new BillingReportItem ("skullGain", skulls));
 		}
 	}
 }
