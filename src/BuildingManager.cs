@@ -534,7 +534,7 @@ public class BuildingManager : MonoBehaviour
 		Hashtable parameters = new Hashtable();
 		parameters.Add("playerID", playerId);
 		string requested = m_LoadedPlayerId;
-		NetworkManager.Instance.AddRequestAndExecute(new ServerRequest(BUILDINGS_REQUEST, parameters, delegate(string result)
+		NetworkManager.Instance.Send_Request2(new ServerRequest(BUILDINGS_REQUEST, parameters, delegate(string result)
 		{
 			if (this != null && requested == m_LoadedPlayerId)
 				OnBuildingsReceived(result);
@@ -729,7 +729,7 @@ public class BuildingManager : MonoBehaviour
 		parameters.Add("playerID", m_LoadedPlayerId);
 		parameters.Add("buildingID", data.Id);
 		parameters.Add("data", DataToJson(data).Print(false));
-		NetworkManager.Instance.AddRequestAndExecute(new ServerRequest(request, parameters, null, false));
+		NetworkManager.Instance.Send_Request2(new ServerRequest(request, parameters, null, false));
 	}
 
 	/// <summary>

@@ -8,7 +8,7 @@ public class OpenNewMessagePanel : MonoBehaviour {
     /// </summary>
     void Start()
     {
-        if (NetworkManager.isConnected && GameManager.Instance.GetMyTribeName() != "DEFAULT_GANG")
+        if (NetworkManager.Instance.IsOnline() && GameManager.Instance.GetMyTribeName() != "DEFAULT_GANG")
         {
             NGUITools.SetActive(this.gameObject, true);
         }

@@ -255,7 +255,7 @@ public class PlayerProfile : BaseTribePanel{
 			return;
 		}
 		
-		NetworkManager.Instance.SendRequest(new RequestHandlerGangMessagingLimit(NetworkManager.SERVER_URL 
+		NetworkManager.Instance.Send_Request(new RequestHandlerGangMessagingLimit(NetworkManager.m_BuildVersion 
 			                                                           	+ "/gangs/" 
 			                                                           	+ GameManager.Instance.GetTribeId() 
 			                                                           	+ "/messages/recipients?player_id=" 
@@ -326,7 +326,7 @@ public class PlayerProfile : BaseTribePanel{
 	/// FinalCheck sees every reply.
 	/// </summary>
 	internal override void PanelInit (string id) {
-		if (NetworkManager.NoNetwork) {
+		if (NetworkManager.m_OfflineMode) {
 			Debug.LogError("GOT A SHOW WITH NO NETWORK!!!");
 			return;
 		}
@@ -455,7 +455,7 @@ public class PlayerProfile : BaseTribePanel{
             SetLeaderIcon(UnitTypes.NONE, 0);
         }
 		
-		NetworkManager.Instance.SendRequest(new RequestHandlerPlayerInfo(id, true, this.HandlePlayerInfoReply));
+		NetworkManager.Instance.Send_Request(new RequestHandlerPlayerInfo(id, true, this.HandlePlayerInfoReply));
 		
 		// Only in-game friends can be removed here. Facebook, Game Center and unknown friend types
 		// hide the remove button, and this overrides the gift-based choice above.
@@ -537,7 +537,7 @@ public class PlayerProfile : BaseTribePanel{
 		if(string.IsNullOrEmpty(GameManager.Instance.GetTribeId())) {
 			clanInfoLoaded = true;
 		} else {
-			NetworkManager.Instance.EnqueueRequest(new RequestHandlerTribeInfo(GameManager.Instance.GetTribeId(), false, this.HandleTribeInfoReply));
+			NetworkManager.Instance.Send_Request(new RequestHandlerTribeInfo(GameManager.Instance.GetTribeId(), false, this.HandleTribeInfoReply));
 		}
 		
 		FinalCheck();
@@ -581,7 +581,7 @@ public class PlayerProfile : BaseTribePanel{
 
 		// An unavailable reply returns without setting playerLoaded, so the content stays hidden
 		// behind the rudder.
-		if(responseString == NetworkManager.UNAVAILABLE_RESPONSE) {
+		if(responseString == NetworkManager.FAILED_RESULT) {
 			Debug.LogWarning("Player Info JSON NOT LOADED!");
 			return;
 		}
@@ -594,7 +594,7 @@ public class PlayerProfile : BaseTribePanel{
 		// A clan ID means that clan's emblem and member list are loaded. Otherwise the panel shows
 		// the no-clan look.
 		if(tribeID != string.Empty) {
-				NetworkManager.Instance.EnqueueRequest(new RequestHandlerTribeInfo(tribeID, false, this.HandleClanIconLoadResponse));
+				NetworkManager.Instance.Send_Request(new RequestHandlerTribeInfo(tribeID, false, this.HandleClanIconLoadResponse));
 		} else {
 			SetToLocalPlayerInfo();
 		}
@@ -687,7 +687,7 @@ public class PlayerProfile : BaseTribePanel{
 		if (GameManager.Instance != null && NetworkManager.Instance != null
 			&& playerID != GameManager.Instance.GetPlayerId() && tribeID != string.Empty 
 			&& GameManager.Instance.GetTribeId() != string.Empty) {
-			NetworkManager.Instance.EnqueueRequest(new RequestHandlerTribeInfo(GameManager.Instance.GetTribeId(), true, this.HandleCanMessageHandler));
+			NetworkManager.Instance.Send_Request(new RequestHandlerTribeInfo(GameManager.Instance.GetTribeId(), true, this.HandleCanMessageHandler));
 		} else {
 			localCheckDone = true;
 		}
@@ -748,7 +748,7 @@ public class PlayerProfile : BaseTribePanel{
 		// The group is shown before the availability check, so a failed reply still reveals the
 		// cleared clan area.
 		NGUITools.SetActive(hiddableGroup, true);
-		if(responseText == NetworkManager.UNAVAILABLE_RESPONSE) {
+		if(responseText == NetworkManager.FAILED_RESULT) {
 			return;
 		}
 
@@ -1021,7 +1021,7 @@ public class PlayerProfile : BaseTribePanel{
 					string url = string.Format(GlobalSettings.GangInviteUrlFormat, tribeID);
 					Hashtable fields = new Hashtable();
 					fields.Add(AccountManagementService.Keys.player_id_key, targetID);
-					NetworkManager.Instance.SendRequest(new RequestHandlerGangMessagingLimit(url, fields, null, false));
+					NetworkManager.Instance.Send_Request(new RequestHandlerGangMessagingLimit(url, fields, null, false));
 				}
 			}
 		}
@@ -1099,7 +1099,7 @@ public class PlayerProfile : BaseTribePanel{
 	
 	//checks for no network on client -- for guest-able features, like giving a gift
 	private bool CheckNetwork() {
-		if( NetworkManager.NoNetwork ) {
+		if( NetworkManager.m_OfflineMode ) {
 			string body = Language.Get(GlobalSettings.NetworkSleepBody, Constants.NamespaceMain);
 			string title = Language.Get(GlobalSettings.NetworkSleepTitle, Constants.NamespaceDialog);
 			string btnText = Language.Get(GlobalSettings.NetworkSleepButton, Constants.NamespaceNetwork);

@@ -275,7 +275,7 @@ public class RaidManager : MonoBehaviour
 		if (GameManager.Instance == null)
 			return false;
 		DateTime end = GameManager.Instance.GetEventEndTime();
-		DateTime now = NetworkManager.GetUtcDateTimeNow();
+		DateTime now = NetworkManager.GetServerTime();
 		return end > now && (end - now).TotalDays <= 1.0;
 	}
 
@@ -318,7 +318,7 @@ public class RaidManager : MonoBehaviour
 		Hashtable parameters = new Hashtable();
 		parameters.Add("playerID", GameManager.Instance.GetPlayerId());
 		parameters.Add("result", result.Print(false));
-		NetworkManager.Instance.AddRequestAndExecute(new ServerRequest(SAVE_RAID_REQUEST, parameters, null, false));
+		NetworkManager.Instance.Send_Request2(new ServerRequest(SAVE_RAID_REQUEST, parameters, null, false));
 	}
 
 	#endregion

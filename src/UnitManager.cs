@@ -164,7 +164,7 @@ public class UnitManager : MonoBehaviour
 
 	private static DateTime Now()
 	{
-		return NetworkManager.GetUtcDateTimeNow();
+		return NetworkManager.GetServerTime();
 	}
 
 	private static string UserId()
@@ -366,7 +366,7 @@ public class UnitManager : MonoBehaviour
 		m_LoadedUser = user;
 		Hashtable parameters = new Hashtable();
 		parameters.Add("playerID", user);
-		NetworkManager.Instance.AddRequestAndExecute(new ServerRequest(UNITS_REQUEST, parameters, OnUnitsLoaded, false));
+		NetworkManager.Instance.Send_Request2(new ServerRequest(UNITS_REQUEST, parameters, OnUnitsLoaded, false));
 	}
 
 	private void OnUnitsLoaded(string result)
@@ -479,7 +479,7 @@ public class UnitManager : MonoBehaviour
 		Dictionary<UnitTypes, int> added = new Dictionary<UnitTypes, int>();
 		added[type] = amount;
 		if (NetworkManager.Instance != null)
-			NetworkManager.Instance.SendRequest(new AddUnitRequest(UnitParameters("user", UserId(), CountsToJson(added))));
+			NetworkManager.Instance.Send_Request(new AddUnitRequest(UnitParameters("user", UserId(), CountsToJson(added))));
 	}
 
 	/// <summary>
@@ -510,7 +510,7 @@ public class UnitManager : MonoBehaviour
 
 		string user = UserId();
 		if (NetworkManager.Instance != null)
-			NetworkManager.Instance.SendRequest(new df(user, UnitParameters("user", user, CountsToJson(units))));
+			NetworkManager.Instance.Send_Request(new df(user, UnitParameters("user", user, CountsToJson(units))));
 	}
 
 	/// <summary>
@@ -941,7 +941,7 @@ public class UnitManager : MonoBehaviour
 			upgrade.AddField("seconds_left", (float)GetUpgradeTimeLeft().TotalSeconds);
 			parameters.Add("unit_upgrade", upgrade.Print(false));
 		}
-		NetworkManager.Instance.AddRequestAndExecute(new ServerRequest(SAVE_UPGRADES_REQUEST, parameters, null, false));
+		NetworkManager.Instance.Send_Request2(new ServerRequest(SAVE_UPGRADES_REQUEST, parameters, null, false));
 	}
 
 	/// <summary>
@@ -1026,7 +1026,7 @@ public class UnitManager : MonoBehaviour
 		used[type] = 1;
 		string user = UserId();
 		if (NetworkManager.Instance != null)
-			NetworkManager.Instance.SendRequest(new RemoveConsumableRequest(user, UnitParameters("user", user, CountsToJson(used))));
+			NetworkManager.Instance.Send_Request(new RemoveConsumableRequest(user, UnitParameters("user", user, CountsToJson(used))));
 
 	}
 
@@ -1387,7 +1387,7 @@ public class UnitManager : MonoBehaviour
 		string user = UserId();
 		Hashtable parameters = new Hashtable();
 		parameters.Add(StringTable.LookupString(-1075474340), json.Print(false));
-		NetworkManager.Instance.SendRequest(new SaveUpgradingConsumablesRequest(user, parameters));
+		NetworkManager.Instance.Send_Request(new SaveUpgradingConsumablesRequest(user, parameters));
 	}
 
 	#endregion
@@ -1429,7 +1429,7 @@ public class UnitManager : MonoBehaviour
 
 		Hashtable parameters = new Hashtable();
 		parameters.Add("playerID", user);
-		NetworkManager.Instance.AddRequestAndExecute(new ServerRequest(POUNDINGS_REQUEST, parameters, OnPoundingsLoaded, false));
+		NetworkManager.Instance.Send_Request2(new ServerRequest(POUNDINGS_REQUEST, parameters, OnPoundingsLoaded, false));
 	}
 
 	// Each gang consumable used for the player: {"type", "used_by", "id"}.
