@@ -2778,7 +2778,7 @@ public class Building : TouchableObject
 		{
 			return;
 		}
-		if (GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.UNKNOWN)
+		if (GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.NONE)
 		{
 			return;
 		}

@@ -149,7 +149,7 @@ public class BuildingManager : MonoBehaviour
 			return;
 
 		LevelType type = level.LevelType;
-		if (type == LevelType.PLAYER_STRONGHOLD || type == LevelType.FRIEND_STRONGHOLD || type == LevelType.ENEMY_STRONGHOLD)
+		if (type == LevelType.STRONGHOLD || type == LevelType.FRIEND_STRONGHOLD || type == LevelType.ENEMY_STRONGHOLD)
 			LoadBuildings(level.PlayerId);
 	}
 
@@ -717,7 +717,7 @@ public class BuildingManager : MonoBehaviour
 		if (GameManager.Instance == null)
 			return false;
 		LevelData level = GameManager.Instance.CurrentLevel;
-		return level != null && level.LevelType == LevelType.PLAYER_STRONGHOLD;
+		return level != null && level.LevelType == LevelType.STRONGHOLD;
 	}
 
 	private void SendBuilding(string request, BuildingData data)

@@ -52,7 +52,9 @@ public enum UnitTypes
 	LEADER_MAXWELL = 37,
 	SAPPER = 38,
 	FIRST_MAID = 39,
-	CALICO_KONG = 40
+	CALICO_KONG = 40,
+	PLAYER = 41,
+	LEADER_STAFF_HELGA = 42
 }
 public enum UpgradeType
 {
@@ -186,7 +188,8 @@ public enum eBuildingType
 	/// <summary>
 	/// MAX is 93, one above the highest member value, BUFF_SHOP = 92.
 	/// </summary>
-	MAX = 93
+	MAX = 93,
+	ANY_DEFENSIVE_UNIT = 94
 }
 public enum eColonyDifficulty
 {

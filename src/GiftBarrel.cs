@@ -78,7 +78,7 @@ public class GiftBarrel : TouchableObject
 
 		// Ownership decides everything below: touch subscription, amounts and whether collect
 		// paths run at all.
-		m_IsMine = GameManager.Instance.CurrentLevel.LevelType == LevelType.PLAYER_STRONGHOLD;
+		m_IsMine = GameManager.Instance.CurrentLevel.LevelType == LevelType.STRONGHOLD;
 
 		if (m_IsMine)
 		{	

@@ -97,7 +97,7 @@ public class IntroScreen : MonoBehaviour
 		yield return new WaitForSeconds(2.5f);
 		GUIManager.Instance.HideCurrentInGamePanelImmediate();
 		GUIManager.Instance.ShowPanel(PanelContainer.ContainerID.HUD);
-		GameManager.Instance.LoadCampaignLevelScene("campaign_01", LevelType.PLAYER_STRONGHOLD);
+		GameManager.Instance.LoadCampaignLevelScene("campaign_01", LevelType.STRONGHOLD);
 		yield break;
 	}
 	private void ResetTap()

@@ -3,7 +3,7 @@
 /// </summary>
 public enum LevelType
 {
-	PLAYER_STRONGHOLD = 0,
+	STRONGHOLD = 0,
 	FRIEND_STRONGHOLD = 1,
 	ENEMY_STRONGHOLD = 2,
     EVIL_PIRATE_CAMP = 3,
@@ -12,4 +12,10 @@ public enum LevelType
 	MAP				= 6,
 	REPLAY			= 7,
 	NONE			= 8,
+	FRIEND_VISIT	= 9,
+	HUB				= 10,
+	RAID			= 11,
+	SAFE_ZONE		= 12,
+	ROUND_OF_BATTLE	= 13,
+	Tutorial		= 14,
 }

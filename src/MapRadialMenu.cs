@@ -1,5 +1,5 @@
 using UnityEngine;
-using PirateEventCreator;
+using static PirateEventCreator;
 
 public class MapRadialMenu : MonoBehaviour
 {

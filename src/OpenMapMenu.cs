@@ -1,5 +1,5 @@
 using UnityEngine;
-using Loader;
+using static Loader;
 
 /// <summary>
 /// Map object that spawns the map radial menu under itself and sets it up according to MapMenuMode.

@@ -74,6 +74,7 @@ public class PanelContainer
 			/// Unity saves enums as integers, so new screens go after this one; inserting earlier
 			/// shifts saved IDs.
 			/// </summary>
-			PEARL_SHOP
+			PEARL_SHOP,
+			DIALOG
 	}
 }

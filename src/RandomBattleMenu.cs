@@ -356,7 +356,7 @@ public class RandomBattleMenu : MonoBehaviour
 		UnitTypes leaderType = LeaderManager.Instance.Leader;
 		_leader.SetActive(GameManager.Instance.IsTutorialFinished());
 		var leadd = _leader.GetComponent<CombatTroopDisplay>();
-		if (leadd && leaderType != UnitTypes.NULL)
+		if (leadd && leaderType != UnitTypes.NONE)
 		{
 			leadd._icon.spriteName = UnitManager.Instance.GetUnitIconByType(leaderType);
 			index++;

@@ -61,7 +61,7 @@ public class ResourceBuilding : Building
 
         // Buffs and production run only in the player's own stronghold; in every other level this
         // update returns early.
-        if(GameManager.Instance.CurrentLevel == null || GameManager.Instance.CurrentLevel.LevelType != LevelType.PLAYER_STRONGHOLD)
+        if(GameManager.Instance.CurrentLevel == null || GameManager.Instance.CurrentLevel.LevelType != LevelType.STRONGHOLD)
         {
             return;
         }

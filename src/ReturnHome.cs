@@ -12,7 +12,7 @@ public class ReturnHome : MonoBehaviour
 		// the HUD is still shown.
 		if (!string.IsNullOrEmpty(ownerId) && ownerId.Length > 2)
 		{
-			GameManager.Instance.GoToStrongholdLevel("Home", LevelType.PLAYER_STRONGHOLD, ownerId, string.Empty);
+			GameManager.Instance.GoToStrongholdLevel("Home", LevelType.STRONGHOLD, ownerId, string.Empty);
 		}
 
         GUIManager.Instance.ShowPanel(PanelContainer.ContainerID.HUD);

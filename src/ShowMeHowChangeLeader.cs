@@ -135,7 +135,7 @@ public class ShowMeHowChangeLeader : ShowMeHowBase
 				break;
 			
 			case 6:
-				if (_unitToBuy == UnitTypes.None)
+				if (_unitToBuy == UnitTypes.NONE)
 				{
 					foreach (BaseDailyMission mission in DailyMissionManager.Instance.CurrentDailyMissions)
 					{
@@ -143,7 +143,7 @@ public class ShowMeHowChangeLeader : ShowMeHowBase
 						{
 							// A leader mission with no unit aborts the guide. The loop keeps
 							// going, so a later leader mission still sets _unitToBuy.
-							if (mission.Unit != UnitTypes.None)
+							if (mission.Unit != UnitTypes.NONE)
 							{
 								_unitToBuy = mission.Unit;
 							}

@@ -58,7 +58,7 @@ public class Spawner : MonoBehaviour
     {
         // Spawning is enabled only in attackable levels; each of them also resets the rule that
         // allows one leader per battle.
-        if (data.LevelType == LevelType.PLAYER_STRONGHOLD)
+        if (data.LevelType == LevelType.STRONGHOLD)
         {
             enabled = false;
         }

@@ -60,7 +60,7 @@ public class SpecialGift : TouchableObject {
 
         // Tap input and collection work only in the player's own stronghold; Collect and
         // BeginCollect both return early in any other level.
-        changesPossible = GameManager.Instance.CurrentLevel.LevelType == LevelType.PLAYER_STRONGHOLD;
+        changesPossible = GameManager.Instance.CurrentLevel.LevelType == LevelType.STRONGHOLD;
 
         // special gifts are hidden in player strongholds, while being visible in all other levels
         if (changesPossible)

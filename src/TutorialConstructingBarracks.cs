@@ -107,7 +107,7 @@ public class TutorialConstructingBarracks : TutorialBase
 			}
 			case 2:
 			{
-				if (GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.IN_GAME_MAIN && flag)
+				if (GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.NONE && flag)
 				{
 					this.AdvanceStep();
 				}
@@ -123,7 +123,7 @@ public class TutorialConstructingBarracks : TutorialBase
 				HUDElement.ShowElement(eHUDElement.CONSTRUCTION);
 				// Any panel other than the main view or the build menu, or moving a different
 				// building, sends the player back a step so the prompt is shown again.
-				if ((GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.CONSTRUCTION_MENU && GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.IN_GAME_MAIN) || !flag)
+				if ((GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.CONSTRUCTION_MENU && GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.NONE) || !flag)
 				{
 					GUIManager.Instance.HideReminderMessage();
 					this.BacktrackStep();

@@ -22,7 +22,7 @@ public class TutorialConstructingCarpenter : TutorialBase
 
 	public override bool IsReadyToStart()
 	{
-		if (TutorialsManager.Instance == null || GUIManager.Instance == null || GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.IN_GAME_MAIN)
+		if (TutorialsManager.Instance == null || GUIManager.Instance == null || GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.NONE)
 		{
 			return false;
 		}

@@ -104,7 +104,7 @@ public class TutorialConstructingDistillery : TutorialBase
 			}
 			case 2:
 			{
-				if (GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.IN_GAME_MAIN && flag)
+				if (GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.NONE && flag)
 				{
 					this.AdvanceStep();
 				}
@@ -118,7 +118,7 @@ public class TutorialConstructingDistillery : TutorialBase
 			{
 				HUDElement.Unlock(eHUDElement.CONSTRUCTION);
 				HUDElement.ShowElement(eHUDElement.CONSTRUCTION);
-				if ((GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.CONSTRUCTION_MENU && GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.IN_GAME_MAIN) || !flag)
+				if ((GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.CONSTRUCTION_MENU && GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.NONE) || !flag)
 				{
 					GUIManager.Instance.HideReminderMessage();
 					this.BacktrackStep();

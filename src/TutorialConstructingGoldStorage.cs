@@ -22,7 +22,7 @@ public class TutorialConstructingGoldStorage : TutorialBase
 
 	public override bool IsReadyToStart()
 	{
-		if (TutorialsManager.Instance == null || GUIManager.Instance == null || GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.IN_GAME_MAIN)
+		if (TutorialsManager.Instance == null || GUIManager.Instance == null || GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.NONE)
 		{
 			return false;
 		}
@@ -133,7 +133,7 @@ public class TutorialConstructingGoldStorage : TutorialBase
 			}
 			case 2:
 			{
-				if (GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.IN_GAME_MAIN && flag)
+				if (GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.NONE && flag)
 				{
 					this.AdvanceStep();
 				}
@@ -147,7 +147,7 @@ public class TutorialConstructingGoldStorage : TutorialBase
 			{
 				HUDElement.Unlock(eHUDElement.CONSTRUCTION);
 				HUDElement.ShowElement(eHUDElement.CONSTRUCTION);
-				if ((GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.CONSTRUCTION_MENU && GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.IN_GAME_MAIN) || !flag)
+				if ((GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.CONSTRUCTION_MENU && GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.NONE) || !flag)
 				{
 					GUIManager.Instance.HideReminderMessage();
 					this.BacktrackStep();

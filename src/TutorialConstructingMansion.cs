@@ -114,7 +114,7 @@ public class TutorialConstructingMansion : TutorialBase
 
             case 1:
                 toCheckAdvancement.Clear();
-                toCheckAdvancement.element = TutorialsManager.eHLElement.GUIDE_DISMISSED_BUTTON;
+                toCheckAdvancement.element = eHLElement.GUIDE_DISMISSED_BUTTON;
 
                 // An upgrade already in progress also advances, so a player who started the
                 // mansion outside the tutorial is not stuck on the guide.
@@ -153,7 +153,7 @@ public class TutorialConstructingMansion : TutorialBase
                     }
 
                     toHighlight.Clear();
-					toHighlight.element = TutorialsManager.eHLElement.BUILD_MENU_BUTTON;
+					toHighlight.element = eHLElement.BUILD_MENU_BUTTON;
 					TutorialsManager.Instance.HighlightElement(ref toHighlight, true);
 
 					CurrentDisplayedStep = CurrentTutorialStep;
@@ -162,7 +162,7 @@ public class TutorialConstructingMansion : TutorialBase
 
             case 6:
                 toCheckAdvancement.Clear();
-				toCheckAdvancement.element = TutorialsManager.eHLElement.BUILD_BUILDING_BUTTON;
+				toCheckAdvancement.element = eHLElement.BUILD_BUILDING_BUTTON;
                 toCheckAdvancement.buildingType = eBuildingType.MANSION;
 
 				if(TutorialsManager.Instance.IsElementClicked(ref toCheckAdvancement) || TutorialsManager.Instance.IsBuildingBeingUpgraded(eBuildingType.MANSION))
@@ -178,12 +178,12 @@ public class TutorialConstructingMansion : TutorialBase
 					if(CurrentDisplayedStep < CurrentTutorialStep)
 					{
 						toHighlight.Clear();
-						toHighlight.element = TutorialsManager.eHLElement.BUILDING_CATEGORY_BUTTON;
+						toHighlight.element = eHLElement.BUILDING_CATEGORY_BUTTON;
 						toHighlight.buildingCategory = BuildingManager.Instance.GetBuildingCategoryFor(eBuildingType.MANSION); 
 						TutorialsManager.Instance.HighlightElement(ref toHighlight, true);
 
 						toHighlight.Clear();
-						toHighlight.element = TutorialsManager.eHLElement.BUILD_BUILDING_BUTTON;
+						toHighlight.element = eHLElement.BUILD_BUILDING_BUTTON;
 						toHighlight.buildingType = eBuildingType.MANSION;
 						TutorialsManager.Instance.HighlightElement(ref toHighlight, true);
 
@@ -199,10 +199,10 @@ public class TutorialConstructingMansion : TutorialBase
 				HUDElement.HideElement(eHUDElement.CONSTRUCTION);
 				
                 toCheckAdvancement.Clear();
-				toCheckAdvancement.element = TutorialsManager.eHLElement.PLACE_BUILDING_BUTTON;
+				toCheckAdvancement.element = eHLElement.PLACE_BUILDING_BUTTON;
 				
 				toCheckBackTrack.Clear();
-				toCheckBackTrack.element = TutorialsManager.eHLElement.CANCEL_PLACING_BUTTON;
+				toCheckBackTrack.element = eHLElement.CANCEL_PLACING_BUTTON;
 				
                 if (TutorialsManager.Instance.IsElementClicked(ref toCheckAdvancement) || TutorialsManager.Instance.IsBuildingBeingUpgraded(eBuildingType.MANSION))
 				{

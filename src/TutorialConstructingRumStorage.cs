@@ -153,7 +153,7 @@ public class TutorialConstructingRumStorage : TutorialBase
             case 1:
             
                 toCheckAdvancement.Clear();
-                toCheckAdvancement.element = TutorialsManager.eHLElement.GUIDE_DISMISSED_BUTTON;
+                toCheckAdvancement.element = eHLElement.GUIDE_DISMISSED_BUTTON;
 
                 if(TutorialsManager.Instance.IsElementClicked(ref toCheckAdvancement))
                 {
@@ -169,7 +169,7 @@ public class TutorialConstructingRumStorage : TutorialBase
                             TutorialsManager.Instance.ShowTutorialGuide("TUTORIAL_CONSTRUCT_RUM_STORAGE_1_1", false, string.Empty);
 
                             toHighlight.Clear();
-                            toHighlight.element = TutorialsManager.eHLElement.CURRENCY_RUM;
+                            toHighlight.element = eHLElement.CURRENCY_RUM;
                             TutorialsManager.Instance.HighlightElement(ref toHighlight, true);
 
                             
@@ -224,7 +224,7 @@ public class TutorialConstructingRumStorage : TutorialBase
 					TutorialsManager.Instance.m_goToStore = true;//hide store (info)
                     TutorialsManager.Instance.OverrideConstructingPriceHack(eBuildingType.RUM_STORAGE, 0);
 					toHighlight.Clear();
-					toHighlight.element = TutorialsManager.eHLElement.BUILD_MENU_BUTTON;
+					toHighlight.element = eHLElement.BUILD_MENU_BUTTON;
 					TutorialsManager.Instance.HighlightElement(ref toHighlight, true);
 					
 					string message = Language.Get("TUTORIAL_CONSTRUCT_RUM_STORAGE_2_1", "menu");
@@ -236,7 +236,7 @@ public class TutorialConstructingRumStorage : TutorialBase
 
             case 4:
                 toCheckAdvancement.Clear();
-                toCheckAdvancement.element = TutorialsManager.eHLElement.BUILD_BUILDING_BUTTON;
+                toCheckAdvancement.element = eHLElement.BUILD_BUILDING_BUTTON;
                 toCheckAdvancement.buildingType = eBuildingType.RUM_STORAGE;
 
                 if (TutorialsManager.Instance.IsElementClicked(ref toCheckAdvancement) || TutorialsManager.Instance.IsBuildingConstructed(eBuildingType.RUM_STORAGE))
@@ -254,12 +254,12 @@ public class TutorialConstructingRumStorage : TutorialBase
                     if (CurrentDisplayedStep < CurrentTutorialStep)
                     {
                         toHighlight.Clear();
-                        toHighlight.element = TutorialsManager.eHLElement.BUILDING_CATEGORY_BUTTON;
+                        toHighlight.element = eHLElement.BUILDING_CATEGORY_BUTTON;
                         toHighlight.buildingCategory = BuildingManager.Instance.GetBuildingCategoryFor(eBuildingType.RUM_STORAGE); 
                         TutorialsManager.Instance.HighlightElement(ref toHighlight, true);
 
                         toHighlight.Clear();
-                        toHighlight.element = TutorialsManager.eHLElement.BUILD_BUILDING_BUTTON;
+                        toHighlight.element = eHLElement.BUILD_BUILDING_BUTTON;
                         toHighlight.buildingType = eBuildingType.RUM_STORAGE;
                         TutorialsManager.Instance.HighlightElement(ref toHighlight, true);
 
@@ -270,10 +270,10 @@ public class TutorialConstructingRumStorage : TutorialBase
 
             case 5:
                 toCheckAdvancement.Clear();
-                toCheckAdvancement.element = TutorialsManager.eHLElement.PLACE_BUILDING_BUTTON;
+                toCheckAdvancement.element = eHLElement.PLACE_BUILDING_BUTTON;
 
                 toCheckBackTrack.Clear();
-                toCheckBackTrack.element = TutorialsManager.eHLElement.CANCEL_PLACING_BUTTON;
+                toCheckBackTrack.element = eHLElement.CANCEL_PLACING_BUTTON;
 
                 // A placement click counts only when the rum storage is the building being moved,
                 // while an existing rum storage always advances.

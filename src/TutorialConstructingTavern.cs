@@ -146,7 +146,7 @@ public class TutorialConstructingTavern : TutorialBase
             case 1:
             
                 toCheckAdvancement.Clear();
-                toCheckAdvancement.element = TutorialsManager.eHLElement.GUIDE_DISMISSED_BUTTON;
+                toCheckAdvancement.element = eHLElement.GUIDE_DISMISSED_BUTTON;
 
                 if(TutorialsManager.Instance.IsElementClicked(ref toCheckAdvancement))
                 {
@@ -170,7 +170,7 @@ public class TutorialConstructingTavern : TutorialBase
             case 2:
                             
                 toCheckAdvancement.Clear();
-                toCheckAdvancement.element = TutorialsManager.eHLElement.GUIDE_DISMISSED_BUTTON;
+                toCheckAdvancement.element = eHLElement.GUIDE_DISMISSED_BUTTON;
 
                 if (TutorialsManager.Instance.IsElementClicked(ref toCheckAdvancement))
                 {
@@ -229,7 +229,7 @@ public class TutorialConstructingTavern : TutorialBase
                     TutorialsManager.Instance.OverrideConstructingPriceHack(eBuildingType.TAVERN, 0);
 					string message = Language.Get("TUTORIAL_CONSTRUCT_TAVERN_2_1","menu");
 					toHighlight.Clear();
-					toHighlight.element = TutorialsManager.eHLElement.BUILD_MENU_BUTTON;
+					toHighlight.element = eHLElement.BUILD_MENU_BUTTON;
 					TutorialsManager.Instance.HighlightElement(ref toHighlight, true);
 					
 					GUIManager.Instance.ShowReminderMessage(ref message);
@@ -240,7 +240,7 @@ public class TutorialConstructingTavern : TutorialBase
 
             case 5:
                 toCheckAdvancement.Clear();
-                toCheckAdvancement.element = TutorialsManager.eHLElement.BUILD_BUILDING_BUTTON;
+                toCheckAdvancement.element = eHLElement.BUILD_BUILDING_BUTTON;
                 toCheckAdvancement.buildingType = eBuildingType.TAVERN;
 
                 if (TutorialsManager.Instance.IsElementClicked(ref toCheckAdvancement) || TutorialsManager.Instance.IsBuildingConstructed(eBuildingType.TAVERN))
@@ -258,7 +258,7 @@ public class TutorialConstructingTavern : TutorialBase
                     if (CurrentDisplayedStep < CurrentTutorialStep)
                     {
                         toHighlight.Clear();
-                        toHighlight.element = TutorialsManager.eHLElement.BUILDING_CATEGORY_BUTTON;
+                        toHighlight.element = eHLElement.BUILDING_CATEGORY_BUTTON;
                         toHighlight.buildingCategory = BuildingManager.Instance.GetBuildingCategoryFor(eBuildingType.TAVERN);
                         // Both highlights keep DestroyOnDisable false; the rum storage and mansion
                         // tutorials leave it unset.
@@ -266,7 +266,7 @@ public class TutorialConstructingTavern : TutorialBase
                         TutorialsManager.Instance.HighlightElement(ref toHighlight, true);
 
                         toHighlight.Clear();
-                        toHighlight.element = TutorialsManager.eHLElement.BUILD_BUILDING_BUTTON;
+                        toHighlight.element = eHLElement.BUILD_BUILDING_BUTTON;
                         toHighlight.buildingType = eBuildingType.TAVERN;
                         toHighlight.DestroyOnDisable = false;
                         TutorialsManager.Instance.HighlightElement(ref toHighlight, true);
@@ -281,10 +281,10 @@ public class TutorialConstructingTavern : TutorialBase
 				HUDElement.HideElement(eHUDElement.CONSTRUCTION);
 				
                 toCheckAdvancement.Clear();
-                toCheckAdvancement.element = TutorialsManager.eHLElement.PLACE_BUILDING_BUTTON;
+                toCheckAdvancement.element = eHLElement.PLACE_BUILDING_BUTTON;
                 
 				toCheckBackTrack.Clear();
-				toCheckBackTrack.element = TutorialsManager.eHLElement.CANCEL_PLACING_BUTTON;
+				toCheckBackTrack.element = eHLElement.CANCEL_PLACING_BUTTON;
 
                 // Only a constructed tavern advances; the placement click set up above is never
                 // checked here.
@@ -309,7 +309,7 @@ public class TutorialConstructingTavern : TutorialBase
            
             case 8:
                 toCheckAdvancement.Clear();
-                toCheckAdvancement.element = TutorialsManager.eHLElement.GUIDE_DISMISSED_BUTTON;
+                toCheckAdvancement.element = eHLElement.GUIDE_DISMISSED_BUTTON;
 
                 if(TutorialsManager.Instance.IsElementClicked(ref toCheckAdvancement))
                 {

@@ -138,7 +138,7 @@ public class TutorialEaster : TutorialBase
 
             case 1:
                 toCheckAdvancement.Clear();
-                toCheckAdvancement.element = TutorialsManager.eHLElement.GUIDE_DISMISSED_BUTTON;
+                toCheckAdvancement.element = eHLElement.GUIDE_DISMISSED_BUTTON;
 
                 if (TutorialsManager.Instance.IsElementClicked(ref toCheckAdvancement))
                 {
@@ -165,7 +165,7 @@ public class TutorialEaster : TutorialBase
                 break;
             case 2:
                 toCheckAdvancement.Clear();
-                toCheckAdvancement.element = TutorialsManager.eHLElement.GUIDE_DISMISSED_BUTTON;
+                toCheckAdvancement.element = eHLElement.GUIDE_DISMISSED_BUTTON;
 
                 if (TutorialsManager.Instance.IsElementClicked(ref toCheckAdvancement))
                 {
@@ -191,7 +191,7 @@ public class TutorialEaster : TutorialBase
                 break;
             case 3:
                 toCheckAdvancement.Clear();
-                toCheckAdvancement.element = TutorialsManager.eHLElement.GUIDE_DISMISSED_BUTTON;
+                toCheckAdvancement.element = eHLElement.GUIDE_DISMISSED_BUTTON;
 
                 if (TutorialsManager.Instance.IsElementClicked(ref toCheckAdvancement))
                 {

@@ -48,7 +48,7 @@ public class TutorialFirstEvilPirateCampRaid : TutorialBase
 			return false;
 		}
 
-        if (GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.MAIN_HUD_PANEL)
+        if (GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.NONE)
             return true;
         
         return false;

@@ -105,7 +105,7 @@ public class TutorialIntroducingCurrencies : TutorialBase
 					// loaded, so that no in-game panel carries over into the new level.
 					GUIManager.Instance.HideCurrentInGamePanelImmediate();
 					GUIManager.Instance.ShowPanel(PanelContainer.ContainerID.HUD);
-					GameManager.Instance.LoadLevel(StrongholdLevelName, LevelType.PLAYER_STRONGHOLD);
+					GameManager.Instance.LoadLevel(StrongholdLevelName, LevelType.STRONGHOLD);
 					CurrentDisplayedStep = CurrentTutorialStep;
 				}
 				break;

@@ -21,7 +21,7 @@ public class TutorialRepairingLighthouse : TutorialBase {
 		
 		// Wait until no in-game panel is open, so the tutorial's own guide and highlights are not
 		// stacked over another window.
-		if (GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.NO_PANEL) {
+		if (GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.NONE) {
 			return false;
 		}
 		
@@ -167,7 +167,7 @@ public class TutorialRepairingLighthouse : TutorialBase {
 			case 3:
 				// Waits for the guide panel to close, because step 4 looks for the radial menu to
 				// open on a clean screen.
-				if (GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.NO_PANEL) {
+				if (GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.NONE) {
 					AdvanceStep(); //step after this we are awaiting the upgrade menu
                 } else {
                     if (CurrentDisplayedStep < CurrentTutorialStep) {
@@ -200,7 +200,7 @@ public class TutorialRepairingLighthouse : TutorialBase {
 					AdvanceStep();
 				} else {
 					if (CurrentDisplayedStep < CurrentTutorialStep) {
-						if (GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.NO_PANEL)
+						if (GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.NONE)
 						{
 							string txt = Language.Get("S_LIGHTHOUSE", "tutorial");
 							GUIManager.Instance.ShowReminderMessage(ref txt);
@@ -212,7 +212,7 @@ public class TutorialRepairingLighthouse : TutorialBase {
 							CurrentDisplayedStep = CurrentTutorialStep;
 						}
 
-                    } else if(GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.NO_PANEL){
+                    } else if(GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.NONE){
                         GUIManager.Instance.HideReminderMessage();
                         CurrentDisplayedStep = CurrentTutorialStep - 1;
                     }
@@ -226,7 +226,7 @@ public class TutorialRepairingLighthouse : TutorialBase {
 				} else {
 					// The menu was closed with no upgrade finished or in progress, so go back to
 					// pointing at the lighthouse; an upgrade still under way keeps waiting here.
-					if (GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.NO_PANEL && !TutorialsManager.Instance.IsBuildingBeingUpgraded(eBuildingType.LIGHTHOUSE)) {
+					if (GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.NONE && !TutorialsManager.Instance.IsBuildingBeingUpgraded(eBuildingType.LIGHTHOUSE)) {
 						BacktrackStep(); //player did not upgrade the light house let's try this again
 					} else {
 						if (CurrentDisplayedStep < CurrentTutorialStep) {

@@ -49,7 +49,7 @@ public class TutorialSMHLeadersLounge : ShowMeHowBase
                 ClearHighlights();
                 AdvanceStep();
             }
-            else if(GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.IN_GAME_PANEL)
+            else if(GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.NONE)
                 Abort(); //Looks like something else opened, until we know what tutorial
             //is running, just abort. Might be a active hint trying to point to something
             //not yet available.

@@ -72,7 +72,7 @@ public class TutorialStPatrick : TutorialBase
             return false;
         }
 
-        if(GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.IN_GAME_PANEL) {
+        if(GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.NONE) {
             return false;
         }
 

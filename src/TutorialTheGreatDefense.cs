@@ -69,7 +69,7 @@ public class TutorialTheGreatDefense : TutorialBase
 			return false;
 		}
 
-		if(GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.IN_GAME_PANEL)
+		if(GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.NONE)
 		{
 			return false;
 		}

@@ -493,7 +493,7 @@ public class TutorialTheGreatEscape : TutorialBase
                         GUIManager.Instance.ShowPanel(PanelContainer.ContainerID.HUD);
 
                         var levelName = "TheGreatEscape";
-                        GameManager.Instance.StartLevelQuest(levelName, LevelType.PLAYER_STRONGHOLD);
+                        GameManager.Instance.StartLevelQuest(levelName, LevelType.STRONGHOLD);
 
                         this.CurrentDisplayedStep = this.CurrentTutorialStep;
                     }

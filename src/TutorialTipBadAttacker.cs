@@ -33,7 +33,7 @@ public class TutorialTipBadAttacker : TutorialBase
             return false;
         }
 
-        if (GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.Empty)
+        if (GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.NONE)
         {
             return false;
         }

@@ -32,7 +32,7 @@ public class TutorialTipBadDefender : TutorialBase
             return false;
         }
 
-        if (GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.Empty)
+        if (GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.NONE)
         {
             return false;
         }
@@ -78,7 +78,7 @@ public class TutorialTipBadDefender : TutorialBase
         {
             this.Abort();
         }
-        if (GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.Empty)
+        if (GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.NONE)
         {
             this.Abort();
         }

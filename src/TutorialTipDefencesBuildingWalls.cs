@@ -49,7 +49,7 @@ public class TutorialTipDefencesBuildingWalls : TutorialBase
             return false;
         }
 
-        if (GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.Empty)
+        if (GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.NONE)
         {
             return false;
         }

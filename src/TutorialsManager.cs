@@ -1203,7 +1203,7 @@ public partial class TutorialsManager : MonoBehaviour
         {
             return false;
         }
-        if (this.m_currentLevel.LevelType != LevelType.PLAYER_STRONGHOLD)
+        if (this.m_currentLevel.LevelType != LevelType.STRONGHOLD)
         {
             return false;
         }
@@ -1543,7 +1543,7 @@ public partial class TutorialsManager : MonoBehaviour
         }
         else
         {
-            GameManager.Instance.LoadLevel("Game", LevelType.PLAYER_STRONGHOLD);
+            GameManager.Instance.LoadLevel("Game", LevelType.STRONGHOLD);
         }
     }
 

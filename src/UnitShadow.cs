@@ -30,7 +30,7 @@ public class UnitShadow : MonoBehaviour
     void Start()
     {
         if (TargetSMR == null) return;
-        if (ArmorLevel == -1 || UnitType == UnitTypes.Dummydown)
+        if (ArmorLevel == -1 || UnitType == UnitTypes.NONE)
         {
             Debug.LogError("UnitShadow::Start -> UnitType or ArmorLevel not set.");
             return;

@@ -94,6 +94,6 @@ public class StartGame : MonoBehaviour {
         GUIManager.Instance.ShowPanelAfterLoading(PanelContainer.ContainerID.HUD);
 
         //load the stronghold level. ostensibly the only thing that is in the players base
-        GameManager.Instance.LoadLevel("RaidCampMission", LevelType.PLAYER_STRONGHOLD);
+        GameManager.Instance.LoadLevel("RaidCampMission", LevelType.STRONGHOLD);
     }
 }
