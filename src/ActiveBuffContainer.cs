@@ -66,13 +66,13 @@ public class ActiveBuffContainer
 
         for (int i = 0; i < m_ActiveBuffs.Count; i++)
         {
-            if (category == m_ActiveBuffs[i].buff.buffcategory)
+            if (category == m_ActiveBuffs[i].buff.category)
             {
                 return true;
             }
             else if (SRBuffDetected)
             {
-                if (m_ActiveBuffs[i].buff.buffcategory == BuffCategory.BUFF_SHOP_STRONGHOLD || m_ActiveBuffs[i].buff.buffcategory == BuffCategory.BUFF_SHOP_TACTICS || m_ActiveBuffs[i].buff.buffcategory == BuffCategory.BUFF_SHOP_UNITS)
+                if (m_ActiveBuffs[i].buff.category == BuffCategory.BUFF_SHOP_STRONGHOLD || m_ActiveBuffs[i].buff.category == BuffCategory.BUFF_SHOP_TACTICS || m_ActiveBuffs[i].buff.category == BuffCategory.BUFF_SHOP_UNITS)
                 {
                     return true;
                 }
@@ -90,7 +90,7 @@ public class ActiveBuffContainer
         {
             if (buffid == m_ActiveBuffs[i].buff.rowingtype && m_ActiveBuffs[i].expirationTime > NetworkManager.UniversalTime.Time)
             {
-                return 1.0f + (m_ActiveBuffs[i].buff.increase / 100.0f);
+                return 1.0f + (m_ActiveBuffs[i].buff.yieldMax / 100.0f);
             }
         }
         return 1.0f;
@@ -104,9 +104,9 @@ public class ActiveBuffContainer
         float totalIncrease = 0.0f;
         for (int i = 0; i < m_ActiveBuffs.Count; i++)
         {
-            if (category == m_ActiveBuffs[i].buff.buffyieldtype && m_ActiveBuffs[i].expirationTime > NetworkManager.UniversalTime.Time)
+            if (category == m_ActiveBuffs[i].buff.yieldType && m_ActiveBuffs[i].expirationTime > NetworkManager.UniversalTime.Time)
             {
-                totalIncrease += (m_ActiveBuffs[i].buff.increase / 100.0f);
+                totalIncrease += (m_ActiveBuffs[i].buff.yieldMax / 100.0f);
             }
         }
         return (1.0f + totalIncrease);
@@ -166,7 +166,7 @@ public class ActiveBuffContainer
             return false;
         }
 
-        if (BuffManager.Instance == null || !BuffManager.Instance.isInitialized)
+        if (BuffManager.Instance == null || !BuffManager.Instance.hasReceivedBuffData)
         {
             return false;
         }
@@ -187,7 +187,7 @@ public class ActiveBuffContainer
     /// </summary>
     private void OnActiveBuffsInfoReceived(string result)
     {
-        if (this == null || BuffManager.Instance == null || BuffManager.Instance.m_StaticBuffs == null)
+        if (this == null || BuffManager.Instance == null || BuffManager.Instance.AllBuffs == null)
         {
             return;
         }
@@ -232,7 +232,7 @@ public class ActiveBuffContainer
                 continue;
             }
 
-            foreach (StaticBuff buff in BuffManager.Instance.m_StaticBuffs)
+            foreach (StaticBuff buff in BuffManager.Instance.AllBuffs)
             {
                 if (buff.rowingtype == buffid)
                 {
@@ -299,14 +299,14 @@ public class ActiveBuffContainer
     /// </summary>
     private void ScheduleExpirationNotification(BuffID buffID, ActiveBuff buff)
     {
-        if (buff.buff.buffcategory != BuffCategory.OFFERS)
+        if (buff.buff.category != BuffCategory.OFFERS)
         {
             // The delay runs in seconds until expiry. Something 2 hours away becomes 7200.
             TimeSpan wait = buff.expirationTime.Subtract(NetworkManager.UniversalTime.Time);
 
             NotificationManager.Instance.CancelScheduledNotificationsByGroup(buffID.ToString().ToUpper());
 
-            string message = Language.Get("N_BOOST_POST_EXPIRED", "UI").Replace("{BOOST}", Language.Get(buff.buff.boostlangkey, "UI")).Replace("{GAME}", Language.Get("ID_28daysofbattle_description", "LevelsSchema"));//Description column reflects game name;
+            string message = Language.Get("N_BOOST_POST_EXPIRED", "UI").Replace("{BOOST}", Language.Get(buff.buff.nameLocalized, "UI")).Replace("{GAME}", Language.Get("ID_28daysofbattle_description", "LevelsSchema"));//Description column reflects game name;
             NotificationManager.Instance.Schedule((int)wait.TotalSeconds, message, buffID.ToString().ToUpper(), NOTIFICATION_TYPE.CAMPAIGN);
         }
     }
@@ -326,7 +326,7 @@ public class ActiveBuffContainer
         }
         StaticBuff sbuff = new StaticBuff();
         sbuff.Init();
-        bool buffFound = BuffManager.Instance.GetBuffInfo(buffid, ref sbuff);
+        bool buffFound = BuffManager.Instance.GetStaticBuff(buffid, ref sbuff);
         if (!buffFound)
         {
             return;
@@ -353,7 +353,7 @@ public class ActiveBuffContainer
         }
         StaticBuff sbuff = new StaticBuff();
         sbuff.Init();
-        bool buffFound = BuffManager.Instance.GetBuffInfo(buffid, ref sbuff);
+        bool buffFound = BuffManager.Instance.GetStaticBuff(buffid, ref sbuff);
         if (!buffFound)
         {
             return;
@@ -385,6 +385,44 @@ public class ActiveBuffContainer
         obj.AddField("rowingtype", buffID.ToString());
         obj.AddField("expirationdate", DateTime.ToString(new CultureInfo("en-US")));
         NetworkManager.Instance.CallPersistentFunction(new ServerRequest(Commands.AttachConsumeableToProfile + GameManager.Instance.CurrentGameId, new Hashtable { { "buffs", obj.ToString() } }));
+    }
+    /// <summary>
+    /// Removes the buff with this id, here and on the server.
+    /// </summary>
+    internal void RemoveActiveBuff(BuffID buffid)
+    {
+        for (int i = 0; i < m_ActiveBuffs.Count; i++)
+        {
+            if (m_ActiveBuffs[i].buff.rowingtype == buffid)
+            {
+                RemoveBuff(m_ActiveBuffs[i].buff, true, true);
+                return;
+            }
+        }
+    }
+    /// <summary>
+    /// Lets the buff with this id run for the given number of hours from the current server time
+    /// and sends the new expiry to the server.
+    /// </summary>
+    internal void ChangeMyBuffDuration(BuffID buffid, int duration)
+    {
+        if (m_PeekInfoMode)
+        {
+            return;
+        }
+        for (int i = 0; i < m_ActiveBuffs.Count; i++)
+        {
+            if (m_ActiveBuffs[i].buff.rowingtype == buffid)
+            {
+                ActiveBuff abuff = m_ActiveBuffs[i];
+                abuff.buff.duration = (ObscuredInt)duration;
+                abuff.expirationTime = NetworkManager.UniversalTime.Time + new TimeSpan(duration, 0, 0);
+                m_ActiveBuffs[i] = abuff;
+                ScheduleExpirationNotification(buffid, abuff.expirationTime);
+                ScheduleExpirationNotification(buffid, abuff);
+                return;
+            }
+        }
     }
     /// <summary>
     /// Only the first entry with a matching rowingtype is removed. The break is needed because

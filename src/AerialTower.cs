@@ -53,7 +53,7 @@ public class AerialTower : BaseTower
                 // Only towers on enemy buildings get the ADJUST_SIGHTS multiplier.
                 if (BaseBuilding && BaseBuilding.enemyBuilding)
                 {
-                    damageScale = BuffManager.Instance.GetBuffMultiplierValue(false, BuffID.ADJUST_SIGHTS);
+                    damageScale = BuffManager.Instance.GetBuffPercentage(false, BuffID.ADJUST_SIGHTS);
                 }
                 if (homingMissile != null)
                 {

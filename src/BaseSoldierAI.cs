@@ -323,7 +323,7 @@ public class BaseSoldierAI : MonoBehaviour
 
         // Every unit subscribes here, and OnDestroy must unsubscribe or the static event keeps
         // destroyed units alive.
-        BuffManager.OnApplyBuff += OnApplyBuff;
+        BuffManager.OnPlayerStateChanged += OnApplyBuff;
     }
 
     public virtual void Start()
@@ -473,7 +473,7 @@ public class BaseSoldierAI : MonoBehaviour
 
     protected virtual void OnDestroy()
     {
-        BuffManager.OnApplyBuff -= OnApplyBuff;
+        BuffManager.OnPlayerStateChanged -= OnApplyBuff;
 
         if (healthBar != null)
         {
@@ -539,7 +539,7 @@ public class BaseSoldierAI : MonoBehaviour
             
             if(BuffManager.Instance)
             {
-                KelpLarVestsHealthInc = BuffManager.Instance.GetBuffMul(!IsEnemy(), BuffID.KELPLAR_VESTS);
+                KelpLarVestsHealthInc = BuffManager.Instance.GetBuffPercentage(!IsEnemy(), BuffID.KELPLAR_VESTS);
                 // This is the extra hitpoints from the buff, for example 100 max at a 1.2
                 // multiplier gives (int)120 - 100 = 20.
                 KelpLarVestsHealthIncAmount = (int)((float)stats.maxHitpoints * KelpLarVestsHealthInc) - stats.maxHitpoints;
@@ -586,7 +586,7 @@ public class BaseSoldierAI : MonoBehaviour
 
             if(BuffManager.Instance)
             {
-                SharpenSwordsDamageInc = BuffManager.Instance.GetBuffMul(!IsEnemy(), BuffID.SHARPEN_SWORDS);
+                SharpenSwordsDamageInc = BuffManager.Instance.GetBuffPercentage(!IsEnemy(), BuffID.SHARPEN_SWORDS);
             }
             duration = stats.duration;
             area = stats.area;
@@ -1198,12 +1198,12 @@ public class BaseSoldierAI : MonoBehaviour
             {
                 if(inID == BuffID.SHARPEN_SWORDS)
                 {
-                    SharpenSwordsDamageInc = BuffManager.Instance.GetBuffMul(!inIsPlayerBuff, BuffID.SHARPEN_SWORDS);
+                    SharpenSwordsDamageInc = BuffManager.Instance.GetBuffPercentage(!inIsPlayerBuff, BuffID.SHARPEN_SWORDS);
                 }
 
                 if(inID == BuffID.KELPLAR_VESTS)
                 {
-                    KelpLarVestsHealthInc = BuffManager.Instance.GetBuffMul(!inIsPlayerBuff, BuffID.KELPLAR_VESTS);
+                    KelpLarVestsHealthInc = BuffManager.Instance.GetBuffPercentage(!inIsPlayerBuff, BuffID.KELPLAR_VESTS);
                     if(!isCancel)
                     {
                         // Applying the buff removes the health bonus already counted by LoadStats,

@@ -40,6 +40,15 @@ public class BuffManager : MonoBehaviour
     
     internal static System.Action onShowBuySPUButton;
     internal static System.Action<BuffID, bool, bool> onOpenBuffDetailPanel;
+    /// <summary>
+    /// Raised when a buff starts or ends: the buff, whether it is now active, and whether it belongs
+    /// to a peeked (other player's) session.
+    /// </summary>
+    internal static System.Action<BuffID, bool, bool> OnPlayerStateChanged;
+    /// <summary>
+    /// Raised when the peeked session's buffs are cleared or one of them is removed.
+    /// </summary>
+    internal static System.Action OnStopCountDown;
 
 
 	public static BuffManager Instance { get { return _instance; } }
@@ -140,7 +149,7 @@ public class BuffManager : MonoBehaviour
             staticBuff = new StaticBuff();
             staticBuff.Init();
 			// An entry whose enums do not parse is skipped whole and the rest are still read.
-			if ( ! ToolKit.TryParseEnum( ref staticBuff.buffID , GetString(itemsList[i] , "buffID" ) ) )
+			if ( ! ToolKit.TryParseEnum( ref staticBuff.rowingtype , GetString(itemsList[i] , "buffID" ) ) )
 			{
 				PrintFromJsonNodeWarning( "buffID" );
 				continue;
@@ -178,7 +187,7 @@ public class BuffManager : MonoBehaviour
 		
 		// If the player's active buff cannot be fetched, the flag is cleared so a later catalogue
 		// response is processed again.
-		if( AllBuffs != null && AllBuffs.Count > 0 && GameManager.Instance != null && _MyActiveBuffs != null && _MyActiveBuffs.FetchActiveBuff(GameManager.Instance.playerID , ref _myActiveBuffID) == false )
+		if( AllBuffs != null && AllBuffs.Count > 0 && GameManager.Instance != null && _MyActiveBuffs != null && _MyActiveBuffs.GetActiveBuffInfo(GameManager.Instance.playerID , ref _myActiveBuffID) == false )
 		{
 			Debug.LogWarning("Buff Manager did not fetch active buff!");
 			hasReceivedBuffData = false;
@@ -218,12 +227,12 @@ public class BuffManager : MonoBehaviour
 		{
 			yield return _updateDelay;
 			// Buffs past their end time, by network time, are removed once per second.
-			for( int i = 0; i < _MyActiveBuffs.mActiveBuffs.Count; ++i )
+			for( int i = 0; i < _MyActiveBuffs.m_ActiveBuffs.Count; ++i )
 			{
-				if( _MyActiveBuffs.mActiveBuffs[i].endTime < NetworkManager.GetNetworkTime() )
+				if( _MyActiveBuffs.m_ActiveBuffs[i].expirationTime < NetworkManager.GetNetworkTime() )
 				{
 					// buff has expired
-					_MyActiveBuffs.RemoveActiveBuff(_MyActiveBuffs.mActiveBuffs[i].contextID , true , true );
+					_MyActiveBuffs.RemoveBuff(_MyActiveBuffs.m_ActiveBuffs[i].buff , true , true );
 				}
 			}
 		}
@@ -237,7 +246,7 @@ public class BuffManager : MonoBehaviour
 	{
 		if( AllBuffs != null && AllBuffs.Count > 0 && GameManager.Instance != null && _RaidActiveBuffs != null && GameManager.Instance.CurrentLevel != null )
 		{
-			if(	_RaidActiveBuffs.FetchActiveBuff ( GameManager.Instance.CurrentLevel.PlayerId , ref _raidActiveBuffID ) == false )
+			if(	_RaidActiveBuffs.GetActiveBuffInfo ( GameManager.Instance.CurrentLevel.PlayerId , ref _raidActiveBuffID ) == false )
 			{	
 				Debug.LogWarning("Buff Manager did not fetch Player active buff!");
 			}
@@ -246,7 +255,7 @@ public class BuffManager : MonoBehaviour
 	
 	internal bool SatisfiesActiveBuff( BuffCategory searchCategory)
 	{
-		return _RaidActiveBuffs != null && _RaidActiveBuffs.MyFetchActiveBuff ( searchCategory );
+		return _RaidActiveBuffs != null && _RaidActiveBuffs.HasBuffCategory ( searchCategory );
 	}
 	
 	internal float GetBuffPercentage ( bool myBuff , BuffID buffId ) 
@@ -254,12 +263,12 @@ public class BuffManager : MonoBehaviour
 		if( myBuff )
 		{
 			if( _MyActiveBuffs != null )
-				return _MyActiveBuffs.MyFetchActiveBuff ( buffId );
+				return _MyActiveBuffs.GetCategoryYield ( buffId );
 		}
 		else
 		{
 			if( _RaidActiveBuffs != null )
-				return _RaidActiveBuffs.MyFetchActiveBuff ( buffId );
+				return _RaidActiveBuffs.GetCategoryYield ( buffId );
 		}
 		// With no container the multiplier is 1.0, meaning no change.
 		return 1.0f;
@@ -270,10 +279,10 @@ public class BuffManager : MonoBehaviour
 		if(myBuff)
 		{
 			if(_MyActiveBuffs != null)
-				return _MyActiveBuffs.MyFetchActiveBuff(yieldType);
+				return _MyActiveBuffs.GetCategoryYield(yieldType);
 		}
 		else if( _RaidActiveBuffs != null )
-			return _RaidActiveBuffs.MyFetchActiveBuff(yieldType);
+			return _RaidActiveBuffs.GetCategoryYield(yieldType);
 		
 		return 1.0f;
 	}
@@ -283,12 +292,12 @@ public class BuffManager : MonoBehaviour
 		if( myBuff )
 		{
 			if( _MyActiveBuffs != null )
-				return _MyActiveBuffs.MyFetchActiveCurrencyEffect ( buffId );
+				return _MyActiveBuffs.HasBuffActive ( buffId );
 		}
 		else
 		{
 			if( _RaidActiveBuffs != null )
-				return _RaidActiveBuffs.MyFetchActiveCurrencyEffect ( buffId );
+				return _RaidActiveBuffs.HasBuffActive ( buffId );
 		}
 		return false;
 	}
@@ -333,7 +342,7 @@ public class BuffManager : MonoBehaviour
 
 		foreach( StaticBuff item in AllBuffs )
 		{
-			if( item.buffID == buffID )
+			if( item.rowingtype == buffID )
 			{
 				staticBuff = item;
 				return true;
@@ -342,10 +351,44 @@ public class BuffManager : MonoBehaviour
 		return false;
 	}
 
+	internal bool IsActive( bool myBuff , BuffID buffId )
+	{
+		return GetBuffCurrencyEffect( myBuff , buffId );
+	}
+
+	/// <summary>
+	/// The active buff's effect in per cent: a multiplier of 1.25 gives 25, no active buff gives 0.
+	/// </summary>
+	internal float GetBuffEffect( bool myBuff , BuffID buffId )
+	{
+		return ( GetBuffPercentage( myBuff , buffId ) - 1.0f ) * 100.0f;
+	}
+
+	/// <summary>
+	/// Asks again for the buffs of the player whose base is shown.
+	/// </summary>
+	internal void RefreshDefenseBuffData()
+	{
+		if( GameManager.Instance != null && GameManager.Instance.CurrentLevel != null )
+			SetPlayerActiveBuff( GameManager.Instance.CurrentLevel.PlayerId );
+	}
+
+	/// <summary>
+	/// Drops, locally only, the buffs held for another player's base (a replay or a visit), so none
+	/// of them applies to the level being loaded.
+	/// </summary>
+	internal void disableBuffs( string playerId )
+	{
+		if( _RaidActiveBuffs == null || GameManager.Instance == null || playerId == GameManager.Instance.playerID )
+			return;
+		_RaidActiveBuffs.ClearActiveBuffs( false );
+		_raidActiveBuffID = -1;
+	}
+
 	internal void RaidFinishedEvent()
 	{
 		if( _RaidActiveBuffs != null && GameManager.Instance != null && GameManager.Instance.CurrentLevel != null)
-			_RaidActiveBuffs.RemoveAllMyBuffs( false );
+			_RaidActiveBuffs.ClearActiveBuffs( false );
 	}
 	// supported parsing methods
     protected string GetString(JSONObject json, string name)

@@ -58,7 +58,7 @@ public class BuffShop : MonoBehaviour
 			return;
 		
 		// generate the inventory
-		List<StaticBuff> buffMasterData = BuffManager.Instance.BuffMasterData;
+		List<StaticBuff> buffMasterData = BuffManager.Instance.AllBuffs;
 		if(buffMasterData != null)
 		{
 			// Sorting by category, then priority, keeps each category contiguous, so a header is
@@ -118,7 +118,7 @@ public class BuffShop : MonoBehaviour
 					if(buffShopItemScript != null)
 					{
 						buffShopItemScript.parentShop = this;
-						buffShopItemScript.SetBuff(buffMasterData[i].id);
+						buffShopItemScript.SetBuff(buffMasterData[i].rowingtype);
 						i++;
 					}
 					else //buffShopItemScript == null

@@ -52,12 +52,12 @@ public class BuffShopItem : MonoBehaviour
 	// Use this for initialization
 	void Awake () 
 	{	
-		BuffManager.BuffStateChanged += OnBuffManagerBuffStateChanged;
+		BuffManager.OnPlayerStateChanged += OnBuffManagerBuffStateChanged;
 	}
 
 	void OnDestroy()
 	{
-		BuffManager.BuffStateChanged -= OnBuffManagerBuffStateChanged;
+		BuffManager.OnPlayerStateChanged -= OnBuffManagerBuffStateChanged;
 		StopCoroutine(updateDurationBar());
 	}
 	#endregion
@@ -84,7 +84,7 @@ public class BuffShopItem : MonoBehaviour
 			// load corresponding base buff staticdata
 			if (BuffManager.Instance != null)
 			{
-				_inUse = BuffManager.Instance.IsBuffActive(true, _buffID);
+				_inUse = BuffManager.Instance.IsActive(true, _buffID);
 
 				if (BuffManager.Instance.GetStaticBuff(_buffID, ref buff))
 				{
@@ -92,9 +92,9 @@ public class BuffShopItem : MonoBehaviour
 					_duration		= (int)buff.duration;
 					_levelRequirement = (int)buff.levelRequirement;
 					_nameLocalization = buff.nameLocalized;
-					_currencyAmount = (int)buff.cost;
+					_currencyAmount = buff.price;
 					_priority		= buff.priority;
-					_yield			= (int)buff.yield;
+					_yield			= (int)buff.yieldMax;
 					_yieldType		= buff.yieldType;
 					_category		= buff.category;
 				}
@@ -124,7 +124,7 @@ public class BuffShopItem : MonoBehaviour
 		
 		if(BuffManager.Instance)
 		{
-			BuffManager.Instance.GetBuffSprites(_yieldType, ref _buffSprite, ref _buffSpriteSmall);
+			BuffManager.Instance.GetYieldTypeSprite(_yieldType, ref _buffSprite, ref _buffSpriteSmall);
 		}
 		
 		if (_yieldAmountLabel != null)

@@ -12,7 +12,7 @@ public class BuffShopItemHeader : MonoBehaviour
 		{
 			// The header text comes from BuffManager's category name. It stays unchanged if the
 			// label or the manager is missing.
-			_header.text = BuffManager.Instance.GetCategoryName(categoryIn);
+			_header.text = BuffManager.Instance.GetCategoryGuiText(categoryIn);
 		}
 	}
 	#endregion

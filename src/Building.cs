@@ -3020,8 +3020,8 @@ public class Building : TouchableObject
 			{
 				// The CLEVER_ACCOUNTING value scales rum and WATER_IT_DOWN scales gold. The
 				// pairing is taken as it is in the code.
-				addX = BuffManager.Instance.GetValue(true, BuffID.CLEVER_ACCOUNTING);
-				addX2 = BuffManager.Instance.GetValue(true, BuffID.WATER_IT_DOWN);
+				addX = BuffManager.Instance.GetBuffPercentage(true, BuffID.CLEVER_ACCOUNTING);
+				addX2 = BuffManager.Instance.GetBuffPercentage(true, BuffID.WATER_IT_DOWN);
 			}
 			if (this.RaidableGold > 0)
 			{

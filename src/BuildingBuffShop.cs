@@ -11,12 +11,20 @@ public class BuildingBuffShop : Building
 	bool m_bDoUpdate = false;
 	bool m_bIsDefendingNpcBase;
 	public UnityEngine.Object indicatorPrefab;
+
+	/// <summary>
+	/// The indicator that GUIManager shows over this shop, once added.
+	/// </summary>
+	GameObject m_SBuildingIndicator
+	{
+		get { return GUIManager.Instance != null ? GUIManager.Instance.GetBuildingIndicator(this) : null; }
+	}
 	
 	#region Initialization
 	override public void Start()
 	{
 		base.Start();
-		BuffManager.onBuffDataReceived += HandleOnBuffDataReceived;
+		BuffManager.OnPlayerStateChanged += HandleOnBuffDataReceived;
 		BuildingManager.onBuildingDestroyed += HandleOnBuildingDestroyed;
 		
 		// Own buildings skip the first-frame refresh in Update, because that refresh only runs
@@ -24,12 +32,12 @@ public class BuildingBuffShop : Building
 		if (!this.enemyBuilding)
 			m_bDoUpdate = true;
 		else
-			BuffManager.onBuffsChanged += HandleOnBuffsChanged;
+			BuffManager.OnStopCountDown += HandleOnBuffsChanged;
 			
 		if (this.friendBuilding || this.enemyBuilding)
 		{
 			if ((GUIManager.Instance != null) && (BuffManager.Instance != null) 
-				&& BuffManager.Instance.IsBuffActive(BuffCategory.BUFF_SHOP_STRONGHOLD) 
+				&& BuffManager.Instance.SatisfiesActiveBuff(BuffCategory.BUFF_SHOP_STRONGHOLD) 
 				&& (indicatorPrefab != null))
 			{
 				GUIManager.Instance.AddBuildingIndicator(this, ref indicatorPrefab, false);
@@ -40,7 +48,7 @@ public class BuildingBuffShop : Building
 	void HandleOnBuffsChanged()
 	{
 		if ((this.friendBuilding || this.enemyBuilding) && (BuffManager.Instance != null))
-			NGUITools.SetActive(m_SBuildingIndicator, BuffManager.Instance.IsBuffActive(BuffCategory.BUFF_SHOP_STRONGHOLD));
+			NGUITools.SetActive(m_SBuildingIndicator, BuffManager.Instance.SatisfiesActiveBuff(BuffCategory.BUFF_SHOP_STRONGHOLD));
 		else
 			NGUITools.SetActive(m_SBuildingIndicator, false);
 	}
@@ -49,12 +57,12 @@ public class BuildingBuffShop : Building
 	override public void OnDestroy()
 	{
 		if (!Destroyed) {
-			BuffManager.onBuffDataReceived -= HandleOnBuffDataReceived;
+			BuffManager.OnPlayerStateChanged -= HandleOnBuffDataReceived;
 			BuildingManager.onBuildingDestroyed -= HandleOnBuildingDestroyed;
 			
 			if (this.friendBuilding || this.enemyBuilding)
 			{
-				BuffManager.onBuffsChanged -= HandleOnBuffsChanged;
+				BuffManager.OnStopCountDown -= HandleOnBuffsChanged;
 			}
 		}
 
@@ -83,12 +91,12 @@ public class BuildingBuffShop : Building
 		if (building != this)
 			return;
 		
-		BuffManager.onBuffDataReceived -= HandleOnBuffDataReceived;
+		BuffManager.OnPlayerStateChanged -= HandleOnBuffDataReceived;
 		BuildingManager.onBuildingDestroyed -= HandleOnBuildingDestroyed;
 			
 		if (this.friendBuilding || this.enemyBuilding)
 		{
-			BuffManager.onBuffsChanged -= HandleOnBuffsChanged;
+			BuffManager.OnStopCountDown -= HandleOnBuffsChanged;
 		}
 		if (enemyBuilding) {
 			//clear all buildings of buff
@@ -183,16 +191,16 @@ public class BuildingBuffShop : Building
 			if ((building.buildingType == eBuildingType.WALL) 
 				|| (building.buildingType == eBuildingType.WALL_CORNER))
 			{
-				finalFactor = BuffManager.Instance.BuffFactor(m_bIsDefendingNpcBase, BuffID.FORTIFY_WALLS);
-				BuffManager.Instance.StaticBuffForBuffId(BuffID.FORTIFY_WALLS, ref staticBuff);
+				finalFactor = BuffManager.Instance.GetBuffPercentage(m_bIsDefendingNpcBase, BuffID.FORTIFY_WALLS);
+				BuffManager.Instance.GetStaticBuff(BuffID.FORTIFY_WALLS, ref staticBuff);
 			}
 			else if ((building.buildingType == eBuildingType.DISTILLERY) 
 				|| (building.buildingType == eBuildingType.RUM_STORAGE) 
 				|| (building.buildingType == eBuildingType.GOLD_STORAGE) 
 				|| (building.buildingType == eBuildingType.RAID_CAMP))
 			{
-				finalFactor = BuffManager.Instance.BuffFactor(m_bIsDefendingNpcBase, BuffID.BOLSTER_LOCKS);
-				BuffManager.Instance.StaticBuffForBuffId(BuffID.BOLSTER_LOCKS, ref staticBuff);
+				finalFactor = BuffManager.Instance.GetBuffPercentage(m_bIsDefendingNpcBase, BuffID.BOLSTER_LOCKS);
+				BuffManager.Instance.GetStaticBuff(BuffID.BOLSTER_LOCKS, ref staticBuff);
 			}
 			else
 			{

@@ -140,7 +140,7 @@ public class BuildingInfoHitpoints : MonoBehaviour {
 					// current player's own level; everywhere else the multiplier stays 1.
 					if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType == eLevelMode.LOCALPLAY && GameManager.Instance.CurrentLevel.PlayerId == GameManager.Instance.kay())
 					{
-						sightsBuff = BuffManager.Instance.aqe(true, BuffID.ADJUST_SIGHTS);
+						sightsBuff = BuffManager.Instance.GetBuffPercentage(true, BuffID.ADJUST_SIGHTS);
 					}
 
 					value *= sightsBuff;
@@ -162,11 +162,11 @@ public class BuildingInfoHitpoints : MonoBehaviour {
 						{
 							if (buildingType == eBuildingType.WALL || buildingType == eBuildingType.WALL_CORNER)
 							{
-								storageBuff = BuffManager.Instance.aqe(true, BuffID.FORTIFY_WALLS);
+								storageBuff = BuffManager.Instance.GetBuffPercentage(true, BuffID.FORTIFY_WALLS);
 							}
 							else if (buildingType == eBuildingType.DISTILLERY || buildingType == eBuildingType.RUM_STORAGE || buildingType == eBuildingType.GOLD_STORAGE || buildingType == eBuildingType.RAID_CAMP)
 							{
-								storageBuff = BuffManager.Instance.aqe(true, BuffID.BOLSTER_LOCKS);
+								storageBuff = BuffManager.Instance.GetBuffPercentage(true, BuffID.BOLSTER_LOCKS);
 							}
 						}
 

@@ -77,7 +77,7 @@ public class CannonTower : BaseTower
 			            {
 			                // Only enemy buildings get the player's adjust-sights modifier; other
 			                // towers use 1.
-			                adjust_sights = BuffManager.Instance.GetBuffModifierForOwner(false,BuffID.ADJUST_SIGHTS);
+			                adjust_sights = BuffManager.Instance.GetBuffPercentage(false,BuffID.ADJUST_SIGHTS);
 			            }
 			            // Hits player units when an uncontrolled enemy tower fires or a controlled
 			            // friendly one does.

@@ -1206,6 +1206,17 @@ public class GUIManager : MonoBehaviour
 		m_BuildingIndicators[id] = indicator;
 	}
 
+	/// <summary>
+	/// The indicator shown over this building, or null when it has none.
+	/// </summary>
+	public GameObject GetBuildingIndicator(Building building)
+	{
+		GameObject indicator;
+		if (building == null || !m_BuildingIndicators.TryGetValue(building.GetInstanceID(), out indicator))
+			return null;
+		return indicator;
+	}
+
 	public void HideBuildingIndicator(Building building)
 	{
 		if (building == null)

@@ -121,7 +121,7 @@ public class PistolTower : BaseTower
                             // Only enemy towers get the ADJUST_SIGHTS modifier; otherwise damage
                             // stays at the base value, e.g. Damage 40 with a 1.25 modifier gives
                             // 50.
-                            damageMultiplier = BuffManager.Instance.GetBuffModifier(false, BuffID.ADJUST_SIGHTS);
+                            damageMultiplier = BuffManager.Instance.GetBuffPercentage(false, BuffID.ADJUST_SIGHTS);
                         }
 
                         // Control flips the side: a controlled own tower hits player units, while

@@ -22,7 +22,7 @@ public class RadialMenuBuffs : MonoBehaviour
 
 	private void OnEnable()
 	{
-		if (BuffManager.Instance && BuffManager.Instance.HasBuffsOfCategory(BuffCategory.BUFF_SHOP_STRONGHOLD) && _sprites != null && _labels != null && BuffManager.Instance && _sprites.Count == _labels.Count)
+		if (BuffManager.Instance && BuffManager.Instance.SatisfiesActiveBuff(BuffCategory.BUFF_SHOP_STRONGHOLD) && _sprites != null && _labels != null && BuffManager.Instance && _sprites.Count == _labels.Count)
 		{
 			_spriteCount = 0;
 			{
@@ -30,10 +30,10 @@ public class RadialMenuBuffs : MonoBehaviour
 				// entries or this throws.
 				for (int i = 0; i < _sprites.Count; i++)
 				{
-					ActiveBuff buffByTypeFromList = BuffManager.Instance.GetBuffByTypeFromList(false, _stashBuffs[i]);
-					if (buffByTypeFromList.BuffMetadata.BuffType != BuffID.NOT_AVAILABLE)
+					ActiveBuff buffByTypeFromList = BuffManager.Instance.GetActiveBuff(false, _stashBuffs[i]);
+					if (buffByTypeFromList.buff.rowingtype != BuffID.NONE)
 					{
-						this.alterBuffName(buffByTypeFromList.BuffMetadata);
+						this.alterBuffName(buffByTypeFromList.buff);
 					}
 				}
 			}
@@ -60,11 +60,11 @@ public class RadialMenuBuffs : MonoBehaviour
 		UISprite uISprite = new UISprite();
 		if (this._sprites[this._spriteCount] != null && this._labels[this._spriteCount] != null)
 		{
-			BuffManager.Instance.setupRadImage(buff.BuffType, ref sprite, ref uISprite);
+			BuffManager.Instance.GetYieldTypeSprite(buff.yieldType, ref sprite, ref uISprite);
 			// Any amount whose sign is not -1 gets a "-" prefix, so 10 shows as "-10%"; a negative
 			// amount gets no prefix and shows its own minus sign.
-			string text = ((Mathf.Sign((float)buff.BuffAmount) != -1f) ? "-" : string.Empty);
-			this._labels[this._spriteCount].text = Language.Get(buff.BuffName + "_UI", "UI").Replace("<<<1>>>", text + buff.BuffAmount.ToString() + "%");
+			string text = ((Mathf.Sign((float)buff.yieldMax) != -1f) ? "-" : string.Empty);
+			this._labels[this._spriteCount].text = Language.Get(buff.nameLocalized + "_UI", "UI").Replace("<<<1>>>", text + buff.yieldMax.ToString() + "%");
 			// The slot advances only when both sprite and label exist, so a null pair is skipped
 			// without consuming a slot.
 			this._spriteCount++;
