@@ -2,6 +2,32 @@ using UnityEngine;
 
 public abstract class TutorialBase
 {
+	/// <summary>
+	/// Text keys of the tutorial speakers' lines and names, and the group and action names of the
+	/// first-time-experience events; each key is the constant's own name.
+	/// </summary>
+	public const string CreepyName = nameof(CreepyName);
+	public const string CreepyPiratesSpeak1 = nameof(CreepyPiratesSpeak1);
+	public const string CreepyPiratesSpeak1_1 = nameof(CreepyPiratesSpeak1_1);
+	public const string CreepyPiratesSpeak2 = nameof(CreepyPiratesSpeak2);
+	public const string CreepyPiratesSpeak3 = nameof(CreepyPiratesSpeak3);
+	public const string CreepyPiratesSpeak4_1 = nameof(CreepyPiratesSpeak4_1);
+	public const string CreepyPiratesSpeak6 = nameof(CreepyPiratesSpeak6);
+	public const string CreepyPiratesSpeak6_2 = nameof(CreepyPiratesSpeak6_2);
+	public const string EvilPirateName = nameof(EvilPirateName);
+	public const string EvilPirateSpeak1 = nameof(EvilPirateSpeak1);
+	public const string EvilPirateSpeak3 = nameof(EvilPirateSpeak3);
+	public const string EvilPirateSpeak5 = nameof(EvilPirateSpeak5);
+	public const string NamePlayer = nameof(NamePlayer);
+	public const string PatrickName = nameof(PatrickName);
+	public const string PatrickSpeak1 = nameof(PatrickSpeak1);
+	public const string PatrickSpeak2 = nameof(PatrickSpeak2);
+	public const string PatrickSpeak3 = nameof(PatrickSpeak3);
+	public const string PlaceTowerInitial = nameof(PlaceTowerInitial);
+	public const string PlaceTowerNext = nameof(PlaceTowerNext);
+	public const string PlaceTowerUpgrade = nameof(PlaceTowerUpgrade);
+	public const string PlunderTutorial = nameof(PlunderTutorial);
+
 	public abstract TutorialsManager.Tutorial GetTutorialType();
 	
 	public abstract bool IsReadyToStart();

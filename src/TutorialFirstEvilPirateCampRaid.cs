@@ -362,7 +362,7 @@ public class TutorialFirstEvilPirateCampRaid : TutorialBase
             // Highlight mansion and catch when user clicked on it
             // But only after squads are placed
             case 10:
-                if (TutorialsManager.Instance.HaveAnyBuildingWithLevel(eBuildingType.MANSION))
+                if (TutorialsManager.Instance.IsBuildingUpgraded(eBuildingType.MANSION, NUMBER_MANSION_LV_REQ))
                 {
                     GUIManager.Instance.HideReminderMessage();
                     AdvanceStep();

@@ -92,7 +92,7 @@ public class TutorialRepairingLighthouse : TutorialBase {
 			case 0:
 				// Unlocks lighthouse level 2 ahead of time so the upgrade button the tutorial
 				// points at can be used.
-				TutorialsManager.Instance.ForceUnlock(eBuildingType.LIGHTHOUSE,2);
+				TutorialsManager.Instance.handleBuildingsDictionary(eBuildingType.LIGHTHOUSE,2);
 				
 				//focus on light house
 				if (RtsCamera.instance) {

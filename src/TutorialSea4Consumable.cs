@@ -108,7 +108,7 @@ public class TutorialSea4Consumable : TutorialBase {
 				if (CurrentDisplayedStep < CurrentTutorialStep) {
 					Object obj = Resources.Load("Prefabs/Tutorial/CreepyGuyCheat");
 					if (obj) {
-						GameObject dupe = Instantiate(obj) as GameObject;
+						GameObject dupe = Object.Instantiate(obj) as GameObject;
 						
 						if (dupe) {
 							CreepyGuy = dupe.GetComponent<ConsumableTutorial>();	
@@ -189,19 +189,19 @@ public class TutorialSea4Consumable : TutorialBase {
 		        Object effect = Resources.Load("Prefabs/Tutorial/HealthRefillEffect");
 		        if (effect)
 		        {
-                    guideCreepyGuy = Instantiate(effect, Vector3.zero, Quaternion.identity) as GameObject;
+                    guideCreepyGuy = Object.Instantiate(effect, Vector3.zero, Quaternion.identity) as GameObject;
                     if(guideCreepyGuy)
                     {
                         guideCreepyGuy.transform.localScale = Vector3.one;
                         guideCreepyGuy.transform.localPosition = CreepyGuy.transform.position;
                         // Effects are destroyed after 2 seconds, and once both references read
                         // null the step advances.
-                        Destroy(guideCreepyGuy, 2.0f);
+                        Object.Destroy(guideCreepyGuy, 2.0f);
                     }
 		        }
 
                 if (CreepyGuy) {
-                    Destroy(CreepyGuy.gameObject);
+                    Object.Destroy(CreepyGuy.gameObject);
                 }
 
 		        if(myTutorialGrenadePosition)
@@ -209,13 +209,13 @@ public class TutorialSea4Consumable : TutorialBase {
 		            Object effect_1 = Resources.Load("Effects/AmmoHit");
 		            if (effect_1)
 		            {
-		                effectObject = Instantiate(effect_1, Vector3.zero, Quaternion.identity) as GameObject;
+		                effectObject = Object.Instantiate(effect_1, Vector3.zero, Quaternion.identity) as GameObject;
 		                if (effectObject)
 		                {
 		                    effectObject.transform.parent = myTutorialGrenadePosition;
 		                    effectObject.transform.localScale = Vector3.one;
 		                    effectObject.transform.localPosition = Vector3.zero;
-		                    Destroy(effectObject, 2.0f);
+		                    Object.Destroy(effectObject, 2.0f);
 		                }
 		            }
 		        }

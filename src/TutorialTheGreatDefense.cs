@@ -147,7 +147,7 @@ public class TutorialTheGreatDefense : TutorialBase
 	        case (int)Step.START:
 	        {
 	            // make sure that this building is displayed even if the hq is a higher level
-                TutorialsManager.Instance.AddCustomDefaultBuilding( eBuildingType.ARCHER_TOWER, 0);
+                TutorialsManager.Instance.handleBuildingsDictionary( eBuildingType.ARCHER_TOWER, 0);
                 // Tops gold up just to the level 1 tower price. Example: cost 250, gold 100 adds
                 // 150; gold 300 adds nothing.
                 int cost = BuildingManager.Instance.GetPriceForLevel( eBuildingType.ARCHER_TOWER, 1);
@@ -319,7 +319,7 @@ public class TutorialTheGreatDefense : TutorialBase
 			           	( 303, TutorialBase.PlaceTowerInitial, TutorialBase.PlaceTowerUpgrade ) );
 					// Unlocks the tower as a normal default building now that the tutorial's copy
 					// is built.
-					TutorialsManager.Instance.UnlockDefaultBuilding( eBuildingType.ARCHER_TOWER);
+					TutorialsManager.Instance.removeBuildingFromBuildingsDictionary( eBuildingType.ARCHER_TOWER);
 
 			    	TutorialsManager.Instance.ShowTutorialEnemy(TutorialBase.EvilPirateSpeak5,false,TutorialBase.EvilPirateName);
 					AdvanceStep();
@@ -555,7 +555,7 @@ public class TutorialTheGreatDefense : TutorialBase
 		            if(prefab == null)
 		                continue;
 						 	
-					GameObject go = TutorialsManager.Instance.AddObjectToScene(prefab, spawnPoint);
+					GameObject go = TutorialsManager.Instance.instantiateCulledPrefab(prefab, spawnPoint);
 		            if(go == null)
 		                continue;
 					

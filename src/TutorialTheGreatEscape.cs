@@ -367,7 +367,7 @@ public class TutorialTheGreatEscape : TutorialBase
                 }
             case 13:
                 {
-                    if (TutorialsManager.Instance.NearbyBuildingIsConstructed(eBuildingType.GOLD_STORAGE))
+                    if (TutorialsManager.Instance.IsBuildingConstructed(eBuildingType.GOLD_STORAGE))
                     {
                         GUIManager.Instance.HideReminderMessage();
 
@@ -390,7 +390,7 @@ public class TutorialTheGreatEscape : TutorialBase
                 }
             case 17:
                 {
-                    if (TutorialsManager.Instance.NearbyBuildingIsConstructed(eBuildingType.MANSION))
+                    if (TutorialsManager.Instance.IsBuildingConstructed(eBuildingType.MANSION))
                     {
                         this.AdvanceStep();
                     }
@@ -409,7 +409,7 @@ public class TutorialTheGreatEscape : TutorialBase
                 {
                     // Waits until the player building count equals the count captured at the
                     // start.
-                    if (TutorialsManager.Instance.PlayerBuildingCount() == this.m_StartBuildingCount)
+                    if (Building.AllInstances.Count == this.m_StartBuildingCount)
                     {
                         GUIManager.Instance.HideReminderMessage();
 

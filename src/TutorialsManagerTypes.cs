@@ -49,7 +49,12 @@ public partial class TutorialsManager
         Easter,
         ShowMeHow,
         RifleTower,
-        LAST_ITEM
+        LAST_ITEM,
+        /// <summary>
+        /// Not a tutorial: the last stage of the progress bar, which the mission-limit tutorial
+        /// fills. It lies past LAST_ITEM so the loops over tutorials never reach it.
+        /// </summary>
+        MissionLimit
     }
 
     /// <summary>
