@@ -346,7 +346,7 @@ public class BaseTribePanel : MonoBehaviour
         Cache.Remove(requestType);
 	}
 
-	private string GetString(JSONObject json, string field)
+	protected string getResponseString(JSONObject json, string field)
 	{
 		return json[field] == null ? string.Empty : json[field].str;
 	}
@@ -355,7 +355,7 @@ public class BaseTribePanel : MonoBehaviour
 	/// Leaders can act on officers, veterans and members; officers only on veterans and members.
 	/// Everyone else gets false.
 	/// </summary>
-	private bool CanApprove(TribeRole tribeRole, TribeRole tribeRole2)
+	protected bool CanApprove(TribeRole tribeRole, TribeRole tribeRole2)
 	{
 		bool toReturn = false;
 		if (tribeRole == TribeRole.LEADER)
@@ -382,7 +382,7 @@ public class BaseTribePanel : MonoBehaviour
 	/// <summary>
 	/// Officers may boot only plain members, not veterans.
 	/// </summary>
-	private bool CanBoot(TribeRole tribeRole, TribeRole tribeRole2)
+	protected bool CanBoot(TribeRole tribeRole, TribeRole tribeRole2)
 	{
 		bool toReturn = false;
 		if (tribeRole == TribeRole.LEADER)
@@ -408,7 +408,7 @@ public class BaseTribePanel : MonoBehaviour
 	/// <summary>
 	/// Plain members can never be promoted here; only veterans and officers can.
 	/// </summary>
-	private bool CanPromote(TribeRole tribeRole, TribeRole tribeRole2)
+	protected bool CanPromote(TribeRole tribeRole, TribeRole tribeRole2)
 	{
 		bool toReturn = false;
 		if (tribeRole == TribeRole.LEADER)
@@ -441,5 +441,125 @@ public class BaseTribePanel : MonoBehaviour
 	virtual protected void OnRetreatRequestComplete(string res)
 	{
 		
+	}
+
+	// Actions that the panels' rows (applications, invitations, members) ask of their panel. The
+	// screens that show such rows override the ones they offer; the others keep these.
+	internal virtual void ApplyToTribe(string tribeId)
+	{
+	}
+	internal virtual void TryJoinTribe(string tribeId)
+	{
+		ApplyToTribe(tribeId);
+	}
+	internal virtual void ShowTribeInfo(string tribeId, bool showBackButton)
+	{
+	}
+	internal virtual void OpenTribeInfo(string tribeId, bool showBackButton)
+	{
+		ShowTribeInfo(tribeId, showBackButton);
+	}
+	internal virtual void LoadTribeDetail(string tribeId, GameObject actionButton)
+	{
+	}
+	internal virtual void OnInfoPanelClosed(GameObject go)
+	{
+	}
+	internal virtual void OnShow(GameObject infoPopup)
+	{
+	}
+	internal virtual void PanelInit(string id)
+	{
+	}
+	internal virtual void OpenPlayerProfile(string playerId)
+	{
+		GUIManager.Instance.PlayerProfilePanelOpenCb(playerId, PanelContainer.ContainerID.PLAYERPROFILE);
+	}
+	internal virtual void ApproveApplicant(string playerId, GameObject row)
+	{
+		SendMemberAction(GameManager.Instance.kan(), "tribe_accept", playerId, null);
+		RemoveApplicantRow(playerId, row);
+	}
+	internal virtual void DeclineMember(string playerId, GameObject row)
+	{
+		SendMemberAction(GameManager.Instance.kan(), "tribe_decline", playerId, null);
+		RemoveApplicantRow(playerId, row);
+	}
+	internal virtual void DeclineJoin(string playerId, GameObject row)
+	{
+		DeclineMember(playerId, row);
+	}
+	internal virtual void KickMember(string playerId, GameObject row)
+	{
+	}
+	internal virtual void TransferLeadership(string playerId, GameObject row)
+	{
+	}
+	/// <summary>
+	/// Accepts the first gang invitation held by the player (the invitation row's accept button).
+	/// </summary>
+	internal virtual void __n2affde9a6626e357d60e513f(string playerId, GameObject row)
+	{
+		List<string> invitations = GameManager.Instance.kag();
+		if (invitations != null && invitations.Count > 0)
+			AcceptInvitation(playerId, invitations[0], row);
+	}
+	internal virtual void OnMemberRemoved(string playerId, GameObject row)
+	{
+		RemoveApplicantRow(playerId, row);
+	}
+	internal virtual void RemoveApplicantRow(string playerId, GameObject row)
+	{
+		if (row != null)
+			Destroy(row);
+	}
+	internal virtual void DemoteMember(string playerId, string tribeId, Action<string> callback)
+	{
+		SendMemberAction(tribeId, "tribe_demote", playerId, callback);
+	}
+	internal virtual void CancelApplication(string playerId, string tribeId, GameObject row)
+	{
+		SendMemberAction(tribeId, "tribe_cancel", playerId, null);
+		RemoveApplicantRow(playerId, row);
+	}
+	internal virtual void OnCancelJoinRequest(string playerId, GameObject row)
+	{
+		List<string> applications = GameManager.Instance.kag();
+		if (applications != null && applications.Count > 0)
+			CancelApplication(playerId, applications[0], row);
+	}
+	internal virtual void AcceptInvitation(string playerId, string tribeId, GameObject row)
+	{
+		EventManager.Instance.AddEvent(PirateEventCreator.GangAction(PirateEventCreator.GangActionType.Join));
+		SendMemberAction(tribeId, "tribe_join", playerId, null);
+		RemoveApplicantRow(playerId, row);
+	}
+	internal virtual void RejectInvitation(string playerId, GameObject row)
+	{
+		List<string> invitations = GameManager.Instance.kag();
+		if (invitations != null && invitations.Count > 0)
+			SendMemberAction(invitations[0], "tribe_reject", playerId, null);
+		RemoveApplicantRow(playerId, row);
+	}
+	/// <summary>
+	/// Rejects the gang invitation of the local player.
+	/// </summary>
+	internal virtual void RejectInvite(GameObject row)
+	{
+		RejectInvitation(GameManager.Instance.kay(), row);
+	}
+
+	/// <summary>
+	/// Sends a gang command for one player ("cmd" and "id" in the "data" form field), as the clan
+	/// screen does for applying and leaving.
+	/// </summary>
+	protected void SendMemberAction(string tribeId, string cmd, string playerId, Action<string> callback)
+	{
+		if (string.IsNullOrEmpty(tribeId) || NetworkManager.Instance == null)
+			return;
+		JSONObject action = new JSONObject(JSONObject.Type.OBJECT);
+		action.AddField("cmd", cmd);
+		action.AddField("id", playerId);
+		NetworkManager.Instance.fjn(new GangActionRequest(tribeId, new Hashtable() { { "data", action.Print(false) } }, callback, false));
 	}
 }

@@ -11,6 +11,11 @@ public class DemoteMember : MonoBehaviour
 
 	internal string UIDValue;
 
+	/// <summary>
+	/// Name of the TribeRole the member is demoted to.
+	/// </summary>
+	internal string newTribeRoleString;
+
 	internal Action callback;
 
 	/// <summary>

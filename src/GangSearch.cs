@@ -549,11 +549,11 @@ public partial class GangSearch : BaseTribePanel
 					// members it is allowed; with 51 it is not.
 					if (memberResult.playerId == GameManager.Instance.Stronghold.PlayerId)
 					{
-						component.SetApplicationPreview();
+						component.SetPlayerInfoModeEnabled();
 					}
 					else
 					{
-						component.SetApplicationApproveState(_generatedMemberCount <= 50);
+						component.SetOtherInfoModeEnabled(_generatedMemberCount <= 50);
 					}
 				}
 			}

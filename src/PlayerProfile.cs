@@ -143,7 +143,7 @@ public class PlayerProfile : BaseTribePanel{
         }
 
         if (demoteScript) {
-            demoteScript.OnDemoteRequestMade += HandleRefresh;
+            demoteScript.callback += HandleRefresh;
         }
 
         if (kickScript) {
@@ -182,7 +182,7 @@ public class PlayerProfile : BaseTribePanel{
         }
 
         if (demoteScript) {
-            demoteScript.OnDemoteRequestMade -= HandleRefresh;
+            demoteScript.callback -= HandleRefresh;
         }
 
         if (kickScript) {
@@ -864,18 +864,18 @@ public class PlayerProfile : BaseTribePanel{
 			}
 			
 			if(demoteButton) {
-				bool canDemote = CanDemote(myRole, playerRole);
+				bool canDemote = CanApprove(myRole, playerRole);
 				NGUITools.SetActive(demoteButton, canDemote);
 				if(canDemote && demoteScript) {
 					demoteScript.ParentPanel = this;
-					demoteScript.demoteTargetPlayerID = playerID;
-					demoteScript.demoteTargetTribeID = clanID;
+					demoteScript.UID = playerID;
+					demoteScript.deckId = clanID;
 					demoteScript.newTribeRoleString = ((TribeRole)(playerRole -1)).ToString();
 				}
 			}
 			
 			if(kickButton) {
-				bool canKick = CanKick(myRole, playerRole);
+				bool canKick = CanBoot(myRole, playerRole);
 				NGUITools.SetActive(kickButton, canKick);
 				if(canKick && kickScript) {
 					kickScript.ParentPanel = this;

@@ -181,7 +181,7 @@ public class TribeApplicationPanel : MonoBehaviour
 	{
 		if ((bool)ParentPanel)
 		{
-			ParentPanel.OnCancelRequestConfirmation(PlayerId, base.gameObject);
+			ParentPanel.RemoveApplicantRow(PlayerId, base.gameObject);
 		}
 	}
 
@@ -189,7 +189,7 @@ public class TribeApplicationPanel : MonoBehaviour
 	{
 		if ((bool)ParentPanel)
 		{
-			ParentPanel.OnAllowJoinRequest(PlayerId, base.gameObject);
+			ParentPanel.ApproveApplicant(PlayerId, base.gameObject);
 		}
 	}
 
@@ -197,7 +197,7 @@ public class TribeApplicationPanel : MonoBehaviour
 	{
 		if ((bool)ParentPanel)
 		{
-			ParentPanel.OnAcceptInvite(PlayerId, base.gameObject);
+			ParentPanel.__n2affde9a6626e357d60e513f(PlayerId, base.gameObject);
 		}
 	}
 
@@ -205,7 +205,7 @@ public class TribeApplicationPanel : MonoBehaviour
 	{
 		if ((bool)ParentPanel)
 		{
-			ParentPanel.OnRejectInvite(PlayerId, base.gameObject);
+			ParentPanel.RejectInvitation(PlayerId, base.gameObject);
 		}
 	}
 
@@ -213,7 +213,7 @@ public class TribeApplicationPanel : MonoBehaviour
 	{
 		if ((bool)ParentPanel)
 		{
-			ParentPanel.OnRejectJoinRequest(PlayerId, base.gameObject);
+			ParentPanel.DeclineMember(PlayerId, base.gameObject);
 		}
 	}
 
@@ -221,7 +221,7 @@ public class TribeApplicationPanel : MonoBehaviour
 	{
 		if ((bool)ParentPanel)
 		{
-			ParentPanel.OnMoreJoinRequest(PlayerId);
+			ParentPanel.OpenPlayerProfile(PlayerId);
 		}
 	}
 

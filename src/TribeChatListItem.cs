@@ -366,7 +366,7 @@ public class TribeChatListItem : BaseTribePanel
 		{
 			// CanBePromoted takes the local player's role first and the sender's second; demote
 			// and kick use the same order.
-			bool canPromote = CanBePromoted(player, sender);
+			bool canPromote = CanPromote(player, sender);
 			NGUITools.SetActive(PromoteButton, canPromote);
 
 			if(canPromote)
@@ -391,7 +391,7 @@ public class TribeChatListItem : BaseTribePanel
 	{
 		if(DemoteButton)
 		{
-			bool canDemote = CanBeDemoted(player, sender);
+			bool canDemote = CanApprove(player, sender);
 			NGUITools.SetActive(DemoteButton, canDemote);
 
 			if(canDemote)
@@ -401,11 +401,11 @@ public class TribeChatListItem : BaseTribePanel
 				if(demoteAction)
 				{
 					demoteAction.ParentPanel        = this;
-					demoteAction.playerId           = senderId;
-					demoteAction.playerName         = senderName;
+					demoteAction.UID                = senderId;
+					demoteAction.UIDValue           = senderName;
 					// The new rank is the TribeRole one below the sender's, passed as its name; if
 					// no value is declared there, ToString gives the number instead.
-					demoteAction.newRankStr         = (sender - 1).ToString();
+					demoteAction.newTribeRoleString = (sender - 1).ToString();
 					demoteAction.callback           = RefreshCallback;
 				}
 			}
@@ -416,7 +416,7 @@ public class TribeChatListItem : BaseTribePanel
 	{
 		if(KickButton)
 		{
-			bool sentMe = CanBeKicked(player, sender);
+			bool sentMe = CanBoot(player, sender);
 			NGUITools.SetActive(KickButton, sentMe);
 
 			if(sentMe)

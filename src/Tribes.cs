@@ -967,14 +967,14 @@ public partial class Tribes : BaseTribePanel
 		{
 			// The name is written to the child label TribeNameLabel; the nameBox input stays
 			// hidden in modify mode.
-			SetLabel(cachedTransform, "TribeNameLabel", NetworkManager.fjq(GetString(jsonInfo, "name")));
+			SetLabel(cachedTransform, "TribeNameLabel", NetworkManager.fjq(getResponseString(jsonInfo, "name")));
 		}
 
 		if (jsonInfo.HasField("description"))
 		{
 			// The description goes through kgz and then fjm with the label name before it reaches
 			// descBoxText.
-			tribeDesc = NetworkManager.kgz(GetString(jsonInfo, "description"));
+			tribeDesc = NetworkManager.kgz(getResponseString(jsonInfo, "description"));
 			tribeDesc = NetworkManager.fjm(tribeDesc, "TribeDescriptionLabel" );
 			descBoxText.text = tribeDesc;
 		}
@@ -1014,7 +1014,7 @@ public partial class Tribes : BaseTribePanel
 		JSONObject jsonInfo = new JSONObject(res, -2, false,false);
 
 		// TribeID is read from the reply itself and compared against kan() below.
-		string TribeID  = GetString(jsonInfo, "id");
+		string TribeID  = getResponseString(jsonInfo, "id");
 		EmblemColor sc = EmblemColor.DarkBlue;
 		EmblemColor cs = EmblemColor.LightGreen;
 		int TribeIconId = 1;
@@ -1048,14 +1048,14 @@ public partial class Tribes : BaseTribePanel
 		}
 
 		// Same filtering on the name as in the editor.
-		string name = NetworkManager.fjq(GetString(jsonInfo, "name"));  //filterout harmfulChars
+		string name = NetworkManager.fjq(getResponseString(jsonInfo, "name"));  //filterout harmfulChars
 
 		clanName.text = name;
 		if (headerName) {
 			headerName.text = name;
 		}
 
-		string description = NetworkManager.kgz(GetString(jsonInfo, "description"));
+		string description = NetworkManager.kgz(getResponseString(jsonInfo, "description"));
 		description = NetworkManager.fjm(description, "TribeDescriptionLabel" );
 		clanDescription.text = description;
 
@@ -1177,7 +1177,7 @@ public partial class Tribes : BaseTribePanel
 			playerPanel.transform.parent = memberList.transform;
 			playerPanel.transform.localPosition = Vector3.zero;
 			playerPanel.transform.localScale = Vector3.one;
-			tp.ibl();
+			tp.SetAcceptInfoModeEnabled();
 			tp.ParentPanel = this;
 		}
 		if (GameManager.Instance.kag().Count != 0)
@@ -1194,7 +1194,7 @@ public partial class Tribes : BaseTribePanel
 				playerPanel.transform.localPosition = Vector3.zero;
 				playerPanel.transform.localScale = Vector3.one;
 				// ibk receives whether the member count is still within MaxMembers.
-				tp.ibk(memberCount <= MaxMembers);
+				tp.SetInviteInfoModeEnabled(memberCount <= MaxMembers);
 				tp.ParentPanel = this;
 			}
 		}
@@ -1324,7 +1324,7 @@ public partial class Tribes : BaseTribePanel
 		tribeId = string.Empty;
 	}
 
-	internal override void OnMemberSelected(string playerId, GameObject go)
+	protected override void OnMemberSelected(string playerId, GameObject go)
 	{
 		// The context carries the player, the row and this panel to its igd callback, which
 		// handles the reply of the players request for the shown clan.
@@ -1489,13 +1489,13 @@ public partial class Tribes : BaseTribePanel
 
 						if (j.id == GameManager.Instance.kay())
 						{
-							tp.ibk(); //cancel application
+							tp.SetPlayerInfoModeEnabled(); //cancel application
 						}
 						else
 						{
 							// Other applicants get accept controls, whose argument says whether
 							// the member count is still within MaxMembers.
-							tp.ibj(memberCount <= MaxMembers);
+							tp.SetOtherInfoModeEnabled(memberCount <= MaxMembers);
 						}
 					}
 				}
