@@ -1152,7 +1152,7 @@ public partial class Tribes : BaseTribePanel
 				// Insert(0) reverses their order, so applicants A, B appear as B, A.
 				if (TribeID != string.Empty && TribeID == GameManager.Instance.kan())
 				{
-					if (role != TribeRole.MEMBER && role != TribeRole.NONE)
+					if (role != TribeRole.MEMBER && role != TribeRole.UNKNOWN)
 					{
 						players.Insert(0, player);
 					}

@@ -1,0 +1,46 @@
+using UnityEngine;
+
+/// <summary>
+/// The clan screen's refresh after leaving and the callbacks of its request contexts.
+/// </summary>
+public partial class Tribes
+{
+	/// <summary>
+	/// Asks again for the player's gang, so the screen shows where the player stands now (after
+	/// leaving the clan tribeId).
+	/// </summary>
+	private void __nb50714960adb2251d3ebf337(string tribeId)
+	{
+		if (NetworkManager.Instance == null || GameManager.Instance == null)
+			return;
+		tribeLoopID = NetworkManager.Instance.fjn(new GangInfoRequest(GameManager.Instance.kay(), false, OnPlayerGangInfoResponse));
+	}
+
+	private sealed partial class JoinTribeContext
+	{
+		/// <summary>
+		/// Reply of the players request sent by TransferLeadership: the panel opens the clan the
+		/// reply names.
+		/// </summary>
+		internal void ifz(string res)
+		{
+			if (owner == null)
+				return;
+			owner.OnPlayerInfoResponse(res);
+		}
+	}
+
+	private sealed partial class MemberContext
+	{
+		/// <summary>
+		/// Reply of the players request sent by OnMemberSelected: the selected member's profile
+		/// opens.
+		/// </summary>
+		internal void igd(string res)
+		{
+			if (owner == null || string.IsNullOrEmpty(playerId))
+				return;
+			owner.OpenPlayerProfile(playerId);
+		}
+	}
+}

@@ -1,0 +1,70 @@
+using UnityEngine;
+
+/// <summary>
+/// One tab of a UITabGroup. Init gives it its group and the page it shows: the page is made from
+/// the prefab under the group's parent and is visible only while the tab is selected. A click on
+/// the tab selects it in its group.
+/// </summary>
+public class UITab : MonoBehaviour
+{
+	public UITabGroup tabGroup;
+	public GameObject content;
+
+	private bool mInitialized;
+	private bool mSelected;
+
+	public bool IsInitialized
+	{
+		get { return mInitialized; }
+	}
+
+	public bool selected
+	{
+		get { return mSelected; }
+	}
+
+	public void Init(UITabGroup group, GameObject prefab)
+	{
+		tabGroup = group;
+		if (tabGroup != null)
+		{
+			tabGroup.Add(this);
+		}
+		if (content == null && prefab != null)
+		{
+			GameObject parent = (tabGroup != null && tabGroup.cachedTransform.parent != null) ? tabGroup.cachedTransform.parent.gameObject : gameObject;
+			content = NGUITools.AddChild(parent, prefab);
+		}
+		mInitialized = true;
+		SetSelected(mSelected);
+	}
+
+	public void SetSelected(bool value)
+	{
+		mSelected = value;
+		if (content != null)
+		{
+			NGUITools.SetActive(content, value);
+		}
+	}
+
+	private void Start()
+	{
+		if (tabGroup == null)
+		{
+			tabGroup = GetComponentInParent<UITabGroup>();
+		}
+		if (tabGroup != null)
+		{
+			tabGroup.Add(this);
+		}
+	}
+
+	private void OnClick()
+	{
+		if (tabGroup != null)
+		{
+			tabGroup.Select(this);
+		}
+	}
+}
