@@ -11,13 +11,13 @@ public class Buckshot : TalentEffectBase
 	public override void ActualAction ( GameObject Source, Vector3 Target , LeaderTalentValues LTValues )
 	{
 		Debug.LogWarning ("Buckshot:ActualAction");
-		sourceGO = Source;
+		_leaderGametObject = Source;
 		_LTValues = LTValues;
 		
-		if( !CanTrigger() )
+		if( !m_SetMemberAndCheckIfLeader() )
 		{
-			if(source)
-				source.StopSpecialAttack();
+			if(_leaderSquadMemberAI)
+				_leaderSquadMemberAI.StopSpecialAttack();
 			return;
 		}
 		
@@ -26,8 +26,8 @@ public class Buckshot : TalentEffectBase
 			cachedTransform.LookAt( Target );
 			_fireTarget = Target;
 		}
-		if(source)
-			source.StopSpecialAttack();
+		if(_leaderSquadMemberAI)
+			_leaderSquadMemberAI.StopSpecialAttack();
 			
 		StartCoroutine( TriggerTalent() );
 	}
@@ -38,7 +38,7 @@ public class Buckshot : TalentEffectBase
 		Object buckshotEffect = Resources.Load("Talents/Effects/Buckshot_vfx");
 		if( buckshotEffect )
 		{
-			GameObject go = Instantiate(buckshotEffect , sourceGO.transform.position , sourceGO.transform.rotation) as GameObject;
+			GameObject go = Instantiate(buckshotEffect , _leaderGametObject.transform.position , _leaderGametObject.transform.rotation) as GameObject;
 			if( go )
 			{
 				Destroy(go, 2.0f );
@@ -48,7 +48,7 @@ public class Buckshot : TalentEffectBase
 		Object cannonShotEffect = Resources.Load("Talents/Effects/cannon_shot");
 		if( cannonShotEffect )
 		{
-			GameObject target = Instantiate(cannonShotEffect , _fireTarget , sourceGO.transform.rotation) as GameObject;
+			GameObject target = Instantiate(cannonShotEffect , _fireTarget , _leaderGametObject.transform.rotation) as GameObject;
 			if( target )
 			{
 				Destroy(target, 2.0f );
@@ -57,9 +57,9 @@ public class Buckshot : TalentEffectBase
 		AudioManager.sharedInstance.PlaySound( "UK_Buckshot" , true );
 		yield return new WaitForSeconds( 1f );
 		
-		ExplosiveDamage explosion = new ExplosiveDamage( source.cachedGameObject , _fireTarget , _LTValues.area , _LTValues.finalDamage , null , 1f , "big" );
+		ExplosiveDamage explosion = new ExplosiveDamage( _leaderSquadMemberAI.cachedGameObject , _fireTarget , _LTValues.area , _LTValues.finalDamage , null , 1f , "big" );
 		
-		if(source)
-			source.StopSpecialAttack();
+		if(_leaderSquadMemberAI)
+			_leaderSquadMemberAI.StopSpecialAttack();
 	}
 }

@@ -16,15 +16,15 @@ public class CursedGround: TalentEffectBase
 
 	public override void ActualAction(GameObject owner, Vector3 position, LeaderTalentValues values)
 	{
-		hvk = owner;
+		_leaderGametObject = owner;
 		targetPosition = position;
 
 		// If the check fails, the owner's special attack is stopped and no curse starts.
-		if(!hvm())
+		if(!m_SetMemberAndCheckIfLeader())
 		{
-			if(hvl)
+			if(_leaderSquadMemberAI)
 			{
-				hvl.StopSpecialAttack();
+				_leaderSquadMemberAI.StopSpecialAttack();
 			}
 			
 			return;
@@ -117,9 +117,9 @@ public class CursedGround: TalentEffectBase
 		// Delay before the owner's special attack is stopped and damage ticks begin.
 		yield return new WaitForSeconds(1.1f);
 		
-		if(hvl)
+		if(_leaderSquadMemberAI)
 		{
-			hvl.StopSpecialAttack();
+			_leaderSquadMemberAI.StopSpecialAttack();
 		}
 		
 		float endTime = Time.time + talentValues.duration;
@@ -140,7 +140,7 @@ public class CursedGround: TalentEffectBase
 					if(ToolKit.SqrDistance2D(targetPosition, enemies[i].transform.position) <= sqrArea)
 					{
 						Debug.Log("Damage done: " + talentValues.damage);
-						enemies[i].Takehit((int)(talentValues.damage *tickFactor), eWeaponTypes.NONE,hvk,0);
+						enemies[i].Takehit((int)(talentValues.damage *tickFactor), eWeaponTypes.NONE,_leaderGametObject,0);
 					}
 				}
 			}
@@ -154,7 +154,7 @@ public class CursedGround: TalentEffectBase
 					if(ToolKit.SqrDistance2D(targetPosition, buildings[i].transform.position) <= sqrArea)
 					{
 						Debug.Log("Damage done: " + talentValues.damage);
-						buildings[i].Takehit((int)(talentValues.damage * tickFactor),hvk,eWeaponTypes.NONE);
+						buildings[i].Takehit((int)(talentValues.damage * tickFactor),_leaderGametObject,eWeaponTypes.NONE);
 					}
 				}
 			}

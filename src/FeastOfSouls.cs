@@ -18,10 +18,10 @@ public class FeastOfSouls : TalentEffectBase
 	
 	public override void ActualAction(GameObject executor, Vector3 maestroPosition, LeaderTalentValues values)
 	{
-		this.executor = executor;
+		this._leaderGametObject = executor;
 		this.values = values;
 		
-		if(HasBeenRescued()==false)
+		if(m_SetMemberAndCheckIfLeader()==false)
 		{
 		    return;
 		}
@@ -39,7 +39,7 @@ public class FeastOfSouls : TalentEffectBase
 		UnityEngine.Object soulTile = Resources.Load("_GUI/Prefabs/Talent_skills/FeastOfSouls_tile");
 		if(soulTile)
 		{
-			soulEffect = Instantiate(soulTile, this.executor.transform.position, Quaternion.identity) as GameObject;
+			soulEffect = Instantiate(soulTile, this._leaderGametObject.transform.position, Quaternion.identity) as GameObject;
 			if(soulEffect)
 			{
 				soulEffect.transform.parent = executor.transform;

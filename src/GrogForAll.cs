@@ -19,11 +19,11 @@ public class GrogForAll : TalentEffectBase
 
     public override void ActualAction(GameObject owner, Vector3 target, LeaderTalentValues _values)
     {
-        caster = owner;
+        _leaderGametObject = owner;
         values = _values;
 
         // Stops before the effect is spawned or healing starts if the caster cannot act.
-        if (!CanPerformRangedAction()) return;
+        if (!m_SetMemberAndCheckIfLeader()) return;
 
         casterSAI = owner.GetComponent<BaseSoldierAI>();
         if (casterSAI == null)
@@ -32,7 +32,7 @@ public class GrogForAll : TalentEffectBase
         Object abilityVFXPrefab = Resources.Load(BLHashStrings.hash_enum_356fadfc2b1e4fbdafcffc7eb673646a_key);
         if (abilityVFXPrefab)
         {
-            GameObject effectInstance = Instantiate(abilityVFXPrefab, caster.transform.position, Quaternion.identity) as GameObject;
+            GameObject effectInstance = Instantiate(abilityVFXPrefab, _leaderGametObject.transform.position, Quaternion.identity) as GameObject;
             if (effectInstance)
             {
                 // Parented to the caster so the effect follows it and is reset to the caster's
@@ -62,7 +62,7 @@ public class GrogForAll : TalentEffectBase
                 for (int i = 0; i < allies.Count; i++)
                 {
                     // The caster is skipped, so it never heals itself.
-                    if (ToolKit.SqrDistance2D(caster.transform.position, allies[i].transform.position) <= sqrDist && allies[i] != casterSAI)
+                    if (ToolKit.SqrDistance2D(_leaderGametObject.transform.position, allies[i].transform.position) <= sqrDist && allies[i] != casterSAI)
                     {
                         // Heal is a fraction of max hitpoints, e.g. 0.05 of 200 gives 10; the cast
                         // to int truncates, so fractions below 1 HP heal nothing.

@@ -13,14 +13,14 @@ public class Grogshot : TalentEffectBase
 
     public override void ActualAction(GameObject owner, Vector3 target, LeaderTalentValues _values)
     {
-        caster = owner;
+        _leaderGametObject = owner;
 
         // The special attack is stopped on both the early exit and the normal path, so the caller
         // is always released.
-        if (!CanPerformRangedAction())
+        if (!m_SetMemberAndCheckIfLeader())
         {
-            if (cbi != null)
-                cbi.StopSpecialAttack();
+            if (_leaderSquadMemberAI != null)
+                _leaderSquadMemberAI.StopSpecialAttack();
             return;
         }
 
@@ -38,7 +38,7 @@ public class Grogshot : TalentEffectBase
                 float sqrDist = values.range * values.range; // for a faster distance check
                 // Range is checked once at cast time; an ally that moves in later gets healed but
                 // not the buff effect.
-                if (ToolKit.SqrDistance2D(caster.transform.position, allyAI.transform.position) <= sqrDist && buffVFX)
+                if (ToolKit.SqrDistance2D(_leaderGametObject.transform.position, allyAI.transform.position) <= sqrDist && buffVFX)
                 {
                     GameObject buffInstance = Instantiate(buffVFX, allyAI.transform.position, Quaternion.identity) as GameObject;
                     buffInstance.transform.parent = allyAI.transform;
@@ -64,7 +64,7 @@ public class Grogshot : TalentEffectBase
         Object abilityVFXPrefab = Resources.Load(BLHashStrings.hash_enum_336f458d49ce47bf815bc9b82892a129_key);
         if (abilityVFXPrefab)
         {
-            GameObject effectInstance = Instantiate(abilityVFXPrefab, caster.transform.position, Quaternion.identity) as GameObject;
+            GameObject effectInstance = Instantiate(abilityVFXPrefab, _leaderGametObject.transform.position, Quaternion.identity) as GameObject;
             if (effectInstance)
             {
                 effectInstance.transform.parent = owner.transform;
@@ -81,8 +81,8 @@ public class Grogshot : TalentEffectBase
 
         StartCoroutine(CoStartHealing());
 
-        if (cbi != null)
-            cbi.StopSpecialAttack();
+        if (_leaderSquadMemberAI != null)
+            _leaderSquadMemberAI.StopSpecialAttack();
     }
 
     IEnumerator CoStartHealing()
@@ -103,7 +103,7 @@ public class Grogshot : TalentEffectBase
                 {
                     // Unlike GrogForAll, the caster is included here if it is in the list and
                     // within range.
-                    if (ToolKit.SqrDistance2D(caster.transform.position, allies[i].transform.position) <= sqrDist)
+                    if (ToolKit.SqrDistance2D(_leaderGametObject.transform.position, allies[i].transform.position) <= sqrDist)
                     {
                         healValue = values.heal * allies[i].maxHitpoints;
                         Debug.Log(BLHashStrings.hash_enum_52b0468f422942e595f2551488cc79dd_key + healValue);

@@ -12,14 +12,14 @@ public class Smash : TalentEffectBase
 
     public override void ActualAction(GameObject skipUnit, Vector3 p, LeaderTalentValues inTalentValues)
     {
-        mSkipObject = skipUnit;
+        _leaderGametObject = skipUnit;
         talentValues = inTalentValues;
         // An invalid target ends the special attack right away, so the unit does not stay in it.
-        if (!IsValidTarget())
+        if (!m_SetMemberAndCheckIfLeader())
         {
-            if (_PlayerAI)
+            if (_leaderSquadMemberAI)
             {
-                _PlayerAI.StopSpecialAttack();
+                _leaderSquadMemberAI.StopSpecialAttack();
             }
             return;
         }
@@ -29,18 +29,18 @@ public class Smash : TalentEffectBase
 
     private IEnumerator DoHit()
     {
-        if (!_PlayerAI || !mSkipObject)
+        if (!_leaderSquadMemberAI || !_leaderGametObject)
         {
             yield break;
         }
 
         bool CancelAction = false;
-        Squad.TargetObjective CurrentTargetObj = _PlayerAI.GetSquad().GetTarget();
+        Squad.TargetObjective CurrentTargetObj = _leaderSquadMemberAI.GetSquad().GetTarget();
         GameObject CurrentTarget = CurrentTargetObj == null ? null : CurrentTargetObj.TargetGameObject;
 
         // Rotate toward Target
         if (CurrentTarget)
-            mSkipObject.transform.LookAt(CurrentTarget.transform.position);
+            _leaderGametObject.transform.LookAt(CurrentTarget.transform.position);
 
         // Spawn Particle FX at target
         Object go = Resources.Load("Prefab/TalentEffects/Prefab_TE_Smash_Particle_Explosion");
@@ -48,21 +48,21 @@ public class Smash : TalentEffectBase
         {
             // Instantiate places the explosion at the attacker's position, despite the comment
             // above.
-            GameObject go2 = GameObject.Instantiate(go, mSkipObject.transform.position, Quaternion.identity) as GameObject;
+            GameObject go2 = GameObject.Instantiate(go, _leaderGametObject.transform.position, Quaternion.identity) as GameObject;
             if (CurrentTarget)
                 go2.transform.LookAt(CurrentTarget.transform);
             if (go2)
                 GameObject.Destroy(go2, 2f);
         }
 
-        Transform goPivot = mSkipObject.transform.FindChild("Pivot");
+        Transform goPivot = _leaderGametObject.transform.FindChild("Pivot");
 
         if (goPivot == null)
         {
             Debug.LogError("Pivot does not exist");
-            if (_PlayerAI)
+            if (_leaderSquadMemberAI)
             {
-                _PlayerAI.StopSpecialAttack();
+                _leaderSquadMemberAI.StopSpecialAttack();
             }
             // Without the pivot, no damage is dealt; the attack has already been stopped above.
             CancelAction = true;
@@ -116,9 +116,9 @@ public class Smash : TalentEffectBase
 
             // The special attack ends only after the damage step, so the unit stays in it for the
             // one-second wait.
-            if (_PlayerAI)
+            if (_leaderSquadMemberAI)
             {
-                _PlayerAI.StopSpecialAttack();
+                _leaderSquadMemberAI.StopSpecialAttack();
             }
         }
     }

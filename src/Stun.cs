@@ -15,16 +15,16 @@ public class Stun : TalentEffectBase
 
     public override void ActualAction(GameObject caster, Vector3 v, LeaderTalentValues values)
     {
-        _caster = caster;
+        _leaderGametObject = caster;
         _talent = values;
         _stunDuration = values.duration;
 
         // If the base check fails, the effect is stopped and nothing is stunned.
-        if(!base.OnActualAction())
+        if(!base.m_SetMemberAndCheckIfLeader())
         {
-            if(_particleSystem)
+            if(_leaderSquadMemberAI)
             {
-                _particleSystem.StopSpecialAttack();
+                _leaderSquadMemberAI.StopSpecialAttack();
             }
             return;
         }
@@ -52,12 +52,12 @@ public class Stun : TalentEffectBase
         AffectsBuildings.Add(eBuildingType.RIFLE_TOWER);
 
         // Units and buildings share one centre (the caster) and one range from the talent.
-        List<SquadMemberAI> stunnedUnits = UnitManager.Instance.Stun(_stunDuration, _caster.transform.position, _talent.range, true);
+        List<SquadMemberAI> stunnedUnits = UnitManager.Instance.Stun(_stunDuration, _leaderGametObject.transform.position, _talent.range, true);
 
         Object prefab = Resources.Load("Prefab/FX_StunBuilding");
         foreach(Building building in Building.AllInstances)
         {
-            if(AffectsBuildings.Contains(building.buildingType) && Vector3.Distance(building.transform.position, _caster.transform.position) <= _talent.range)
+            if(AffectsBuildings.Contains(building.buildingType) && Vector3.Distance(building.transform.position, _leaderGametObject.transform.position) <= _talent.range)
             {
                 building.Stun(_stunDuration);
                 if (prefab)
@@ -82,13 +82,13 @@ public class Stun : TalentEffectBase
 
         // Without a "head" child the head effect has nowhere to attach, so the ability stops after
         // the stun is applied.
-        Transform headTransform = _caster.transform.FindChild("head");
+        Transform headTransform = _leaderGametObject.transform.FindChild("head");
         if (headTransform == null)
         {
             Debug.LogError("Leader has no head!?");
-            if(_particleSystem)
+            if(_leaderSquadMemberAI)
             {
-                _particleSystem.StopSpecialAttack();
+                _leaderSquadMemberAI.StopSpecialAttack();
             }
             yield break;
         }
@@ -115,10 +115,10 @@ public class Stun : TalentEffectBase
         if (vfxStuned_boost)
         {
             GameObject vfxStunned_instance;
-            vfxStunned_instance = Instantiate(vfxStuned_boost, _caster.transform.position, Quaternion.identity) as GameObject;
+            vfxStunned_instance = Instantiate(vfxStuned_boost, _leaderGametObject.transform.position, Quaternion.identity) as GameObject;
             if (vfxStunned_instance)
             {
-                vfxStunned_instance.transform.parent = _caster.transform;
+                vfxStunned_instance.transform.parent = _leaderGametObject.transform;
                 vfxStunned_instance.transform.localPosition = Vector3.zero;
                 Destroy(vfxStunned_instance, _stunDuration * 2.0f);
             }
@@ -133,9 +133,9 @@ public class Stun : TalentEffectBase
         // The caster's special-attack effect stops one second after the stun, whatever its length.
         yield return new WaitForSeconds(1.0f);
 
-        if(_particleSystem)
+        if(_leaderSquadMemberAI)
         {
-            _particleSystem.StopSpecialAttack();
+            _leaderSquadMemberAI.StopSpecialAttack();
         }
     }
 }

@@ -12,13 +12,13 @@ public class Trueshot : TalentEffectBase
 	/// </summary>
 	public override void ActualAction(GameObject objectThatUsedItem, Vector3 target, LeaderTalentValues values)
 	{
-		this.objectThatUsedItem = objectThatUsedItem;
+		this._leaderGametObject = objectThatUsedItem;
 		this.values = values;
-		if(isValid())
+		if(m_SetMemberAndCheckIfLeader())
 		{
-			if(squadMemberAI.GetSquad().userTarget == null)
+			if(_leaderSquadMemberAI.GetSquad().userTarget == null)
 			{
-				squadMemberAI.StopSpecialAttack();
+				_leaderSquadMemberAI.StopSpecialAttack();
 				return;
 			}
 			
@@ -36,9 +36,9 @@ public class Trueshot : TalentEffectBase
 		{
 			//goes here if we are attempting to used it too early.
 			//we cancel our special attack
-			if(squadMemberAI != null)
+			if(_leaderSquadMemberAI != null)
 			{
-				squadMemberAI.StopSpecialAttack();
+				_leaderSquadMemberAI.StopSpecialAttack();
 			}
 		}
 	}
@@ -49,7 +49,7 @@ public class Trueshot : TalentEffectBase
 	/// </summary>
 	IEnumerator DelayedDamage()
 	{
-		SquadMemberAI sma = objectThatUsedItem.GetComponent<SquadMemberAI>();
+		SquadMemberAI sma = _leaderGametObject.GetComponent<SquadMemberAI>();
 		if(sma == null)
 		{
 			yield break;
@@ -81,7 +81,7 @@ public class Trueshot : TalentEffectBase
 			temp = Resources.Load("BB_AttackRuns_ApplyDeath");
 			if(temp != null)
 			{
-				particle = Instantiate(temp, objectThatUsedItem.transform.position, Quaternion.identity) as GameObject;
+				particle = Instantiate(temp, _leaderGametObject.transform.position, Quaternion.identity) as GameObject;
 				if(particle != null)
 				{
 					particle.transform.LookAt(t.transform);
@@ -116,9 +116,9 @@ public class Trueshot : TalentEffectBase
 		
 		// Runs on every path that reaches it, including when the target had no transform, so the
 		// special attack always ends.
-		if(squadMemberAI != null)
+		if(_leaderSquadMemberAI != null)
 		{
-			squadMemberAI.StopSpecialAttack();
+			_leaderSquadMemberAI.StopSpecialAttack();
 		}
 	}
 }

@@ -30,13 +30,13 @@ public class ZombiePowder : TalentEffectBase
 		m_Values = values;
 		m_position = position;
 
-		m_LeaderGo = source;
+		_leaderGametObject = source;
 
-		if(!CanEffectApply())
+		if(!m_SetMemberAndCheckIfLeader())
 		{
-		    if (m_BaseSoldier)
+		    if (_leaderSquadMemberAI)
 		    {
-                m_BaseSoldier.StopSpecialAttack();    
+                _leaderSquadMemberAI.StopSpecialAttack();    
 		    }
 			return;
 		}
@@ -92,7 +92,7 @@ public class ZombiePowder : TalentEffectBase
 
                         // Status values come straight from the LeaderTalentValues passed to
                         // ActualAction.
-                        m_TargetsAI[i].AddStatus(m_Values.baseDamage, m_Values.receivedDamage, m_Values.speedUp, m_Values.duration);
+                        m_TargetsAI[i].OnApplyBuff(m_Values.baseDamage, m_Values.receivedDamage, m_Values.speedUp, m_Values.duration);
                         m_AffectedUnits.Add(m_TargetsAI[i]);
 					}
 
@@ -111,7 +111,7 @@ public class ZombiePowder : TalentEffectBase
 			{
 				// The cloud is created at the cast point but parented to the leader, so it moves
 				// with the leader for its lifetime.
-				gCloudInstance.transform.parent = m_LeaderGo.transform;
+				gCloudInstance.transform.parent = _leaderGametObject.transform;
 			
 				GameObject.Destroy(gCloudInstance, m_Values.duration);
 			}
@@ -124,7 +124,7 @@ public class ZombiePowder : TalentEffectBase
         AudioManager.sharedInstance.PlaySound("Leader_011_zombie_powder", true);
         
 		// Ends the leader's special attack after the effects have been applied.
-		if(m_BaseSoldier)
-			m_BaseSoldier.StopSpecialAttack();
+		if(_leaderSquadMemberAI)
+			_leaderSquadMemberAI.StopSpecialAttack();
 	}
 }
