@@ -245,6 +245,15 @@ public abstract class ChatHandler : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Where a request for donations is sent: donation requests are posted to the chat like its
+	/// messages.
+	/// </summary>
+	public virtual string GetDonationRequestCommand()
+	{
+		return GetSendUrl();
+	}
+
 	public virtual bool ShouldShowTribeEmblem()
 	{
 		return true;
