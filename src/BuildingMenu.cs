@@ -422,7 +422,7 @@ public class BuildingMenu : MonoBehaviour
                     // has loaded, and only while the special offer is not yet active. A pack
                     // qualifies when its dollar price falls within the inclusive range from
                     // StandardDollarPrice to StandardPrice.
-                    if (PurchaseManager.Instance != null && PurchaseManager.KindOfStore() == m.Samsung_Store &&
+                    if (PurchaseManager.Instance != null && PurchaseManager.KindOfStore() == StoreType.Samsung_Store &&
                        PurchaseManager.AreStoreDataAvailable() &&
                        GameManager.Instance.IsSpecialOfferActive() == false)
                     {

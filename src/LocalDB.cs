@@ -9,6 +9,15 @@ using System.Security.Cryptography;
 
 public class LocalDB
 {
+    /// <summary>
+    /// Keys of the saved login state (the first three in the obscured prefs or PlayerPrefs, the
+    /// last the name of the authorisation file under persistentDataPath); each is its own name.
+    /// </summary>
+    public const string ACCESS_TOKEN_KEY = nameof(ACCESS_TOKEN_KEY);
+    public const string USER_ID_KEY = nameof(USER_ID_KEY);
+    public const string AUTHENTICATED_USER_KEY = nameof(AUTHENTICATED_USER_KEY);
+    public const string AUTHORIZE_DATABASE_KEY = nameof(AUTHORIZE_DATABASE_KEY);
+
     public static string GetConfigData(string file)
     {
         file = file + ".dat";

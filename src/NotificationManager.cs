@@ -9,6 +9,12 @@ using System.Collections;
 using System.Collections.Generic;
 
 public class NotificationManager  : MonoBehaviour{
+	/// <summary>
+	/// Notification groups of building upgrades: the prefix plus the building's id names one
+	/// building's group, Priority1 the group of the "upgrade completed" reminder. Each is its own name.
+	/// </summary>
+	public const string GroupUpgradeBuildingPrefix = nameof(GroupUpgradeBuildingPrefix);
+	public const string GroupUpgradePriority1 = nameof(GroupUpgradePriority1);
 
 	private static NotificationManager instance = null;	
 	public static NotificationManager Instance{

@@ -26,6 +26,14 @@ public class QuabefenAppParameters : MonoBehaviour
     const string KEY_REQUESTS_PER_ATTEMPT = "REQUESTS_PER_ATTEMPT";
 
     const string KEY_SHOW_WATCH_AD_BUTTON = "SHOW_WATCH_AD_BUTTON";
+
+    /// <summary>
+    /// The watch-ad button's zone (the rewarded pre-roll zone whose reward RewardPerWatchedAd
+    /// reads), and the icon and sound of the gold it pays, as the other gold collections use them.
+    /// </summary>
+    public static readonly string FUSE_PEARL_AD_ZONE_ID = FuseMisc.Constants.RewardedAdOptionKey_ShowPreRoll;
+    public const string COIN_GOLD = "TEXTURE_TRESURE_GOLD_COLLECT";
+    public const string AUDIO_SFX_COLLECT_1 = "CoinsCollected";
     #endregion
 
     #region static members

@@ -18,7 +18,7 @@ public class WatchAdButton : MonoBehaviour
 
     void Awake(){
 		// Deactivates the button unless PurchaseManager.getStoreType() equals m.Google_Play_Store.
-		if(m.Google_Play_Store != PurchaseManager.getStoreType()){
+		if(StoreType.Google_Play_Store != PurchaseManager.getStoreType()){
 			NGUITools.SetActive(this.gameObject, false);
 		}
     }
