@@ -55,7 +55,7 @@ public class BuildingBarracksPanel : MonoBehaviour
 		}
 		if (building.Data.QueueUnit(unitType))
 		{
-			building.OptimizedSave();
+			building.UpdateData();
 		}
 		Refresh();
 	}
@@ -76,7 +76,7 @@ public class BuildingBarracksPanel : MonoBehaviour
 		}
 		if (building.Data.RemoveFromQueue(index))
 		{
-			building.OptimizedSave();
+			building.UpdateData();
 		}
 		Refresh();
 	}

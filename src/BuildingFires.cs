@@ -13,7 +13,7 @@ public class BuildingFires : MonoBehaviour {
 		{
 			// Registers this component on the enclosing Building; with no Building above it,
 			// nothing outside can reach these fires through it.
-			parentBuilding.ats = this;
+			parentBuilding.BuildingFires = this;
 		}
 
 		// Fires begin stopped and hidden, and the counter is clamped to zero here.

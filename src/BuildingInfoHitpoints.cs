@@ -138,7 +138,7 @@ public class BuildingInfoHitpoints : MonoBehaviour {
 
 					// The sights buff applies only to tower types, and only in local play on the
 					// current player's own level; everywhere else the multiplier stays 1.
-					if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType == eLevelMode.LOCALPLAY && GameManager.Instance.CurrentLevel.PlayerId == GameManager.Instance.kay())
+					if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType == LevelType.STRONGHOLD && GameManager.Instance.CurrentLevel.PlayerId == GameManager.Instance.kay())
 					{
 						sightsBuff = BuffManager.Instance.GetBuffPercentage(true, BuffID.ADJUST_SIGHTS);
 					}
@@ -158,7 +158,7 @@ public class BuildingInfoHitpoints : MonoBehaviour {
 
 						// Walls take the fortify buff and storage-type buildings take the locks
 						// buff, under the same local-play and own-level condition.
-						if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType == eLevelMode.LOCALPLAY && GameManager.Instance.CurrentLevel.PlayerId == GameManager.Instance.kay())
+						if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType == LevelType.STRONGHOLD && GameManager.Instance.CurrentLevel.PlayerId == GameManager.Instance.kay())
 						{
 							if (buildingType == eBuildingType.WALL || buildingType == eBuildingType.WALL_CORNER)
 							{

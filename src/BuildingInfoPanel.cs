@@ -175,7 +175,7 @@ public class BuildingInfoPanel : MonoBehaviour
             {
                 NGUITools.SetActive(transform.gameObject, false);
                 this.hitpointbars[i] = transform.GetComponent<BuildingInfoHitpoints>();
-                this.hitpointbars[i].ParentType = this.m_building.buildingType;
+                this.hitpointbars[i].buildingType = this.m_building.buildingType;
             }
         }
         transform = this.cachedTransform.FindChild("BuildingDescription");
@@ -799,6 +799,30 @@ public class BuildingInfoPanel : MonoBehaviour
             this.UpdateBuilding();
         }
     }
+    /// <summary>
+    /// The upgrade button's first press (true) shows the next level's values for confirmation; its
+    /// reset (false) hides them again.
+    /// </summary>
+    internal void FinishButtonPressed(bool pressed)
+    {
+        this.ShowUpgradeInfo(pressed);
+    }
+
+    /// <summary>
+    /// Lets the upgrade button take (or refuse) the confirming press.
+    /// </summary>
+    internal void EnableUpgradeConfirmationButtons(bool enable)
+    {
+        if (this.upgradeButton)
+        {
+            UIButton button = this.upgradeButton.GetComponent<UIButton>();
+            if (button)
+            {
+                button.isEnabled = enable;
+            }
+        }
+    }
+
     internal void ShowUpgradeInfo(bool show)
     {
         if (this.m_nextLevelInfoLabel)
@@ -846,7 +870,7 @@ public class BuildingInfoPanel : MonoBehaviour
         {
             return;
         }
-        this.m_building.CancelUpgrade();
+        this.m_building.CancelUpgrading();
     }
     public const int BAR_AMOUNT = 5;
     public BuildingPanel Panel;

@@ -1025,7 +1025,7 @@ public class RadialMenu : MonoBehaviour {
             return;
         }
 
-        m_activeBuilding.CompleteConstruction();
+        m_activeBuilding.InstantFinishUpgrade();
     }
 
     /// <summary>
@@ -1118,6 +1118,35 @@ public class RadialMenu : MonoBehaviour {
     /// Sets the queue amount under the unit icon for the specific unit button
     /// </summary>
     /// <param name="button">Button.</param>
+    /// <summary>
+    /// While an upgrade waits for its confirming second press, the menu shows the upgrade's values
+    /// in place of the unit buttons.
+    /// </summary>
+    public void ShowConfirmationState(bool confirming) {
+        ShowUpgrades(confirming);
+    }
+
+    /// <summary>
+    /// Lets the upgrade button take (or refuse) the confirming press.
+    /// </summary>
+    public void EnableUpgradeConfirmationButtons(bool enable) {
+        if (upgradeButton) {
+            UIButton button = upgradeButton.GetComponent<UIButton>();
+            if (button) {
+                button.isEnabled = enable;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Refreshes the queued count shown on every unit button of the menu.
+    /// </summary>
+    public void UpdateUnitButtons() {
+        foreach (TrainUnit unitButton in GetComponentsInChildren<TrainUnit>(true)) {
+            SetUnitCount(unitButton.gameObject);
+        }
+    }
+
     public void SetUnitCount(GameObject button) {
         TrainUnit buttonScript = button.GetComponent<TrainUnit>();
         if (buttonScript && buttonScript.queueAmount) {

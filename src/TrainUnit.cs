@@ -233,7 +233,7 @@ public class TrainUnit : MonoBehaviour
 			ParentMenu.Building.Data.QueueUnit(type);
 			ParentMenu.SetUnitCount(base.gameObject);
 			ParentMenu.UpdateUnitButtons();
-			ParentMenu.Building.OptimizedSave();
+			ParentMenu.Building.UpdateData();
 			ParentMenu.RefreshQueueLabel();
 		}
 		purchaseInProgress = false;

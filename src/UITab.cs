@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// One tab of a UITabGroup. Init gives it its group and the page it shows: the page is made from
-/// the prefab under the group's parent and is visible only while the tab is selected. A click on
+/// the prefab under the tab and is visible only while the tab is selected. A click on
 /// the tab selects it in its group.
 /// </summary>
 public class UITab : MonoBehaviour
@@ -32,8 +32,7 @@ public class UITab : MonoBehaviour
 		}
 		if (content == null && prefab != null)
 		{
-			GameObject parent = (tabGroup != null && tabGroup.cachedTransform.parent != null) ? tabGroup.cachedTransform.parent.gameObject : gameObject;
-			content = NGUITools.AddChild(parent, prefab);
+			content = NGUITools.AddChild(gameObject, prefab);
 		}
 		mInitialized = true;
 		SetSelected(mSelected);

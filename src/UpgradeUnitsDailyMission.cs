@@ -8,7 +8,7 @@ using UnityEngine;
 public class UpgradeUnitsDailyMission : BaseDailyMission {
     public override bool DailyMissionCompleted
     {
-        get{ return _progress >= Rarity.Requirement;}
+        get{ return _progress >= Rarity._requirement;}
     }
 
     public override bool DailyMissionAvailable()
@@ -16,11 +16,11 @@ public class UpgradeUnitsDailyMission : BaseDailyMission {
         // Example: with a cap of 20 and 18 upgrades done, 2 remain, so a requirement of 3 rules
         // the mission out.
         int availableUnitsToUpgrade = UnitManager.Instance.MaxPlayerUpgradeCount - UnitManager.Instance.CurrentUnitUpgrades(); 
-        if(availableUnitsToUpgrade < _rarity.Requirement){
+        if(availableUnitsToUpgrade < _rarity._requirement){
             return false;
         }
 
-        if(BuildingManager.Instance.GetBuildingLevel(ReqBuildingType) >= ReqBuildingLevel){
+        if(BuildingManager.Instance.GetBuildingLevel(BuildingRequiredType) >= BuildingRequiredLevel){
             return true;
         }
 

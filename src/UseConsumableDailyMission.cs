@@ -7,12 +7,12 @@ using UnityEngine;
 public class UseConsumableDailyMission : BaseDailyMission {
     public override bool DailyMissionCompleted
     {
-        get{ return _progress >= Rarity.Requirement;}
+        get{ return _progress >= Rarity._requirement;}
     }
 
     public override bool DailyMissionAvailable()
     {
-        if(BuildingManager.Instance.GetBuildingLevel(ReqBuildingType) >= ReqBuildingLevel){
+        if(BuildingManager.Instance.GetBuildingLevel(BuildingRequiredType) >= BuildingRequiredLevel){
             return true;
         }
 
