@@ -3668,7 +3668,7 @@ public class Building : TouchableObject
 	{
 		if (this.trainingBar != null)
 		{
-			this.trainingBar.SetVisible(visible);
+			this.trainingBar.ShowHide(visible);
 		}
 	}
 
@@ -3676,7 +3676,7 @@ public class Building : TouchableObject
 	{
 		if (this.questActionBar != null)
 		{
-			this.questActionBar.SetVisible(visible);
+			this.questActionBar.ShowHide(visible);
 		}
 	}
 
@@ -3791,7 +3791,7 @@ public class Building : TouchableObject
 	{
 		if (this.trainingBar != null)
 		{
-			this.trainingBar.FinishInstantlyRefreshPrice();
+			this.trainingBar.CalculateTimeTotal();
 		}
 	}
 

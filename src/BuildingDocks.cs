@@ -98,7 +98,7 @@ public class BuildingDocks : Building
 						if (collectResource != null && collectResource.gameObject != null)
 						{
 							collectResource.OwnerBuilding = this;
-							collectResource.SetType(CollectibleType.Gold);
+							collectResource.SetClickType(CollectibleType.Gold);
 							displayingResources = true;
 						}
 						else

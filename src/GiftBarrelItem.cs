@@ -131,7 +131,7 @@ public class GiftBarrelItem : Item
 			{
 				// Back-reference lets the placed barrel return to this item; author fields tell
 				// the receiver who sent it.
-				giftBarrel.m_GiftBarrelItem = this;
+				giftBarrel.barrelItem = this;
 				giftBarrel.Data.messageAuthorName = GameManager.Instance.GetUserNameStorage();
 				giftBarrel.Data.messageAuthor = GameManager.Instance.GetUserId();
 				giftBarrel.StartMove();

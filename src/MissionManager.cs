@@ -1697,7 +1697,7 @@ public class MissionManager : MonoBehaviour
         var dailyMissionCount = DailyMissionManager.Instance.GetCompletedDailyMissionCount();
         // The mansion shows only regular missions, while the HUD shows regular and daily missions
         // together.
-        mansion.ShowMissionIndicator(normalMissionCount > 0);
+        mansion.setMissionIndicatorVisible(normalMissionCount > 0);
 
         HUDPanel hud = FindObjectOfType<HUDPanel>();
         if (hud)

@@ -142,7 +142,7 @@ public class ResourceBuilding : Building
                         if (collectibleScript != null)
                         {
                             collectibleScript.OwnerBuilding = this;
-                            collectibleScript.SetResourceType(GetCollectibleType());
+                            collectibleScript.SetClickType(GetCollectibleType());
 
                             // indicatorDisplayed is never cleared in this class after Start, so a
                             // building spawns at most one indicator unless something else resets

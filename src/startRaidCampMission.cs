@@ -89,7 +89,7 @@ public class StartRaidCampMission : MonoBehaviour
                 if(missionItem != null && missionItem.parentPanel != null)
                 {
                     //tell the parent panel to move to or host the mission container this game object has
-                    missionItem.parentPanel.CancelRaidMission(missionItem.missionId, missionItem);
+                    missionItem.parentPanel.CancelRaidMissionYesButtonHit(missionItem.missionId, missionItem);
                 }
                 
                 
@@ -124,7 +124,7 @@ public class StartRaidCampMission : MonoBehaviour
             if(missionItem != null && missionItem.parentPanel != null)
             {
                 //tell the parent panel to move to or host the mission container this game object has
-                missionItem.parentPanel.StartRaidMission(missionItem.missionId, missionItem);
+                missionItem.parentPanel.StartRaidMissionYesButtonHit(missionItem.missionId, missionItem);
             }
         }  
     }
