@@ -14,6 +14,10 @@ public class BattleHudAnimation : MonoBehaviour {
 	
 	public string IdleAnim = "hud_idle";
 	public string IdleAnim2 = "hud_raid_idle";
+	/// <summary>
+	/// Animator state played when the raid's time runs low (empty: none).
+	/// </summary>
+	public string TimeWarningAnim = string.Empty;
 
 	// Use this for initialization
 	void Start () {
@@ -158,6 +162,35 @@ public class BattleHudAnimation : MonoBehaviour {
 	{
 	}
 	
+	/// <summary>
+	/// Plays the named Animator state, then lets the Animator rest again once it is idle.
+	/// </summary>
+	internal void alg(string animationName)
+	{
+		if(selfAnim && !string.IsNullOrEmpty(animationName))
+		{
+			selfAnim.enabled = true;
+			selfAnim.Play(animationName);
+		}
+		StartCoroutine("Animate");
+	}
+
+	/// <summary>
+	/// The star award: the Animator state named after the number of stars earned.
+	/// </summary>
+	internal void alg(int stars)
+	{
+		alg(stars.ToString(System.Globalization.CultureInfo.InvariantCulture));
+	}
+
+	/// <summary>
+	/// The low-time warning.
+	/// </summary>
+	internal void alk()
+	{
+		alg(TimeWarningAnim);
+	}
+
 	internal void PlayerTransitionFromModePanelToBattleMode()
 	{
 	}

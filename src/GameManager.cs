@@ -155,7 +155,7 @@ public partial class GameManager : MonoBehaviour
 	private readonly Dictionary<string, PveLevelData> offlinePveRewards = new Dictionary<string, PveLevelData>();
 
 	private readonly Dictionary<StoreCategory, List<StoreData>> storeDatas =
-		new Dictionary<StoreCategory, List<StoreData>>(StoreCategoryComparer.comparer);
+		new Dictionary<StoreCategory, List<StoreData>>(StoreCategoryComparer.Instance);
 
 	private int gameSpeed = 1;
 	internal int savedGameSpeed = 1;
@@ -2713,7 +2713,7 @@ public partial class GameManager : MonoBehaviour
 			if (levelUpScreen)
 			{
 				levelUpScreen.SetLevelText(Language.Get(StringTable.Get(-1075495983), StringTable.Get(-1075460689)) + GetLevel());
-				levelUpScreen.ShowRewards(info.goldReward, info.rumReward, info.skullsReward);
+				levelUpScreen.HandleRewards(info.goldReward, info.rumReward, info.skullsReward);
 			}
 		}
 	}
@@ -4323,7 +4323,7 @@ public partial class GameManager : MonoBehaviour
 			WelcomeScreen welcomeScreen = panel.GetComponent<WelcomeScreen>();
 			if (welcomeScreen)
 			{
-				welcomeScreen.ShowAttackNotices(notices.list);
+				welcomeScreen.ShowBattleResults(notices.list);
 			}
 		}
 	}
@@ -4368,7 +4368,7 @@ public partial class GameManager : MonoBehaviour
 			BroadcastMessagesPanel broadcastPanel = panel.GetComponent<BroadcastMessagesPanel>();
 			if (broadcastPanel)
 			{
-				broadcastPanel.ShowMessage(message);
+				broadcastPanel.SetMessageText(message);
 			}
 		}
 	}

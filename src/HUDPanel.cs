@@ -1658,7 +1658,7 @@ public class HUDPanel : MonoBehaviour
     {
         if (battleHudAnimation)
         {
-            battleHudAnimation.ali();
+            battleHudAnimation.PlayOpenAnimation();
         }
     }
 
@@ -1717,7 +1717,7 @@ public class HUDPanel : MonoBehaviour
     {
         if (battleHudAnimation)
         {
-            battleHudAnimation.alj();
+            battleHudAnimation.OnShowCloseClick();
         }
     }
 

@@ -254,7 +254,7 @@ public class Item : MonoBehaviour
 				HUDPanel component2 = GUIManager.Instance.GetCurrentActivePanel().GetComponent<HUDPanel>();
 				if (component2 != null)
 				{
-					component2.PlayAnimation(this.ReadyAnimationName);
+					component2.PlayBattleHudAnimation(this.ReadyAnimationName);
 				}
 			}
 		}

@@ -35,6 +35,10 @@ public class SocialManager : MonoBehaviour
     public static System.Action         onFriendsLoaded;
     
     internal bool                     	loadingFriends;
+    /// <summary>
+    /// True while a sign-in started by Authenticate waits for its result.
+    /// </summary>
+    internal bool                     	authenticating;
     
     public bool IsAuthenticated ()
     {
@@ -167,6 +171,7 @@ public class SocialManager : MonoBehaviour
         else 
         {
             Debug.Log(name + " : Trying to authenticate.");
+            authenticating = true;
             Social.localUser.Authenticate(OnAuthenticateResult);
         }
     }
@@ -237,6 +242,7 @@ public class SocialManager : MonoBehaviour
     void OnAuthenticateResult(bool success)
     {
         Debug.Log(name + " : Authenticate result : " + success);
+        authenticating = false;
 
         // Only a successful result raises the event; a failed sign-in is only logged.
         if (success && onAuthenticated != null)

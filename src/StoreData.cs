@@ -22,4 +22,8 @@ public class StoreData
     public string quabefenKey;
     public int duration;
     public bool offer;
+    /// <summary>
+    /// The store entry's fields as they came from the store configuration, by name.
+    /// </summary>
+    public System.Collections.Generic.Dictionary<string, string> storeParams = new System.Collections.Generic.Dictionary<string, string>();
 }
