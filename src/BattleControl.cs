@@ -195,7 +195,7 @@ public class BattleControl : MonoBehaviour
         {
             if (button)
             {
-                button.RefreshButtonTotal();
+                button.UpdateUI();
             }
         }
     }

@@ -347,11 +347,11 @@ public class GridBlocker: TouchableObject
 					bool requiresSkulls = BlockerManager.Instance.RequiresSkull(UniqueID);
 					if (requiresSkulls)
 					{
-						yesNoDialog.SetSubText(BlockerManager.Instance.GetNextUnblockPriceSkulls(UniqueID));
+						yesNoDialog.SetPriceText(BlockerManager.Instance.GetNextUnblockPriceSkulls(UniqueID));
 					}
 					else
 					{
-						yesNoDialog.SetSubText(BlockerManager.Instance.GetNextUnblockPrice());
+						yesNoDialog.SetPriceText(BlockerManager.Instance.GetNextUnblockPrice());
 					}
 					
                     // The dialog keeps this blocker so its Yes button can call YesClicked.

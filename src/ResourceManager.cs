@@ -7,6 +7,11 @@ using UnityEngine;
 /// </summary>
 public static class ResourceManager
 {
+	/// <summary>
+	/// Name of the button background sprite of the store's skull- and pearl-priced items.
+	/// </summary>
+	public const string BuildingCategoryButton = nameof(BuildingCategoryButton);
+
 	// dictionary of preloaded resource request
 	private static Dictionary<string, ResourceRequest> _resourceDict = new Dictionary<string, ResourceRequest>();
 

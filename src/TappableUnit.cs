@@ -42,6 +42,14 @@ public class TappableUnit : TouchableObject
   float nextRandomEffect = -1.0f;
 
   /// <summary>
+  /// The soldier AI on the unit model shown under this object, if any.
+  /// </summary>
+  BaseSoldierAI baseAI
+  {
+    get { return GetComponentInChildren<BaseSoldierAI>(); }
+  }
+
+  /// <summary>
   /// Returns random effect.
   /// In order to determine weights, use numbersRandomRange up to [y-1].
   /// Example:

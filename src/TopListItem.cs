@@ -106,6 +106,25 @@ public class TopListItem : MonoBehaviour
 		}
 	}
 	
+	/// <summary>
+	/// The row's clan emblem, shown in full once the clan's data has arrived.
+	/// </summary>
+	internal void SetClanIcon(string clanData)
+	{
+		float alpha = string.IsNullOrEmpty(clanData) ? 0.2f : 1f;
+		if (ClanIcon != null) ClanIcon.alpha = alpha;
+		if (ClanEdge != null) ClanEdge.alpha = alpha;
+		if (ClanSymbol != null) ClanSymbol.alpha = alpha;
+	}
+
+	internal void SetClanDescription(string description)
+	{
+		if (ClanNameLabel != null)
+		{
+			ClanNameLabel.text = description;
+		}
+	}
+
 	internal void SetFacebookData(string mFacebookId)
 	{
 		if (string.IsNullOrEmpty(mFacebookId))

@@ -259,9 +259,9 @@ public class TopLists : BaseTribePanel
 
 								// Tribe lists pass -1, so their rows get no player rank.
 								if(mCurrentType == TopListType.GLOBAL || mCurrentType == TopListType.NATIONAL)
-									item.InitToplist(player.hasClan,player.clanName,player.position);
+									item.SetToplistData(player.hasClan,player.clanName,player.position);
 								else
-									item.InitToplist(player.hasClan,player.clanName,-1);
+									item.SetToplistData(player.hasClan,player.clanName,-1);
 									
 								UpdatePlayerItem(player, item);
 							}
