@@ -660,9 +660,9 @@ public class BuildingMadAlchemist : MonoBehaviour
 		if(cat == PowerupCategory.Gang)
 		{
 			// dty may be null; when set, duf() is called on it before the gang tab opens.
-			if(GangConsumableIndicatorHandler.dty)
+			if(GangConsumableIndicatorHandler.Instance)
 			{
-				GangConsumableIndicatorHandler.dty.duf();
+				GangConsumableIndicatorHandler.Instance.DestroyCallback();
 			}
 			ShowGangCategory();
 			return;

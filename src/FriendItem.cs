@@ -85,7 +85,7 @@ public class FriendItem : MonoBehaviour
 		
 		if (facebookFace != null && !string.IsNullOrEmpty(pi.facebookId))
 		{
-			FacebookHandler.LoadPicture(pi.facebookId, facebookFace);
+			FacebookHandler.LoadFacebookPicture(pi.facebookId, facebookFace);
 		}
 		
 		if (visitScript != null)
@@ -137,7 +137,7 @@ public class FriendItem : MonoBehaviour
 		
 		if (showInviteScript != null)
 		{
-			showInviteScript.ShowInvite(a_rInvitation.ValueThree, a_rInvitation.ValueFive, a_rInvitation.ValueFour);
+			showInviteScript.Init(a_rInvitation.ValueThree, a_rInvitation.ValueFive, a_rInvitation.ValueFour);
 		}
 		
 		// Moves the info group to the invitation anchor's world position.

@@ -29,17 +29,17 @@ public class Ironbeard : TalentEffectBase
 		{
 			Ironbeard.m_ReviveEffect = (Resources.Load("Effects/GFX_Necro_Resurrect_Hit") as GameObject);
 		}
-		this.m_LastRuningSquad = Squad;
+		this._leaderGametObject = Squad;
 		this.m_iDamage = (Int32)talentValues.baseDamage;
 		this.m_fSpeed = talentValues.speedUp;
 		this.m_fAttackRange = talentValues.range;
 		this.m_iHealth = talentValues.hitpoints;
 		// If the squad is not running, the special attack is stopped and nothing is summoned.
-		if (!this.SquadIsRunning())
+		if (!this.m_SetMemberAndCheckIfLeader())
 		{
-			if (this.m_LastRuningSquadSquadAI)
+			if (this._leaderSquadMemberAI)
 			{
-				this.m_LastRuningSquadSquadAI.StopSpecialAttack();
+				this._leaderSquadMemberAI.StopSpecialAttack();
 			}
 			return;
 		}

@@ -1720,6 +1720,15 @@ public class MissionManager : MonoBehaviour
 		stats = new Dictionary<StatsTypes, int>(StatsTypesComparer.Instance);
 	}
 
+	/// <summary>
+	/// Counts trained units: all of them, and per unit type where a stat exists for it.
+	/// </summary>
+	internal void UnitBuilt (UnitTypes unit, int num = 1)
+	{
+		IncStat(StatsTypes.UNITS_TRAINED, num);
+		AddCollectedZeppelin(unit, num);
+	}
+
 	internal void AddCollectedZeppelin (UnitTypes unit, int num)
 	{
 		switch (unit)

@@ -151,7 +151,7 @@ public class PlayerProfile : BaseTribePanel{
         }
 
         if (inviteFriendScript) {    
-            inviteFriendScript.OnInviteSent += HandleInviteSent;
+            inviteFriendScript.clickAction += HandleInviteSent;
         }
 
         if (removeFriendScript) {
@@ -190,7 +190,7 @@ public class PlayerProfile : BaseTribePanel{
         }
 
         if (inviteFriendScript) {
-            inviteFriendScript.OnInviteSent -= HandleInviteSent;
+            inviteFriendScript.clickAction -= HandleInviteSent;
         }
 
         if (removeFriendScript) {
@@ -404,7 +404,7 @@ public class PlayerProfile : BaseTribePanel{
 			// Friend invite and remove targets are only set up for other players. The own profile
 			// has no friend actions.
 			if(inviteFriendScript != null) {
-				inviteFriendScript.SetPlayerInviteInfo(id);
+				inviteFriendScript.SetFacebookName(id);
 			}
 			
 			if(removeFriendScript != null) {
@@ -671,7 +671,7 @@ public class PlayerProfile : BaseTribePanel{
 		bool facebookImageExists = false;
 
 		if(_facebookImage != null && !string.IsNullOrEmpty(facebookID)) {
-			facebookImageExists = FacebookHandler.LoadImage(facebookID, _facebookImage);
+			facebookImageExists = FacebookHandler.LoadFacebookPicture(facebookID, _facebookImage);
 		}
 		
 		if(facebookImageExists == false) {

@@ -1434,7 +1434,7 @@ public class RadialMenu : MonoBehaviour {
             }
         } else if (this.m_activeBuilding.buildingType == eBuildingType.RAID_CAMP) {
             // Counts raid missions whose minimum level equals the next level.
-            int unlockedMissions = MissionManager.Instance.RaidCampMissions.Where((e) => { return e.data.MinLevel == buildingLevel; }).Count();
+            int unlockedMissions = MissionManager.Instance.RaidCampMissions.Where((e) => { return e.LevelRequirement == buildingLevel; }).Count();
             if (unlockedMissions > 0) {
                 index++;
                 NGUITools.SetActive(upgradeInfoObject.CachedGameObject, true);
