@@ -28,7 +28,7 @@ public class BottleOfGrog : PlaceableItem
 		float areaOfEffectSqr = m_Range * m_Range;
 		
 		_position = position;
-		SpawnFloatingText( _position, Vector3.zero, duration );
+		ShowRangeBar( _position, Vector3.zero, duration );
 		
 		// health vfx 
 		UnityEngine.Object healthEffect = Resources.Load("BottleOfGrog/Particle");

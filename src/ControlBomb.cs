@@ -36,7 +36,7 @@ public class ControlBomb : PlaceableItem
 		// is 4, so a tower 1.5 away (2.25) is taken and one 2.5 away (6.25) is not.
 		rangeSqr = m_Range * m_Range;
 		AudioManager.sharedInstance.PlaySound("activation", loop: true);
-		HitFlash(worldPos, Vector3.zero, controlTime);
+		ShowRangeBar(worldPos, Vector3.zero, controlTime);
 		for (int i = 0; i < Building.AllInstances.Count; i++)
 		{
 			// Entries that were destroyed as Unity objects, or buildings marked Destroyed, are

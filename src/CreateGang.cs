@@ -436,6 +436,22 @@ public class CreateGang : BaseTribePanel
 	/// fields fall back to the defaults, and an unknown colour name makes Enum.Parse throw, which
 	/// leaves the rest of the form unfilled.
 	/// </summary>
+	/// <summary>
+	/// Shows the gang's name on the banner; once the gang exists (editable false) its name box is
+	/// closed.
+	/// </summary>
+	private void OnDataReceived(string gangName, bool editable)
+	{
+		if (bannerNameText)
+		{
+			bannerNameText.text = gangName;
+		}
+		if (nameBox)
+		{
+			NGUITools.SetActive(nameBox, editable);
+		}
+	}
+
 	private void BackPressed(string test)
 	{
 		if (this == null)

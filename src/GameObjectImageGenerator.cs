@@ -144,7 +144,7 @@ public class GameObjectImageGenerator : MonoBehaviour
 			Dictionary<UnitTypes, Dictionary<UpgradeType, int>> currentUpgrades;
 			// On a START level the player's own upgrades are shown. Otherwise the defender's
 			// upgrades are shown.
-			if (GameManager.Instance.CurrentLevel.LevelType == eLevelType.START) {
+			if (GameManager.Instance.CurrentLevel.LevelType == LevelType.STRONGHOLD) {
 				Debug.Log(name+" RENDER DEFENSE");
 				currentUpgrades = UnitManager.Instance.PlayerUpgrades;
 			} else {

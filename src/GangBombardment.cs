@@ -51,7 +51,7 @@ public class GangBombardment : PlaceableItem
             hitPositions.Add(explosionTimeDelay);
         }
 
-        addExternalForceOnPlayers(hitPos, Vector3.zero, totalTime);
+        ShowRangeBar(hitPos, Vector3.zero, totalTime);
 
         for (var i = 0; i < ArtillyShells; i++)
         {

@@ -29,7 +29,7 @@ public class GangBottleOfGrog : PlaceableItem
 		float sqrRange = m_Range * m_Range;
 		
 		// add explosive force
-		addExternalForceOnPlayers(pos, Vector3.zero, _grogTotalDuration);
+		ShowRangeBar(pos, Vector3.zero, _grogTotalDuration);
 		
 		// FX for range drop on players
 		Object rangeDropFXPrefab = Resources.Load("GrogBuff");

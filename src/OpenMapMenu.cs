@@ -116,10 +116,10 @@ public class OpenMapMenu : MonoBehaviour
                 case MapRadialMenuMode.Colony:
                     // Colony and camp modes pass the same fields and differ only in the setup
                     // call.
-                    rMenu.SetupRadialMapColony(sceneDifficulty, colonyID, colonySceneID, colonySceneString, targetName, m_MVS);
+                    rMenu.SetData(sceneDifficulty, colonyID, colonySceneID, colonySceneString, targetName, m_MVS);
                     break;
                 case MapRadialMenuMode.EvilPirateCamp:
-                    rMenu.SetupRadialMapColonyDaily(sceneDifficulty, colonyID, colonySceneID, colonySceneString, targetName, m_MVS);
+                    rMenu.SetBossData(sceneDifficulty, colonyID, colonySceneID, colonySceneString, targetName, m_MVS);
                     break;
 
                 case MapRadialMenuMode.Enemy:
@@ -130,7 +130,7 @@ public class OpenMapMenu : MonoBehaviour
                         Debug.LogError(name + "INVALID TARGET " + target + " grr this is enemy.");
                         return;
                     }
-                    rMenu.SetupRadialMapEnemy(target, playerName, FacebookId);
+                    rMenu.SetData(target, playerName, FacebookId);
                     break;
 
                 case MapRadialMenuMode.Friend:
@@ -139,7 +139,7 @@ public class OpenMapMenu : MonoBehaviour
                         Debug.LogError(name + "INVALID TARGET " + target + " grr this is enemy.");
                         return;
                     }
-                    rMenu.SetupRadialMapFriend(target, playerName, FacebookId);
+                    rMenu.SetFriendData(target, playerName, FacebookId);
                     break;
             }
         }

@@ -23,7 +23,7 @@ public class VoodooDoll : PlaceableItem
 		float duration = (!ReplayManager.Instance.IsPlayingReplay()) ? UnitManager.Instance.GetUpgradeSkillDuration( powerupType ) : durationForReplay;
 		UnitManager.Instance.Stun(duration, pos, m_Range, true);
 
-		ShowActionEffect(pos, Vector3.zero, duration);
+		ShowRangeBar(pos, Vector3.zero, duration);
 
 		for (int i = 0; i < Building.AllInstances.Count; i++) 
 		{
