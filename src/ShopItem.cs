@@ -42,6 +42,33 @@ public class ShopItem : MonoBehaviour
 
 	public SpecialStoreTab parentTab        = null;
 	
+	/// <summary>
+	/// The price asked for the item.
+	/// </summary>
+	public float CalculatedPrice
+	{
+		get { return price; }
+	}
+
+	/// <summary>
+	/// The amount the item gives, raised by the gold or rum offers and boosts running now.
+	/// </summary>
+	public int CalculatedYield
+	{
+		get
+		{
+			float multiplier = 1f;
+			if (GameManager.Instance != null)
+			{
+				if (yieldtype == InGameCurrency.GOLD)
+					multiplier = GameManager.Instance.GetGoldOfferMultiplier();
+				else if (yieldtype == InGameCurrency.RUM)
+					multiplier = GameManager.Instance.GetRumOfferMultiplier();
+			}
+			return Mathf.RoundToInt(yield * multiplier);
+		}
+	}
+
 	public string Name
 	{
 		get
