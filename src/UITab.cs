@@ -7,11 +7,28 @@ using UnityEngine;
 /// </summary>
 public class UITab : MonoBehaviour
 {
-	public UITabGroup tabGroup;
 	public GameObject content;
+
+	private UITabGroup tabGroup;
 
 	private bool mInitialized;
 	private bool mSelected;
+
+	/// <summary>
+	/// The group the tab belongs to; setting it makes the tab one of the group's tabs.
+	/// </summary>
+	public UITabGroup TabGroup
+	{
+		get { return tabGroup; }
+		set
+		{
+			tabGroup = value;
+			if (tabGroup != null)
+			{
+				tabGroup.Add(this);
+			}
+		}
+	}
 
 	public bool IsInitialized
 	{
@@ -25,11 +42,7 @@ public class UITab : MonoBehaviour
 
 	public void Init(UITabGroup group, GameObject prefab)
 	{
-		tabGroup = group;
-		if (tabGroup != null)
-		{
-			tabGroup.Add(this);
-		}
+		TabGroup = group;
 		if (content == null && prefab != null)
 		{
 			content = NGUITools.AddChild(gameObject, prefab);
