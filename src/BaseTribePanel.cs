@@ -266,7 +266,7 @@ public class BaseTribePanel : MonoBehaviour
         }
         if (item.MeObject)
         {
-            NGUITools.SetActive(item.MeObject, tribe.id == GameManager.Instance.GetCrew());
+            NGUITools.SetActive(item.MeObject, tribe.id == GameManager.Instance.GetTribeId());
         }
         if (item.ClanMemberLabel)
         {
@@ -278,7 +278,7 @@ public class BaseTribePanel : MonoBehaviour
 		}
         if (item.BG)
         {
-			item.BG.spriteName = (tribe.id == GameManager.Instance.GetCrew()) ? "whitePixelColored" : "whitePixel";
+			item.BG.spriteName = (tribe.id == GameManager.Instance.GetTribeId()) ? "whitePixelColored" : "whitePixel";
         }
         if (item.Logo)
         {
@@ -317,7 +317,7 @@ public class BaseTribePanel : MonoBehaviour
         JSONObject json = new JSONObject(JSONObject.Type.OBJECT);
         json.AddField("requestType", "javaServerName");
         json.AddField("action", requestType);
-        json.AddField("playerID", GameManager.Instance.GetCitadelID());
+        json.AddField("playerID", GameManager.Instance.GetPlayerId());
 
         NetworkManager.Instance.MakeRequest(new PostPacket(requestKey, new Hashtable {{"data", json.Print(false)}}, callback, false));
     }
@@ -327,7 +327,7 @@ public class BaseTribePanel : MonoBehaviour
         JSONObject json = new JSONObject(JSONObject.Type.OBJECT);
         json.AddField("requestType", "javaServerName");
         json.AddField("action", requestType);
-        json.AddField("citadelIDToCancel", GameManager.Instance.GetCitadelID());
+        json.AddField("citadelIDToCancel", GameManager.Instance.GetPlayerId());
 
         NetworkManager.Instance.MakeRequest(new PostPacket(requestKey, new Hashtable { { "data", json.Print(false) } }, callback, false));
     }
@@ -337,7 +337,7 @@ public class BaseTribePanel : MonoBehaviour
         JSONObject json = new JSONObject(JSONObject.Type.OBJECT);
         json.AddField("requestType", "javaServerName");
         json.AddField("action", requestType);
-        json.AddField("citadelID", GameManager.Instance.GetCitadelID());
+        json.AddField("citadelID", GameManager.Instance.GetPlayerId());
 
         NetworkManager.Instance.MakeRequest(new PostPacket(requestKey, new Hashtable { { "data", json.Print(false) } }, callback, false));
         // Cached responses under both the key and the request type are removed so the next read
@@ -477,12 +477,12 @@ public class BaseTribePanel : MonoBehaviour
 	}
 	internal virtual void ApproveApplicant(string playerId, GameObject row)
 	{
-		SendMemberAction(GameManager.Instance.kan(), "tribe_accept", playerId, null);
+		SendMemberAction(GameManager.Instance.GetTribeId(), "tribe_accept", playerId, null);
 		RemoveApplicantRow(playerId, row);
 	}
 	internal virtual void DeclineMember(string playerId, GameObject row)
 	{
-		SendMemberAction(GameManager.Instance.kan(), "tribe_decline", playerId, null);
+		SendMemberAction(GameManager.Instance.GetTribeId(), "tribe_decline", playerId, null);
 		RemoveApplicantRow(playerId, row);
 	}
 	internal virtual void DeclineJoin(string playerId, GameObject row)
@@ -500,7 +500,7 @@ public class BaseTribePanel : MonoBehaviour
 	/// </summary>
 	internal virtual void __n2affde9a6626e357d60e513f(string playerId, GameObject row)
 	{
-		List<string> invitations = GameManager.Instance.kag();
+		List<string> invitations = GameManager.Instance.GetGangInvitations();
 		if (invitations != null && invitations.Count > 0)
 			AcceptInvitation(playerId, invitations[0], row);
 	}
@@ -524,7 +524,7 @@ public class BaseTribePanel : MonoBehaviour
 	}
 	internal virtual void OnCancelJoinRequest(string playerId, GameObject row)
 	{
-		List<string> applications = GameManager.Instance.kag();
+		List<string> applications = GameManager.Instance.GetGangInvitations();
 		if (applications != null && applications.Count > 0)
 			CancelApplication(playerId, applications[0], row);
 	}
@@ -536,7 +536,7 @@ public class BaseTribePanel : MonoBehaviour
 	}
 	internal virtual void RejectInvitation(string playerId, GameObject row)
 	{
-		List<string> invitations = GameManager.Instance.kag();
+		List<string> invitations = GameManager.Instance.GetGangInvitations();
 		if (invitations != null && invitations.Count > 0)
 			SendMemberAction(invitations[0], "tribe_reject", playerId, null);
 		RemoveApplicantRow(playerId, row);
@@ -546,7 +546,7 @@ public class BaseTribePanel : MonoBehaviour
 	/// </summary>
 	internal virtual void RejectInvite(GameObject row)
 	{
-		RejectInvitation(GameManager.Instance.kay(), row);
+		RejectInvitation(GameManager.Instance.GetPlayerId(), row);
 	}
 
 	/// <summary>

@@ -18,7 +18,7 @@ public class BottleOfGrog : PlaceableItem
 	public override void ActualAction ( Vector3 position )
 	{
 		if( ReplayManager.Instance.isReplaying == false )
-            DailyMissionManager.Instance.UseConsumable( PowerupType.BottleOfGrog );
+            DailyMissionManager.Instance.UseConsumable( PowerupType.BottleOfGrog, 1 );
 
 		// health 
 		healthPerSec = (int) UnitManager.Instance.getPowerupStrength ( PowerupType.BottleOfGrog );

@@ -187,7 +187,7 @@ public class BuffManager : MonoBehaviour
 		
 		// If the player's active buff cannot be fetched, the flag is cleared so a later catalogue
 		// response is processed again.
-		if( AllBuffs != null && AllBuffs.Count > 0 && GameManager.Instance != null && _MyActiveBuffs != null && _MyActiveBuffs.GetActiveBuffInfo(GameManager.Instance.playerID , ref _myActiveBuffID) == false )
+		if( AllBuffs != null && AllBuffs.Count > 0 && GameManager.Instance != null && _MyActiveBuffs != null && _MyActiveBuffs.GetActiveBuffInfo(GameManager.Instance.GetPlayerId() , ref _myActiveBuffID) == false )
 		{
 			Debug.LogWarning("Buff Manager did not fetch active buff!");
 			hasReceivedBuffData = false;
@@ -379,7 +379,7 @@ public class BuffManager : MonoBehaviour
 	/// </summary>
 	internal void disableBuffs( string playerId )
 	{
-		if( _RaidActiveBuffs == null || GameManager.Instance == null || playerId == GameManager.Instance.playerID )
+		if( _RaidActiveBuffs == null || GameManager.Instance == null || playerId == GameManager.Instance.GetPlayerId() )
 			return;
 		_RaidActiveBuffs.ClearActiveBuffs( false );
 		_raidActiveBuffID = -1;

@@ -269,7 +269,7 @@ public class GridBlocker: TouchableObject
     {
         // Only locked blockers react, and only while a level is being played.
         if ( GameManager.Instance.CurrentLevel == null || 
-            GameManager.Instance.CurrentLevel.LevelType != Level.Type.PLAYING ||
+            GameManager.Instance.CurrentLevel.LevelType != LevelType.STRONGHOLD ||
              blocked == false)
             return;
 		
@@ -411,7 +411,7 @@ public class GridBlocker: TouchableObject
     IEnumerator ProcessPurchaseWithGold()
     {
         int cost = BlockerManager.Instance.GetNextUnblockPrice();
-        int gold = GameManager.Instance.GetGold();
+        int gold = GameManager.Instance.GetTotalGold();
 
         if (cost > gold)
         {
@@ -428,7 +428,7 @@ public class GridBlocker: TouchableObject
 
             // Balance is read again after the dialog; only if it is still short is the purchase
             // dropped.
-            gold = GameManager.Instance.GetGold();
+            gold = GameManager.Instance.GetTotalGold();
             if(cost > gold) 
             {
 				Highlight(false);

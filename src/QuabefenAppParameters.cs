@@ -333,7 +333,7 @@ public class QuabefenAppParameters : MonoBehaviour
             
             requestsPerAttempt = 3;  
 
-            int playerLevel = GameManager.Instance.GetPlayerKingdomLevel();
+            int playerLevel = GameManager.Instance.GetLevel();
 
             if (data.HasField("chance"))
             {
@@ -397,7 +397,7 @@ public class QuabefenAppParameters : MonoBehaviour
 
             playerKingdomLevel = 3;
 
-            int playerLevel = GameManager.Instance.GetPlayerKingdomLevel();
+            int playerLevel = GameManager.Instance.GetLevel();
             int availableCarpenters = BuildingManager.Instance.GetAvailableCarpenters();
 
             if (data.HasField("chance"))
@@ -546,7 +546,7 @@ public class QuabefenAppParameters : MonoBehaviour
 
             if (jsonData == null || !jsonData.HasField(KEY_CONVERT_GOLD))
             {
-                return GameManager.Instance.KRewardAdSkulls;
+                return GameManager.Instance.cardGameAdReward;
             }
 
             watchAdRewards = jsonData;
@@ -579,7 +579,7 @@ public class QuabefenAppParameters : MonoBehaviour
 
             if (jsonData == null || !jsonData.HasField(KEY_CONVERT_GOLD))
             {
-                return GameManager.Instance.m_dShowWatchAdButton;
+                return GameManager.showWatchAdButton;
             }
 
             watchAdButtonVisibility = jsonData;

@@ -13,7 +13,7 @@ public partial class Tribes
 	{
 		if (NetworkManager.Instance == null || GameManager.Instance == null)
 			return;
-		tribeLoopID = NetworkManager.Instance.fjn(new GangInfoRequest(GameManager.Instance.kay(), false, OnPlayerGangInfoResponse));
+		tribeLoopID = NetworkManager.Instance.fjn(new GangInfoRequest(GameManager.Instance.GetPlayerId(), false, OnPlayerGangInfoResponse));
 	}
 
 	private sealed partial class JoinTribeContext
