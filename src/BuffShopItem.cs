@@ -271,7 +271,7 @@ public class BuffShopItem : MonoBehaviour
 		}
 		
 		// early out if our buff doesnt live or has the wrong id
-		if(buff.buff.id != _buffID)
+		if(buff.buff.rowingtype != _buffID)
 			yield break;
 		
 		// Duration is read as hours. For example, 2 gives 7200 seconds.
@@ -283,7 +283,7 @@ public class BuffShopItem : MonoBehaviour
 		// The loop runs until the duration bar is hidden and refreshes once per second.
 		while(_durationBar.activeSelf)
 		{
-			timeToChange = buff.expiresAt.Subtract(NetworkManager.GetServerTime());
+			timeToChange = buff.expirationTime.Subtract(NetworkManager.GetServerTime());
 			if(_durationBarSlider)
 			{
 				currentDuration = (float)timeToChange.TotalSeconds;
