@@ -2778,7 +2778,7 @@ public class Building : TouchableObject
 		{
 			return;
 		}
-		if (GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.UNKNOWN)
+		if (GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.NONE)
 		{
 			return;
 		}
@@ -3020,8 +3020,8 @@ public class Building : TouchableObject
 			{
 				// The CLEVER_ACCOUNTING value scales rum and WATER_IT_DOWN scales gold. The
 				// pairing is taken as it is in the code.
-				addX = BuffManager.Instance.GetValue(true, BuffID.CLEVER_ACCOUNTING);
-				addX2 = BuffManager.Instance.GetValue(true, BuffID.WATER_IT_DOWN);
+				addX = BuffManager.Instance.GetBuffPercentage(true, BuffID.CLEVER_ACCOUNTING);
+				addX2 = BuffManager.Instance.GetBuffPercentage(true, BuffID.WATER_IT_DOWN);
 			}
 			if (this.RaidableGold > 0)
 			{
@@ -3668,7 +3668,7 @@ public class Building : TouchableObject
 	{
 		if (this.trainingBar != null)
 		{
-			this.trainingBar.SetVisible(visible);
+			this.trainingBar.ShowHide(visible);
 		}
 	}
 
@@ -3676,7 +3676,7 @@ public class Building : TouchableObject
 	{
 		if (this.questActionBar != null)
 		{
-			this.questActionBar.SetVisible(visible);
+			this.questActionBar.ShowHide(visible);
 		}
 	}
 
@@ -3791,7 +3791,7 @@ public class Building : TouchableObject
 	{
 		if (this.trainingBar != null)
 		{
-			this.trainingBar.FinishInstantlyRefreshPrice();
+			this.trainingBar.CalculateTimeTotal();
 		}
 	}
 

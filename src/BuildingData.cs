@@ -445,7 +445,7 @@ public class BuildingData
 		}
 		MissionManager.Instance.UnitBuilt(type);
 		UnitManager.Instance.UnitCreated(type);
-		DailyMissionManager.Instance.UnitCreated(type);
+		DailyMissionManager.Instance.UnitCreated(type, 1);
 		unitType = type;
 		foreach (Building instance in Building.AllInstances)
 		{

@@ -422,7 +422,7 @@ public class BuildingMenu : MonoBehaviour
                     // has loaded, and only while the special offer is not yet active. A pack
                     // qualifies when its dollar price falls within the inclusive range from
                     // StandardDollarPrice to StandardPrice.
-                    if (PurchaseManager.Instance != null && PurchaseManager.KindOfStore() == m.Samsung_Store &&
+                    if (PurchaseManager.Instance != null && PurchaseManager.KindOfStore() == StoreType.Samsung_Store &&
                        PurchaseManager.AreStoreDataAvailable() &&
                        GameManager.Instance.IsSpecialOfferActive() == false)
                     {
@@ -930,7 +930,7 @@ public class BuildingMenu : MonoBehaviour
         _backButton.gameObject.SetActive(!show);
 
         // On that screen size the small category bar is always hidden, even inside a category.
-        if (QualitySetter.Instance.GetDeviceScreenSize() == QualitySetter.ScreenSize.Area_47)
+        if (QualitySetter.Instance.GetDeviceScreenSize() == QualitySetter.DeviceScreenSize.SMALL)
             show = true;
 
         _economySmall.gameObject.SetActive(!show);

@@ -1,6 +1,6 @@
 /*
  * Fetches one named data entry. It answers from LocalGame.eyw when that already holds the key and
- * useCache is set, and otherwise goes through NetworkManager.Instance.fjm.
+ * useCache is set, and otherwise goes through NetworkManager.Instance.Send_Request.
  */
 using System;
 using UnityEngine;

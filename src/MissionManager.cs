@@ -1697,7 +1697,7 @@ public class MissionManager : MonoBehaviour
         var dailyMissionCount = DailyMissionManager.Instance.GetCompletedDailyMissionCount();
         // The mansion shows only regular missions, while the HUD shows regular and daily missions
         // together.
-        mansion.ShowMissionIndicator(normalMissionCount > 0);
+        mansion.setMissionIndicatorVisible(normalMissionCount > 0);
 
         HUDPanel hud = FindObjectOfType<HUDPanel>();
         if (hud)
@@ -1718,6 +1718,15 @@ public class MissionManager : MonoBehaviour
 	internal void Reset()
 	{
 		stats = new Dictionary<StatsTypes, int>(StatsTypesComparer.Instance);
+	}
+
+	/// <summary>
+	/// Counts trained units: all of them, and per unit type where a stat exists for it.
+	/// </summary>
+	internal void UnitBuilt (UnitTypes unit, int num = 1)
+	{
+		IncStat(StatsTypes.UNITS_TRAINED, num);
+		AddCollectedZeppelin(unit, num);
 	}
 
 	internal void AddCollectedZeppelin (UnitTypes unit, int num)

@@ -144,7 +144,7 @@ public class PlayerProfile : BaseTribePanel{
         }
 
         if (demoteScript) {
-            demoteScript.OnDemoteRequestMade += HandleRefresh;
+            demoteScript.callback += HandleRefresh;
         }
 
         if (kickScript) {
@@ -152,7 +152,7 @@ public class PlayerProfile : BaseTribePanel{
         }
 
         if (inviteFriendScript) {    
-            inviteFriendScript.OnInviteSent += HandleInviteSent;
+            inviteFriendScript.clickAction += HandleInviteSent;
         }
 
         if (removeFriendScript) {
@@ -183,7 +183,7 @@ public class PlayerProfile : BaseTribePanel{
         }
 
         if (demoteScript) {
-            demoteScript.OnDemoteRequestMade -= HandleRefresh;
+            demoteScript.callback -= HandleRefresh;
         }
 
         if (kickScript) {
@@ -191,7 +191,7 @@ public class PlayerProfile : BaseTribePanel{
         }
 
         if (inviteFriendScript) {
-            inviteFriendScript.OnInviteSent -= HandleInviteSent;
+            inviteFriendScript.clickAction -= HandleInviteSent;
         }
 
         if (removeFriendScript) {
@@ -405,7 +405,7 @@ public class PlayerProfile : BaseTribePanel{
 			// Friend invite and remove targets are only set up for other players. The own profile
 			// has no friend actions.
 			if(inviteFriendScript != null) {
-				inviteFriendScript.SetPlayerInviteInfo(id);
+				inviteFriendScript.SetFacebookName(id);
 			}
 			
 			if(removeFriendScript != null) {
@@ -672,7 +672,7 @@ public class PlayerProfile : BaseTribePanel{
 		bool facebookImageExists = false;
 
 		if(_facebookImage != null && !string.IsNullOrEmpty(facebookID)) {
-			facebookImageExists = FacebookHandler.LoadImage(facebookID, _facebookImage);
+			facebookImageExists = FacebookHandler.LoadFacebookPicture(facebookID, _facebookImage);
 		}
 		
 		if(facebookImageExists == false) {
@@ -865,18 +865,18 @@ public class PlayerProfile : BaseTribePanel{
 			}
 			
 			if(demoteButton) {
-				bool canDemote = CanDemote(myRole, playerRole);
+				bool canDemote = CanApprove(myRole, playerRole);
 				NGUITools.SetActive(demoteButton, canDemote);
 				if(canDemote && demoteScript) {
 					demoteScript.ParentPanel = this;
-					demoteScript.demoteTargetPlayerID = playerID;
-					demoteScript.demoteTargetTribeID = clanID;
+					demoteScript.UID = playerID;
+					demoteScript.deckId = clanID;
 					demoteScript.newTribeRoleString = ((TribeRole)(playerRole -1)).ToString();
 				}
 			}
 			
 			if(kickButton) {
-				bool canKick = CanKick(myRole, playerRole);
+				bool canKick = CanBoot(myRole, playerRole);
 				NGUITools.SetActive(kickButton, canKick);
 				if(canKick && kickScript) {
 					kickScript.ParentPanel = this;

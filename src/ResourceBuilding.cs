@@ -61,7 +61,7 @@ public class ResourceBuilding : Building
 
         // Buffs and production run only in the player's own stronghold; in every other level this
         // update returns early.
-        if(GameManager.Instance.CurrentLevel == null || GameManager.Instance.CurrentLevel.LevelType != LevelType.PLAYER_STRONGHOLD)
+        if(GameManager.Instance.CurrentLevel == null || GameManager.Instance.CurrentLevel.LevelType != LevelType.STRONGHOLD)
         {
             return;
         }
@@ -142,7 +142,7 @@ public class ResourceBuilding : Building
                         if (collectibleScript != null)
                         {
                             collectibleScript.OwnerBuilding = this;
-                            collectibleScript.SetResourceType(GetCollectibleType());
+                            collectibleScript.SetClickType(GetCollectibleType());
 
                             // indicatorDisplayed is never cleared in this class after Start, so a
                             // building spawns at most one indicator unless something else resets

@@ -967,14 +967,14 @@ public partial class Tribes : BaseTribePanel
 		{
 			// The name is written to the child label TribeNameLabel; the nameBox input stays
 			// hidden in modify mode.
-			SetLabel(cachedTransform, "TribeNameLabel", NetworkManager.PrepareUserName_UNTRIMMED(GetString(jsonInfo, "name")));
+			SetLabel(cachedTransform, "TribeNameLabel", NetworkManager.PrepareUserName_UNTRIMMED(getResponseString(jsonInfo, "name")));
 		}
 
 		if (jsonInfo.HasField("description"))
 		{
 			// The description goes through kgz and then fjm with the label name before it reaches
 			// descBoxText.
-			tribeDesc = NetworkManager.Base64Decode(GetString(jsonInfo, "description"));
+			tribeDesc = NetworkManager.Base64Decode(getResponseString(jsonInfo, "description"));
 			tribeDesc = NetworkManager.CensureInput(tribeDesc, "TribeDescriptionLabel" );
 			descBoxText.text = tribeDesc;
 		}
@@ -1014,7 +1014,7 @@ public partial class Tribes : BaseTribePanel
 		JSONObject jsonInfo = new JSONObject(res, -2, false,false);
 
 		// TribeID is read from the reply itself and compared against kan() below.
-		string TribeID  = GetString(jsonInfo, "id");
+		string TribeID  = getResponseString(jsonInfo, "id");
 		EmblemColor sc = EmblemColor.DarkBlue;
 		EmblemColor cs = EmblemColor.LightGreen;
 		int TribeIconId = 1;
@@ -1048,14 +1048,14 @@ public partial class Tribes : BaseTribePanel
 		}
 
 		// Same filtering on the name as in the editor.
-		string name = NetworkManager.PrepareUserName_UNTRIMMED(GetString(jsonInfo, "name"));  //filterout harmfulChars
+		string name = NetworkManager.PrepareUserName_UNTRIMMED(getResponseString(jsonInfo, "name"));  //filterout harmfulChars
 
 		clanName.text = name;
 		if (headerName) {
 			headerName.text = name;
 		}
 
-		string description = NetworkManager.Base64Decode(GetString(jsonInfo, "description"));
+		string description = NetworkManager.Base64Decode(getResponseString(jsonInfo, "description"));
 		description = NetworkManager.CensureInput(description, "TribeDescriptionLabel" );
 		clanDescription.text = description;
 
@@ -1152,7 +1152,7 @@ public partial class Tribes : BaseTribePanel
 				// Insert(0) reverses their order, so applicants A, B appear as B, A.
 				if (TribeID != string.Empty && TribeID == GameManager.Instance.GetTribeId())
 				{
-					if (role != TribeRole.MEMBER && role != TribeRole.NONE)
+					if (role != TribeRole.MEMBER && role != TribeRole.UNKNOWN)
 					{
 						players.Insert(0, player);
 					}
@@ -1177,7 +1177,7 @@ public partial class Tribes : BaseTribePanel
 			playerPanel.transform.parent = memberList.transform;
 			playerPanel.transform.localPosition = Vector3.zero;
 			playerPanel.transform.localScale = Vector3.one;
-			tp.ibl();
+			tp.SetAcceptInfoModeEnabled();
 			tp.ParentPanel = this;
 		}
 		if (GameManager.Instance.GetGangInvitations().Count != 0)
@@ -1194,7 +1194,7 @@ public partial class Tribes : BaseTribePanel
 				playerPanel.transform.localPosition = Vector3.zero;
 				playerPanel.transform.localScale = Vector3.one;
 				// ibk receives whether the member count is still within MaxMembers.
-				tp.ibk(memberCount <= MaxMembers);
+				tp.SetInviteInfoModeEnabled(memberCount <= MaxMembers);
 				tp.ParentPanel = this;
 			}
 		}
@@ -1324,7 +1324,7 @@ public partial class Tribes : BaseTribePanel
 		tribeId = string.Empty;
 	}
 
-	internal override void OnMemberSelected(string playerId, GameObject go)
+	protected override void OnMemberSelected(string playerId, GameObject go)
 	{
 		// The context carries the player, the row and this panel to its igd callback, which
 		// handles the reply of the players request for the shown clan.
@@ -1489,13 +1489,13 @@ public partial class Tribes : BaseTribePanel
 
 						if (j.id == GameManager.Instance.GetPlayerId())
 						{
-							tp.ibk(); //cancel application
+							tp.SetPlayerInfoModeEnabled(); //cancel application
 						}
 						else
 						{
 							// Other applicants get accept controls, whose argument says whether
 							// the member count is still within MaxMembers.
-							tp.ibj(memberCount <= MaxMembers);
+							tp.SetOtherInfoModeEnabled(memberCount <= MaxMembers);
 						}
 					}
 				}

@@ -1,6 +1,6 @@
 /*
  * Updates one daily mission. Online, the prefixed id and caller parameters go to
- * NetworkManager.Instance.fjm. Offline, one parameter value goes to LocalGame.UpdateDailyMission
+ * NetworkManager.Instance.Send_Request. Offline, one parameter value goes to LocalGame.UpdateDailyMission
  * and its return string is the response; a missing value makes ToString throw.
  */
 using System;
