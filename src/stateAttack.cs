@@ -20,50 +20,50 @@ public class StateAttack : FSMState<SquadMemberAI, SquadMemberAI.States>
 
 	public override void Enter()
 	{
-		if (!this.stateOwner)
+		if (!this.det)
 		{
 			Debug.LogWarning("OWNER MISSING!");
 			return;
 		}
-		this.stateOwner.DisableObstacleAvoidance(true);
+		this.det.DisableObstacleAvoidance(true);
 		if (RaidManager.Instance.CanEndBattle())
 		{
-			this.stateOwner.ChangeState(SquadMemberAI.States.FindPath);
+			this.det.ChangeState(SquadMemberAI.States.FindPath);
 		}
-		this.stateOwner.StopCurrentPath(true);
-		this.stateOwner.InitAttack();
+		this.det.StopCurrentPath(true);
+		this.det.InitAttack();
 	}
 
 	public override void Execute(float timedelta)
 	{
-		if (!this.stateOwner)
+		if (!this.det)
 		{
 			Debug.LogWarning("OWNER MISSING!");
 			return;
 		}
 		if (RaidManager.Instance.CanEndBattle())
 		{
-			this.stateOwner.ChangeState(SquadMemberAI.States.FindPath);
+			this.det.ChangeState(SquadMemberAI.States.FindPath);
 			return;
 		}
-		if (!this.stateOwner.IsTargetValid())
+		if (!this.det.IsTargetValid())
 		{
-			this.stateOwner.ChangeState(SquadMemberAI.States.FindPath);
+			this.det.ChangeState(SquadMemberAI.States.FindPath);
 			return;
 		}
-		if (!this.stateOwner.IsInAttackRange())
+		if (!this.det.IsInAttackRange())
 		{
-			this.stateOwner.ChangeState(SquadMemberAI.States.FindPath);
+			this.det.ChangeState(SquadMemberAI.States.FindPath);
 			return;
 		}
 	}
 
 	public override void Exit()
 	{
-		if (this.stateOwner)
+		if (this.det)
 		{
-			this.stateOwner.StopAttack();
-			this.stateOwner.ResetObstacleAvoidance();
+			this.det.StopAttack();
+			this.det.ResetObstacleAvoidance();
 		}
 	}
 }

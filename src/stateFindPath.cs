@@ -23,7 +23,7 @@ public class StateFindPath : FSMState<SquadMemberAI, SquadMemberAI.States>
 
 	public override void Enter()
 	{
-		if (!stateOwner)
+		if (!det)
 		{
 			Debug.LogWarning("OWNER MISSING!");
 			return;
@@ -31,11 +31,11 @@ public class StateFindPath : FSMState<SquadMemberAI, SquadMemberAI.States>
 
 		// Called with false here and with true in StateAttack.Enter; both states call
 		// ResetObstacleAvoidance on exit.
-		stateOwner.DisableObstacleAvoidance(false);
+		det.DisableObstacleAvoidance(false);
 
-		stateOwner.StopCurrentPath(true);
-		stateOwner.PlayIdle();
-		stateOwner.IgnoreWalls(true);
+		det.StopCurrentPath(true);
+		det.PlayIdle();
+		det.IgnoreWalls(true);
 	}
 
 	/// <summary>
@@ -44,19 +44,19 @@ public class StateFindPath : FSMState<SquadMemberAI, SquadMemberAI.States>
 	/// </summary>
 	private bool StartMoveToRandomTarget()
 	{
-		if (stateOwner == null)
+		if (det == null)
 		{
 			return false;
 		}
 
 		// Make sure we have a valid nav agent.
-		NavMeshAgent navAgent = stateOwner.GetNavAgent();
+		NavMeshAgent navAgent = det.GetNavAgent();
 		if (navAgent == null || !navAgent.isOnNavMesh)
 		{
 			return false;
 		}
 
-		Squad squad = stateOwner.GetSquad();
+		Squad squad = det.GetSquad();
 		if (squad == null)
 		{
 			return false;
@@ -82,9 +82,9 @@ public class StateFindPath : FSMState<SquadMemberAI, SquadMemberAI.States>
 				// Raise the max distance from the buildings position, just in case the buildings position
 				// is unreachable.
 				// Try to find positions near the buildings position (we want the soldier to be within attack range)
-				if (targetObjective.GetClosestPositionOnNavMesh(stateOwner.cachedTransform.position, ref unsortedPos, 0.25f, squad.AttackRange * 0.8f, true) == false)
+				if (targetObjective.GetClosestPositionOnNavMesh(det.cachedTransform.position, ref unsortedPos, 0.25f, squad.AttackRange * 0.8f, true) == false)
 				{
-					if (targetObjective.GetClosestPositionOnNavMesh(stateOwner.cachedTransform.position, ref unsortedPos, 0.25f, 0f, false) == false)
+					if (targetObjective.GetClosestPositionOnNavMesh(det.cachedTransform.position, ref unsortedPos, 0.25f, 0f, false) == false)
 					{
 						// If we did not get a valid position then abort.
 						return false;
@@ -99,10 +99,10 @@ public class StateFindPath : FSMState<SquadMemberAI, SquadMemberAI.States>
 				float distance = 0.0f;
 				// Heads for whichever end of the link is nearer in 2D; the method returns here
 				// without the navmesh sampling below.
-				GetDistanceToOffMeshLink(offMeshLink, stateOwner.cachedTransform.position, out newPos, out distance);
+				GetDistanceToOffMeshLink(offMeshLink, det.cachedTransform.position, out newPos, out distance);
 
 				// The second argument is true only when the previous state was Move.
-				return stateOwner.SetDestination(newPos, (stateOwner.GetPreviousState() == SquadMemberAI.States.Move));
+				return det.SetDestination(newPos, (det.GetPreviousState() == SquadMemberAI.States.Move));
 			}
 		}
 		else if (targetObjective.TargetObjectiveType == Squad.TargetObjective.ObjectiveType.Position)
@@ -130,7 +130,7 @@ public class StateFindPath : FSMState<SquadMemberAI, SquadMemberAI.States>
 			unsortedPos = newPos.position;
 		}
 
-		bool success = stateOwner.SetDestination(unsortedPos, (stateOwner.GetPreviousState() == SquadMemberAI.States.Move));
+		bool success = det.SetDestination(unsortedPos, (det.GetPreviousState() == SquadMemberAI.States.Move));
 
 		return success;
 	}
@@ -166,7 +166,7 @@ public class StateFindPath : FSMState<SquadMemberAI, SquadMemberAI.States>
 
 	public override void Execute(float timedelta)
 	{
-		if (!stateOwner)
+		if (!det)
 		{
 			Debug.LogError("OWNER MISSING!");
 			return;
@@ -174,23 +174,23 @@ public class StateFindPath : FSMState<SquadMemberAI, SquadMemberAI.States>
 
 		// The order matters: cheering and an invalid target pause the state, and the range check
 		// comes before any path work, so a soldier already in range attacks at once.
-		if (stateOwner.IsCheering())
+		if (det.IsCheering())
 		{
 			return;
 		}
 
-		if (!stateOwner.IsTargetValid())
+		if (!det.IsTargetValid())
 		{
 			return;
 		}
 
-		if (stateOwner.IsInAttackRange())
+		if (det.IsInAttackRange())
 		{
-			stateOwner.ChangeState(SquadMemberAI.States.Attack);
+			det.ChangeState(SquadMemberAI.States.Attack);
 			return;
 		}
 
-		NavMeshAgent agent = stateOwner.GetNavAgent();
+		NavMeshAgent agent = det.GetNavAgent();
 		if (agent == null)
 		{
 			return;
@@ -225,19 +225,19 @@ public class StateFindPath : FSMState<SquadMemberAI, SquadMemberAI.States>
 			return;
 		}
 
-		stateOwner.ChangeState(SquadMemberAI.States.Move);
+		det.ChangeState(SquadMemberAI.States.Move);
 	}
 
 	private bool CheckForOffMeshLink()
 	{
 		// Make sure we have a valid nav agent.
-		NavMeshAgent navAgent = stateOwner.GetNavAgent();
+		NavMeshAgent navAgent = det.GetNavAgent();
 		if (navAgent == null)
 		{
 			return false;
 		}
 
-		Squad squad = stateOwner.GetSquad();
+		Squad squad = det.GetSquad();
 		Squad.TargetObjective targetObjective = squad.GetTarget();
 
 		if (targetObjective == null)
@@ -256,7 +256,7 @@ public class StateFindPath : FSMState<SquadMemberAI, SquadMemberAI.States>
 				// Find which end of the off-mesh link is closest to us and measure the distance to it.
 				Vector3 destination = Vector3.zero;
 				float distance = float.MaxValue;
-				GetDistanceToOffMeshLink(linkData.offMeshLink, stateOwner.cachedTransform.position, out destination, out distance);
+				GetDistanceToOffMeshLink(linkData.offMeshLink, det.cachedTransform.position, out destination, out distance);
 				
 				// Check if our distance to the target is greater than 90% of our attack range..
 				float dist = targetObjective.GetSqrDistanceToTarget(destination);
@@ -283,9 +283,9 @@ public class StateFindPath : FSMState<SquadMemberAI, SquadMemberAI.States>
 
 	public override void Exit()
 	{
-		if (stateOwner)
+		if (det)
 		{
-			stateOwner.ResetObstacleAvoidance();
+			det.ResetObstacleAvoidance();
 		}
 	}
 }

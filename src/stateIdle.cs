@@ -13,32 +13,32 @@ public class StateIdle : FSMState<SquadMemberAI, SquadMemberAI.States>
 	
 	public override void Enter()
 	{
-		if (!stateOwner)
+		if (!det)
 		{
 			Debug.LogError("OWNER MISSING!");
 			return;
 		}
 		
-		if (!stateOwner.IsCheering())
+		if (!det.IsCheering())
 		{
-			stateOwner.PlayIdle();
+			det.PlayIdle();
 		}
 	}
 
 	public override void Execute(float timedelta)
 	{
-		if (!stateOwner)
+		if (!det)
 		{
 			Debug.LogError("OWNER MISSING!");
 			return;
 		}
 
-		if (!stateOwner.isAlive)
+		if (!det.isAlive)
 		{
 			return;
 		}
 
-		NavMeshAgent agent = stateOwner.GetNavAgent();
+		NavMeshAgent agent = det.GetNavAgent();
 
 		// Always check if we are pending a path while in the idle state.
 		// Check the owner state to ignore 'die' since it disables the nav component
@@ -50,8 +50,8 @@ public class StateIdle : FSMState<SquadMemberAI, SquadMemberAI.States>
 			{
 				return;
 			}
-            Debug.Log("Idle state is pending a path!", stateOwner);
-			stateOwner.ChangeState(SquadMemberAI.States.FindPath);
+            Debug.Log("Idle state is pending a path!", det);
+			det.ChangeState(SquadMemberAI.States.FindPath);
 			return;
 		}
 	}
