@@ -20,7 +20,7 @@ public class SquadButton : MonoBehaviour {
 	/// <summary>
 	/// Keyed per unit type with a shared comparer; each entry is one icon with its count.
 	/// </summary>
-	private Dictionary<UnitTypes, UnitButtonEntry> m_UnitIconsDict = new Dictionary<UnitTypes, UnitButtonEntry>(UnitTypesEqualityComparer.sharedInstance);
+	private Dictionary<UnitTypes, UnitButtonEntry> m_UnitIconsDict = new Dictionary<UnitTypes, UnitButtonEntry>(UnitTypesComparer.Instance);
 
 	private void Awake ()
 	{

@@ -142,7 +142,7 @@ public partial class TutorialsManager : MonoBehaviour
         }
         if (m_buildingsToShowAfterTutorial == null)
         {
-            m_buildingsToShowAfterTutorial = new Dictionary<eBuildingType, int>(BuildingEnumComparer.Instance);
+            m_buildingsToShowAfterTutorial = new Dictionary<eBuildingType, int>(BuildingTypeComparer.Instance);
         }
         if (m_hintsList == null)
         {
