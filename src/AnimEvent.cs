@@ -49,7 +49,11 @@ public class AnimEvent : MonoBehaviour
 
 		AnimationState state = anim[clip];
 		float length = state.length;
-		float time = length > 0f ? Mathf.Repeat(state.time, length) : 0f;
+		float time = length > 0f ? state.time % length : 0f;
+		if (time < 0f)
+		{
+			time += length;
+		}
 
 		bool passed;
 		if (m_LastTime < 0f)

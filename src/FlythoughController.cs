@@ -23,10 +23,9 @@ public class FlythoughController : MonoBehaviour
 	public void DrawGizmoStuff()
 	{
 		Transform[] waypoints = GetWaypoints();
-		Gizmos.color = routeColor;
 		for (int i = 1; i < waypoints.Length; i++)
 		{
-			Gizmos.DrawLine(waypoints[i - 1].position, waypoints[i].position);
+			Debug.DrawLine(waypoints[i - 1].position, waypoints[i].position, routeColor);
 		}
 	}
 }

@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Rocket that, once shot, homes in on its target transform at the given speed and deals its
-/// damage to the unit or building it hits. It is gone when the target is gone or dead, or after
-/// lifeTime seconds.
+/// Rocket that, once shot, flies at its target transform at the given speed, following it, and
+/// deals its damage to the unit or building it hits. It is gone when the target is gone or dead,
+/// or after lifeTime seconds.
 /// </summary>
 public class HomingProjectile : MonoBehaviour
 {
@@ -12,8 +12,6 @@ public class HomingProjectile : MonoBehaviour
 
 	// Distance at which the rocket counts as arrived.
 	public float hitDistance = 0.5f;
-	// Turn rate in degrees per second; the rocket curves towards its target.
-	public float turnSpeed = 360f;
 	public float lifeTime = 10f;
 
 	private Transform target;
@@ -66,20 +64,16 @@ public class HomingProjectile : MonoBehaviour
 
 		Transform t = transform;
 		Vector3 toTarget = target.position - t.position;
-		if (toTarget.sqrMagnitude > 0.0001f)
-		{
-			Quaternion wanted = Quaternion.LookRotation(toTarget);
-			t.rotation = Quaternion.RotateTowards(t.rotation, wanted, turnSpeed * Time.deltaTime);
-		}
 		float step = speed * Time.deltaTime;
-		// Close in, the rocket goes straight to the target so it cannot circle around it.
 		if (toTarget.magnitude <= step + hitDistance)
 		{
 			t.position = target.position;
 			HitTarget();
 			return;
 		}
-		t.position += t.forward * step;
+		// The aim is taken again each frame, so the rocket follows a moving target.
+		t.LookAt(target.position);
+		t.position = Vector3.MoveTowards(t.position, target.position, step);
 	}
 
 	private void HitTarget()

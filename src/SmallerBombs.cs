@@ -23,8 +23,10 @@ public class SmallerBombs : MonoBehaviour
 	public void Init(Vector3 center, float range, float explosionRadius, int explosionDamage)
 	{
 		startPosition = center;
-		Vector2 offset = Random.insideUnitCircle * Mathf.Max(0f, range);
-		landingPosition = new Vector3(center.x + offset.x, center.y, center.z + offset.y);
+		// Uniform over the disc: the square root keeps points from crowding the centre.
+		float angle = Random.Range(0f, 2f * Mathf.PI);
+		float distance = Mathf.Max(0f, range) * Mathf.Sqrt(Random.Range(0f, 1f));
+		landingPosition = new Vector3(center.x + Mathf.Cos(angle) * distance, center.y, center.z + Mathf.Sin(angle) * distance);
 		radius = explosionRadius;
 		damage = explosionDamage;
 		startTime = Time.time;
