@@ -25,7 +25,7 @@ public class FlythoughController : MonoBehaviour
 		Transform[] waypoints = GetWaypoints();
 		for (int i = 1; i < waypoints.Length; i++)
 		{
-			Debug.DrawLine(waypoints[i - 1].position, waypoints[i].position, routeColor);
+			Debug.DrawLine(waypoints[i - 1].position, waypoints[i].position, routeColor, 0f, true);
 		}
 	}
 }
