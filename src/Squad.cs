@@ -225,6 +225,9 @@ public class Squad : MonoBehaviour
 
 	private bool m_IsEnemy = false;
 	private bool m_Spawned = false;
+	// An order (a new objective, or the spawn) that members whose AI starts later still have to
+	// follow.
+	private bool m_OrderPending = false;
 	private float m_Health = 1f;
 	private int m_SquadIndex;
 
@@ -250,6 +253,42 @@ public class Squad : MonoBehaviour
 	{
 		UpdateCenter();
 		CheckOverrideReached();
+		PassOnPendingOrder();
+	}
+
+	/// <summary>
+	/// Members still idle (their AI started after the order was given) look for a path to the
+	/// objective once the squad has one; the order is done when no living member is idle.
+	/// </summary>
+	private void PassOnPendingOrder()
+	{
+		if (!m_OrderPending)
+		{
+			return;
+		}
+		TargetObjective target = GetTarget();
+		if (target == null || !target.IsValid)
+		{
+			return;
+		}
+		bool anyIdle = false;
+		for (int i = 0; i < m_Members.Count; i++)
+		{
+			SquadMemberAI member = m_Members[i];
+			if (member == null || !member.isAlive || member.IsRetreating() || member.IsCheering())
+			{
+				continue;
+			}
+			if (member.GetCurrentState() == SquadMemberAI.States.Idle)
+			{
+				anyIdle = true;
+				member.ChangeState(SquadMemberAI.States.FindPath);
+			}
+		}
+		if (!anyIdle)
+		{
+			m_OrderPending = false;
+		}
 	}
 
 	private void OnDestroy()
@@ -534,6 +573,7 @@ public class Squad : MonoBehaviour
 	public void OnSpawn()
 	{
 		m_Spawned = true;
+		m_OrderPending = true;
 		if (m_Button != null)
 		{
 			m_Button.SquadCreated();
@@ -649,11 +689,12 @@ public class Squad : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Members that fight or wait look for a path to the new objective; retreating members,
-	/// special attacks and members whose AI has not started are left alone.
+	/// Members that fight or wait look for a path to the new objective; retreating members and
+	/// special attacks are left alone. Members whose AI has not started yet follow when it does.
 	/// </summary>
 	private void RetargetMembers()
 	{
+		m_OrderPending = true;
 		for (int i = 0; i < m_Members.Count; i++)
 		{
 			SquadMemberAI member = m_Members[i];
