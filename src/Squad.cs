@@ -291,20 +291,6 @@ public class Squad : MonoBehaviour
 		}
 	}
 
-	private void OnDestroy()
-	{
-		// Members keep no link to a squad that is gone.
-		for (int i = m_Members.Count - 1; i >= 0; i--)
-		{
-			SquadMemberAI member = m_Members[i];
-			if (member != null && member.GetSquad() == this)
-			{
-				member.SetSquad(null);
-			}
-		}
-		m_Members.Clear();
-	}
-
 	// MEMBERS
 	//-----------
 	public void AddMember(SquadMemberAI member)
