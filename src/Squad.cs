@@ -538,6 +538,15 @@ public class Squad : MonoBehaviour
 		m_Button = buttonObject.GetComponent<SquadButton>();
 		if (m_Button == null)
 		{
+			// Without the button's art, the row that holds the crew icons is made here: the button
+			// looks it up when it wakes.
+			if (buttonObject.transform.FindChild("Table") == null)
+			{
+				GameObject table = new GameObject("Table");
+				table.transform.parent = buttonObject.transform;
+				GameObject holder = new GameObject("UnitButtonHolder");
+				holder.transform.parent = table.transform;
+			}
 			m_Button = buttonObject.AddComponent<SquadButton>();
 		}
 		m_Button.m_Squad = this;
