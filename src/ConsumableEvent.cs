@@ -13,12 +13,14 @@ public class ConsumableEvent : ReplayEvent
     private PowerupType m_PowerupType;
     private Vector3 m_Position;
     private float m_Duration;
+    private bool m_Valid;
 
     public ConsumableEvent(PowerupType powerupType, Vector3 position, float duration)
     {
         m_PowerupType = powerupType;
         m_Position = position;
         m_Duration = duration;
+        m_Valid = true;
     }
 
     public ConsumableEvent(JSONObject json)
@@ -28,6 +30,11 @@ public class ConsumableEvent : ReplayEvent
 
     public override void Execute()
     {
+        if (!m_Valid)
+        {
+            Debug.LogError(GetType() + " has no consumable to replay");
+            return;
+        }
         PlaceableItem item = PlaceableItem.GetItemByType(m_PowerupType);
         if (item == null)
         {
@@ -58,6 +65,7 @@ public class ConsumableEvent : ReplayEvent
         }
         m_Position = ReadVector(json, PositionField);
         m_Duration = ReadFloat(json, DurationField, 0f);
+        m_Valid = true;
         return true;
     }
 
