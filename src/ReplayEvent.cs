@@ -7,33 +7,15 @@ using UnityEngine;
 /// One recorded happening of a battle. An event is saved as a JSON object holding its type's short
 /// name ("type_event") and its time ("time"), plus what the subclass adds; ReplayRecord.Load builds
 /// it again through the subclass's (JSONObject) constructor, and Execute replays it. Events refer to
-/// objects by their index in the record that is being made or played (m_Record).
+/// objects by their index in the record that the replay manager is making or playing (m_Record).
 /// </summary>
 public abstract class ReplayEvent
 {
     public const string TypeField = "type_event";
     public const string TimeField = "time";
 
-    /// <summary>
-    /// The record events are made for or played from. The replay manager sets it when it starts
-    /// recording or playing; until then events use a record of their own.
-    /// </summary>
-    public static ReplayRecord CurrentRecord
-    {
-        get
-        {
-            if (s_CurrentRecord == null)
-            {
-                s_CurrentRecord = new ReplayRecord();
-            }
-            return s_CurrentRecord;
-        }
-        set
-        {
-            s_CurrentRecord = value;
-        }
-    }
-    private static ReplayRecord s_CurrentRecord;
+    // Used while no replay manager has a record, so that events can still be made.
+    private static ReplayRecord s_SpareRecord;
 
     private static Dictionary<string, Type> s_TypesByShortName;
 
@@ -42,9 +24,25 @@ public abstract class ReplayEvent
     /// </summary>
     public float m_Time;
 
+    /// <summary>
+    /// The record being made or played back (the replay manager's); a spare record of the events'
+    /// own while there is none.
+    /// </summary>
     protected ReplayRecord m_Record
     {
-        get { return CurrentRecord; }
+        get
+        {
+            ReplayManager manager = ReplayManager.Instance;
+            if (manager != null && manager.CurrentRecord != null)
+            {
+                return manager.CurrentRecord;
+            }
+            if (s_SpareRecord == null)
+            {
+                s_SpareRecord = new ReplayRecord();
+            }
+            return s_SpareRecord;
+        }
     }
 
     /// <summary>
