@@ -291,6 +291,15 @@ public class Squad : MonoBehaviour
 		}
 	}
 
+	private void OnDestroy()
+	{
+		// A button in the HUD's table is not a child of the squad, so it goes with it here.
+		if (m_Button != null && m_Button.transform.parent != transform)
+		{
+			Destroy(m_Button.gameObject);
+		}
+	}
+
 	// MEMBERS
 	//-----------
 	public void AddMember(SquadMemberAI member)
@@ -533,7 +542,9 @@ public class Squad : MonoBehaviour
 			buttonObject = new GameObject("SquadButton");
 		}
 		buttonObject.name = "SquadButton_" + m_SquadIndex;
-		buttonObject.transform.parent = transform;
+		// The button goes into the HUD's table of squad buttons when there is one.
+		UITable table = SquadManager.Instance != null ? SquadManager.Instance.squadButtonTable : null;
+		buttonObject.transform.parent = table != null ? table.transform : transform;
 
 		m_Button = buttonObject.GetComponent<SquadButton>();
 		if (m_Button == null)
@@ -757,7 +768,10 @@ public class Squad : MonoBehaviour
 		}
 		if (count > 0)
 		{
-			centerObject.transform.position = sum / count;
+			// The squad's own transform (and the children on it, such as its circle) stands in
+			// the middle of its living members.
+			transform.position = sum / count;
+			centerObject.transform.localPosition = Vector3.zero;
 		}
 	}
 }
