@@ -543,8 +543,8 @@ public class Squad : MonoBehaviour
 		}
 		buttonObject.name = "SquadButton_" + m_SquadIndex;
 		// The button goes into the HUD's table of squad buttons when there is one.
-		UITable table = SquadManager.Instance != null ? SquadManager.Instance.squadButtonTable : null;
-		buttonObject.transform.parent = table != null ? table.transform : transform;
+		UITable buttonTable = SquadManager.Instance != null ? SquadManager.Instance.squadButtonTable : null;
+		buttonObject.transform.parent = buttonTable != null ? buttonTable.transform : transform;
 
 		m_Button = buttonObject.GetComponent<SquadButton>();
 		if (m_Button == null)
