@@ -13,6 +13,10 @@ public class ShieldOthers : TalentEffectBase
 
 	public override void ActualAction(GameObject CasterGameObject, Vector3 source, LeaderTalentValues TalentValues)
 	{
+		// A new cast replaces a shield still up.
+		StopAllCoroutines();
+		RemoveShield();
+
 		_leaderGametObject = CasterGameObject;
 		m_Values = TalentValues;
 
