@@ -896,7 +896,7 @@ public class BaseSoldierAI : MonoBehaviour
                 continue;
             }
 
-            if (isDefensiveUnit && tmpUnit.GetCurrentState() == SquadMemberAI.eState.EVADE)
+            if (isDefensiveUnit && tmpUnit.GetCurrentState() == SquadMemberAI.States.Retreat)
             {
                 continue;
             }

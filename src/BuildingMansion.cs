@@ -59,7 +59,7 @@ public class BuildingMansion : Building
 		AllowAnimationCulling = false;
 
 		// Mission checks run only when the current level is known and of the normal type.
-		if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType == Level.Types.Normal) {
+		if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType == LevelType.STRONGHOLD) {
 			MissionManager.Instance.CheckMissions();
 		}
 	}
@@ -91,7 +91,7 @@ public class BuildingMansion : Building
 	internal void setMissionIndicatorVisible(bool enable) {
 		// Outside normal levels the call does nothing at all, so a hide request there leaves an
 		// existing marker in place.
-		if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType != Level.Types.Normal) {
+		if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType != LevelType.STRONGHOLD) {
 			return;
 		}
 

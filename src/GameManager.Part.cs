@@ -339,9 +339,9 @@ public partial class GameManager
 		return IsItMe(playerId) || IsFriend(playerId);
 	}
 
-	internal List<string> GetFriendIds()
+	internal List<PlayerInfo> GetFriendIds()
 	{
-		return players.Keys.ToList();
+		return players.Values.ToList();
 	}
 
 	internal void AddFriend(string playerId, string message)

@@ -15,7 +15,7 @@ public class InviteMessage : MonoBehaviour
 	/// </summary>
 	private void OnClick()
 	{
-		if (!NetworkManager.IsOnline)
+		if (!NetworkManager.Instance.IsOnline())
 		{
 			String text = Language.Get("NO_INTERNET_DESC", "TouchToAttack");
 			GUIManager.Instance.ShowImportantMessage(ref text);

@@ -74,7 +74,7 @@ public class PlayerData
         _playerName = value;
       }
     }
-	private TribeBasicInfo _tribe = null;
+	private TribeBasicInfo _tribe;
     internal TribeBasicInfo Tribe
     {
       get

@@ -1,19 +1,19 @@
 /*
  * Loads player data. The constructor wraps the id in a JSON object and stores its compact text as
- * the only entry of a new parameter table, with vp fixed to false.
+ * the only entry of a new parameter table; vp (queue first) is false unless the caller asks for it.
  */
 using System;
 using System.Collections;
 using Prime31;
 
 internal sealed class PlayerDataRequest : NetworkRequest {
-	internal PlayerDataRequest(string id,Action<string> callback = null) {
+	internal PlayerDataRequest(string id,Action<string> callback = null,bool queueFirst = false) {
 		vm = true;
 		vn = StringTable.LookupString(-1075449977) + id;
 		JSONObject json = new JSONObject(JSONObject.Type.OBJECT);
 		json.AddField(StringTable.LookupString(-1075478232),id);
 		vo = new Hashtable { { StringTable.LookupString(-1075474340),json.Print(false) } };
-		vp = false;
+		vp = queueFirst;
 		__naf76a37dad78b08bae803ad2(StringTable.LookupString(-1075474340));
 		vs += callback;
 		jvp();

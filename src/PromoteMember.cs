@@ -61,7 +61,7 @@ public class PromoteMember : MonoBehaviour
 		request.AddField("cmd", "tribe_promote");
 		request.AddField("id", TargetId);
 		request.AddField("role", TargetRole.ToString());
-		NetworkManager.Instance.fjn(new GangActionRequest(TribeId, new Hashtable() { { "data", request.Print(false) } }, promoteCallback, false));
+		NetworkManager.Instance.Send_Request(new GangActionRequest(TribeId, new Hashtable() { { "data", request.Print(false) } }, promoteCallback, false));
 
 		NGUITools.SetActive(gameObject, false);
 		if (OnPromoteRequestMade != null)

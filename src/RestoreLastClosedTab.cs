@@ -117,7 +117,7 @@ public class RestoreLastClosedTab : MonoBehaviour
                         BuildingGiftBarrel barrelBuilding = (BuildingGiftBarrel)buildingList[tabIndex];
                         if (barrelBuilding && barrelBuilding.m_GiftBarrel)
                         {
-                            barrelBuilding.m_GiftBarrel.BeginCollect();
+                            barrelBuilding.m_GiftBarrel.BeginCollect(null);
                         }
                     }
                     break;

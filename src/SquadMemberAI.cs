@@ -436,10 +436,10 @@ public class SquadMemberAI : BaseSoldierAI // This is both a player and an enemy
 	public GameObject GetClosestTarget(bool useOutOfRangeObjects = true)
 	{
 		//get nearest tower
-		Building building = GetClosestBuilding(useOutOfRangeObjects:useOutOfRangeObjects, canAttackFirst:m_Enemy, idleVills:!m_Enemy);
+		Building building = GetClosestBuilding(!useOutOfRangeObjects, false, m_Enemy, !m_Enemy);
 
 		//get nearest unit
-		BaseSoldierAI soldier = GetClosestUnit(forEnemySoldier:m_Enemy);
+		BaseSoldierAI soldier = GetClosestUnit(m_Enemy);
 
 		// There are no targets available
 		if ( building == null && soldier == null ) 

@@ -566,7 +566,7 @@ public class TutorialTheGreatDefense : TutorialBase
 		            // The AI stays off until the attack step, and damage 0 means the spawned units
 		            // deal none.
 		            member.m_AutoStartAI = false;
-					member.LoadStats(unitType, empty);
+					member.LoadStats(unitType, empty, false);
 			        member.baseDamage = 0;
 		            m_DefenderSquad.AddMember(member);
 

@@ -135,6 +135,12 @@ namespace UnityEngine
 			return all.Length > 0 ? all[0] : default(T);
 		}
 
+		public Component GetComponentInChildren(Type type)
+		{
+			foreach (var c in GetComponentsInChildren<Component>(false)) if (type.IsInstanceOfType(c)) return c;
+			return null;
+		}
+
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
