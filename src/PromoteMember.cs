@@ -5,9 +5,9 @@ using UnityEngine;
 /// <summary>
 /// Button that gives a tribe member the next rank up after the player confirms. The profile sets
 /// the member through tribePlayerID, tribetribeID and newTribeRole, a chat row through Player_id,
-/// PlayerName and Role (the member's own tribe is the player's). The change is sent as a tribe
-/// action; OnPromoteRequestMade tells the owner at once and OnPromoteCallback when the server
-/// answered.
+/// PlayerName and Role (the member's own tribe is the player's); the roles set are the member's new
+/// rank, which the server gives as the next one up. The change is sent as a tribe action;
+/// OnPromoteRequestMade tells the owner at once and OnPromoteCallback when the server answered.
 /// </summary>
 public class PromoteMember : MonoBehaviour
 {
@@ -35,11 +35,6 @@ public class PromoteMember : MonoBehaviour
 		get { return !string.IsNullOrEmpty(tribetribeID) ? tribetribeID : GameManager.Instance.GetTribeId(); }
 	}
 
-	private BaseTribePanel.TribeRole TargetRole
-	{
-		get { return newTribeRole != BaseTribePanel.TribeRole.UNKNOWN ? newTribeRole : Role; }
-	}
-
 	/// <summary>
 	/// The confirmation dialog is only shown when a parent panel and a member are set.
 	/// </summary>
@@ -57,11 +52,12 @@ public class PromoteMember : MonoBehaviour
 
 	public void OKClicked(OkDialog dialog)
 	{
+		// Sent as the tribe panels send their member commands (see BaseTribePanel.DemoteMember):
+		// the member goes one rank up.
 		JSONObject request = new JSONObject(JSONObject.Type.OBJECT);
 		request.AddField("cmd", "tribe_promote");
 		request.AddField("id", TargetId);
-		request.AddField("role", TargetRole.ToString());
-		NetworkManager.Instance.fjn(new GangActionRequest(TribeId, new Hashtable() { { "data", request.Print(false) } }, promoteCallback, false));
+		NetworkManager.Instance.Send_Request(new GangActionRequest(TribeId, new Hashtable() { { "data", request.Print(false) } }, promoteCallback, false));
 
 		NGUITools.SetActive(gameObject, false);
 		if (OnPromoteRequestMade != null)
