@@ -1,0 +1,780 @@
+// Stand-in for the game server's request handlers: login, the player's record, saves and loads, app
+// parameters, data documents, buildings, units, missions and the polls, each answered from GameState.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	internal sealed class Routes
+	{
+		private readonly GameState state;
+
+		/// <summary>Addresses answered as a whole.</summary>
+		private readonly Dictionary<string, Func<Call, Reply>> exact = new Dictionary<string, Func<Call, Reply>>();
+
+		/// <summary>Addresses that are a prefix followed by an id or a key, longest prefix first.</summary>
+		private readonly List<KeyValuePair<string, Func<Call, string, Reply>>> prefixed = new List<KeyValuePair<string, Func<Call, string, Reply>>>();
+
+		/// <summary>The device of the last login, for requests that arrive without a session token.</summary>
+		private string lastDevice;
+
+		private static string K(int id)
+		{
+			return Keys.K(id);
+		}
+
+		internal Routes(GameState state)
+		{
+			this.state = state;
+
+			// NetworkManager.Authenticate
+			exact["login"] = Login;
+			// NewPlayerRequest (di)
+			exact[K(-1075572941)] = NewPlayer;
+			// GameManager.GoOnline while offline (ServerTimeRequest)
+			exact[K(-1075499857)] = ServerTime;
+
+			// PlayerDataRequest / CardGameInfoRequest
+			Prefix(K(-1075449977), PlayerData);
+			// SaveDataRequest / SavePlayerRequest and LoadDataRequest share the prefix; the gang
+			// invitations poll adds a suffix to it.
+			Prefix(K(-1075495641), PlayerSaveOrLoad);
+			// AppParameterRequest / GetVariableRequest (ConditionalDataRequest)
+			Prefix(K(-1075489291), AppParameter);
+			// GetConfigDataRequest / CardSheetRequest: a data document by name
+			Prefix(K(-1075453224), ConfigDocument);
+			// GameManager.GoOnline: the player's online data
+			Prefix(K(-1075499869), OnlineData);
+			// GameManager's friend request poll
+			Prefix(K(-1075499825), FriendRequests);
+			// GameManager's chat poll (ChatMessageCountHandler.OnPlayerPollCompleted)
+			Prefix(K(-1075495505), ChatPoll);
+			// de (GangActionRequest): a submit whose data is kept under its address
+			Prefix(K(-1075533645), KeepData);
+			// UploadSyncDataRequest / SyncPlayerRequest: the offline game's sync log
+			Prefix(K(-1075547157), SyncUpload);
+
+			// Units: AddUnitRequest, df (units lost), RemoveConsumableRequest, SaveUpgradingConsumablesRequest
+			exact[K(-1075344828)] = AddUnits;
+			Prefix(K(-1075532900), RemoveUnits);
+			Prefix(K(-1075452850), RemoveConsumables);
+			Prefix(K(-1075452822), SaveUpgradingConsumables);
+
+			// Data documents (DocumentRequest): answered from the documents folder.
+			exact[K(-1075496242)] = Document;
+			exact[K(-1075499209)] = Document;
+			exact[K(-1075496194)] = Document;
+
+			// Addresses the game's code names in plain text (BuildingManager, Building, UnitManager,
+			// LeaderManager, MissionManager, DeDelayRoutineCoroutine).
+			exact["GetBuildings"] = GetBuildings;
+			exact["AddBuilding"] = SaveBuilding;
+			exact["SaveBuilding"] = SaveBuilding;
+			exact[string.Empty] = RemoveBuilding;
+			exact["RemoveGiftBarrel"] = RemoveBuilding;
+			exact["RemoveSpecialGiftSpot"] = RemoveBuilding;
+			exact["GetUnits"] = GetUnits;
+			exact["SaveUnitUpgrades"] = SaveUnitUpgrades;
+			exact["GetPoundings"] = GetPoundings;
+			exact["GetLeaders"] = DocumentOrEmpty;
+			exact["GetUserMissions"] = DocumentOrEmpty;
+			exact["GetRaidCamps"] = DocumentOrEmpty;
+			exact["SaveUserMissions"] = SaveMissions;
+			Prefix("data/", MissionData);
+
+			prefixed.Sort((a, b) => b.Key.Length.CompareTo(a.Key.Length));
+		}
+
+		private void Prefix(string prefix, Func<Call, string, Reply> handler)
+		{
+			prefixed.Add(new KeyValuePair<string, Func<Call, string, Reply>>(prefix, handler));
+		}
+
+		internal Reply Answer(Call call)
+		{
+			Reply reply = null;
+			string token = SessionToken(call);
+			if (call.Path != "login" && token != null && state.DeviceOfToken(token) == null)
+			{
+				// A token this server never gave (or one replaced by a later login).
+				return Reply.Error(401, Communications.TOKEN_INVALUD, "unknown session token");
+			}
+
+			Func<Call, Reply> whole;
+			if (exact.TryGetValue(call.Path, out whole))
+			{
+				reply = whole(call);
+			}
+			else
+			{
+				foreach (KeyValuePair<string, Func<Call, string, Reply>> route in prefixed)
+				{
+					if (call.Path.StartsWith(route.Key, StringComparison.Ordinal) && call.Path.Length > route.Key.Length)
+					{
+						reply = route.Value(call, call.Path.Substring(route.Key.Length));
+						break;
+					}
+				}
+			}
+			if (reply == null)
+			{
+				reply = DocumentFile(call.Path);
+			}
+			if (reply == null)
+			{
+				Program.Log("UNKNOWN address '" + call.Path + "' form[" + string.Join(",", call.Form.Keys) + "]");
+				return Reply.Error(404, "unknown_address", "no handler for " + call.Path);
+			}
+
+			// Each reply renews the session header that NetworkManager's queue reads.
+			string device = DeviceOf(call);
+			if (device != null && token != null && !reply.Headers.ContainsKey("X-PIUMTOKEN"))
+			{
+				reply.Headers["X-PIUMTOKEN"] = "Basic " + token;
+			}
+			return reply;
+		}
+
+		#region session
+
+		/// <summary>The session token the game sends back (X-PIUMTOKEN of an earlier reply, "Basic " stripped).</summary>
+		private static string SessionToken(Call call)
+		{
+			string token = call.Header("X-TalsaviaToken");
+			if (string.IsNullOrEmpty(token))
+			{
+				return null;
+			}
+			return token.Replace("Basic ", string.Empty);
+		}
+
+		private string DeviceOf(Call call)
+		{
+			string device = state.DeviceOfToken(SessionToken(call));
+			if (device == null && lastDevice != null)
+			{
+				Program.Log("no session token on '" + call.Path + "': taken as the last device logged in");
+				device = lastDevice;
+			}
+			return device;
+		}
+
+		/// <summary>The caller's player: by session token, else the player id in the form.</summary>
+		private string CallerId(Call call)
+		{
+			string id = state.PlayerOfDevice(DeviceOf(call));
+			if (id != null)
+			{
+				return id;
+			}
+			foreach (string field in new string[] { "playerID", K(-1075474902), "id" })
+			{
+				string value = call.Field(field);
+				if (state.Player(value) != null)
+				{
+					return value;
+				}
+			}
+			return null;
+		}
+
+		private static string Md5Hex(string text)
+		{
+			byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(text));
+			StringBuilder hex = new StringBuilder();
+			foreach (byte b in hash)
+			{
+				hex.Append(b.ToString("x2"));
+			}
+			return hex.ToString();
+		}
+
+		/// <summary>
+		/// NetworkManager.Authenticate's login. The data token header and the check are built again
+		/// here from the same parts in the same order; a mismatch answers error 1 (the game goes
+		/// offline). A device's first login makes its player.
+		/// </summary>
+		private Reply Login(Call call)
+		{
+			string device = call.Field("user");
+			JsonObject body = new JsonObject();
+			if (string.IsNullOrEmpty(device))
+			{
+				body["error"] = 1;
+				Program.Log("login without a device id");
+				return Reply.Json(body);
+			}
+
+			string dataToken = call.Header("X-TalsaviaDataToken");
+			if (!string.IsNullOrEmpty(dataToken))
+			{
+				string expected = "Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes(device + ":" + Md5Hex("DATA_TOKEN_SALT_PLACEHOLDER" + device + device)));
+				if (dataToken != expected)
+				{
+					body["error"] = 1;
+					Program.Log("login: data token does not match the device " + device);
+					return Reply.Json(body);
+				}
+			}
+			string check = call.Field("check");
+			if (check != null)
+			{
+				string buildVersion = "http://" + call.Host + Program.BasePath;
+				string chain = buildVersion + call.Field("version") + call.Field("build") + call.Field("refresh")
+					+ device + call.Field("t") + call.Field("jailbreak") + call.Field("servertime") + call.Field("security")
+					+ "SECRET_CHAIN_PLACEHOLDER";
+				if (Md5Hex(chain) != check)
+				{
+					body["error"] = 1;
+					Program.Log("login: check does not match for device " + device);
+					return Reply.Json(body);
+				}
+			}
+
+			string playerId = state.PlayerOfDevice(device);
+			if (playerId == null)
+			{
+				playerId = state.CreatePlayer(device);
+				Program.Log("new player " + playerId + " for device " + device);
+			}
+			string token = state.NewToken(device);
+			string refresh = state.NewToken(device + "#refresh");
+			lastDevice = device;
+			state.Save();
+
+			body["token"] = token;
+			body["refresh"] = refresh;
+			body["error"] = 0;
+			body["data_config_params"] = state.List(GameState.DATA_CONFIG_PARAMS).DeepClone();
+			body["valid_keys"] = state.List(GameState.VALID_KEYS).DeepClone();
+			body["server_date"] = DateTime.UtcNow.ToString(Communications.DATETIME_FORMAT, System.Globalization.CultureInfo.InvariantCulture);
+			Reply reply = Reply.Json(body);
+			reply.Headers["X-PIUMTOKEN"] = "Basic " + token;
+			reply.Headers["X-PIUMREFRESH"] = refresh;
+			return reply;
+		}
+
+		/// <summary>NewPlayerRequest: the caller's player id, under the keys OnPlayerRecordLoaded reads.</summary>
+		private Reply NewPlayer(Call call)
+		{
+			string device = DeviceOf(call);
+			if (device == null)
+			{
+				return Reply.Error(401, Communications.TOKEN_INVALUD, "no login before the new player request");
+			}
+			string playerId = state.PlayerOfDevice(device);
+			if (playerId == null)
+			{
+				playerId = state.CreatePlayer(device);
+				state.Save();
+			}
+			JsonObject body = new JsonObject();
+			body[K(-1075474490)] = 1;
+			body[K(-1075478232)] = playerId;
+			return Reply.Json(body);
+		}
+
+		/// <summary>GameManager.OnServerTimeLoaded: the server's time in the login's date format.</summary>
+		private Reply ServerTime(Call call)
+		{
+			JsonObject body = new JsonObject();
+			body[K(-1075499890)] = DateTime.UtcNow.ToString(Communications.DATETIME_FORMAT, System.Globalization.CultureInfo.InvariantCulture);
+			return Reply.Json(body);
+		}
+
+		#endregion
+
+		#region player record
+
+		/// <summary>PlayerDataRequest: the player's record as GameManager.OnPlayerDataLoaded reads it.</summary>
+		private Reply PlayerData(Call call, string id)
+		{
+			JsonObject player = state.Player(id);
+			if (player == null)
+			{
+				JsonObject error = new JsonObject();
+				error[K(-1075454527)] = "unknown player " + id;
+				return Reply.Json(error);
+			}
+			return Reply.Json(GameState.Child(player, GameState.PROFILE));
+		}
+
+		/// <summary>
+		/// SaveDataRequest (a data field: the record's fields are kept), LoadDataRequest (no data
+		/// field: the record) and, with the suffix, the gang invitations poll.
+		/// </summary>
+		private Reply PlayerSaveOrLoad(Call call, string rest)
+		{
+			string suffix = K(-1075495628);
+			if (rest.EndsWith(suffix, StringComparison.Ordinal) && rest.Length > suffix.Length)
+			{
+				return GangInvitations(rest.Substring(0, rest.Length - suffix.Length));
+			}
+			JsonObject player = state.Player(rest);
+			string data = call.Field(K(-1075474340));
+			if (data == null)
+			{
+				if (player == null)
+				{
+					return Reply.Error(404, "unknown_player", "unknown player " + rest);
+				}
+				return Reply.Json(GameState.Child(player, GameState.PROFILE));
+			}
+			JsonObject fields = ParseObject(data);
+			if (player == null || fields == null)
+			{
+				Program.Log("save refused: " + (player == null ? "unknown player " + rest : "data is not a JSON object"));
+				return Reply.Text(K(-1075476319));
+			}
+			JsonObject profile = GameState.Child(player, GameState.PROFILE);
+			foreach (KeyValuePair<string, JsonNode> field in fields)
+			{
+				profile[field.Key] = field.Value == null ? null : field.Value.DeepClone();
+			}
+			state.Save();
+			return Reply.Text(K(-1075476299));
+		}
+
+		/// <summary>GameManager.OnGangInvitationsLoaded: a one-entry list holding the record's invitations.</summary>
+		private Reply GangInvitations(string id)
+		{
+			JsonObject player = state.Player(id);
+			if (player == null)
+			{
+				return Reply.Error(404, "unknown_player", "unknown player " + id);
+			}
+			JsonArray invitations = GameState.Child(player, GameState.PROFILE)[K(-1075502696)] as JsonArray;
+			JsonArray body = new JsonArray();
+			body.Add(invitations == null ? new JsonArray() : invitations.DeepClone());
+			return Reply.Json(body);
+		}
+
+		/// <summary>GameManager.GoOnline's online data: kept with the player; the game's handler reads nothing.</summary>
+		private Reply OnlineData(Call call, string id)
+		{
+			JsonObject player = state.Player(id);
+			if (player == null)
+			{
+				return Reply.Error(404, "unknown_player", "unknown player " + id);
+			}
+			GameState.Child(player, GameState.SAVED)[K(-1075499869)] = call.Field(K(-1075474340));
+			state.Save();
+			return Reply.Text(K(-1075476299));
+		}
+
+		/// <summary>The friend request poll: the requests kept for the player (none until some are sent).</summary>
+		private Reply FriendRequests(Call call, string id)
+		{
+			JsonObject player = state.Player(id);
+			if (player == null)
+			{
+				return Reply.Error(404, "unknown_player", "unknown player " + id);
+			}
+			JsonArray requests = GameState.Child(player, GameState.SAVED)[K(-1075499724)] as JsonArray;
+			JsonObject body = new JsonObject();
+			body[K(-1075499724)] = requests == null ? new JsonArray() : requests.DeepClone();
+			return Reply.Json(body);
+		}
+
+		/// <summary>The chat poll: one entry per player with unread messages; this server keeps no chats yet.</summary>
+		private Reply ChatPoll(Call call, string id)
+		{
+			if (state.Player(id) == null)
+			{
+				return Reply.Error(404, "unknown_player", "unknown player " + id);
+			}
+			return Reply.Json(new JsonArray());
+		}
+
+		/// <summary>de: the data field kept under the address with separators removed, as its local path keeps it.</summary>
+		private Reply KeepData(Call call, string id)
+		{
+			string data = call.Field(K(-1075474340));
+			if (data == null)
+			{
+				return Reply.Text(K(-1075476319));
+			}
+			string key = call.Path.Replace(K(-1075478393), string.Empty);
+			string owner = CallerId(call);
+			JsonObject saved = owner != null ? GameState.Child(state.Player(owner), GameState.SAVED) : state.Section("shared");
+			saved[key] = data;
+			state.Save();
+			return Reply.Text(K(-1075476299));
+		}
+
+		/// <summary>UploadSyncDataRequest: the offline game's sync log, kept with the player.</summary>
+		private Reply SyncUpload(Call call, string id)
+		{
+			JsonObject player = state.Player(id);
+			if (player == null)
+			{
+				return Reply.Error(404, "unknown_player", "unknown player " + id);
+			}
+			JsonObject saved = GameState.Child(player, GameState.SAVED);
+			JsonArray log = saved[K(-1075547157)] as JsonArray;
+			if (log == null)
+			{
+				log = new JsonArray();
+				saved[K(-1075547157)] = log;
+			}
+			log.Add(new JsonObject { ["time"] = DateTime.UtcNow.ToString("o"), ["form"] = FormAsJson(call) });
+			state.Save();
+			return Reply.Text(K(-1075476299));
+		}
+
+		#endregion
+
+		#region app parameters and documents
+
+		/// <summary>
+		/// ConditionalDataRequest: the key and its value (null when the server has none set), under
+		/// the keys GameManager.OnAppParameterLoaded reads.
+		/// </summary>
+		private Reply AppParameter(Call call, string key)
+		{
+			JsonObject body = new JsonObject();
+			body[K(-1075475127)] = key;
+			JsonNode value = state.Section(GameState.APP_PARAMETERS)[key];
+			body[K(-1075474625)] = value == null ? null : value.DeepClone();
+			return Reply.Json(body);
+		}
+
+		private Reply Document(Call call)
+		{
+			Reply reply = DocumentFile(call.Path);
+			if (reply != null)
+			{
+				return reply;
+			}
+			Program.Log("document '" + call.Path + "' has no file in the documents folder: answered empty, as the game's offline path does");
+			return Reply.Text(string.Empty);
+		}
+
+		private Reply DocumentOrEmpty(Call call)
+		{
+			Reply reply = DocumentFile(call.Path);
+			if (reply != null)
+			{
+				return reply;
+			}
+			Program.Log("document '" + call.Path + "' has no file in the documents folder: answered with an empty object");
+			return Reply.Json(new JsonObject());
+		}
+
+		private Reply ConfigDocument(Call call, string name)
+		{
+			Reply reply = DocumentFile(name);
+			if (reply != null)
+			{
+				return reply;
+			}
+			Program.Log("config document '" + name + "' has no file in the documents folder: answered empty");
+			return Reply.Text(string.Empty);
+		}
+
+		/// <summary>
+		/// A data document from the documents folder, under the name the game's offline path uses (the
+		/// address with separators removed): "name.dat" encrypted as the game ships it (opened with
+		/// the game's LocalDB.Decrypt), or "name.json" as plain text. Null when there is neither.
+		/// </summary>
+		private static Reply DocumentFile(string address)
+		{
+			string folder = Settings.DocumentsPath;
+			if (folder == null || string.IsNullOrEmpty(address))
+			{
+				return null;
+			}
+			string name = address.Replace(K(-1075478393), string.Empty);
+			if (name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || name.Contains(".."))
+			{
+				return null;
+			}
+			string plain = Path.Combine(folder, name + ".json");
+			if (File.Exists(plain))
+			{
+				return Reply.Text(File.ReadAllText(plain));
+			}
+			string encrypted = Path.Combine(folder, name + ".dat");
+			if (File.Exists(encrypted))
+			{
+				return Reply.Text(LocalDB.Decrypt(File.ReadAllText(encrypted)));
+			}
+			return null;
+		}
+
+		#endregion
+
+		#region buildings
+
+		private JsonObject PlayerPart(Call call, string part, out string playerId)
+		{
+			playerId = call.Field("playerID");
+			if (state.Player(playerId) == null)
+			{
+				playerId = CallerId(call);
+			}
+			JsonObject player = state.Player(playerId);
+			return player == null ? null : GameState.Child(player, part);
+		}
+
+		/// <summary>BuildingManager.OnBuildingsReceived: the player's buildings as saved, under "buildings".</summary>
+		private Reply GetBuildings(Call call)
+		{
+			string playerId;
+			JsonObject buildings = PlayerPart(call, GameState.BUILDINGS, out playerId);
+			if (buildings == null)
+			{
+				return Reply.Error(404, "unknown_player", "unknown player " + call.Field("playerID"));
+			}
+			JsonArray list = new JsonArray();
+			foreach (KeyValuePair<string, JsonNode> building in buildings)
+			{
+				list.Add(building.Value == null ? null : building.Value.DeepClone());
+			}
+			JsonObject body = new JsonObject();
+			body["buildings"] = list;
+			return Reply.Json(body);
+		}
+
+		/// <summary>BuildingManager.SendBuilding (AddBuilding, SaveBuilding): the building's data kept under its id.</summary>
+		private Reply SaveBuilding(Call call)
+		{
+			string playerId;
+			JsonObject buildings = PlayerPart(call, GameState.BUILDINGS, out playerId);
+			string buildingId = call.Field("buildingID");
+			JsonObject data = ParseObject(call.Field("data"));
+			if (buildings == null || string.IsNullOrEmpty(buildingId) || data == null)
+			{
+				return Reply.Error(400, "bad_request", "a building save needs a known playerID, a buildingID and a data object");
+			}
+			buildings[buildingId] = data;
+			state.Save();
+			return Reply.Json(data.DeepClone());
+		}
+
+		/// <summary>Building.RemoveInstance: the building taken from the caller's stronghold.</summary>
+		private Reply RemoveBuilding(Call call)
+		{
+			string buildingId = call.Field("buildingID");
+			if (string.IsNullOrEmpty(buildingId))
+			{
+				return null;
+			}
+			string playerId;
+			JsonObject buildings = PlayerPart(call, GameState.BUILDINGS, out playerId);
+			if (buildings == null)
+			{
+				return Reply.Error(404, "unknown_player", "no player for the building removal");
+			}
+			bool removed = buildings.Remove(buildingId);
+			state.Save();
+			return Reply.Text(removed ? K(-1075476299) : K(-1075476319));
+		}
+
+		#endregion
+
+		#region units
+
+		/// <summary>UnitManager.OnUnitsLoaded: the player's units, consumables, levels, upgrades as saved.</summary>
+		private Reply GetUnits(Call call)
+		{
+			string playerId;
+			JsonObject units = PlayerPart(call, GameState.UNITS, out playerId);
+			if (units == null)
+			{
+				return Reply.Error(404, "unknown_player", "unknown player " + call.Field("playerID"));
+			}
+			return Reply.Json(units.DeepClone());
+		}
+
+		private JsonObject UnitsOf(Call call, string userField)
+		{
+			string user = userField;
+			if (state.Player(user) == null)
+			{
+				user = CallerId(call);
+			}
+			JsonObject player = state.Player(user);
+			return player == null ? null : GameState.Child(player, GameState.UNITS);
+		}
+
+		/// <summary>AddUnitRequest: the counts added to the player's units; answers all the player's unit counts.</summary>
+		private Reply AddUnits(Call call)
+		{
+			JsonObject units = UnitsOf(call, call.Field(K(-1075474902)));
+			JsonObject counts = ParseObject(call.Field(K(-1075474340)));
+			if (units == null || counts == null)
+			{
+				return Reply.Error(400, "bad_request", "unit counts need a known user and a data object");
+			}
+			JsonObject owned = GameState.Child(units, "units");
+			ChangeCounts(owned, counts, 1);
+			state.Save();
+			return Reply.Json(owned.DeepClone());
+		}
+
+		/// <summary>df: the counts taken from the player's units (units lost in battle).</summary>
+		private Reply RemoveUnits(Call call, string rest)
+		{
+			JsonObject units = UnitsOf(call, call.Field(K(-1075474902)));
+			JsonObject counts = ParseObject(call.Field(K(-1075474340)));
+			if (units == null || counts == null)
+			{
+				return Reply.Error(400, "bad_request", "unit counts need a known user and a data object");
+			}
+			ChangeCounts(GameState.Child(units, "units"), counts, -1);
+			state.Save();
+			return Reply.Text(string.Empty);
+		}
+
+		/// <summary>RemoveConsumableRequest: the counts taken from the player's consumables.</summary>
+		private Reply RemoveConsumables(Call call, string id)
+		{
+			JsonObject units = UnitsOf(call, id);
+			JsonObject counts = ParseObject(call.Field(K(-1075474340)));
+			if (units == null || counts == null)
+			{
+				return Reply.Text(K(-1075476319));
+			}
+			ChangeCounts(GameState.Child(units, "consumables"), counts, -1);
+			state.Save();
+			return Reply.Text(K(-1075476299));
+		}
+
+		/// <summary>SaveUpgradingConsumablesRequest: the consumable levels owned and the upgrade under way.</summary>
+		private Reply SaveUpgradingConsumables(Call call, string id)
+		{
+			JsonObject units = UnitsOf(call, id);
+			JsonObject data = ParseObject(call.Field(K(-1075474340)));
+			if (units == null || data == null)
+			{
+				return Reply.Text(K(-1075476319));
+			}
+			JsonNode levels = data["levels"];
+			if (levels != null)
+			{
+				units["consumable_levels"] = levels.DeepClone();
+			}
+			units["consumable_upgrade"] = data.DeepClone();
+			state.Save();
+			return Reply.Text(K(-1075476299));
+		}
+
+		/// <summary>UnitManager.SaveUpgrades: the player's unit upgrades and the upgrade under way.</summary>
+		private Reply SaveUnitUpgrades(Call call)
+		{
+			string playerId;
+			JsonObject units = PlayerPart(call, GameState.UNITS, out playerId);
+			JsonObject upgrades = ParseObject(call.Field("upgrades"));
+			if (units == null || upgrades == null)
+			{
+				return Reply.Error(400, "bad_request", "upgrades need a known playerID and an upgrades object");
+			}
+			units["upgrades"] = upgrades;
+			JsonObject running = ParseObject(call.Field("unit_upgrade"));
+			if (running != null)
+			{
+				units["unit_upgrade"] = running;
+			}
+			else
+			{
+				units.Remove("unit_upgrade");
+			}
+			state.Save();
+			return Reply.Text(string.Empty);
+		}
+
+		/// <summary>UnitManager.OnPoundingsLoaded: the gang consumables used on the player (none until a gang uses one).</summary>
+		private Reply GetPoundings(Call call)
+		{
+			string playerId;
+			JsonObject units = PlayerPart(call, GameState.UNITS, out playerId);
+			if (units == null)
+			{
+				return Reply.Error(404, "unknown_player", "unknown player " + call.Field("playerID"));
+			}
+			JsonArray poundings = units["poundings"] as JsonArray;
+			JsonObject body = new JsonObject();
+			body["poundings"] = poundings == null ? new JsonArray() : poundings.DeepClone();
+			return Reply.Json(body);
+		}
+
+		private static void ChangeCounts(JsonObject owned, JsonObject counts, int sign)
+		{
+			foreach (KeyValuePair<string, JsonNode> pair in counts)
+			{
+				int current = 0;
+				JsonNode have = owned[pair.Key];
+				if (have != null)
+				{
+					current = (int)have.GetValue<double>();
+				}
+				int change = pair.Value == null ? 0 : (int)pair.Value.GetValue<double>();
+				owned[pair.Key] = Math.Max(0, current + sign * change);
+			}
+		}
+
+		#endregion
+
+		#region missions
+
+		/// <summary>DeDelayRoutineCoroutine (SaveUserMissions): the player's mission data kept as sent.</summary>
+		private Reply SaveMissions(Call call)
+		{
+			string id = call.Field("id");
+			JsonObject player = state.Player(id);
+			JsonObject data = ParseObject(call.Field("data"));
+			if (player == null || data == null)
+			{
+				return Reply.Text("error");
+			}
+			player[GameState.MISSIONS] = data;
+			state.Save();
+			return Reply.Text("ok");
+		}
+
+		/// <summary>MissionManager.OnMissionDataLoaded: the mission data last saved (an empty object before the first save).</summary>
+		private Reply MissionData(Call call, string id)
+		{
+			JsonObject player = state.Player(id);
+			if (player == null)
+			{
+				return Reply.Error(404, "unknown_player", "unknown player " + id);
+			}
+			JsonNode missions = player[GameState.MISSIONS];
+			return Reply.Json(missions == null ? new JsonObject() : missions.DeepClone());
+		}
+
+		#endregion
+
+		private static JsonObject ParseObject(string text)
+		{
+			if (string.IsNullOrEmpty(text))
+			{
+				return null;
+			}
+			try
+			{
+				return JsonNode.Parse(text) as JsonObject;
+			}
+			catch (System.Text.Json.JsonException)
+			{
+				return null;
+			}
+		}
+
+		private static JsonObject FormAsJson(Call call)
+		{
+			JsonObject form = new JsonObject();
+			foreach (KeyValuePair<string, string> field in call.Form)
+			{
+				form[field.Key] = field.Value;
+			}
+			return form;
+		}
+	}
+}
