@@ -73,7 +73,8 @@ namespace GameServer
 			}
 			catch (Exception e)
 			{
-				reply = Reply.Error(500, "server_error", e.ToString());
+				Log(e.ToString());
+				reply = Reply.Error(500, "server_error", e.GetType().Name + ": " + e.Message);
 			}
 
 			Log((call != null ? call.Method + " " + call.Path : context.Request.RawUrl)

@@ -58,6 +58,10 @@ namespace GameServer
 			// UploadSyncDataRequest / SyncPlayerRequest: the offline game's sync log
 			Prefix(K(-1075547157), SyncUpload);
 
+			// Tutorials: WebReqUserTutorialCompleted and TutorialRewardRequest
+			Prefix(K(-1075550933), TutorialCompleted);
+			Prefix(K(-1075548211), TutorialReward);
+
 			// Units: AddUnitRequest, df (units lost), RemoveConsumableRequest, SaveUpgradingConsumablesRequest
 			exact[K(-1075344828)] = AddUnits;
 			Prefix(K(-1075532900), RemoveUnits);
@@ -131,8 +135,7 @@ namespace GameServer
 			}
 
 			// Each reply renews the session header that NetworkManager's queue reads.
-			string device = DeviceOf(call);
-			if (device != null && token != null && !reply.Headers.ContainsKey("X-PIUMTOKEN"))
+			if (token != null && !reply.Headers.ContainsKey("X-PIUMTOKEN"))
 			{
 				reply.Headers["X-PIUMTOKEN"] = "Basic " + token;
 			}
@@ -318,11 +321,21 @@ namespace GameServer
 			string data = call.Field(K(-1075474340));
 			if (data == null)
 			{
+				// TutorialsManager asks with a text before the player id.
+				if (player == null)
+				{
+					player = state.Player(PlayerIdAtEnd(rest));
+				}
 				if (player == null)
 				{
 					return Reply.Error(404, "unknown_player", "unknown player " + rest);
 				}
-				return Reply.Json(GameState.Child(player, GameState.PROFILE));
+				// The record, with the finished tutorials under "progress" where
+				// TutorialsManager.onDataRequestF reads them.
+				JsonObject record = (JsonObject)GameState.Child(player, GameState.PROFILE).DeepClone();
+				JsonArray done = player[TUTORIALS] as JsonArray;
+				record["progress"] = done == null ? new JsonArray() : done.DeepClone();
+				return Reply.Json(record);
 			}
 			JsonObject fields = ParseObject(data);
 			if (player == null || fields == null)
@@ -335,6 +348,59 @@ namespace GameServer
 			{
 				profile[field.Key] = field.Value == null ? null : field.Value.DeepClone();
 			}
+			state.Save();
+			return Reply.Text(K(-1075476299));
+		}
+
+		private const string TUTORIALS = "tutorials";
+		private const string TUTORIAL_REWARDS = "tutorial_rewards";
+
+		private string PlayerIdAtEnd(string text)
+		{
+			foreach (KeyValuePair<string, JsonNode> player in state.Section(GameState.PLAYERS))
+			{
+				if (text.EndsWith(player.Key, StringComparison.Ordinal))
+				{
+					return player.Key;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>WebReqUserTutorialCompleted: the finished tutorial entry added to the player's list.</summary>
+		private Reply TutorialCompleted(Call call, string id)
+		{
+			return AddToPlayerList(id, TUTORIALS, call.Field(K(-1075541555)));
+		}
+
+		/// <summary>TutorialRewardRequest: the collected reward entry added to the player's list.</summary>
+		private Reply TutorialReward(Call call, string id)
+		{
+			return AddToPlayerList(id, TUTORIAL_REWARDS, call.Field(K(-1075525499)));
+		}
+
+		private Reply AddToPlayerList(string id, string list, string entry)
+		{
+			JsonObject player = state.Player(id);
+			if (player == null || entry == null)
+			{
+				Program.Log("not kept: " + (player == null ? "unknown player " + id : "no entry for " + list));
+				return Reply.Text(K(-1075476319));
+			}
+			JsonArray values = player[list] as JsonArray;
+			if (values == null)
+			{
+				values = new JsonArray();
+				player[list] = values;
+			}
+			foreach (JsonNode value in values)
+			{
+				if (value != null && value.GetValue<string>() == entry)
+				{
+					return Reply.Text(K(-1075476299));
+				}
+			}
+			values.Add(entry);
 			state.Save();
 			return Reply.Text(K(-1075476299));
 		}
@@ -711,9 +777,9 @@ namespace GameServer
 				JsonNode have = owned[pair.Key];
 				if (have != null)
 				{
-					current = (int)have.GetValue<double>();
+					current = (int)Number(have);
 				}
-				int change = pair.Value == null ? 0 : (int)pair.Value.GetValue<double>();
+				int change = pair.Value == null ? 0 : (int)Number(pair.Value);
 				owned[pair.Key] = Math.Max(0, current + sign * change);
 			}
 		}
@@ -750,6 +816,12 @@ namespace GameServer
 		}
 
 		#endregion
+
+		private static double Number(JsonNode node)
+		{
+			double value;
+			return double.TryParse(node.ToJsonString().Trim('"'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value) ? value : 0;
+		}
 
 		private static JsonObject ParseObject(string text)
 		{
