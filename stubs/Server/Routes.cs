@@ -58,6 +58,15 @@ namespace GameServer
 			// UploadSyncDataRequest / SyncPlayerRequest: the offline game's sync log
 			Prefix(K(-1075547157), SyncUpload);
 
+			// A player's record by id (cv: PlayerRequest, PlayerGangRequest, GangInfoRequest...) and
+			// the player's stats (cu: PlayerStatsRequest)
+			Prefix(K(-1075487492), PlayerRecord);
+			Prefix(K(-1075487594), PlayerRecord);
+			// A tribe's record by id (cw, TribeBasicInfoRequest)
+			Prefix(K(-1075490760), TribeRecord);
+			// da: the player's leaders (LeaderManager.SaveLeaderData)
+			Prefix(K(-1075484235), SaveLeaders);
+
 			// Tutorials: WebReqUserTutorialCompleted and TutorialRewardRequest
 			Prefix(K(-1075550933), TutorialCompleted);
 			Prefix(K(-1075548211), TutorialReward);
@@ -84,7 +93,7 @@ namespace GameServer
 			exact["GetUnits"] = GetUnits;
 			exact["SaveUnitUpgrades"] = SaveUnitUpgrades;
 			exact["GetPoundings"] = GetPoundings;
-			exact["GetLeaders"] = DocumentOrEmpty;
+			exact["GetLeaders"] = GetLeaders;
 			exact["GetUserMissions"] = DocumentOrEmpty;
 			exact["GetRaidCamps"] = DocumentOrEmpty;
 			exact["SaveUserMissions"] = SaveMissions;
@@ -370,7 +379,9 @@ namespace GameServer
 		/// <summary>WebReqUserTutorialCompleted: the finished tutorial entry added to the player's list.</summary>
 		private Reply TutorialCompleted(Call call, string id)
 		{
-			return AddToPlayerList(id, TUTORIALS, call.Field(K(-1075541555)));
+			// The request's own local path reads the entry under the game's key; TutorialsManager sends
+			// it under "progress".
+			return AddToPlayerList(id, TUTORIALS, call.Field(K(-1075541555)) ?? call.Field("progress"));
 		}
 
 		/// <summary>TutorialRewardRequest: the collected reward entry added to the player's list.</summary>
@@ -417,6 +428,31 @@ namespace GameServer
 			JsonArray body = new JsonArray();
 			body.Add(invitations == null ? new JsonArray() : invitations.DeepClone());
 			return Reply.Json(body);
+		}
+
+		/// <summary>
+		/// cv and cu: the player's record; the game's "no data" marker (the reply its caches never
+		/// keep) for an id this server does not know.
+		/// </summary>
+		private Reply PlayerRecord(Call call, string id)
+		{
+			JsonObject player = state.Player(id);
+			if (player == null)
+			{
+				return Reply.Text(K(-1075449030));
+			}
+			return Reply.Json(GameState.Child(player, GameState.PROFILE));
+		}
+
+		/// <summary>cw: a tribe's record; this server keeps no tribes yet, so the "no data" marker.</summary>
+		private Reply TribeRecord(Call call, string id)
+		{
+			JsonObject tribe = state.Section("tribes")[id] as JsonObject;
+			if (tribe == null)
+			{
+				return Reply.Text(K(-1075449030));
+			}
+			return Reply.Json(tribe.DeepClone());
 		}
 
 		/// <summary>GameManager.GoOnline's online data: kept with the player; the game's handler reads nothing.</summary>
@@ -782,6 +818,58 @@ namespace GameServer
 				int change = pair.Value == null ? 0 : (int)Number(pair.Value);
 				owned[pair.Key] = Math.Max(0, current + sign * change);
 			}
+		}
+
+		#endregion
+
+		#region leaders
+
+		/// <summary>
+		/// LeaderManager.Load: the leader tables (the "GetLeaders" document, when the documents folder
+		/// has it) and, under "player", the player's leaders as da last saved them.
+		/// </summary>
+		private Reply GetLeaders(Call call)
+		{
+			JsonObject body = null;
+			Reply document = DocumentFile(call.Path);
+			if (document != null)
+			{
+				body = ParseObject(document.Body);
+			}
+			if (body == null)
+			{
+				Program.Log("document 'GetLeaders' has no file in the documents folder: no leader tables in the answer");
+				body = new JsonObject();
+			}
+			string playerId;
+			PlayerPart(call, GameState.UNITS, out playerId);
+			JsonObject player = state.Player(playerId);
+			if (player == null)
+			{
+				return Reply.Error(404, "unknown_player", "unknown player " + call.Field("playerID"));
+			}
+			JsonNode leaders = player[LEADERS];
+			if (leaders != null)
+			{
+				body["player"] = leaders.DeepClone();
+			}
+			return Reply.Json(body);
+		}
+
+		private const string LEADERS = "leaders";
+
+		/// <summary>da: the player's leaders, replaced by what is sent.</summary>
+		private Reply SaveLeaders(Call call, string id)
+		{
+			JsonObject player = state.Player(id);
+			JsonObject data = ParseObject(call.Field(K(-1075474340)));
+			if (player == null || data == null)
+			{
+				return Reply.Error(400, "bad_request", "leaders need a known player and a data object");
+			}
+			player[LEADERS] = data;
+			state.Save();
+			return Reply.Text(string.Empty);
 		}
 
 		#endregion
