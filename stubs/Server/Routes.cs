@@ -67,6 +67,14 @@ namespace GameServer
 			// da: the player's leaders (LeaderManager.SaveLeaderData)
 			Prefix(K(-1075484235), SaveLeaders);
 
+			// Daily missions (DailyMissionManager): the player's current missions, the mission pool with
+			// the next mission time, the timer alone, a mission's update and its removal.
+			Prefix(K(-1075450097), CurrentDailyMissions);
+			Prefix(K(-1075449990), DailyMissionPool);
+			Prefix(K(-1075450072), DailyMissionTimer);
+			Prefix(K(-1075449938), UpdateDailyMission);
+			Prefix(K(-1075450169), RemoveDailyMission);
+
 			// Tutorials: WebReqUserTutorialCompleted and TutorialRewardRequest
 			Prefix(K(-1075550933), TutorialCompleted);
 			Prefix(K(-1075548211), TutorialReward);
@@ -542,6 +550,9 @@ namespace GameServer
 			body[K(-1075475127)] = key;
 			JsonNode value = state.Section(GameState.APP_PARAMETERS)[key];
 			body[K(-1075474625)] = value == null ? null : value.DeepClone();
+			// DailyMissionManager.OnLoadConfig reads the same answer under the names it spells out.
+			body["var_name"] = key;
+			body["var_value"] = value == null ? null : value.DeepClone();
 			return Reply.Json(body);
 		}
 
@@ -869,6 +880,116 @@ namespace GameServer
 			}
 			player[LEADERS] = data;
 			state.Save();
+			return Reply.Text(string.Empty);
+		}
+
+		#endregion
+
+		#region daily missions
+
+		private const string DAILY_MISSIONS = "daily_missions";
+
+		private JsonObject DailyMissionsOf(string id)
+		{
+			JsonObject player = state.Player(id);
+			return player == null ? null : GameState.Child(player, DAILY_MISSIONS);
+		}
+
+		/// <summary>DailyMissionManager.OnLoadMissionsList: the player's missions under "missions", or "{}" when there are none.</summary>
+		private Reply CurrentDailyMissions(Call call, string id)
+		{
+			JsonObject missions = DailyMissionsOf(id);
+			if (missions == null)
+			{
+				return Reply.Error(404, "unknown_player", "unknown player " + id);
+			}
+			if (missions.Count == 0)
+			{
+				return Reply.Text("{}");
+			}
+			JsonArray list = new JsonArray();
+			foreach (KeyValuePair<string, JsonNode> mission in missions)
+			{
+				list.Add(mission.Value == null ? null : mission.Value.DeepClone());
+			}
+			JsonObject body = new JsonObject();
+			body["missions"] = list;
+			return Reply.Json(body);
+		}
+
+		/// <summary>
+		/// DailyMissionManager.OnDailyMissionsLoaded: the mission pool (the document of this address's
+		/// prefix, when the documents folder has it) and "next_mission_time", empty meaning now.
+		/// </summary>
+		private Reply DailyMissionPool(Call call, string id)
+		{
+			if (state.Player(id) == null)
+			{
+				return Reply.Error(404, "unknown_player", "unknown player " + id);
+			}
+			JsonObject body = null;
+			Reply document = DocumentFile(K(-1075449990));
+			if (document != null)
+			{
+				body = ParseObject(document.Body);
+			}
+			if (body == null)
+			{
+				Program.Log("document '" + K(-1075449990) + "' (daily mission pool) has no file in the documents folder: no missions in the answer");
+				body = new JsonObject();
+			}
+			body["next_mission_time"] = string.Empty;
+			return Reply.Json(body);
+		}
+
+		/// <summary>DailyMissionManager.FindNetworkTime: "next_mission_time", empty meaning a mission may come now.</summary>
+		private Reply DailyMissionTimer(Call call, string id)
+		{
+			if (state.Player(id) == null)
+			{
+				return Reply.Error(404, "unknown_player", "unknown player " + id);
+			}
+			JsonObject body = new JsonObject();
+			body["next_mission_time"] = string.Empty;
+			return Reply.Json(body);
+		}
+
+		/// <summary>UpdateDailyMissionRequest: the mission kept under its id (a new id for a new one), answered back with the id.</summary>
+		private Reply UpdateDailyMission(Call call, string id)
+		{
+			JsonObject missions = DailyMissionsOf(id);
+			JsonObject mission = ParseObject(call.Field("mission") ?? call.Field(K(-1075450490)));
+			if (missions == null || mission == null)
+			{
+				return Reply.Text("{}");
+			}
+			string missionId = mission["id"] is JsonValue value && value.GetValueKind() == System.Text.Json.JsonValueKind.String ? value.GetValue<string>() : null;
+			if (string.IsNullOrEmpty(missionId) || missionId.StartsWith("-", StringComparison.Ordinal))
+			{
+				// Ids below zero are the game's local pool; the server gives each mission its own.
+				missionId = Guid.NewGuid().ToString("N").Substring(0, 24);
+				mission["id"] = missionId;
+			}
+			missions[missionId] = mission;
+			state.Save();
+			return Reply.Json(mission.DeepClone());
+		}
+
+		/// <summary>RemoveDailyMissionRequest: the mission taken from the player's missions.</summary>
+		private Reply RemoveDailyMission(Call call, string id)
+		{
+			JsonObject missions = DailyMissionsOf(id);
+			JsonObject mission = ParseObject(call.Field("mission") ?? call.Field(K(-1075450490)));
+			if (missions == null || mission == null)
+			{
+				return Reply.Text("{}");
+			}
+			string missionId = mission["id"] is JsonValue value && value.GetValueKind() == System.Text.Json.JsonValueKind.String ? value.GetValue<string>() : null;
+			if (missionId != null)
+			{
+				missions.Remove(missionId);
+				state.Save();
+			}
 			return Reply.Text(string.Empty);
 		}
 
