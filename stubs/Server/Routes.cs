@@ -106,6 +106,8 @@ namespace GameServer
 			exact["GetRaidCamps"] = DocumentOrEmpty;
 			exact["SaveUserMissions"] = SaveMissions;
 			Prefix("data/", MissionData);
+			// NetworkManager.OfflineKeepAlive
+			Prefix("keepalive/", KeepAlive);
 
 			prefixed.Sort((a, b) => b.Key.Length.CompareTo(a.Key.Length));
 		}
@@ -304,6 +306,16 @@ namespace GameServer
 			JsonObject body = new JsonObject();
 			body[K(-1075499890)] = DateTime.UtcNow.ToString(Communications.DATETIME_FORMAT, System.Globalization.CultureInfo.InvariantCulture);
 			return Reply.Json(body);
+		}
+
+		/// <summary>NetworkManager.OfflineKeepAlive: the session is known (nothing to answer) or not (invalid token).</summary>
+		private Reply KeepAlive(Call call, string token)
+		{
+			if (state.DeviceOfToken(token) == null)
+			{
+				return Reply.Error(401, Communications.TOKEN_INVALUD, "unknown session token");
+			}
+			return Reply.Text(string.Empty);
 		}
 
 		#endregion
