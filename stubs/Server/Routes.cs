@@ -79,9 +79,14 @@ namespace GameServer
 			Prefix(K(-1075550933), TutorialCompleted);
 			Prefix(K(-1075548211), TutorialReward);
 
-			// Units: AddUnitRequest, df (units lost), RemoveConsumableRequest, SaveUpgradingConsumablesRequest
+			// Units: AddUnitRequest, df (units lost), RemoveConsumableRequest, SaveUpgradingConsumablesRequest.
+			// The game also sends its colonies through the first two (CreateColonyRequest is
+			// AddUnitRequest, UpdateColonyRequest is df): a data object that carries its own id under
+			// the id key is a colony.
 			exact[K(-1075344828)] = AddUnits;
 			Prefix(K(-1075532900), RemoveUnits);
+			// ColoniesRequest: the player's colonies
+			Prefix(K(-1075447259), Colonies);
 			Prefix(K(-1075452850), RemoveConsumables);
 			Prefix(K(-1075452822), SaveUpgradingConsumables);
 
@@ -730,8 +735,12 @@ namespace GameServer
 		/// <summary>AddUnitRequest: the counts added to the player's units; answers all the player's unit counts.</summary>
 		private Reply AddUnits(Call call)
 		{
-			JsonObject units = UnitsOf(call, call.Field(K(-1075474902)));
 			JsonObject counts = ParseObject(call.Field(K(-1075474340)));
+			if (IsColony(counts))
+			{
+				return KeepColony(call, call.Field(K(-1075474902)), counts);
+			}
+			JsonObject units = UnitsOf(call, call.Field(K(-1075474902)));
 			if (units == null || counts == null)
 			{
 				return Reply.Error(400, "bad_request", "unit counts need a known user and a data object");
@@ -745,8 +754,12 @@ namespace GameServer
 		/// <summary>df: the counts taken from the player's units (units lost in battle).</summary>
 		private Reply RemoveUnits(Call call, string rest)
 		{
-			JsonObject units = UnitsOf(call, call.Field(K(-1075474902)));
 			JsonObject counts = ParseObject(call.Field(K(-1075474340)));
+			if (IsColony(counts))
+			{
+				return KeepColony(call, call.Field(K(-1075474902)), counts);
+			}
+			JsonObject units = UnitsOf(call, call.Field(K(-1075474902)));
 			if (units == null || counts == null)
 			{
 				return Reply.Error(400, "bad_request", "unit counts need a known user and a data object");
@@ -841,6 +854,54 @@ namespace GameServer
 				int change = pair.Value == null ? 0 : (int)Number(pair.Value);
 				owned[pair.Key] = Math.Max(0, current + sign * change);
 			}
+		}
+
+		#endregion
+
+		#region colonies
+
+		private const string COLONIES = "colonies";
+
+		private static bool IsColony(JsonObject data)
+		{
+			if (data == null)
+			{
+				return false;
+			}
+			JsonValue id = data[K(-1075474902)] as JsonValue;
+			return id != null && id.GetValueKind() == System.Text.Json.JsonValueKind.String;
+		}
+
+		/// <summary>CreateColonyRequest and UpdateColonyRequest: the colony record kept under its id with the player.</summary>
+		private Reply KeepColony(Call call, string playerId, JsonObject colony)
+		{
+			JsonObject player = state.Player(playerId) ?? state.Player(CallerId(call));
+			if (player == null)
+			{
+				return Reply.Error(404, "unknown_player", "unknown player " + playerId);
+			}
+			string colonyId = colony[K(-1075474902)].GetValue<string>();
+			GameState.Child(player, COLONIES)[colonyId] = colony;
+			state.Save();
+			return Reply.Json(colony.DeepClone());
+		}
+
+		/// <summary>GameManager.OnColoniesLoaded: the player's colony records in a list under the colonies key.</summary>
+		private Reply Colonies(Call call, string id)
+		{
+			JsonObject player = state.Player(id);
+			if (player == null)
+			{
+				return Reply.Error(404, "unknown_player", "unknown player " + id);
+			}
+			JsonArray list = new JsonArray();
+			foreach (KeyValuePair<string, JsonNode> colony in GameState.Child(player, COLONIES))
+			{
+				list.Add(colony.Value == null ? null : colony.Value.DeepClone());
+			}
+			JsonObject body = new JsonObject();
+			body[K(-1075496390)] = list;
+			return Reply.Json(body);
 		}
 
 		#endregion
