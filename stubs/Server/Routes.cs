@@ -49,10 +49,14 @@ namespace GameServer
 			Prefix(K(-1075453224), ConfigDocument);
 			// GameManager.GoOnline: the player's online data
 			Prefix(K(-1075499869), OnlineData);
+			// GameManager.LoadFriends: the player's friends, one page
+			Prefix(K(-1075502096), Friends);
 			// GameManager's friend request poll
 			Prefix(K(-1075499825), FriendRequests);
 			// GameManager's chat poll (ChatMessageCountHandler.OnPlayerPollCompleted)
 			Prefix(K(-1075495505), ChatPoll);
+			// PostValueRequest: a value and a text the player posts
+			Prefix(K(-1075560256), PostValue);
 			// de (GangActionRequest): a submit whose data is kept under its address
 			Prefix(K(-1075533645), KeepData);
 			// UploadSyncDataRequest / SyncPlayerRequest: the offline game's sync log
@@ -507,6 +511,53 @@ namespace GameServer
 			return Reply.Json(body);
 		}
 
+		/// <summary>
+		/// GameManager.OnFriendsLoaded: the records of the player's friends under the friends key, from
+		/// the offset and count the game sends (no friends until one is added).
+		/// </summary>
+		private Reply Friends(Call call, string id)
+		{
+			JsonObject player = state.Player(id);
+			if (player == null)
+			{
+				return Reply.Error(404, "unknown_player", "unknown player " + id);
+			}
+			int offset;
+			int count;
+			if (!int.TryParse(call.Field(K(-1075502144)), out offset) || offset < 0)
+			{
+				offset = 0;
+			}
+			if (!int.TryParse(call.Field(K(-1075502124)), out count) || count <= 0)
+			{
+				count = int.MaxValue;
+			}
+			JsonArray friendIds = GameState.Child(player, GameState.SAVED)[FRIENDS] as JsonArray;
+			JsonArray list = new JsonArray();
+			int index = 0;
+			if (friendIds != null)
+			{
+				foreach (JsonNode friendId in friendIds)
+				{
+					JsonObject friend = friendId == null ? null : state.Player(friendId.GetValue<string>());
+					if (friend == null)
+					{
+						continue;
+					}
+					if (index >= offset && list.Count < count)
+					{
+						list.Add(GameState.Child(friend, GameState.PROFILE).DeepClone());
+					}
+					index++;
+				}
+			}
+			JsonObject body = new JsonObject();
+			body[K(-1075499783)] = list;
+			return Reply.Json(body);
+		}
+
+		private const string FRIENDS = "friends";
+
 		/// <summary>The chat poll: one entry per player with unread messages; this server keeps no chats yet.</summary>
 		private Reply ChatPoll(Call call, string id)
 		{
@@ -515,6 +566,27 @@ namespace GameServer
 				return Reply.Error(404, "unknown_player", "unknown player " + id);
 			}
 			return Reply.Json(new JsonArray());
+		}
+
+		/// <summary>PostValueRequest: the posted value and text kept in the player's list of them.</summary>
+		private Reply PostValue(Call call, string id)
+		{
+			JsonObject player = state.Player(id);
+			JsonObject data = ParseObject(call.Field(K(-1075474340)));
+			if (player == null || data == null)
+			{
+				return Reply.Error(400, "bad_request", "a posted value needs a known player and a data object");
+			}
+			JsonObject saved = GameState.Child(player, GameState.SAVED);
+			JsonArray values = saved[K(-1075560256)] as JsonArray;
+			if (values == null)
+			{
+				values = new JsonArray();
+				saved[K(-1075560256)] = values;
+			}
+			values.Add(data);
+			state.Save();
+			return Reply.Text(K(-1075476299));
 		}
 
 		/// <summary>de: the data field kept under the address with separators removed, as its local path keeps it.</summary>
