@@ -49,7 +49,7 @@ namespace GameServer
 		internal void Save()
 		{
 			string temp = FilePath + ".tmp";
-			File.WriteAllText(temp, root.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
+			File.WriteAllText(temp, root.ToJsonString(new JsonSerializerOptions { WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
 			File.Move(temp, FilePath, true);
 		}
 

@@ -142,7 +142,7 @@ namespace GameServer
 						{
 							call.Form[field.Key] = field.Value == null ? string.Empty
 								: field.Value is JsonValue && field.Value.GetValueKind() == System.Text.Json.JsonValueKind.String ? field.Value.GetValue<string>()
-								: field.Value.ToJsonString();
+								: field.Value.ToJsonString(Reply.Plain);
 						}
 					}
 				}
@@ -273,6 +273,12 @@ namespace GameServer
 		internal string Body = string.Empty;
 		internal Dictionary<string, string> Headers = new Dictionary<string, string>();
 
+		/// <summary>
+		/// Escapes only what JSON requires (quotes, backslashes, control characters), so that text comes
+		/// back to the game as it was sent.
+		/// </summary>
+		internal static readonly System.Text.Json.JsonSerializerOptions Plain = new System.Text.Json.JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
 		internal static Reply Text(string body)
 		{
 			Reply reply = new Reply();
@@ -282,7 +288,7 @@ namespace GameServer
 
 		internal static Reply Json(JsonNode node)
 		{
-			return Text(node == null ? "null" : node.ToJsonString());
+			return Text(node == null ? "null" : node.ToJsonString(Plain));
 		}
 
 		/// <summary>An error status; the reason (the status line's text) is what the game's queue classifies.</summary>
@@ -293,7 +299,7 @@ namespace GameServer
 			reply.Reason = reason;
 			JsonObject body = new JsonObject();
 			body["error"] = message;
-			reply.Body = body.ToJsonString();
+			reply.Body = body.ToJsonString(Plain);
 			return reply;
 		}
 	}
