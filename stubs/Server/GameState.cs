@@ -13,6 +13,7 @@ namespace GameServer
 		// Sections of the state file (the server's own layout, not keys shared with the game).
 		internal const string DEVICES = "devices";
 		internal const string TOKENS = "tokens";
+		internal const string REFRESH_TOKENS = "refresh_tokens";
 		internal const string PLAYERS = "players";
 		internal const string APP_PARAMETERS = "app_parameters";
 		internal const string DATA_CONFIG_PARAMS = "data_config_params";
@@ -154,7 +155,18 @@ namespace GameServer
 		/// <summary>A new session token for the device; the device's older tokens stop working.</summary>
 		internal string NewToken(string device)
 		{
-			JsonObject tokens = Section(TOKENS);
+			return NewToken(TOKENS, device);
+		}
+
+		/// <summary>A new refresh token for the device (kept apart from the session tokens).</summary>
+		internal string NewRefreshToken(string device)
+		{
+			return NewToken(REFRESH_TOKENS, device);
+		}
+
+		private string NewToken(string section, string device)
+		{
+			JsonObject tokens = Section(section);
 			List<string> old = new List<string>();
 			foreach (KeyValuePair<string, JsonNode> pair in tokens)
 			{

@@ -273,7 +273,7 @@ namespace GameServer
 				Program.Log("new player " + playerId + " for device " + device);
 			}
 			string token = state.NewToken(device);
-			string refresh = state.NewToken(device + "#refresh");
+			string refresh = state.NewRefreshToken(device);
 			lastDevice = device;
 			state.Save();
 
