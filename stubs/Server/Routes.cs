@@ -111,8 +111,11 @@ namespace GameServer
 			exact["SaveUnitUpgrades"] = SaveUnitUpgrades;
 			exact["GetPoundings"] = GetPoundings;
 			exact["GetLeaders"] = GetLeaders;
-			exact["GetUserMissions"] = DocumentOrEmpty;
-			exact["GetRaidCamps"] = DocumentOrEmpty;
+			// Without their documents, the definitions are empty lists under the names the readers
+			// spell out: MissionManager.CreateMissions needs "Missions" to go on to the player's
+			// mission data (and so to DoneLoading, which the start chain waits for).
+			exact["GetUserMissions"] = call => DocumentOrEmpty(call, "Missions");
+			exact["GetRaidCamps"] = call => DocumentOrEmpty(call, "Records");
 			exact["SaveUserMissions"] = SaveMissions;
 			Prefix("data/", MissionData);
 			// NetworkManager.OfflineKeepAlive
@@ -656,15 +659,17 @@ namespace GameServer
 			return Reply.Text(string.Empty);
 		}
 
-		private Reply DocumentOrEmpty(Call call)
+		private Reply DocumentOrEmpty(Call call, string listName)
 		{
 			Reply reply = DocumentFile(call.Path);
 			if (reply != null)
 			{
 				return reply;
 			}
-			Program.Log("document '" + call.Path + "' has no file in the documents folder: answered with an empty object");
-			return Reply.Json(new JsonObject());
+			Program.Log("document '" + call.Path + "' has no file in the documents folder: answered with an empty \"" + listName + "\" list");
+			JsonObject body = new JsonObject();
+			body[listName] = new JsonArray();
+			return Reply.Json(body);
 		}
 
 		private Reply ConfigDocument(Call call, string name)
