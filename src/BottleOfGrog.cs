@@ -18,7 +18,7 @@ public class BottleOfGrog : PlaceableItem
 	public override void ActualAction ( Vector3 position )
 	{
 		if( ReplayManager.Instance.isReplaying == false )
-            DailyMissionManager.Instance.UseConsumable( PowerupType.BottleOfGrog );
+            DailyMissionManager.Instance.UseConsumable( PowerupType.BottleOfGrog, 1 );
 
 		// health 
 		healthPerSec = (int) UnitManager.Instance.getPowerupStrength ( PowerupType.BottleOfGrog );
@@ -28,7 +28,7 @@ public class BottleOfGrog : PlaceableItem
 		float areaOfEffectSqr = m_Range * m_Range;
 		
 		_position = position;
-		SpawnFloatingText( _position, Vector3.zero, duration );
+		ShowRangeBar( _position, Vector3.zero, duration );
 		
 		// health vfx 
 		UnityEngine.Object healthEffect = Resources.Load("BottleOfGrog/Particle");

@@ -138,9 +138,9 @@ public class BuildingInfoHitpoints : MonoBehaviour {
 
 					// The sights buff applies only to tower types, and only in local play on the
 					// current player's own level; everywhere else the multiplier stays 1.
-					if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType == eLevelMode.LOCALPLAY && GameManager.Instance.CurrentLevel.PlayerId == GameManager.Instance.GetPlayerId())
+					if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType == LevelType.STRONGHOLD && GameManager.Instance.CurrentLevel.PlayerId == GameManager.Instance.GetPlayerId())
 					{
-						sightsBuff = BuffManager.Instance.aqe(true, BuffID.ADJUST_SIGHTS);
+						sightsBuff = BuffManager.Instance.GetBuffPercentage(true, BuffID.ADJUST_SIGHTS);
 					}
 
 					value *= sightsBuff;
@@ -158,15 +158,15 @@ public class BuildingInfoHitpoints : MonoBehaviour {
 
 						// Walls take the fortify buff and storage-type buildings take the locks
 						// buff, under the same local-play and own-level condition.
-						if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType == eLevelMode.LOCALPLAY && GameManager.Instance.CurrentLevel.PlayerId == GameManager.Instance.GetPlayerId())
+						if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null && GameManager.Instance.CurrentLevel.LevelType == LevelType.STRONGHOLD && GameManager.Instance.CurrentLevel.PlayerId == GameManager.Instance.GetPlayerId())
 						{
 							if (buildingType == eBuildingType.WALL || buildingType == eBuildingType.WALL_CORNER)
 							{
-								storageBuff = BuffManager.Instance.aqe(true, BuffID.FORTIFY_WALLS);
+								storageBuff = BuffManager.Instance.GetBuffPercentage(true, BuffID.FORTIFY_WALLS);
 							}
 							else if (buildingType == eBuildingType.DISTILLERY || buildingType == eBuildingType.RUM_STORAGE || buildingType == eBuildingType.GOLD_STORAGE || buildingType == eBuildingType.RAID_CAMP)
 							{
-								storageBuff = BuffManager.Instance.aqe(true, BuffID.BOLSTER_LOCKS);
+								storageBuff = BuffManager.Instance.GetBuffPercentage(true, BuffID.BOLSTER_LOCKS);
 							}
 						}
 

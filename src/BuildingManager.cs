@@ -149,7 +149,7 @@ public class BuildingManager : MonoBehaviour
 			return;
 
 		LevelType type = level.LevelType;
-		if (type == LevelType.PLAYER_STRONGHOLD || type == LevelType.FRIEND_STRONGHOLD || type == LevelType.ENEMY_STRONGHOLD)
+		if (type == LevelType.STRONGHOLD || type == LevelType.FRIEND_STRONGHOLD || type == LevelType.ENEMY_STRONGHOLD)
 			LoadBuildings(level.PlayerId);
 	}
 
@@ -500,9 +500,9 @@ public class BuildingManager : MonoBehaviour
 		return currency == InGameCurrency.RUM ? InGameCurrency.RUM : InGameCurrency.GOLD;
 	}
 
-	public CurrencyType GetCurrencyTypeForBuilding(eBuildingType type)
+	public LeaderItem.CurrencyType GetCurrencyTypeForBuilding(eBuildingType type)
 	{
-		return TypeToCurrency(type) == InGameCurrency.GOLD ? CurrencyType.Gold : CurrencyType.GOLUM_DUST;
+		return TypeToCurrency(type) == InGameCurrency.GOLD ? LeaderItem.CurrencyType.GOLD : LeaderItem.CurrencyType.RUM;
 	}
 
 	public GoldCostType GetBuildingGoldCostType(eBuildingType type)
@@ -534,7 +534,7 @@ public class BuildingManager : MonoBehaviour
 		Hashtable parameters = new Hashtable();
 		parameters.Add("playerID", playerId);
 		string requested = m_LoadedPlayerId;
-		NetworkManager.Instance.AddRequestAndExecute(new ServerRequest(BUILDINGS_REQUEST, parameters, delegate(string result)
+		NetworkManager.Instance.Send_Request2(new ServerRequest(BUILDINGS_REQUEST, parameters, delegate(string result)
 		{
 			if (this != null && requested == m_LoadedPlayerId)
 				OnBuildingsReceived(result);
@@ -717,7 +717,7 @@ public class BuildingManager : MonoBehaviour
 		if (GameManager.Instance == null)
 			return false;
 		LevelData level = GameManager.Instance.CurrentLevel;
-		return level != null && level.LevelType == LevelType.PLAYER_STRONGHOLD;
+		return level != null && level.LevelType == LevelType.STRONGHOLD;
 	}
 
 	private void SendBuilding(string request, BuildingData data)
@@ -729,7 +729,7 @@ public class BuildingManager : MonoBehaviour
 		parameters.Add("playerID", m_LoadedPlayerId);
 		parameters.Add("buildingID", data.Id);
 		parameters.Add("data", DataToJson(data).Print(false));
-		NetworkManager.Instance.AddRequestAndExecute(new ServerRequest(request, parameters, null, false));
+		NetworkManager.Instance.Send_Request2(new ServerRequest(request, parameters, null, false));
 	}
 
 	/// <summary>

@@ -1,6 +1,6 @@
 /*
  * Fetches one named data entry. It answers from LocalGame.eyw when that already holds the key and
- * useCache is set, and otherwise goes through NetworkManager.Instance.fjm.
+ * useCache is set, and otherwise goes through NetworkManager.Instance.Send_Request.
  */
 using System;
 using UnityEngine;
@@ -27,7 +27,7 @@ internal sealed class ConditionalDataRequest : NetworkRequest {
 				return -1;
 			}
 		}
-		return NetworkManager.Instance.fjm(vn,vo,new Action<string>(RaiseCompleted),vp,false);
+		return NetworkManager.Instance.Send_Request(vn,vo,new Action<string>(RaiseCompleted),vp,false);
 	}
 	
 	internal override void ApplyLocally() {

@@ -35,8 +35,8 @@ public class ControlBomb : PlaceableItem
 		// The check compares squared distances and skips the square root: with range 2, rangeSqr
 		// is 4, so a tower 1.5 away (2.25) is taken and one 2.5 away (6.25) is not.
 		rangeSqr = m_Range * m_Range;
-		AudioManager.sharedInstance.PlaySound("activation", loop: true);
-		HitFlash(worldPos, Vector3.zero, controlTime);
+		AudioManager.sharedInstance.PlaySound("activation", true);
+		ShowRangeBar(worldPos, Vector3.zero, controlTime);
 		for (int i = 0; i < Building.AllInstances.Count; i++)
 		{
 			// Entries that were destroyed as Unity objects, or buildings marked Destroyed, are

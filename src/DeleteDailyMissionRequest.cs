@@ -1,6 +1,6 @@
 /*
  * Deletes a daily mission by id. Online, the prefixed id and caller parameters go to
- * NetworkManager.Instance.fjm. Offline, LocalGame.DeleteDailyMission gets one parameter value and
+ * NetworkManager.Instance.Send_Request. Offline, LocalGame.DeleteDailyMission gets one parameter value and
  * its return string becomes the response. Either way, base handling runs before the callback.
  */
 using System;
@@ -17,7 +17,7 @@ internal sealed class DeleteDailyMissionRequest : NetworkRequest {
 	}
 	
 	internal override int SendRequest () {
-		return NetworkManager.Instance.fjm(vn,vo,new Action<string>(RaiseCompleted),vp,false);
+		return NetworkManager.Instance.Send_Request(vn,vo,new Action<string>(RaiseCompleted),vp,false);
 	}
 	
 	internal override void ApplyLocally() {

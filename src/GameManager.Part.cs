@@ -255,7 +255,7 @@ public partial class GameManager
 		Hashtable parameters = new Hashtable();
 		parameters.Add("id", GetPlayerId());
 		parameters.Add("data", leaveRequest.Print(false));
-		NetworkManager.Instance.SendRequest(new GangActionRequest(gangId, parameters, null, false));
+		NetworkManager.Instance.Send_Request(new GangActionRequest(gangId, parameters, null, false));
 		playerData.setTribeId(string.Empty);
 		playerData.setTribeName(string.Empty);
 		playerData.setTribeLevel(0);
@@ -306,7 +306,7 @@ public partial class GameManager
 			}
 			return;
 		}
-		NetworkManager.Instance.SendRequest(new GangRequest(GetTribeId(), false, OnGangJoinRequestsLoaded));
+		NetworkManager.Instance.Send_Request(new GangRequest(GetTribeId(), false, OnGangJoinRequestsLoaded));
 	}
 
 	/// <summary>
@@ -386,7 +386,7 @@ public partial class GameManager
 	internal void ShowTribeMessage(string messageId)
 	{
 		lastTribeMessageId = messageId;
-		SetMessagesLastSeenTime(NetworkManager.UTCNow);
+		SetMessagesLastSeenTime(NetworkManager.GetServerTime());
 	}
 
 	internal void SetLastChatMessageId(string id)
@@ -724,7 +724,7 @@ public partial class GameManager
 	/// </summary>
 	internal bool IsShielded(string targetId)
 	{
-		return !IsItMe(targetId) && GetShieldEndDate() > NetworkManager.UTCNow;
+		return !IsItMe(targetId) && GetShieldEndDate() > NetworkManager.GetServerTime();
 	}
 
 	#endregion
@@ -744,7 +744,7 @@ public partial class GameManager
 	{
 		get
 		{
-			DateTime now = NetworkManager.UTCNow;
+			DateTime now = NetworkManager.GetServerTime();
 			return eventsEnabled && eventEnabled && currentEvent != eEventType.NONE
 				&& now >= currentEventStartTime && now < eventEndTime;
 		}
@@ -752,7 +752,7 @@ public partial class GameManager
 
 	internal bool IsSpecialOfferActive()
 	{
-		DateTime now = NetworkManager.UTCNow;
+		DateTime now = NetworkManager.GetServerTime();
 		return now >= featureOffersStart && now < featureOffersEnd;
 	}
 
@@ -801,7 +801,7 @@ public partial class GameManager
 	{
 		for (int i = 0; i < partParameterKeys.Length; i++)
 		{
-			NetworkManager.Instance.SendRequest(new AppParameterRequest(partParameterKeys[i], OnPartParameterLoaded, true));
+			NetworkManager.Instance.Send_Request(new AppParameterRequest(partParameterKeys[i], OnPartParameterLoaded, true));
 		}
 	}
 
@@ -853,7 +853,7 @@ public partial class GameManager
 	/// </summary>
 	private void LoadItemsDocument()
 	{
-		NetworkManager.Instance.EnqueueRequest(new GetConfigDataRequest(StringTable.Get(-1075449933), OnItemsDocumentLoaded));
+		NetworkManager.Instance.Send_Request(new GetConfigDataRequest(StringTable.Get(-1075449933), OnItemsDocumentLoaded));
 	}
 
 	private void OnItemsDocumentLoaded(string document)

@@ -119,7 +119,7 @@ public class LeaderManager : MonoBehaviour
 
 	private static DateTime Now()
 	{
-		return NetworkManager.GetUtcDateTimeNow();
+		return NetworkManager.GetServerTime();
 	}
 
 	#region loading
@@ -137,7 +137,7 @@ public class LeaderManager : MonoBehaviour
 		m_LoadedUser = user ?? string.Empty;
 		Hashtable parameters = new Hashtable();
 		parameters.Add("playerID", user);
-		NetworkManager.Instance.AddRequestAndExecute(new ServerRequest(LEADERS_REQUEST, parameters, OnConfigLoaded, false));
+		NetworkManager.Instance.Send_Request2(new ServerRequest(LEADERS_REQUEST, parameters, OnConfigLoaded, false));
 	}
 
 	private void OnConfigLoaded(string result)
@@ -353,7 +353,7 @@ public class LeaderManager : MonoBehaviour
 
 		Hashtable form = new Hashtable();
 		form.Add(StringTable.LookupString(-1075474340), json.Print(false));
-		NetworkManager.Instance.SendRequest(new da(GameManager.Instance.GetPlayerId(), form));
+		NetworkManager.Instance.Send_Request(new da(GameManager.Instance.GetPlayerId(), form));
 	}
 
 	#endregion

@@ -319,7 +319,7 @@ public class MissionManager : MonoBehaviour
 
     private void Start()
     {
-        NetworkManager.onDoneLoadingGameConfig += OnDoneLoadingGameConfig;
+        NetworkManager.OnNetworkQueueRetrieved += OnDoneLoadingGameConfig;
     }
 
     private void OnDoneLoadingGameConfig()
@@ -329,17 +329,17 @@ public class MissionManager : MonoBehaviour
 
 	    // The handler is removed after the first config load, so the definitions are requested
 	    // only once.
-	    NetworkManager.onDoneLoadingGameConfig -= OnDoneLoadingGameConfig;
+	    NetworkManager.OnNetworkQueueRetrieved -= OnDoneLoadingGameConfig;
     }
 
     public void LoadMissions()
     {
-        NetworkManager.Instance.QueueRequest(new DeHttpCall("GetUserMissions", CreateMissions));
+        NetworkManager.Instance.Send_Request(new DeHttpCall("GetUserMissions", CreateMissions));
     }
 
     public void LoadRaidCampMissions()
     {
-        NetworkManager.Instance.QueueRequest(new DeHttpCall("GetRaidCamps", CreateRaidCampMissions));
+        NetworkManager.Instance.Send_Request(new DeHttpCall("GetRaidCamps", CreateRaidCampMissions));
     }
 
 	private void CreateMissions(string a_responseText, string a_configId)
@@ -1386,7 +1386,7 @@ public class MissionManager : MonoBehaviour
 		// A pause may already have fired and cleared the pending upload, in which case nothing is
 		// queued here.
 		if(m_MissionResetCoroutine != null)
-			NetworkManager.Instance.QueueRequest(m_MissionResetCoroutine);
+			NetworkManager.Instance.Send_Request(m_MissionResetCoroutine);
 
 		// Clearing this lets the next save start a new delay coroutine.
 		m_MissionResetCoroutine = null;
@@ -1402,14 +1402,14 @@ public class MissionManager : MonoBehaviour
 		{
 			// This fires the upload at once instead of queueing it, since the delay coroutine may
 			// not run again before the app is suspended.
-			NetworkManager.Instance.FireRequest(m_MissionResetCoroutine);
+			NetworkManager.Instance.Send_Request(m_MissionResetCoroutine);
 			m_MissionResetCoroutine = null;
 		}
 	}
 
 	private void LoadMissionData()
 	{
-		NetworkManager.Instance.QueueRequest(new DeHttpGetCall("data/"+GameManager.Instance.GetPlayerId(), OnMissionDataLoaded));		
+		NetworkManager.Instance.Send_Request(new DeHttpGetCall("data/"+GameManager.Instance.GetPlayerId(), OnMissionDataLoaded));		
 	}
 
 	private void OnMissionDataLoaded(string responseText)
@@ -1697,7 +1697,7 @@ public class MissionManager : MonoBehaviour
         var dailyMissionCount = DailyMissionManager.Instance.GetCompletedDailyMissionCount();
         // The mansion shows only regular missions, while the HUD shows regular and daily missions
         // together.
-        mansion.ShowMissionIndicator(normalMissionCount > 0);
+        mansion.setMissionIndicatorVisible(normalMissionCount > 0);
 
         HUDPanel hud = FindObjectOfType<HUDPanel>();
         if (hud)
@@ -1718,6 +1718,15 @@ public class MissionManager : MonoBehaviour
 	internal void Reset()
 	{
 		stats = new Dictionary<StatsTypes, int>(StatsTypesComparer.Instance);
+	}
+
+	/// <summary>
+	/// Counts trained units: all of them, and per unit type where a stat exists for it.
+	/// </summary>
+	internal void UnitBuilt (UnitTypes unit, int num = 1)
+	{
+		IncStat(StatsTypes.UNITS_TRAINED, num);
+		AddCollectedZeppelin(unit, num);
 	}
 
 	internal void AddCollectedZeppelin (UnitTypes unit, int num)

@@ -30,7 +30,7 @@ public class OffersManager : MonoBehaviour
 
 		private eBuildingType m_Building;
 		private UnitTypes m_Leader = UnitTypes.NONE;
-		private CurrencyType m_BoostCurrency;
+		private LeaderItem.CurrencyType m_BoostCurrency;
 
 		public static Reward FromJson(JSONObject json)
 		{
@@ -74,7 +74,7 @@ public class OffersManager : MonoBehaviour
 			return m_Leader;
 		}
 
-		public CurrencyType GetBoostCurrency()
+		public LeaderItem.CurrencyType GetBoostCurrency()
 		{
 			return m_BoostCurrency;
 		}
@@ -154,7 +154,7 @@ public class OffersManager : MonoBehaviour
 			return;
 
 		m_Requested = true;
-		NetworkManager.Instance.SendRequest(new GetRequest(OFFERS_ADDRESS + playerId, null, OnOffersLoaded, false));
+		NetworkManager.Instance.Send_Request(new GetRequest(OFFERS_ADDRESS + playerId, null, OnOffersLoaded, false));
 	}
 
 	private void OnOffersLoaded(string result)
@@ -201,7 +201,7 @@ public class OffersManager : MonoBehaviour
 
 	private void RemoveExpired()
 	{
-		DateTime now = NetworkManager.GetUtcDateTimeNow();
+		DateTime now = NetworkManager.GetServerTime();
 		m_Offers.RemoveAll(o => o == null || o.Ends <= now);
 	}
 
@@ -237,7 +237,7 @@ public class OffersManager : MonoBehaviour
 			if (m_Offers[i].Ends < first)
 				first = m_Offers[i].Ends;
 		}
-		return first - NetworkManager.GetUtcDateTimeNow();
+		return first - NetworkManager.GetServerTime();
 	}
 
 	public bool HasFreeBuildingToken(eBuildingType type)

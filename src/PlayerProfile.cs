@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System;
+using FuseMisc;
 
 /// <summary>
 /// Profile panel for any player, including the local one. Three asynchronous checks (player info,
@@ -143,7 +144,7 @@ public class PlayerProfile : BaseTribePanel{
         }
 
         if (demoteScript) {
-            demoteScript.OnDemoteRequestMade += HandleRefresh;
+            demoteScript.callback += HandleRefresh;
         }
 
         if (kickScript) {
@@ -151,7 +152,7 @@ public class PlayerProfile : BaseTribePanel{
         }
 
         if (inviteFriendScript) {    
-            inviteFriendScript.OnInviteSent += HandleInviteSent;
+            inviteFriendScript.clickAction += HandleInviteSent;
         }
 
         if (removeFriendScript) {
@@ -182,7 +183,7 @@ public class PlayerProfile : BaseTribePanel{
         }
 
         if (demoteScript) {
-            demoteScript.OnDemoteRequestMade -= HandleRefresh;
+            demoteScript.callback -= HandleRefresh;
         }
 
         if (kickScript) {
@@ -190,7 +191,7 @@ public class PlayerProfile : BaseTribePanel{
         }
 
         if (inviteFriendScript) {
-            inviteFriendScript.OnInviteSent -= HandleInviteSent;
+            inviteFriendScript.clickAction -= HandleInviteSent;
         }
 
         if (removeFriendScript) {
@@ -254,7 +255,7 @@ public class PlayerProfile : BaseTribePanel{
 			return;
 		}
 		
-		NetworkManager.Instance.SendRequest(new RequestHandlerGangMessagingLimit(NetworkManager.SERVER_URL 
+		NetworkManager.Instance.Send_Request(new RequestHandlerGangMessagingLimit(NetworkManager.m_BuildVersion 
 			                                                           	+ "/gangs/" 
 			                                                           	+ GameManager.Instance.GetTribeId() 
 			                                                           	+ "/messages/recipients?player_id=" 
@@ -325,7 +326,7 @@ public class PlayerProfile : BaseTribePanel{
 	/// FinalCheck sees every reply.
 	/// </summary>
 	internal override void PanelInit (string id) {
-		if (NetworkManager.NoNetwork) {
+		if (NetworkManager.m_OfflineMode) {
 			Debug.LogError("GOT A SHOW WITH NO NETWORK!!!");
 			return;
 		}
@@ -404,7 +405,7 @@ public class PlayerProfile : BaseTribePanel{
 			// Friend invite and remove targets are only set up for other players. The own profile
 			// has no friend actions.
 			if(inviteFriendScript != null) {
-				inviteFriendScript.SetPlayerInviteInfo(id);
+				inviteFriendScript.SetFacebookName(id);
 			}
 			
 			if(removeFriendScript != null) {
@@ -454,7 +455,7 @@ public class PlayerProfile : BaseTribePanel{
             SetLeaderIcon(UnitTypes.NONE, 0);
         }
 		
-		NetworkManager.Instance.SendRequest(new RequestHandlerPlayerInfo(id, true, this.HandlePlayerInfoReply));
+		NetworkManager.Instance.Send_Request(new RequestHandlerPlayerInfo(id, true, this.HandlePlayerInfoReply));
 		
 		// Only in-game friends can be removed here. Facebook, Game Center and unknown friend types
 		// hide the remove button, and this overrides the gift-based choice above.
@@ -536,7 +537,7 @@ public class PlayerProfile : BaseTribePanel{
 		if(string.IsNullOrEmpty(GameManager.Instance.GetTribeId())) {
 			clanInfoLoaded = true;
 		} else {
-			NetworkManager.Instance.EnqueueRequest(new RequestHandlerTribeInfo(GameManager.Instance.GetTribeId(), false, this.HandleTribeInfoReply));
+			NetworkManager.Instance.Send_Request(new RequestHandlerTribeInfo(GameManager.Instance.GetTribeId(), false, this.HandleTribeInfoReply));
 		}
 		
 		FinalCheck();
@@ -580,7 +581,7 @@ public class PlayerProfile : BaseTribePanel{
 
 		// An unavailable reply returns without setting playerLoaded, so the content stays hidden
 		// behind the rudder.
-		if(responseString == NetworkManager.UNAVAILABLE_RESPONSE) {
+		if(responseString == NetworkManager.FAILED_RESULT) {
 			Debug.LogWarning("Player Info JSON NOT LOADED!");
 			return;
 		}
@@ -593,7 +594,7 @@ public class PlayerProfile : BaseTribePanel{
 		// A clan ID means that clan's emblem and member list are loaded. Otherwise the panel shows
 		// the no-clan look.
 		if(tribeID != string.Empty) {
-				NetworkManager.Instance.EnqueueRequest(new RequestHandlerTribeInfo(tribeID, false, this.HandleClanIconLoadResponse));
+				NetworkManager.Instance.Send_Request(new RequestHandlerTribeInfo(tribeID, false, this.HandleClanIconLoadResponse));
 		} else {
 			SetToLocalPlayerInfo();
 		}
@@ -671,7 +672,7 @@ public class PlayerProfile : BaseTribePanel{
 		bool facebookImageExists = false;
 
 		if(_facebookImage != null && !string.IsNullOrEmpty(facebookID)) {
-			facebookImageExists = FacebookHandler.LoadImage(facebookID, _facebookImage);
+			facebookImageExists = FacebookHandler.LoadFacebookPicture(facebookID, _facebookImage);
 		}
 		
 		if(facebookImageExists == false) {
@@ -686,7 +687,7 @@ public class PlayerProfile : BaseTribePanel{
 		if (GameManager.Instance != null && NetworkManager.Instance != null
 			&& playerID != GameManager.Instance.GetPlayerId() && tribeID != string.Empty 
 			&& GameManager.Instance.GetTribeId() != string.Empty) {
-			NetworkManager.Instance.EnqueueRequest(new RequestHandlerTribeInfo(GameManager.Instance.GetTribeId(), true, this.HandleCanMessageHandler));
+			NetworkManager.Instance.Send_Request(new RequestHandlerTribeInfo(GameManager.Instance.GetTribeId(), true, this.HandleCanMessageHandler));
 		} else {
 			localCheckDone = true;
 		}
@@ -747,7 +748,7 @@ public class PlayerProfile : BaseTribePanel{
 		// The group is shown before the availability check, so a failed reply still reveals the
 		// cleared clan area.
 		NGUITools.SetActive(hiddableGroup, true);
-		if(responseText == NetworkManager.UNAVAILABLE_RESPONSE) {
+		if(responseText == NetworkManager.FAILED_RESULT) {
 			return;
 		}
 
@@ -864,18 +865,18 @@ public class PlayerProfile : BaseTribePanel{
 			}
 			
 			if(demoteButton) {
-				bool canDemote = CanDemote(myRole, playerRole);
+				bool canDemote = CanApprove(myRole, playerRole);
 				NGUITools.SetActive(demoteButton, canDemote);
 				if(canDemote && demoteScript) {
 					demoteScript.ParentPanel = this;
-					demoteScript.demoteTargetPlayerID = playerID;
-					demoteScript.demoteTargetTribeID = clanID;
+					demoteScript.UID = playerID;
+					demoteScript.deckId = clanID;
 					demoteScript.newTribeRoleString = ((TribeRole)(playerRole -1)).ToString();
 				}
 			}
 			
 			if(kickButton) {
-				bool canKick = CanKick(myRole, playerRole);
+				bool canKick = CanBoot(myRole, playerRole);
 				NGUITools.SetActive(kickButton, canKick);
 				if(canKick && kickScript) {
 					kickScript.ParentPanel = this;
@@ -1020,7 +1021,7 @@ public class PlayerProfile : BaseTribePanel{
 					string url = string.Format(GlobalSettings.GangInviteUrlFormat, tribeID);
 					Hashtable fields = new Hashtable();
 					fields.Add(AccountManagementService.Keys.player_id_key, targetID);
-					NetworkManager.Instance.SendRequest(new RequestHandlerGangMessagingLimit(url, fields, null, false));
+					NetworkManager.Instance.Send_Request(new RequestHandlerGangMessagingLimit(url, fields, null, false));
 				}
 			}
 		}
@@ -1098,7 +1099,7 @@ public class PlayerProfile : BaseTribePanel{
 	
 	//checks for no network on client -- for guest-able features, like giving a gift
 	private bool CheckNetwork() {
-		if( NetworkManager.NoNetwork ) {
+		if( NetworkManager.m_OfflineMode ) {
 			string body = Language.Get(GlobalSettings.NetworkSleepBody, Constants.NamespaceMain);
 			string title = Language.Get(GlobalSettings.NetworkSleepTitle, Constants.NamespaceDialog);
 			string btnText = Language.Get(GlobalSettings.NetworkSleepButton, Constants.NamespaceNetwork);

@@ -243,7 +243,7 @@ public class ReplayManager : MonoBehaviour
 		parameters.Add("attackerID", finished.m_AttackerId);
 		parameters.Add("victimID", finished.m_VictimId);
 		parameters.Add("data", finished.Save().Print(false));
-		NetworkManager.Instance.AddRequestAndExecute(new ServerRequest(SAVE_REPLAY_REQUEST, parameters, null, false));
+		NetworkManager.Instance.Send_Request2(new ServerRequest(SAVE_REPLAY_REQUEST, parameters, null, false));
 	}
 
 	#endregion
@@ -288,7 +288,7 @@ public class ReplayManager : MonoBehaviour
 		Hashtable parameters = new Hashtable();
 		parameters.Add("replayID", replayId);
 		string requested = m_RequestedId;
-		NetworkManager.Instance.AddRequestAndExecute(new ServerRequest(GET_REPLAY_REQUEST, parameters, delegate(string result)
+		NetworkManager.Instance.Send_Request2(new ServerRequest(GET_REPLAY_REQUEST, parameters, delegate(string result)
 		{
 			if (this != null && requested == m_RequestedId)
 				OnReplayLoaded(result);

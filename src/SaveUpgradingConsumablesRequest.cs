@@ -1,7 +1,7 @@
 /*
  * Saves upgrading consumables for one id. The constructor stores the looked-up prefix plus id in
  * vn, adds the id to the caller's table and chains the callback onto vs. SendRequest hands vn, vo
- * and RaiseCompleted to NetworkManager.Instance.fjm, while ApplyLocally writes through LocalGame.
+ * and RaiseCompleted to NetworkManager.Instance.Send_Request, while ApplyLocally writes through LocalGame.
  */
 using System;
 using System.Collections;
@@ -22,7 +22,7 @@ internal sealed class SaveUpgradingConsumablesRequest : NetworkRequest {
 	}
 	
 	internal override int SendRequest() {
-		return NetworkManager.Instance.fjm(vn,vo,new Action<string> (RaiseCompleted),vp,false);
+		return NetworkManager.Instance.Send_Request(vn,vo,new Action<string> (RaiseCompleted),vp,false);
 	}
 	
 	internal override void ApplyLocally() {

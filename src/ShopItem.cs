@@ -42,6 +42,33 @@ public class ShopItem : MonoBehaviour
 
 	public SpecialStoreTab parentTab        = null;
 	
+	/// <summary>
+	/// The price asked for the item.
+	/// </summary>
+	public float CalculatedPrice
+	{
+		get { return price; }
+	}
+
+	/// <summary>
+	/// The amount the item gives, raised by the gold or rum offers and boosts running now.
+	/// </summary>
+	public int CalculatedYield
+	{
+		get
+		{
+			float multiplier = 1f;
+			if (GameManager.Instance != null)
+			{
+				if (yieldtype == InGameCurrency.GOLD)
+					multiplier = GameManager.Instance.GetGoldOfferMultiplier();
+				else if (yieldtype == InGameCurrency.RUM)
+					multiplier = GameManager.Instance.GetRumOfferMultiplier();
+			}
+			return Mathf.RoundToInt(yield * multiplier);
+		}
+	}
+
 	public string Name
 	{
 		get
@@ -239,7 +266,7 @@ public class ShopItem : MonoBehaviour
 	{
 		if(category ==  StoreCategory.SHIELD)
 		{
-			string url = NetworkManager.serverUrl + GameManager.Instance.GetPlayerId();
+			string url = NetworkManager.m_BuildVersion + GameManager.Instance.GetPlayerId();
 			Hashtable paramHeaders = new Hashtable();
 			paramHeaders.Add(NetworkManager.EVENT_SUBPROTOCOL_FIELD, (24 * yield));
 			paramHeaders.Add(NetworkManager.SIGNATURE_FIELD,
@@ -253,7 +280,7 @@ public class ShopItem : MonoBehaviour
 				null, 
 				false
 				);
-			NetworkManager.Instance.Service(req);
+			NetworkManager.Instance.Send_Request(req);
 
 			GameManager.Instance.ExtendShield((24 * yield));
 			EventManager.Instance.AddEvent (PirateEventCreator.Defending (string.Format(PirateEventCreator.qDefending_Shield_Purchase, 24 * yield)));
@@ -317,7 +344,7 @@ public class ShopItem : MonoBehaviour
 				NGUITools.SetActive(_buildButton, false);
 				System.DateTime endTime = GameManager.Instance.GetGoldBuildingEndDate();
 
-				TimeSpan duration = (endTime.Subtract(NetworkManager.UtcDateTime));
+				TimeSpan duration = (endTime.Subtract(NetworkManager.GetServerTime()));
 
 				_durationLabel.text = ToolKit.GetTimeAsStringHoursMinutesOnly(duration);
 
@@ -331,7 +358,7 @@ public class ShopItem : MonoBehaviour
 				NGUITools.SetActive(_buildButton, false);
 				System.DateTime endTime = GameManager.Instance.GetRumBuildingEndDate();
 				
-				TimeSpan duration = (endTime.Subtract(NetworkManager.UtcDateTime));
+				TimeSpan duration = (endTime.Subtract(NetworkManager.GetServerTime()));
 
 				_durationLabel.text = ToolKit.GetTimeAsStringHoursMinutesOnly(duration);
 

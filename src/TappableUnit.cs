@@ -42,6 +42,14 @@ public class TappableUnit : TouchableObject
   float nextRandomEffect = -1.0f;
 
   /// <summary>
+  /// The soldier AI on the unit model shown under this object, if any.
+  /// </summary>
+  BaseSoldierAI baseAI
+  {
+    get { return GetComponentInChildren<BaseSoldierAI>(); }
+  }
+
+  /// <summary>
   /// Returns random effect.
   /// In order to determine weights, use numbersRandomRange up to [y-1].
   /// Example:
@@ -103,7 +111,7 @@ public class TappableUnit : TouchableObject
     // the prop. Espacially for pre-/post-build spawning, the level needs to take full
     // control of the prop.
     if( GameManager.Instance.CurrentLevel != null &&
-       GameManager.Instance.CurrentLevel.LevelType == MCCLevelTypes.ADVENTURE_LEVEL )
+       GameManager.Instance.CurrentLevel.LevelType == LevelType.EVIL_PIRATE_CAMP )
     {
       StartCoroutine( SetupUnitPrefab( unitType ) );
     }

@@ -106,6 +106,25 @@ public class TopListItem : MonoBehaviour
 		}
 	}
 	
+	/// <summary>
+	/// The row's clan emblem, shown in full once the clan's data has arrived.
+	/// </summary>
+	internal void SetClanIcon(string clanData)
+	{
+		float alpha = string.IsNullOrEmpty(clanData) ? 0.2f : 1f;
+		if (ClanIcon != null) ClanIcon.alpha = alpha;
+		if (ClanEdge != null) ClanEdge.alpha = alpha;
+		if (ClanSymbol != null) ClanSymbol.alpha = alpha;
+	}
+
+	internal void SetClanDescription(string description)
+	{
+		if (ClanNameLabel != null)
+		{
+			ClanNameLabel.text = description;
+		}
+	}
+
 	internal void SetFacebookData(string mFacebookId)
 	{
 		if (string.IsNullOrEmpty(mFacebookId))
@@ -124,7 +143,7 @@ public class TopListItem : MonoBehaviour
 		//To ensure that we are always using NsToken (for now), we need to convert the facebook id if it is a nsid
 		if(!mFacebookId.IsNumber())
 		{
-			mFacebookId = NetworkManager.convertNsId(mFacebookId);
+			mFacebookId = NetworkManager.removeNetworkIDFromString(mFacebookId);
 		}
 		
 		// Hidden until the fetched image arrives; a null image leaves it hidden.

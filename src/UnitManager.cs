@@ -164,7 +164,7 @@ public class UnitManager : MonoBehaviour
 
 	private static DateTime Now()
 	{
-		return NetworkManager.GetUtcDateTimeNow();
+		return NetworkManager.GetServerTime();
 	}
 
 	private static string UserId()
@@ -366,7 +366,7 @@ public class UnitManager : MonoBehaviour
 		m_LoadedUser = user;
 		Hashtable parameters = new Hashtable();
 		parameters.Add("playerID", user);
-		NetworkManager.Instance.AddRequestAndExecute(new ServerRequest(UNITS_REQUEST, parameters, OnUnitsLoaded, false));
+		NetworkManager.Instance.Send_Request2(new ServerRequest(UNITS_REQUEST, parameters, OnUnitsLoaded, false));
 	}
 
 	private void OnUnitsLoaded(string result)
@@ -479,7 +479,7 @@ public class UnitManager : MonoBehaviour
 		Dictionary<UnitTypes, int> added = new Dictionary<UnitTypes, int>();
 		added[type] = amount;
 		if (NetworkManager.Instance != null)
-			NetworkManager.Instance.SendRequest(new AddUnitRequest(UnitParameters("user", UserId(), CountsToJson(added))));
+			NetworkManager.Instance.Send_Request(new AddUnitRequest(UnitParameters("user", UserId(), CountsToJson(added))));
 	}
 
 	/// <summary>
@@ -510,7 +510,7 @@ public class UnitManager : MonoBehaviour
 
 		string user = UserId();
 		if (NetworkManager.Instance != null)
-			NetworkManager.Instance.SendRequest(new df(user, UnitParameters("user", user, CountsToJson(units))));
+			NetworkManager.Instance.Send_Request(new df(user, UnitParameters("user", user, CountsToJson(units))));
 	}
 
 	/// <summary>
@@ -941,7 +941,7 @@ public class UnitManager : MonoBehaviour
 			upgrade.AddField("seconds_left", (float)GetUpgradeTimeLeft().TotalSeconds);
 			parameters.Add("unit_upgrade", upgrade.Print(false));
 		}
-		NetworkManager.Instance.AddRequestAndExecute(new ServerRequest(SAVE_UPGRADES_REQUEST, parameters, null, false));
+		NetworkManager.Instance.Send_Request2(new ServerRequest(SAVE_UPGRADES_REQUEST, parameters, null, false));
 	}
 
 	/// <summary>
@@ -1026,7 +1026,7 @@ public class UnitManager : MonoBehaviour
 		used[type] = 1;
 		string user = UserId();
 		if (NetworkManager.Instance != null)
-			NetworkManager.Instance.SendRequest(new RemoveConsumableRequest(user, UnitParameters("user", user, CountsToJson(used))));
+			NetworkManager.Instance.Send_Request(new RemoveConsumableRequest(user, UnitParameters("user", user, CountsToJson(used))));
 
 	}
 
@@ -1201,24 +1201,6 @@ public class UnitManager : MonoBehaviour
 		return stat;
 	}
 
-	public PowerUpStat GetConsumableStatsForNextLevel(ConsumablePowerupType type)
-	{
-		return GetConsumableStatsForNextLevel(FromConsumable(type));
-	}
-
-	// The consumable kinds share the names of the powerups.
-	private static ConsumablePowerupType ToConsumable(PowerupType type)
-	{
-		return (ConsumablePowerupType)Enum.Parse(typeof(ConsumablePowerupType), type.ToString());
-	}
-
-	private static PowerupType FromConsumable(ConsumablePowerupType type)
-	{
-		PowerupType powerup = PowerupType.LAST_ITEM;
-		ToolKit.TryParseEnum(ref powerup, type.ToString());
-		return powerup;
-	}
-
 	#endregion
 
 	#region brewing
@@ -1324,14 +1306,14 @@ public class UnitManager : MonoBehaviour
 		return m_UpgradingConsumable;
 	}
 
-	public ConsumablePowerupType GetCunsumableTypeToUpgrade()
+	public PowerupType GetCunsumableTypeToUpgrade()
 	{
-		return ToConsumable(m_UpgradingConsumable);
+		return m_UpgradingConsumable;
 	}
 
-	public ConsumablePowerupType CurrentConsumableType
+	public PowerupType CurrentConsumableType
 	{
-		get { return ToConsumable(m_UpgradingConsumable); }
+		get { return m_UpgradingConsumable; }
 	}
 
 	/// <summary>
@@ -1354,10 +1336,9 @@ public class UnitManager : MonoBehaviour
 	/// <summary>
 	/// Minutes the consumable's next level takes to upgrade.
 	/// </summary>
-	public float GetUpgradeTimeInMinsToNextLevel(ConsumablePowerupType type)
+	public float GetUpgradeTimeInMinsToNextLevel(PowerupType type)
 	{
-		PowerupType powerup = FromConsumable(type);
-		ConsumableLevel next = GetConsumableData(powerup, GetConsumableLevel(powerup) + 1);
+		ConsumableLevel next = GetConsumableData(type, GetConsumableLevel(type) + 1);
 		return next != null ? Mathf.Max(next.upgradeTime, 0.01f) : 1f;
 	}
 
@@ -1406,7 +1387,7 @@ public class UnitManager : MonoBehaviour
 		string user = UserId();
 		Hashtable parameters = new Hashtable();
 		parameters.Add(StringTable.LookupString(-1075474340), json.Print(false));
-		NetworkManager.Instance.SendRequest(new SaveUpgradingConsumablesRequest(user, parameters));
+		NetworkManager.Instance.Send_Request(new SaveUpgradingConsumablesRequest(user, parameters));
 	}
 
 	#endregion
@@ -1448,7 +1429,7 @@ public class UnitManager : MonoBehaviour
 
 		Hashtable parameters = new Hashtable();
 		parameters.Add("playerID", user);
-		NetworkManager.Instance.AddRequestAndExecute(new ServerRequest(POUNDINGS_REQUEST, parameters, OnPoundingsLoaded, false));
+		NetworkManager.Instance.Send_Request2(new ServerRequest(POUNDINGS_REQUEST, parameters, OnPoundingsLoaded, false));
 	}
 
 	// Each gang consumable used for the player: {"type", "used_by", "id"}.

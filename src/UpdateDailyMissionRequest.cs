@@ -1,6 +1,6 @@
 /*
  * Updates one daily mission. Online, the prefixed id and caller parameters go to
- * NetworkManager.Instance.fjm. Offline, one parameter value goes to LocalGame.UpdateDailyMission
+ * NetworkManager.Instance.Send_Request. Offline, one parameter value goes to LocalGame.UpdateDailyMission
  * and its return string is the response; a missing value makes ToString throw.
  */
 using System;
@@ -16,7 +16,7 @@ internal sealed class UpdateDailyMissionRequest : NetworkRequest {
 		jvp ();
 	}
 	internal override int SendRequest() {
-		return NetworkManager.Instance.fjm(vn,vo,new Action<string>(RaiseCompleted),vp,false);
+		return NetworkManager.Instance.Send_Request(vn,vo,new Action<string>(RaiseCompleted),vp,false);
 	}
 	
 	internal override void ApplyLocally() {

@@ -59,7 +59,7 @@ public class YesNoDialog : MonoBehaviour
 		// calls into this destroyed dialog.
 		UIEventListener.Get(YesButton).onClick -= this.OnYesClicked;	
 
-		if(QualitySetter.Instance.GetDeviceScreenSize() == QualitySetter.E_SCREEN_SIZE.LOW) {
+		if(QualitySetter.Instance.GetDeviceScreenSize() == QualitySetter.DeviceScreenSize.SMALL) {
 			Destroy(transform.parent);
 		}
 	}
@@ -71,7 +71,7 @@ public class YesNoDialog : MonoBehaviour
 
 	void Start ()
 	{
-        if (QualitySetter.Instance.GetDeviceScreenSize() == QualitySetter.E_SCREEN_SIZE.LOW) {
+        if (QualitySetter.Instance.GetDeviceScreenSize() == QualitySetter.DeviceScreenSize.SMALL) {
 
 			// The holder takes the dialog's old parent and the dialog moves under it, so the 1.25
 			// scale enlarges the whole dialog without changing its own local scale.
