@@ -116,7 +116,7 @@ public class RaidManager : MonoBehaviour
 
 	void Update()
 	{
-		if (m_Phase == Phase.Attacking && Time.time >= m_EndTime && CanEndBattle())
+		if (m_Phase == Phase.Attacking && Time.time >= m_EndTime && TutorialAllowsEnd())
 			EndRaid();
 	}
 
@@ -194,9 +194,18 @@ public class RaidManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The raid may end (the tutorial can hold it open).
+	/// The battle is at its end (the raid is over or all is destroyed) and the tutorial lets it end:
+	/// the soldiers stop attacking.
 	/// </summary>
 	public bool CanEndBattle()
+	{
+		return (IsRaidOver() || IsRaidOverByDestruction()) && TutorialAllowsEnd();
+	}
+
+	/// <summary>
+	/// The raid may end (the tutorial can hold it open).
+	/// </summary>
+	private bool TutorialAllowsEnd()
 	{
 		return TutorialsManager.Instance == null || TutorialsManager.Instance.AllowRaidToEnd();
 	}
@@ -334,7 +343,7 @@ public class RaidManager : MonoBehaviour
 			m_MansionDestroyed = true;
 		percentagedamage = m_BuildingsTotal > 0 ? Mathf.Min(100, Mathf.FloorToInt(100f * DestroyedBuildingCount / m_BuildingsTotal)) : 0;
 
-		if (percentagedamage >= 100 && m_Phase == Phase.Attacking && CanEndBattle())
+		if (percentagedamage >= 100 && m_Phase == Phase.Attacking && TutorialAllowsEnd())
 			EndRaid();
 	}
 
@@ -509,7 +518,7 @@ public class RaidManager : MonoBehaviour
 		m_Lost.TryGetValue(type, out count);
 		m_Lost[type] = count + 1;
 
-		if (m_Phase == Phase.Attacking && BaseSoldierAI.PlayerInstances != null && BaseSoldierAI.PlayerInstances.Count <= 1 && m_UnitDeploymentLocked && CanEndBattle())
+		if (m_Phase == Phase.Attacking && BaseSoldierAI.PlayerInstances != null && BaseSoldierAI.PlayerInstances.Count <= 1 && m_UnitDeploymentLocked && TutorialAllowsEnd())
 			EndRaid();
 	}
 
