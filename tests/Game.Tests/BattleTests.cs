@@ -6,13 +6,13 @@ using Xunit;
 /// <summary>A squad soldier's AI on the engine stand-in: its states, its attack and the damage it deals.</summary>
 public class BattleTests
 {
-	/// <summary>The managers the battle scene holds, in a raid on another player's stronghold that has begun.</summary>
+	/// <summary>The managers the battle scene holds, in a raid on a pirate camp, whose buildings stand in the level.</summary>
 	static void BattleScene()
 	{
 		EngineLoop.Reset();
 		GameManager game = new GameObject("Game").AddComponent<GameManager>();
 		typeof(GameManager).GetField("levelData", BindingFlags.Instance | BindingFlags.NonPublic)
-			.SetValue(game, new LevelData(0, LevelType.ENEMY_STRONGHOLD, string.Empty, string.Empty));
+			.SetValue(game, new LevelData(0, LevelType.EVIL_PIRATE_CAMP, string.Empty, string.Empty));
 		GameObject managers = new GameObject("Managers");
 		managers.AddComponent<ReplayManager>();
 		managers.AddComponent<RaidManager>();
@@ -21,11 +21,10 @@ public class BattleTests
 		managers.AddComponent<UnitManager>();
 		managers.AddComponent<LeaderManager>();
 		new GameObject("UI").AddComponent<GUIManager>();
-		EngineLoop.Step();
-		RaidManager.Instance.BattleStart();
+		new GameObject("Tutorials").AddComponent<TutorialsManager>();
 	}
 
-	/// <summary>An enemy building with its footprint, as the level holds it.</summary>
+	/// <summary>An enemy building with its footprint and data, as the level holds it.</summary>
 	static Building EnemyBuilding(Vector3 position, int hitpoints)
 	{
 		GameObject go = new GameObject("Target");
@@ -36,7 +35,7 @@ public class BattleTests
 		building.buildingClass = eBuildingClass.RESOURCE;
 		building.enemyBuilding = true;
 		BuildingData data = new BuildingData();
-		data.Id = "target";
+		data.Id = "target" + position;
 		data.Type = building.buildingType;
 		data.Level = 1;
 		data.HitPoints = hitpoints;
@@ -44,6 +43,14 @@ public class BattleTests
 		building.maxHitpoints = hitpoints;
 		building.Hitpoints = hitpoints;
 		return building;
+	}
+
+	/// <summary>The raid begins once the level's buildings stand (BeginAttack's part).</summary>
+	static void BeginRaid(float raidSeconds)
+	{
+		EngineLoop.Step();
+		RaidManager.Instance.raidSeconds = raidSeconds;
+		RaidManager.Instance.BattleStart();
 	}
 
 	/// <summary>A soldier spawned into a squad of its own at a point, as Spawner.SpawnCrewToTarget does with a planned unit.</summary>
@@ -73,6 +80,7 @@ public class BattleTests
 	{
 		BattleScene();
 		Building target = EnemyBuilding(new Vector3(10f, 0f, 0f), 100);
+		BeginRaid(180f);
 		SquadMemberAI soldier = SpawnSoldier(Vector3.zero);
 
 		List<SquadMemberAI.States> seen = new List<SquadMemberAI.States>();
@@ -90,5 +98,43 @@ public class BattleTests
 		Assert.Equal(new[] { SquadMemberAI.States.Idle, SquadMemberAI.States.FindPath, SquadMemberAI.States.Move, SquadMemberAI.States.Attack }, seen);
 		Assert.Equal(90, target.Hitpoints);
 		Assert.True(Vector3.Distance(soldier.transform.position, target.transform.position) < 10f);
+	}
+
+	[Fact]
+	public void WhenItsTargetIsDestroyedMidAttackTheSoldierLeavesAttackAndGoesOnToTheNextBuilding()
+	{
+		BattleScene();
+		Building first = EnemyBuilding(new Vector3(6f, 0f, 0f), 10);
+		Building second = EnemyBuilding(new Vector3(6f, 0f, 12f), 100);
+		BeginRaid(180f);
+		SquadMemberAI soldier = SpawnSoldier(Vector3.zero);
+
+		Assert.True(EngineLoop.RunUntil(() => first.Destroyed, 600));
+		Assert.False(first.gameObject.activeSelf);
+		Assert.True(EngineLoop.RunUntil(() => soldier.GetCurrentState() != SquadMemberAI.States.Attack, 30));
+
+		Assert.True(EngineLoop.RunUntil(() => second.Hitpoints < 100, 900), "state: " + soldier.GetCurrentState());
+		Assert.Equal(SquadMemberAI.States.Attack, soldier.GetCurrentState());
+		Assert.Equal(0, first.Hitpoints);
+		Assert.Equal(50, RaidManager.Instance.gox());
+	}
+
+	[Fact]
+	public void OnceTheRaidTimeIsUpTheSoldierStopsAttackingEvenWhenItsTargetIsInRange()
+	{
+		BattleScene();
+		Building target = EnemyBuilding(new Vector3(3f, 0f, 0f), 1000);
+		BeginRaid(3f);
+		SquadMemberAI soldier = SpawnSoldier(Vector3.zero);
+
+		Assert.True(EngineLoop.RunUntil(() => target.Hitpoints < 1000, 90));
+		Assert.True(EngineLoop.RunUntil(() => RaidManager.Instance.IsRaidOver(), 120));
+		EngineLoop.Run(30);
+		int left = target.Hitpoints;
+		EngineLoop.Run(90);
+
+		Assert.Equal(left, target.Hitpoints);
+		Assert.Equal(SquadMemberAI.States.FindPath, soldier.GetCurrentState());
+		Assert.True(soldier.IsInAttackRange());
 	}
 }
