@@ -1,0 +1,84 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The missions: definitions loaded by MissionManager, progress counted from the game's events, rewards collected.</summary>
+public class MissionTests
+{
+	static void Call(object target, string method, object argument)
+	{
+		MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { argument.GetType() }, null);
+		m.Invoke(target, new[] { argument });
+	}
+
+	const string Definitions =
+		"{\"Missions\":[{\"name\":\"train\",\"id\":\"m1\",\"type\":\"TRAIN\",\"unit\":\"SCOUNDRELL\",\"milestones\":[" +
+		"{\"id\":1,\"amount\":3,\"skulls\":2,\"exp\":50,\"gold\":0}," +
+		"{\"id\":2,\"amount\":5,\"skulls\":4,\"exp\":80,\"gold\":0}]}]}";
+
+	/// <summary>The game and UI managers, with the player loaded; MissionManager given the mission definitions (GetUserMissions) and then the player's saved progress.</summary>
+	static GameManager LoadMissions(string savedProgress)
+	{
+		EngineLoop.Reset();
+		GameManager game = new GameObject("Game").AddComponent<GameManager>();
+		// The player's level table, made when the player's credentials arrive (empty without the level config).
+		typeof(GameManager).GetField("levelInfos", BindingFlags.Instance | BindingFlags.NonPublic)
+			.SetValue(game, new System.Collections.Generic.Dictionary<int, PlayerLevelInfo>());
+		new GameObject("UI").AddComponent<GUIManager>();
+		new GameObject("Audio").AddComponent<AudioManager>();
+		Call(MissionManager.Instance, "CreateMissions", new JSONObject(Definitions));
+		Call(MissionManager.Instance, "OnMissionDataLoaded", savedProgress);
+		return game;
+	}
+
+	[Fact]
+	public void ATrainMissionCompletesFromTrainedUnitsAndPaysItsRewardLevelByLevel()
+	{
+		GameManager game = LoadMissions("{}");
+		MissionManager missions = MissionManager.Instance;
+		BaseMission mission = missions.Missions[0];
+		int xp = game.Experience;
+		int skulls = game.Skulls;
+
+		missions.UnitBuilt(UnitTypes.SCOUNDRELL, 2);
+		missions.UnitBuilt(UnitTypes.CLUBBER);
+		Assert.False(mission.Completed);
+		Assert.Null(missions.ReapTheRewards("m1"));
+		missions.UnitBuilt(UnitTypes.SCOUNDRELL);
+		Assert.True(mission.Completed);
+		Assert.Equal(1, missions.GetCompletedMissionCount());
+
+		// Units trained past the next level's goal before collecting complete that level at once.
+		missions.UnitBuilt(UnitTypes.SCOUNDRELL, 2);
+		Assert.Same(mission, missions.ReapTheRewards("m1"));
+		Assert.Equal(xp + 50, game.Experience);
+		Assert.Equal(skulls + 2, game.Skulls);
+		Assert.Equal(2, mission.CurrentLevel);
+		Assert.True(mission.Completed);
+
+		Assert.Same(mission, missions.ReapTheRewards("m1"));
+		Assert.Equal(xp + 130, game.Experience);
+		Assert.Equal(skulls + 6, game.Skulls);
+		Assert.True(mission.FullyCompleted);
+		Assert.False(missions.HasCompletedMissions());
+		Assert.Null(missions.ReapTheRewards("m1"));
+	}
+
+	[Fact]
+	public void SavedProgressPutsAMissionBackAtItsLevelAndItsStatsCountOn()
+	{
+		GameManager game = LoadMissions("{\"Missions\":[{\"id\":\"m1\",\"level\":2,\"completed\":false,\"fullyCompleted\":false,\"collected\":false}]," +
+			"\"Stats\":[{\"type\":\"SCOUNDRELS_TRAINED\",\"value\":4}]}");
+		MissionManager missions = MissionManager.Instance;
+		BaseMission mission = missions.Missions[0];
+		Assert.Equal(2, mission.CurrentLevel);
+		Assert.Equal(1, missions.missionsCompletedCount);
+
+		missions.UnitBuilt(UnitTypes.SCOUNDRELL);
+		Assert.True(mission.Completed);
+		int skulls = game.Skulls;
+		missions.ReapTheRewards("m1");
+		Assert.Equal(skulls + 4, game.Skulls);
+		Assert.True(mission.FullyCompleted);
+	}
+}
