@@ -81,4 +81,32 @@ public class MissionTests
 		Assert.Equal(skulls + 4, game.Skulls);
 		Assert.True(mission.FullyCompleted);
 	}
+
+	[Fact]
+	public void ADailyMissionPaysItsGemsOnlyOnceCompleteAndLeavesTheList()
+	{
+		EngineLoop.Reset();
+		GameManager game = new GameObject("Game").AddComponent<GameManager>();
+		typeof(GameManager).GetField("levelData", BindingFlags.Instance | BindingFlags.NonPublic)
+			.SetValue(game, new LevelData(0, LevelType.STRONGHOLD, string.Empty, string.Empty));
+		new GameObject("UI").AddComponent<GUIManager>();
+		new GameObject("Tutorials").AddComponent<TutorialsManager>();
+		DailyMissionManager daily = new GameObject("Daily").AddComponent<DailyMissionManager>();
+		// The player's current daily missions (GetCurrentDailyMissions): one held, not begun.
+		Call(daily, "OnLoadMissionsList", "{\"missions\":[{\"id\":\"d1\",\"subtype\":\"TRAIN_UNITS\",\"value\":3,\"reward\":7,\"weight\":65," +
+			"\"rarity\":\"COMMON\",\"visible\":true,\"progress\":0}]}");
+		BaseDailyMission mission = daily.CurrentDailyMissions[0];
+		int gems = game.GetGems();
+
+		daily.UnitCreated(UnitTypes.SCOUNDRELL, 2);
+		daily.CollectMission(mission);
+		Assert.Equal(gems, game.GetGems());
+		Assert.Equal(0, daily.GetCompletedDailyMissionCount());
+
+		daily.UnitCreated(UnitTypes.CLUBBER, 1);
+		Assert.Equal(1, daily.GetCompletedDailyMissionCount());
+		daily.CollectMission(mission);
+		Assert.Equal(gems + 7, game.GetGems());
+		Assert.Empty(daily.CurrentDailyMissions);
+	}
 }
