@@ -120,6 +120,30 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void ASoldierKillsADefenderThatIsNearerThanTheBuildingsAndThenGoesOnToTheBuilding()
+	{
+		BattleScene();
+		Building building = EnemyBuilding(new Vector3(5f, 0f, 10f), 100);
+		GameObject go = new GameObject("Defender");
+		go.transform.position = new Vector3(5f, 0f, 0f);
+		go.AddComponent<NavMeshAgent>();
+		SquadMemberAI defender = go.AddComponent<SquadMemberAI>();
+		defender.m_Enemy = true;
+		defender.m_AutoStartAI = false;
+		defender.maxHitpoints = 20;
+		BeginRaid(180f);
+		SquadMemberAI soldier = SpawnSoldier(Vector3.zero);
+
+		Assert.True(EngineLoop.RunUntil(() => !defender.isAlive, 600));
+		Assert.False(go.activeSelf);
+		Assert.Equal(100, building.Hitpoints);
+		Assert.Equal(1, RaidManager.Instance.NumEnemyUnitsKilled);
+
+		Assert.True(EngineLoop.RunUntil(() => building.Hitpoints < 100, 900), "state: " + soldier.GetCurrentState());
+		Assert.Equal(0, defender.m_iHitpoints);
+	}
+
+	[Fact]
 	public void OnceTheRaidTimeIsUpTheSoldierStopsAttackingEvenWhenItsTargetIsInRange()
 	{
 		BattleScene();
