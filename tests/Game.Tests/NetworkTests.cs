@@ -17,20 +17,26 @@ public class NetworkTests
 	const string LoginReply = "{\"token\":\"tok\",\"refresh\":\"ref\",\"server_date\":\"2026-01-01T00:00:00.000Z\","
 		+ "\"data_config_params\":[{\"name\":\"request_timeout\",\"value\":15}],\"valid_keys\":[]}";
 
-	/// <summary>A server on a free port of 127.0.0.1 that answers each request with reply(path); it logs the paths.</summary>
+	/// <summary>A free port of 127.0.0.1, which GAME_SERVER_PORT then points the game at; nothing listens on it yet.</summary>
+	static int UseFreePort()
+	{
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		Environment.SetEnvironmentVariable("GAME_SERVER_PORT", port.ToString());
+		return port;
+	}
+
+	/// <summary>The game's server for one test, on 127.0.0.1: answers each request with reply(last part of its path), a null reply as a 500; logs those parts.</summary>
 	sealed class TestServer : IDisposable
 	{
 		readonly HttpListener listener = new HttpListener();
 		internal readonly List<string> Paths = new List<string>();
-		internal readonly int Port;
 
 		internal TestServer(Func<string, string> reply)
 		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
+			listener.Prefixes.Add("http://127.0.0.1:" + UseFreePort() + "/");
 			listener.Start();
 			new Thread(() =>
 			{
@@ -38,19 +44,23 @@ public class NetworkTests
 				{
 					HttpListenerContext context;
 					try { context = listener.GetContext(); } catch (Exception) { return; }
-					string path = context.Request.Url.AbsolutePath;
-					lock (Paths) Paths.Add(path);
-					byte[] body = Encoding.UTF8.GetBytes(reply(path) ?? string.Empty);
-					context.Response.OutputStream.Write(body, 0, body.Length);
-					context.Response.Close();
+					ThreadPool.QueueUserWorkItem(_ =>
+					{
+						string path = context.Request.Url.AbsolutePath;
+						path = path.Substring(path.LastIndexOf('/') + 1);
+						lock (Paths) Paths.Add(path);
+						string body = reply(path);
+						context.Response.StatusCode = body == null ? 500 : 200;
+						byte[] bytes = Encoding.UTF8.GetBytes(body ?? "failed");
+						try { context.Response.OutputStream.Write(bytes, 0, bytes.Length); context.Response.Close(); }
+						catch (Exception) { } // the game aborted the request
+					});
 				}
 			}) { IsBackground = true }.Start();
-			Environment.SetEnvironmentVariable("GAME_SERVER_PORT", Port.ToString());
 		}
 
 		public void Dispose()
 		{
-			listener.Stop();
 			listener.Close();
 		}
 	}
@@ -68,10 +78,12 @@ public class NetworkTests
 	}
 
 	/// <summary>The scene's managers that the login reaches: the leader manager, then the network manager.</summary>
-	static NetworkManager StartNetworkManager(bool offline)
+	/// <summary>On a device that never logged in (no saved token or user id).</summary>
+	static NetworkManager StartNetworkManager()
 	{
 		EngineLoop.Reset();
-		NetworkManager.m_OfflineMode = offline;
+		LocalDB.DeleteAll();
+		NetworkManager.m_OfflineMode = false;
 		NetworkManager.networkErrorCount = 0;
 		new GameObject("LeaderManager").AddComponent<LeaderManager>();
 		return new GameObject("Network Manager").AddComponent<NetworkManager>();
@@ -80,8 +92,8 @@ public class NetworkTests
 	[Fact]
 	public void RequestThroughNetworkManagerGetsTheServersAnswerAfterTheLogin()
 	{
-		using var server = new TestServer(path => path.EndsWith("/login") ? LoginReply : "{\"profile\":\"p1\"}");
-		NetworkManager manager = StartNetworkManager(false);
+		using var server = new TestServer(path => path == "login" ? LoginReply : "{\"profile\":\"p1\"}");
+		NetworkManager manager = StartNetworkManager();
 		string answer = null;
 		Assert.True(StepUntil(() => manager.GetAccessToken() != string.Empty));
 
@@ -94,8 +106,82 @@ public class NetworkTests
 		lock (server.Paths)
 		{
 			Assert.Equal(2, server.Paths.Count);
-			Assert.EndsWith("/api/talsavia_gold_rush_test_v1/login", server.Paths[0]);
-			Assert.EndsWith("/api/talsavia_gold_rush_test_v1/" + StringTable.LookupString(-1075495641) + "p1", server.Paths[1]);
+			Assert.Equal(new[] { "login", StringTable.LookupString(-1075495641) + "p1" }, server.Paths);
 		}
+	}
+
+	/// <summary>No server answers: the login of a device that never logged in fails and the manager goes offline.</summary>
+	static NetworkManager StartOffline()
+	{
+		UseFreePort();
+		NetworkManager manager = StartNetworkManager();
+		Assert.True(StepUntil(() => NetworkManager.m_OfflineMode));
+		return manager;
+	}
+
+	[Fact]
+	public void OfflineSavedDataComesBackFromALoadOfTheSameId()
+	{
+		StartOffline();
+		var form = new Hashtable { { StringTable.Get(-1075474902), "p6" }, { StringTable.Get(-1075474340), "{\"gold\":5}" } };
+		string saved = null, loaded = null;
+
+		NetworkManager.Instance.Send_Request2(new SaveDataRequest("p6", form, r => saved = r, false));
+		NetworkManager.Instance.Send_Request(new LoadDataRequest("p6", r => loaded = r, false));
+
+		Assert.Equal(StringTable.LookupString(-1075476299), saved);
+		Assert.Equal("{\"gold\":5}", loaded);
+	}
+
+	[Fact]
+	public void OfflineARequestWithoutLocalAnswerIsSentAndItsFailureAnswersError()
+	{
+		StartOffline();
+		string answer = null;
+
+		NetworkManager.Instance.Send_Request(new NGSimpleCommand("ping", null, r => answer = r));
+
+		Assert.True(StepUntil(() => answer != null));
+		Assert.Equal("error", answer);
+	}
+
+	[Fact]
+	public void QueueFirstHoldsLaterTasksAndACancelledTaskGetsNoCallback()
+	{
+		using var server = new TestServer(path =>
+		{
+			if (path == "slow") Thread.Sleep(300);
+			return path == "login" ? LoginReply : path;
+		});
+		NetworkManager manager = StartNetworkManager();
+		Assert.True(StepUntil(() => manager.GetAccessToken() != string.Empty));
+		var answers = new List<string>();
+
+		manager.SendPriorityRequest(new NGSimpleCommand("slow", null, r => answers.Add(r)));
+		int cancelled = manager.Send_Request(new NGSimpleCommand("cancelled", null, r => answers.Add(r)));
+		manager.Send_Request(new NGSimpleCommand("fast", null, r => answers.Add(r)));
+		manager.CancelOfflineRequest(cancelled);
+
+		Assert.True(StepUntil(() => answers.Contains("fast")));
+		EngineLoop.Run(5);
+		Assert.Equal(new[] { "slow", "fast" }, answers);
+	}
+
+	[Fact]
+	public void AFailedRequestOnlineStaysQueuedAndIsRetriedUntilAnswered()
+	{
+		int tries = 0;
+		using var server = new TestServer(path => path == "login" ? LoginReply : Interlocked.Increment(ref tries) == 1 ? null : "ok");
+		NetworkManager manager = StartNetworkManager();
+		Assert.True(StepUntil(() => manager.GetAccessToken() != string.Empty));
+		var answers = new List<string>();
+
+		manager.Send_Request(new NGSimpleCommand("flaky", null, r => answers.Add(r)));
+
+		Assert.True(StepUntil(() => answers.Count > 0));
+		EngineLoop.Run(5);
+		Assert.Equal(new[] { "ok" }, answers);
+		Assert.Equal(2, tries);
+		Assert.True(manager.IsOnline());
 	}
 }
