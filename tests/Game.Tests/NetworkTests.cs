@@ -50,10 +50,14 @@ public class NetworkTests
 						path = path.Substring(path.LastIndexOf('/') + 1);
 						lock (Paths) Paths.Add(path);
 						string body = reply(path);
-						context.Response.StatusCode = body == null ? 500 : 200;
-						byte[] bytes = Encoding.UTF8.GetBytes(body ?? "failed");
-						try { context.Response.OutputStream.Write(bytes, 0, bytes.Length); context.Response.Close(); }
-						catch (Exception) { } // the game aborted the request
+						try
+						{
+							context.Response.StatusCode = body == null ? 500 : 200;
+							byte[] bytes = Encoding.UTF8.GetBytes(body ?? "failed");
+							context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+							context.Response.Close();
+						}
+						catch (Exception) { } // the game aborted the request, or the test is over
 					});
 				}
 			}) { IsBackground = true }.Start();
