@@ -28,11 +28,13 @@ public class NetworkTests
 		return port;
 	}
 
-	/// <summary>The game's server for one test, on 127.0.0.1: answers each request with reply(last part of its path), a null reply as a 500; logs those parts.</summary>
+	/// <summary>The game's server for one test, on 127.0.0.1: answers each request with reply(last part of its path), a null reply as a 500,
+	/// and a session token header; logs those parts and each request's session token.</summary>
 	sealed class TestServer : IDisposable
 	{
 		readonly HttpListener listener = new HttpListener();
 		internal readonly List<string> Paths = new List<string>();
+		internal readonly List<string> Tokens = new List<string>();
 
 		internal TestServer(Func<string, string> reply)
 		{
@@ -48,11 +50,12 @@ public class NetworkTests
 					{
 						string path = context.Request.Url.AbsolutePath;
 						path = path.Substring(path.LastIndexOf('/') + 1);
-						lock (Paths) Paths.Add(path);
+						lock (Paths) { Paths.Add(path); Tokens.Add(context.Request.Headers["X-TalsaviaToken"] + "|" + context.Request.Headers["X-TalsaviaDataToken"]); }
 						string body = reply(path);
 						try
 						{
 							context.Response.StatusCode = body == null ? 500 : 200;
+							context.Response.AddHeader("X-PIUMTOKEN", "Basic s1");
 							byte[] bytes = Encoding.UTF8.GetBytes(body ?? "failed");
 							context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 							context.Response.Close();
@@ -111,6 +114,9 @@ public class NetworkTests
 		{
 			Assert.Equal(2, server.Paths.Count);
 			Assert.Equal(new[] { "login", StringTable.LookupString(-1075495641) + "p1" }, server.Paths);
+			// The login goes with the device's data token; the request after it with the session token of the login's answer.
+			Assert.StartsWith("|Basic ", server.Tokens[0]);
+			Assert.Equal("s1|", server.Tokens[1]);
 		}
 	}
 
