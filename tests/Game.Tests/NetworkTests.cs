@@ -12,7 +12,7 @@ using Xunit;
 /// NetworkManager's request queue: the login and a request sent through it to a server the test
 /// starts on 127.0.0.1, and the offline path where requests answer from the device's data.
 /// </summary>
-public class NetworkTests
+public class NetworkTests : IDisposable
 {
 	const string LoginReply = "{\"token\":\"tok\",\"refresh\":\"ref\",\"server_date\":\"2026-01-01T00:00:00.000Z\","
 		+ "\"data_config_params\":[{\"name\":\"request_timeout\",\"value\":15}],\"valid_keys\":[]}";
@@ -94,6 +94,14 @@ public class NetworkTests
 		NetworkManager.networkErrorCount = 0;
 		new GameObject("LeaderManager").AddComponent<LeaderManager>();
 		return new GameObject("Network Manager").AddComponent<NetworkManager>();
+	}
+
+	/// <summary>Leaves no manager, offline mode or test port behind for the other tests.</summary>
+	public void Dispose()
+	{
+		EngineLoop.Reset();
+		NetworkManager.m_OfflineMode = false;
+		Environment.SetEnvironmentVariable("GAME_SERVER_PORT", null);
 	}
 
 	[Fact]
