@@ -84,8 +84,8 @@ public class NetworkTests : IDisposable
 		return condition();
 	}
 
-	/// <summary>The scene's managers that the login reaches: the leader manager, then the network manager.</summary>
-	/// <summary>On a device that never logged in (no saved token or user id).</summary>
+	/// <summary>On a device that never logged in (no saved token or user id), the scene's managers that the login reaches:
+	/// the leader manager (the login's answer sets its config values), then the network manager.</summary>
 	static NetworkManager StartNetworkManager()
 	{
 		EngineLoop.Reset();
@@ -94,6 +94,14 @@ public class NetworkTests : IDisposable
 		NetworkManager.networkErrorCount = 0;
 		new GameObject("LeaderManager").AddComponent<LeaderManager>();
 		return new GameObject("Network Manager").AddComponent<NetworkManager>();
+	}
+
+	/// <summary>No server answers: the login of a device that never logged in fails and the manager goes offline.</summary>
+	static void StartOffline()
+	{
+		UseFreePort();
+		StartNetworkManager();
+		Assert.True(StepUntil(() => NetworkManager.m_OfflineMode));
 	}
 
 	/// <summary>Leaves no manager, offline mode or test port behind for the other tests.</summary>
@@ -120,21 +128,11 @@ public class NetworkTests : IDisposable
 		Assert.True(manager.IsOnline());
 		lock (server.Paths)
 		{
-			Assert.Equal(2, server.Paths.Count);
 			Assert.Equal(new[] { "login", StringTable.LookupString(-1075495641) + "p1" }, server.Paths);
 			// The login goes with the device's data token; the request after it with the session token of the login's answer.
 			Assert.StartsWith("|Basic ", server.Tokens[0]);
 			Assert.Equal("s1|", server.Tokens[1]);
 		}
-	}
-
-	/// <summary>No server answers: the login of a device that never logged in fails and the manager goes offline.</summary>
-	static NetworkManager StartOffline()
-	{
-		UseFreePort();
-		NetworkManager manager = StartNetworkManager();
-		Assert.True(StepUntil(() => NetworkManager.m_OfflineMode));
-		return manager;
 	}
 
 	[Fact]
