@@ -66,7 +66,9 @@ namespace UnityEngine
 		/// <summary>Destroys every object and clears the clock, for a fresh start (tests).</summary>
 		public static void Reset()
 		{
-			foreach (var go in SceneObjects()) if (go.transform.parent == null) go.DestroyNow();
+			// Objects made by OnDestroy handlers while the scene goes (a manager fetched through its Instance) go too.
+			for (int pass = 0; pass < 8 && sceneObjects.Count > 0; pass++)
+				foreach (var go in SceneObjects()) if (go.transform.parent == null) go.DestroyNow();
 			sceneObjects.Clear();
 			components.Clear();
 			pendingDestroys.Clear();
