@@ -6,9 +6,19 @@ using Xunit;
 /// <summary>A squad soldier's AI on the engine stand-in: its states, its attack and the damage it deals.</summary>
 public class BattleTests
 {
+	/// <summary>Points the game's server connection at a free port of 127.0.0.1 where nothing listens, so the requests the game sends on the way (the raid's save, the missions' saves) reach no server.</summary>
+	static void NoServer()
+	{
+		var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		System.Environment.SetEnvironmentVariable("GAME_SERVER_PORT", ((System.Net.IPEndPoint)probe.LocalEndpoint).Port.ToString());
+		probe.Stop();
+	}
+
 	/// <summary>The managers the battle scene holds, in a raid on a pirate camp, whose buildings stand in the level.</summary>
 	static void BattleScene()
 	{
+		NoServer();
 		EngineLoop.Reset();
 		GameManager game = new GameObject("Game").AddComponent<GameManager>();
 		typeof(GameManager).GetField("levelData", BindingFlags.Instance | BindingFlags.NonPublic)

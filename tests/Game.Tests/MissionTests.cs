@@ -11,6 +11,15 @@ public class MissionTests
 		m.Invoke(target, new[] { argument });
 	}
 
+	/// <summary>Points the game's server connection at a free port of 127.0.0.1 where nothing listens, so the requests the game sends on the way (the raid's save, the missions' saves) reach no server.</summary>
+	static void NoServer()
+	{
+		var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		System.Environment.SetEnvironmentVariable("GAME_SERVER_PORT", ((System.Net.IPEndPoint)probe.LocalEndpoint).Port.ToString());
+		probe.Stop();
+	}
+
 	const string Definitions =
 		"{\"Missions\":[{\"name\":\"train\",\"id\":\"m1\",\"type\":\"TRAIN\",\"unit\":\"SCOUNDRELL\",\"milestones\":[" +
 		"{\"id\":1,\"amount\":3,\"skulls\":2,\"exp\":50,\"gold\":0}," +
@@ -19,6 +28,7 @@ public class MissionTests
 	/// <summary>The game and UI managers, with the player loaded; MissionManager given the mission definitions (GetUserMissions) and then the player's saved progress.</summary>
 	static GameManager LoadMissions(string savedProgress)
 	{
+		NoServer();
 		EngineLoop.Reset();
 		GameManager game = new GameObject("Game").AddComponent<GameManager>();
 		// The player's level table, made when the player's credentials arrive (empty without the level config).
@@ -85,6 +95,7 @@ public class MissionTests
 	[Fact]
 	public void ADailyMissionPaysItsGemsOnlyOnceCompleteAndLeavesTheList()
 	{
+		NoServer();
 		EngineLoop.Reset();
 		GameManager game = new GameObject("Game").AddComponent<GameManager>();
 		typeof(GameManager).GetField("levelData", BindingFlags.Instance | BindingFlags.NonPublic)
