@@ -497,7 +497,7 @@ public partial class GameManager
 		{
 			return 0;
 		}
-		return BuildingManager.Instance.GetGoldAmountInStorages() + BuildingManager.Instance.GetGoldStorageSpace();
+		return BuildingManager.Instance.GetGoldStorageSpace();
 	}
 
 	internal int GetMaxRumCapacity()
@@ -506,7 +506,7 @@ public partial class GameManager
 		{
 			return 0;
 		}
-		return BuildingManager.Instance.GetRumAmountInStorages() + BuildingManager.Instance.GetRumStorageSpace();
+		return BuildingManager.Instance.GetRumStorageSpace();
 	}
 
 	internal int AddGold(int amount)
