@@ -132,4 +132,50 @@ public class ManagerTests
 			GUIManager.onWindowClose -= onClose;
 		}
 	}
+
+	[Fact]
+	public void LeaderManagerTakesTheServersLeadersAndTheExperienceTable()
+	{
+		EngineLoop.Reset();
+		LeaderManager leaders = new GameObject("Leaders").AddComponent<LeaderManager>();
+		string reply = "{\"leaders\":[{\"type\":\"" + UnitTypes.LEADER_CAPTAIN_JACK_BARREL + "\",\"base_hitpoints\":300},{\"type\":\"" + UnitTypes.LEADER_WALKER_LE_PLANC + "\"}],"
+			+ "\"xp_levels\":[{\"xplevel\":1,\"requiredxp\":0},{\"xplevel\":2,\"requiredxp\":100},{\"xplevel\":3,\"requiredxp\":250}],"
+			+ "\"player\":{\"leader\":\"" + UnitTypes.LEADER_CAPTAIN_JACK_BARREL + "\",\"leaders\":[{\"type\":\"" + UnitTypes.LEADER_CAPTAIN_JACK_BARREL + "\",\"xp\":175,\"xp_level\":2,\"owned\":true}]}}";
+
+		// The reply of the leaders request, as LoadConfig's callback hands it on.
+		leaders.Load(new JSONObject(reply));
+
+		Assert.Equal(UnitTypes.LEADER_CAPTAIN_JACK_BARREL, leaders.Leader);
+		Assert.Equal(175, leaders.Leader_XP);
+		Assert.Equal(2, leaders.Leader_XPLevel);
+		Assert.Equal(250, leaders.Leader_XPNext);
+		Assert.Equal(0.5f, leaders.GetCurrentXPProgress(UnitTypes.LEADER_CAPTAIN_JACK_BARREL), 3);
+		Assert.Equal(LeaderManager.BuyState.OWNED, leaders.GetLeaderBuyState(UnitTypes.LEADER_CAPTAIN_JACK_BARREL));
+		Assert.Equal(LeaderManager.BuyState.LOCKED, leaders.GetLeaderBuyState(UnitTypes.LEADER_WALKER_LE_PLANC));
+	}
+
+	[Fact]
+	public void APurchaseWithoutBillingFailsAndGrantsNothing()
+	{
+		EngineLoop.Reset();
+		GameManager game = new GameObject("Game").AddComponent<GameManager>();
+		new GameObject("GUI").AddComponent<GUIManager>();
+		PurchaseManager store = new GameObject("Purchases").AddComponent<PurchaseManager>();
+		int gems = game.GetGems();
+		List<string> failed = new List<string>();
+		Action<string> onFailed = failed.Add;
+		PurchaseManager.onPurchaseFailed += onFailed;
+		try
+		{
+			store.PurchaseItem("gems_pack_1");
+			Assert.Equal(new[] { "gems_pack_1" }, failed);
+			Assert.Equal(gems, game.GetGems());
+			Assert.Equal(0, store.GetOwnedCount("gems_pack_1"));
+			Assert.False(store.ConsumeStackable("gems_pack_1"));
+		}
+		finally
+		{
+			PurchaseManager.onPurchaseFailed -= onFailed;
+		}
+	}
 }
