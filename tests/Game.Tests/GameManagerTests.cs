@@ -18,6 +18,7 @@ public class GameManagerTests
 		GameManager game = new GameObject("Game").AddComponent<GameManager>();
 		new GameObject("Buildings").AddComponent<BuildingManager>();
 		new GameObject("Leaders").AddComponent<LeaderManager>();
+		new GameObject("DailyMissions").AddComponent<DailyMissionManager>();
 		NetworkManager.OnNetworkQueueRetrieved();
 
 		reply.AddField(Key(-1075478232), PlayerId);
@@ -87,5 +88,33 @@ public class GameManagerTests
 		{
 			GameManager.onGoldChanged -= hud;
 		}
+	}
+
+	[Fact]
+	public void TheSavedRecordLoadsBackTheSameResources()
+	{
+		JSONObject reply = new JSONObject(JSONObject.Type.OBJECT);
+		reply.AddField("gold", 150);
+		reply.AddField("rum", 70);
+		reply.AddField(Key(-1075460572), 12);
+		reply.AddField(Key(-1075501481), 33);
+		reply.AddField(Key(-1075504981), 4);
+		GameManager game = LoadPlayer(reply);
+		game.SetSkulls(20);
+		game.ChangeGems(5, GameManager.GemChangeReason.SPENT);
+		game.SetWallLevel(3);
+
+		// The delayed save waits with the record in its form, under the same id the player request reads.
+		NetworkRequest save = (NetworkRequest)typeof(GameManager).GetField("pendingSaveRequest", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
+		JSONObject saved = new JSONObject((string)save.vo[Key(-1075474340)]);
+
+		GameManager loaded = LoadPlayer(saved);
+		Assert.Equal(PlayerId, loaded.GetPlayerId());
+		Assert.Equal(150, loaded.GetTotalGold());
+		Assert.Equal(70, loaded.GetTotalRum());
+		Assert.Equal(20, loaded.GetSkulls());
+		Assert.Equal(28, loaded.GetGems());
+		Assert.Equal(4, loaded.GetLevel());
+		Assert.Equal(3, loaded.GetWallLevel());
 	}
 }
