@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -176,6 +180,94 @@ public class ManagerTests
 		finally
 		{
 			PurchaseManager.onPurchaseFailed -= onFailed;
+		}
+	}
+
+	/// <summary>
+	/// A server on 127.0.0.1 for one test: answers the login and each address ending in a key of
+	/// the replies; everything else gets an empty object. Stopped by Dispose.
+	/// </summary>
+	sealed class TestServer : IDisposable
+	{
+		readonly HttpListener listener = new HttpListener();
+		readonly Dictionary<string, string> replies;
+		internal readonly List<string> Paths = new List<string>();
+		internal readonly int Port;
+
+		internal TestServer(Dictionary<string, string> replies)
+		{
+			this.replies = replies;
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
+			listener.Start();
+			System.Threading.Tasks.Task.Run(Serve);
+		}
+
+		async System.Threading.Tasks.Task Serve()
+		{
+			while (listener.IsListening)
+			{
+				HttpListenerContext context;
+				try { context = await listener.GetContextAsync(); }
+				catch (Exception) { return; }
+				string path = context.Request.Url.AbsolutePath;
+				lock (Paths) Paths.Add(path);
+				string body = "{}";
+				if (path.EndsWith("/login"))
+					body = "{\"token\":\"t1\",\"refresh\":\"r1\",\"error\":0,\"data_config_params\":[],\"valid_keys\":[]}";
+				foreach (KeyValuePair<string, string> reply in replies)
+					if (path.EndsWith("/" + reply.Key))
+						body = reply.Value;
+				byte[] bytes = Encoding.UTF8.GetBytes(body);
+				context.Response.ContentLength64 = bytes.Length;
+				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+				context.Response.Close();
+			}
+		}
+
+		public void Dispose()
+		{
+			listener.Stop();
+			listener.Close();
+		}
+	}
+
+	[Fact]
+	public void TheStrongholdsBuildingsComeFromTheServerAndTheHudIsTold()
+	{
+		string buildings = "{\"buildings\":[{\"id\":\"b1\",\"type\":\"" + eBuildingType.GOLD_STORAGE + "\",\"level\":2,\"position\":{\"x\":3,\"y\":0,\"z\":5},\"gold\":40},"
+			+ "{\"id\":\"b2\",\"type\":\"" + eBuildingType.TAVERN + "\",\"level\":1}]}";
+		using (TestServer server = new TestServer(new Dictionary<string, string> { { BuildingManager.BUILDINGS_REQUEST, buildings } }))
+		{
+			Environment.SetEnvironmentVariable("GAME_SERVER_PORT", server.Port.ToString());
+			try
+			{
+				EngineLoop.Reset();
+				BuildingManager manager = new GameObject("Buildings").AddComponent<BuildingManager>();
+				List<bool> loads = new List<bool>();
+				manager.onBuildingsLoaded += loads.Add;
+
+				manager.LoadBuildings("player-1");
+				Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(2); return loads.Count > 0; }, 5000), string.Join(" ", server.Paths));
+
+				Assert.Equal(new[] { true }, loads);
+				Assert.True(manager.BuildingsLoaded);
+				Assert.Equal(2, manager.GetPlayerBuildings().Count);
+				BuildingData storage = manager.GetBuildingDataById("b1");
+				Assert.Equal(eBuildingType.GOLD_STORAGE, storage.Type);
+				Assert.Equal(2, storage.Level);
+				Assert.Equal(new Vector3(3f, 0f, 5f), storage.Position);
+				Assert.Equal(40, manager.GetGoldAmountInStorages());
+				Assert.Equal(1, manager.GetBuildingLevel(eBuildingType.TAVERN));
+				Assert.Contains(server.Paths, p => p.EndsWith("/" + BuildingManager.BUILDINGS_REQUEST));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("GAME_SERVER_PORT", null);
+			}
 		}
 	}
 }
