@@ -183,6 +183,58 @@ public class ManagerTests
 		}
 	}
 
+	[Fact]
+	public void ObjectPoolReusesReleasedInstancesAndTakesParticlesBackAfterTheirLifetime()
+	{
+		EngineLoop.Reset();
+		GameObject prefab = new GameObject("Bomb");
+		GameObject bomb = ObjectPoolManager.CreatePooled(prefab, new Vector3(1f, 0f, 0f), Quaternion.identity);
+		Assert.NotSame(prefab, bomb);
+
+		ObjectPoolManager.DestroyPooled(bomb);
+		Assert.False(bomb.activeSelf);
+		GameObject again = ObjectPoolManager.CreatePooled(prefab, new Vector3(2f, 0f, 0f), Quaternion.identity);
+		Assert.Same(bomb, again);
+		Assert.True(again.activeSelf);
+		Assert.Equal(new Vector3(2f, 0f, 0f), again.transform.position);
+
+		GameObject effectPrefab = new GameObject("Smoke");
+		GameObject smoke = ObjectPoolManager.CreatePooledParticle(effectPrefab, Vector3.zero, Quaternion.identity, 2f);
+		Assert.Equal(new Vector3(2f, 2f, 2f), smoke.transform.localScale);
+		EngineLoop.RunUntil(() => !smoke.activeSelf, 1000);
+		Assert.False(smoke.activeSelf);
+		Assert.Same(smoke, ObjectPoolManager.CreatePooledParticle(effectPrefab, Vector3.zero, Quaternion.identity, 1f));
+		Assert.Equal(Vector3.one, smoke.transform.localScale);
+
+		// Something the pool did not make is destroyed.
+		GameObject other = new GameObject("Other");
+		ObjectPoolManager.DestroyPooled(other);
+		EngineLoop.Step();
+		Assert.True(other == null);
+	}
+
+	[Fact]
+	public void OffersManagerKeepsTheRunningOffersAndTheTokensOfTheServersAnswer()
+	{
+		EngineLoop.Reset();
+		OffersManager offers = new GameObject("Offers").AddComponent<OffersManager>();
+		string ended = NetworkManager.GetServerTime().AddHours(-1).ToString("o");
+		string running = NetworkManager.GetServerTime().AddHours(2).ToString("o");
+		offers.Load(new JSONObject("{\"offers\":[{\"id\":\"old\",\"ends\":\"" + ended + "\"},{\"id\":\"new\",\"ends\":\"" + running + "\",\"rewards\":[{\"type\":\"SKULLS\",\"amount\":50}]}],"
+			+ "\"free_building_tokens\":[\"" + eBuildingType.TAVERN + "\"]}"));
+
+		Assert.Equal(1, offers.GetNumberOfOffers());
+		OffersManager.Offer offer = offers.GetOffers()[0];
+		Assert.Equal("new", offer.Id);
+		Assert.Equal(OffersManager.RewardType.SKULLS, offer.Rewards[0].Type);
+		Assert.Equal(50, offer.Rewards[0].Amount);
+		Assert.InRange(offers.GetTimeUntilNextEnds().TotalMinutes, 119, 121);
+
+		Assert.True(offers.HasFreeBuildingToken(eBuildingType.TAVERN));
+		offers.RemoveFreeBuildingToken(eBuildingType.TAVERN);
+		Assert.False(offers.HasFreeBuildingToken(eBuildingType.TAVERN));
+	}
+
 	/// <summary>
 	/// A server on 127.0.0.1 for one test: answers the login and each address ending in a key of
 	/// the replies; everything else gets an empty object. Stopped by Dispose.
