@@ -235,6 +235,45 @@ public class ManagerTests
 		Assert.False(offers.HasFreeBuildingToken(eBuildingType.TAVERN));
 	}
 
+	[Fact]
+	public void BuildingsFallingInARaidGiveTheDestructionAndTheStarsAndEndIt()
+	{
+		EngineLoop.Reset();
+		new GameObject("Game").AddComponent<GameManager>();
+		new GameObject("Replays").AddComponent<ReplayManager>();
+		RaidManager raid = new GameObject("Raid").AddComponent<RaidManager>();
+		List<Building> buildings = new List<Building>();
+		foreach (eBuildingType type in new[] { eBuildingType.MANSION, eBuildingType.TAVERN, eBuildingType.GOLD_STORAGE, eBuildingType.CARPENTER })
+		{
+			Building building = new GameObject(type.ToString()).AddComponent<Building>();
+			building.buildingType = type;
+			building.Hitpoints = building.maxHitpoints;
+			buildings.Add(building);
+		}
+		Building wall = new GameObject("Wall").AddComponent<Building>();
+		wall.buildingType = eBuildingType.WALL;
+		wall.buildingClass = eBuildingClass.WALL;
+		wall.Hitpoints = wall.maxHitpoints;
+		EngineLoop.Step();
+
+		raid.BattleStart();
+		Assert.True(raid.IsPlayerAttacking());
+
+		wall.Takehit(1000, null, default(eWeaponTypes));
+		Assert.Equal(0, raid.percentagedamage);
+		buildings[1].Takehit(1000, null, default(eWeaponTypes));
+		buildings[2].Takehit(1000, null, default(eWeaponTypes));
+		Assert.Equal(50, raid.percentagedamage);
+		Assert.Equal(1, raid.gpl());
+		buildings[0].Takehit(1000, null, default(eWeaponTypes));
+		Assert.Equal(2, raid.gpl());
+		Assert.False(raid.IsRaidOver());
+		buildings[3].Takehit(1000, null, default(eWeaponTypes));
+		Assert.Equal(100, raid.percentagedamage);
+		Assert.Equal(3, raid.gpl());
+		Assert.True(raid.IsRaidOver());
+	}
+
 	/// <summary>
 	/// A server on 127.0.0.1 for one test: answers the login and each address ending in a key of
 	/// the replies; everything else gets an empty object. Stopped by Dispose.
