@@ -128,12 +128,19 @@ public class ReplayManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The attack begins: the record's clock starts.
+	/// The attack begins: the record's clock starts, and the defender's buildings are recorded (so
+	/// that the hits on them find them again on playback, which rebuilds them).
 	/// </summary>
 	public void OnAttackStart()
 	{
-		if (m_Mode == Mode.Record && m_Record != null)
-			m_Record.StartEventTimer();
+		if (m_Mode != Mode.Record || m_Record == null)
+			return;
+		m_Record.StartEventTimer();
+		foreach (Building building in new List<Building>(Building.AllInstances))
+		{
+			if (building != null && !building.Destroyed)
+				Record(new SpawnBuildingEvent(building.gameObject, building.buildingType, building.Level, building.transform.position, building.transform.rotation));
+		}
 	}
 
 	public bool IsRecording()

@@ -456,7 +456,7 @@ public class ReplayRecord
 
                 if (type != null)
                 {
-                    ReplayEvent e = (ReplayEvent)Activator.CreateInstance(type, evt);
+                    ReplayEvent e = (ReplayEvent)Activator.CreateInstance(type, new object[] { evt });
 
                     if (e != null)
                     {

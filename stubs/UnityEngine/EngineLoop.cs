@@ -66,7 +66,9 @@ namespace UnityEngine
 		/// <summary>Destroys every object and clears the clock, for a fresh start (tests).</summary>
 		public static void Reset()
 		{
-			foreach (var go in SceneObjects()) if (go.transform.parent == null) go.DestroyNow();
+			// An OnDestroy may make an object (a singleton's getter): those go too, in a few more passes.
+			for (int pass = 0; pass < 5 && sceneObjects.Count > 0; pass++)
+				foreach (var go in SceneObjects()) if (go.transform.parent == null) go.DestroyNow();
 			sceneObjects.Clear();
 			components.Clear();
 			pendingDestroys.Clear();

@@ -274,6 +274,56 @@ public class ManagerTests
 		Assert.True(raid.IsRaidOver());
 	}
 
+	[Fact]
+	public void ARecordedAttackPlaysBackFromTheServersReplay()
+	{
+		Dictionary<string, string> replies = new Dictionary<string, string>();
+		using (TestServer server = new TestServer(replies))
+		{
+			Environment.SetEnvironmentVariable("GAME_SERVER_PORT", server.Port.ToString());
+			try
+			{
+				EngineLoop.Reset();
+				GameManager game = new GameObject("Game").AddComponent<GameManager>();
+				new GameObject("Buildings").AddComponent<BuildingManager>();
+				new GameObject("Tutorials").AddComponent<TutorialsManager>();
+				ReplayManager replays = new GameObject("Replays").AddComponent<ReplayManager>();
+				Building tavern = new GameObject("Tavern").AddComponent<Building>();
+				tavern.buildingType = eBuildingType.TAVERN;
+				tavern.Hitpoints = tavern.maxHitpoints;
+				EngineLoop.Step();
+
+				// The enemy's stronghold has loaded (GameManager.OnLevelWasLoaded starts the record) and the attack begins.
+				typeof(GameManager).GetField("levelData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game, new LevelData(3, LevelType.ENEMY_STRONGHOLD, "victim-1", string.Empty));
+				replays.SetLogShowStarted();
+				replays.OnAttackStart();
+				EngineLoop.Run(60);
+				tavern.Takehit(tavern.maxHitpoints, null, default(eWeaponTypes));
+				Assert.True(tavern.Destroyed);
+				JSONObject saved = replays.CurrentRecord.Save();
+				replays.FinishRecord(true);
+				UnityEngine.Object.Destroy(tavern.gameObject);
+				EngineLoop.Step();
+
+				lock (replies) replies[ReplayManager.GET_REPLAY_REQUEST] = saved.Print(false);
+				replays.RequestReplay("replay-1");
+				Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(2); return replays.ReplayOK; }, 5000), string.Join(" ", server.Paths));
+
+				replays.ApplyLogForReplay();
+				Assert.True(replays.IsPlayingPlayback());
+				EngineLoop.RunUntil(() => replays.getDurationLeft() == 0, 1000);
+				EngineLoop.Run(5);
+				Building rebuilt = Building.AllInstances.Find(b => b != null && b.buildingType == eBuildingType.TAVERN);
+				Assert.NotNull(rebuilt);
+				Assert.True(rebuilt.Destroyed);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("GAME_SERVER_PORT", null);
+			}
+		}
+	}
+
 	/// <summary>
 	/// A server on 127.0.0.1 for one test: answers the login and each address ending in a key of
 	/// the replies; everything else gets an empty object. Stopped by Dispose.
@@ -309,9 +359,10 @@ public class ManagerTests
 				string body = "{}";
 				if (path.EndsWith("/login"))
 					body = "{\"token\":\"t1\",\"refresh\":\"r1\",\"error\":0,\"data_config_params\":[],\"valid_keys\":[]}";
-				foreach (KeyValuePair<string, string> reply in replies)
-					if (path.EndsWith("/" + reply.Key))
-						body = reply.Value;
+				lock (replies)
+					foreach (KeyValuePair<string, string> reply in replies)
+						if (path.EndsWith("/" + reply.Key))
+							body = reply.Value;
 				byte[] bytes = Encoding.UTF8.GetBytes(body);
 				context.Response.ContentLength64 = bytes.Length;
 				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
