@@ -324,6 +324,53 @@ public class ManagerTests
 		}
 	}
 
+	static GridBlocker Blocker(string id, bool autoUnlock, params string[] afterAll)
+	{
+		GameObject go = new GameObject("Blocker " + id);
+		new GameObject("piece").transform.parent = go.transform;
+		GridBlocker blocker = go.AddComponent<GridBlocker>();
+		blocker.UniqueID = id;
+		blocker.autoUnlock = autoUnlock;
+		blocker.UnlockDependancyALL = afterAll;
+		blocker.UnlockTargets = new List<GameObject>();
+		blocker.subGrids = new AreaSubGrid[0];
+		return blocker;
+	}
+
+	[Fact]
+	public void UnlockedAreasOpenTheAreasThatFollowAndStayOpenAtTheNextVisit()
+	{
+		EngineLoop.Reset();
+		new GameObject("Game").AddComponent<GameManager>();
+		BlockerManager blockers = new GameObject("Blockers").AddComponent<BlockerManager>();
+		GridBlocker first = Blocker("area-1", false);
+		GridBlocker next = Blocker("area-2", true, "area-1");
+		GridBlocker far = Blocker("area-3", false);
+		EngineLoop.Step();
+		Assert.Equal(3, blockers.GetAllGridBlockers().Count);
+		Assert.Same(first.gameObject, blockers.GetFirstBlocker());
+
+		// The player paid for the first area (GridBlocker's yes click).
+		blockers.AddUnBlockedGrid(first, true, true);
+		blockers.CheckForAutoUnlock();
+		EngineLoop.Step();
+		Assert.True(blockers.IsBlockerUnlocked("area-2"));
+		Assert.Equal(0, next.transform.childCount);
+		Assert.Same(far.gameObject, blockers.GetFirstBlocker());
+
+		// The stronghold is loaded again: the areas open as they register.
+		EngineLoop.Reset();
+		new GameObject("Game").AddComponent<GameManager>();
+		blockers = new GameObject("Blockers").AddComponent<BlockerManager>();
+		first = Blocker("area-1", false);
+		far = Blocker("area-3", false);
+		EngineLoop.Step();
+		EngineLoop.Step();
+		Assert.Equal(0, first.transform.childCount);
+		Assert.Equal(1, far.transform.childCount);
+		Assert.Same(far.gameObject, blockers.GetFirstBlocker());
+	}
+
 	/// <summary>
 	/// A server on 127.0.0.1 for one test: answers the login and each address ending in a key of
 	/// the replies; everything else gets an empty object. Stopped by Dispose.
