@@ -24,11 +24,17 @@ internal sealed class PlayerDataRequest : NetworkRequest {
 	}
 
 	/// <summary>
-	/// Offline there is no player record, so the response is a JSON object with three looked-up
-	/// fields set to 2, 0 and 0.
+	/// Offline the response is the player record the device saved (SaveDataRequest's offline path);
+	/// without one, the id asked for with three looked-up fields set to 2, 0 and 0 (a reply without
+	/// the id made GameManager ask for a new player again and again).
 	/// </summary>
 	internal override void ApplyLocally() {
-		JSONObject result = new JSONObject(JSONObject.Type.OBJECT);
+		string saved = LocalDB.LoadString(StringTable.LookupString(-1075450020));
+		if (!string.IsNullOrEmpty(saved)) {
+			RaiseCompleted(saved);
+			return;
+		}
+		JSONObject result = new JSONObject((string)vo[StringTable.LookupString(-1075474340)]);
 		result.AddField(StringTable.LookupString(-1075474490),2);
 		result.AddField(StringTable.LookupString(-1075449963),0);
 		result.AddField(StringTable.LookupString(-1075449879),0);

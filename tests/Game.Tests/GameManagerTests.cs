@@ -117,4 +117,47 @@ public class GameManagerTests
 		Assert.Equal(4, loaded.GetLevel());
 		Assert.Equal(3, loaded.GetWallLevel());
 	}
+
+	// Offline (no server reached), as NetworkManager starts the player's load.
+	static GameManager LoadOffline()
+	{
+		EngineLoop.Reset();
+		GameManager game = new GameObject("Game").AddComponent<GameManager>();
+		new GameObject("Buildings").AddComponent<BuildingManager>();
+		new GameObject("Leaders").AddComponent<LeaderManager>();
+		new GameObject("DailyMissions").AddComponent<DailyMissionManager>();
+		new GameObject("Tutorials").AddComponent<TutorialsManager>();
+		NetworkManager.m_OfflineMode = true;
+		try
+		{
+			NetworkManager.OnNetworkQueueRetrieved();
+		}
+		finally
+		{
+			NetworkManager.m_OfflineMode = false;
+		}
+		return game;
+	}
+
+	[Fact]
+	public void OfflineTheDevicesPlayerLoadsAndWhatItSavesLoadsNextTime()
+	{
+		GameManager game = LoadOffline();
+		string id = game.GetPlayerId();
+		Assert.False(string.IsNullOrEmpty(id));
+
+		NetworkManager.m_OfflineMode = true;
+		try
+		{
+			game.SetSkulls(7);
+		}
+		finally
+		{
+			NetworkManager.m_OfflineMode = false;
+		}
+
+		game = LoadOffline();
+		Assert.Equal(id, game.GetPlayerId());
+		Assert.Equal(7, game.GetSkulls());
+	}
 }
