@@ -286,6 +286,7 @@ public class ManagerTests
 				GameManager game = new GameObject("Game").AddComponent<GameManager>();
 				new GameObject("Buildings").AddComponent<BuildingManager>();
 				new GameObject("Tutorials").AddComponent<TutorialsManager>();
+				new GameObject("Leaders").AddComponent<LeaderManager>();
 				ReplayManager replays = new GameObject("Replays").AddComponent<ReplayManager>();
 				Building tavern = new GameObject("Tavern").AddComponent<Building>();
 				tavern.buildingType = eBuildingType.TAVERN;
@@ -435,6 +436,7 @@ public class ManagerTests
 			{
 				EngineLoop.Reset();
 				BuildingManager manager = new GameObject("Buildings").AddComponent<BuildingManager>();
+				new GameObject("Leaders").AddComponent<LeaderManager>();
 				List<bool> loads = new List<bool>();
 				manager.onBuildingsLoaded += loads.Add;
 
