@@ -66,8 +66,8 @@ namespace UnityEngine
 		/// <summary>Destroys every object and clears the clock, for a fresh start (tests).</summary>
 		public static void Reset()
 		{
-			// Objects made by OnDestroy handlers while the scene goes (a manager fetched through its Instance) go too.
-			for (int pass = 0; pass < 8 && sceneObjects.Count > 0; pass++)
+			// An OnDestroy may make an object (a singleton's getter): those go too, in a few more passes.
+			for (int pass = 0; pass < 5 && sceneObjects.Count > 0; pass++)
 				foreach (var go in SceneObjects()) if (go.transform.parent == null) go.DestroyNow();
 			sceneObjects.Clear();
 			components.Clear();
