@@ -122,7 +122,7 @@ public class GameDataManager : MonoBehaviour
 	public bool GetDataBool(string key)
 	{
 		if (PlayerPrefs.HasKey(key)) 
-			return bool.Parse(PlayerPrefs.GetString(key));
+			return PlayerPrefs.GetString(key) == "1" || (PlayerPrefs.GetString(key) != "0" && bool.Parse(PlayerPrefs.GetString(key)));
 		else
 			return false;
 	}

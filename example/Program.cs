@@ -1,0 +1,100 @@
+// The host's part of the start: what the first scene and the loaded levels hold, made with the game's
+// own classes, and the engine stand-in's frame loop run until the game quits or the frame limit.
+using System;
+using System.Globalization;
+using System.Threading;
+using UnityEngine;
+
+static class Program
+{
+	static int Main(string[] args)
+	{
+		int frames = args.Length > 0 ? int.Parse(args[0], CultureInfo.InvariantCulture) : 3000;
+
+		EngineLoop.LevelLoaded = Scene.LevelLoaded;
+		// The player opens the build's first scene, the one that holds the Loader.
+		Application.LoadLevel(Scene.FirstLevel);
+
+		int frame = 0;
+		for (; frame < frames && !EngineLoop.QuitRequested; frame++)
+		{
+			EngineLoop.Step();
+			Scene.Play();
+			Thread.Sleep(5);
+		}
+		Debug.Log("[Example] stopped after " + frame + " frames" + (EngineLoop.QuitRequested ? " (the game quit)" : string.Empty)
+			+ "; buildings: " + (BuildingManager.Instance != null ? BuildingManager.Instance.GetPlayerBuildings().Count.ToString(CultureInfo.InvariantCulture) : "none"));
+		return 0;
+	}
+}
+
+/// <summary>What the scenes would hold.</summary>
+static class Scene
+{
+	/// <summary>The build's first scene (index 0), where GameManager returns between levels.</summary>
+	internal const string FirstLevel = "_Loading";
+
+	/// <summary>The levels of the player's stronghold and the camps (TutorialsManager.StartGame and StartGame.OnClick load them).</summary>
+	static readonly string[] GameLevels = { "Game", "RaidCampMission" };
+
+	/// <summary>The managers that the menu level holds and that live across levels.</summary>
+	static GameObject CreateManagers()
+	{
+		GameObject managers = new GameObject("Game");
+		managers.AddComponent<NetworkManager>();
+		managers.AddComponent<GameDataManager>();
+		managers.AddComponent<GameManager>();
+		managers.AddComponent<AudioDataContainer>();
+		managers.AddComponent<AudioManager>();
+		managers.AddComponent<TouchManager>();
+		managers.AddComponent<TutorialsManager>();
+		managers.AddComponent<BuildScenes>().levels.AddRange(new[] { FirstLevel, StringTable.Get(-1075542086) });
+		BuildScenes.Instance.levels.AddRange(GameLevels);
+		managers.AddComponent<LeaderManager>();
+		managers.AddComponent<BuffManager>();
+		managers.AddComponent<SocialManager>();
+		managers.AddComponent<ReplayManager>();
+		managers.AddComponent<EventManager>();
+		managers.AddComponent<PurchaseManager>();
+		managers.AddComponent<NotificationManager>();
+		managers.AddComponent<MissionManager>();
+		managers.AddComponent<DailyMissionManager>();
+		managers.AddComponent<BuildingManager>();
+		managers.AddComponent<UnitManager>();
+		managers.AddComponent<QuabefenAppParameters>();
+		return managers;
+	}
+
+	static StartGame playButton;
+
+	/// <summary>What each loaded level holds.</summary>
+	internal static void LevelLoaded(string level)
+	{
+		Debug.Log("[Example] level loaded: " + level);
+		if (level == FirstLevel)
+		{
+			// The Loader object, named as the age-verification callback expects.
+			new GameObject(StringTable.Get(-1075495740)).AddComponent<Loader>();
+		}
+		if (level == StringTable.Get(-1075542086))
+		{
+			GameObject managers = CreateManagers();
+			// The UI root lives with the managers, across levels.
+			GameObject gui = new GameObject("GUI");
+			gui.transform.parent = managers.transform;
+			gui.AddComponent<GUIManager>();
+			playButton = new GameObject("PlayNow").AddComponent<StartGame>();
+		}
+	}
+
+	/// <summary>The player's part: clicks the play button once the game shows it.</summary>
+	internal static void Play()
+	{
+		if (playButton && playButton.gameObject.activeInHierarchy)
+		{
+			Debug.Log("[Example] clicking " + playButton.name);
+			playButton.gameObject.SendMessage("OnClick");
+			playButton = null;
+		}
+	}
+}
