@@ -922,7 +922,8 @@ public class Building : TouchableObject
 				Building.SharedConstructionVisualizerMat = new Material(Shader.Find("PIRATH3/Building_Construction_ghost"));
 				Building.SharedConstructionVisualizerMat.name = "ShaderMat";
 			}
-			componentInChildren.sharedMaterial = Building.SharedConstructionVisualizerMat;
+			// A blank placeholder of the plane (missing art) has no renderer to take the material.
+			if (componentInChildren != null) componentInChildren.sharedMaterial = Building.SharedConstructionVisualizerMat;
 			this.ConstructionVisualizerPlane.transform.parent = base.transform;
 			this.ConstructionVisualizerPlane.transform.localPosition = Vector3.zero;
 			// The first assignment centres the plane on the collider at y 0. The second replaces

@@ -1347,6 +1347,9 @@ public class BuildingManager : MonoBehaviour
 		GameObject go = prefab != null ? UnityEngine.Object.Instantiate(prefab) as GameObject : null;
 		if (go == null)
 			go = new GameObject(type.ToString());
+		// Building.Awake reads the collider every building prefab has; a blank placeholder (missing art) has none.
+		if (go.GetComponentInChildren<Collider>() == null)
+			go.AddComponent<BoxCollider>();
 
 		Building building = go.GetComponentInChildren<Building>();
 		if (building == null)

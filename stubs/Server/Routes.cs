@@ -51,6 +51,8 @@ namespace GameServer
 			Prefix(K(-1075499869), OnlineData);
 			// GameManager.LoadFriends: the player's friends, one page
 			Prefix(K(-1075502096), Friends);
+			// GameManager.CheckBroadcastMessages: no broadcast message is waiting (no message field)
+			Prefix(K(-1075499300), (call, id) => Reply.Json(new JsonObject()));
 			// GameManager's friend request poll
 			Prefix(K(-1075499825), FriendRequests);
 			// GameManager's chat poll (ChatMessageCountHandler.OnPlayerPollCompleted)
