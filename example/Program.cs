@@ -9,7 +9,7 @@ static class Program
 {
 	static int Main(string[] args)
 	{
-		int frames = args.Length > 0 ? int.Parse(args[0], CultureInfo.InvariantCulture) : 3000;
+		int frames = args.Length > 0 ? int.Parse(args[0], CultureInfo.InvariantCulture) : 1000;
 
 		EngineLoop.LevelLoaded = Scene.LevelLoaded;
 		// The player opens the build's first scene, the one that holds the Loader.
@@ -23,7 +23,14 @@ static class Program
 			Thread.Sleep(5);
 		}
 		Debug.Log("[Example] stopped after " + frame + " frames" + (EngineLoop.QuitRequested ? " (the game quit)" : string.Empty)
-			+ "; buildings: " + (BuildingManager.Instance != null ? BuildingManager.Instance.GetPlayerBuildings().Count.ToString(CultureInfo.InvariantCulture) : "none"));
+			+ "; level " + Application.loadedLevelName + ", buildings loaded: " + (BuildingManager.Instance != null && BuildingManager.Instance.BuildingsLoaded));
+		if (BuildingManager.Instance != null)
+		{
+			foreach (BuildingData building in BuildingManager.Instance.GetPlayerBuildings())
+			{
+				Debug.Log("[Example] building " + building.Type + " level " + building.Level + " at " + building.Position);
+			}
+		}
 		return 0;
 	}
 }
