@@ -26,9 +26,9 @@ static class Program
 			+ "; level " + Application.loadedLevelName + ", buildings loaded: " + (BuildingManager.Instance != null && BuildingManager.Instance.BuildingsLoaded));
 		if (BuildingManager.Instance != null)
 		{
-			foreach (BuildingData building in BuildingManager.Instance.GetPlayerBuildings())
+			foreach (Building building in UnityEngine.Object.FindObjectsOfType<Building>())
 			{
-				Debug.Log("[Example] building " + building.Type + " level " + building.Level + " at " + building.Position);
+				Debug.Log("[Example] building " + building.buildingType + " level " + building.Data.Level + " placed at " + building.transform.position);
 			}
 		}
 		return 0;

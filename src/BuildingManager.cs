@@ -134,13 +134,21 @@ public class BuildingManager : MonoBehaviour
 			s_Instance = null;
 	}
 
+	// The level GameManager last reported loaded: buildings made before the level load would be destroyed by it.
+	private LevelData m_StartedLevel;
+
+	void Start()
+	{
+		GameManager.Instance.OnLevelLoaded += delegate(LevelData started) { m_StartedLevel = started; };
+	}
+
 	void Update()
 	{
 		if (GameManager.Instance == null)
 			return;
 
 		// A stronghold level that has started gets its buildings.
-		LevelData level = GameManager.Instance.CurrentLevel;
+		LevelData level = m_StartedLevel;
 		if (level == m_LoadedLevel)
 			return;
 
