@@ -584,6 +584,9 @@ public class BuildingManager : MonoBehaviour
 				building.InitLevel = data.Level;
 				building.Data = data;
 				building.Moving = false;
+				// Already placed and paid for: destroying it with the level must not remove it from the server.
+				building.Placed = true;
+				building.buildingStarted = true;
 			}
 		}
 		InvalidateAll();

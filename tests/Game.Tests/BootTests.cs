@@ -56,7 +56,8 @@ public class BootTests
 					playButton = MenuLevel();
 			};
 			Application.LoadLevel("_Loading");
-			for (int frame = 0; frame < 1500 && !(BuildingManager.Instance != null && BuildingManager.Instance.BuildingsLoaded); frame++)
+			Func<bool> loaded = () => BuildingManager.Instance != null && BuildingManager.Instance.BuildingsLoaded;
+			for (int frame = 0; frame < 1500 && !loaded(); frame++)
 			{
 				EngineLoop.Step();
 				if (playButton)
@@ -75,6 +76,17 @@ public class BootTests
 			Building gold = UnityEngine.Object.FindObjectsOfType<Building>().Single(b => b.buildingType == eBuildingType.GOLD_STORAGE);
 			Assert.Equal(new Vector3(0f, 0f, 0f), mansion.transform.position);
 			Assert.Equal(new Vector3(8f, 0f, 0f), gold.transform.position);
+
+			// Leaving the stronghold destroys its buildings with the level, but they stay the player's:
+			// loading it again brings the same five back from the server.
+			GameManager.Instance.LoadLevel("Game", LevelType.STRONGHOLD);
+			for (int frame = 0; frame < 300 && (mansion || UnityEngine.Object.FindObjectsOfType<Building>().Length < 5); frame++)
+			{
+				EngineLoop.Step();
+				Thread.Sleep(2);
+			}
+			Assert.Equal(5, UnityEngine.Object.FindObjectsOfType<Building>().Length);
+			Assert.Equal(5, BuildingManager.Instance.GetPlayerBuildings().Count);
 		}
 		finally
 		{
