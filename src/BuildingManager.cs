@@ -134,13 +134,21 @@ public class BuildingManager : MonoBehaviour
 			s_Instance = null;
 	}
 
+	// The level GameManager last reported loaded: buildings made before the level load would be destroyed by it.
+	private LevelData m_StartedLevel;
+
+	void Start()
+	{
+		GameManager.Instance.OnLevelLoaded += delegate(LevelData started) { m_StartedLevel = started; };
+	}
+
 	void Update()
 	{
 		if (GameManager.Instance == null)
 			return;
 
 		// A stronghold level that has started gets its buildings.
-		LevelData level = GameManager.Instance.CurrentLevel;
+		LevelData level = m_StartedLevel;
 		if (level == m_LoadedLevel)
 			return;
 
@@ -576,6 +584,9 @@ public class BuildingManager : MonoBehaviour
 				building.InitLevel = data.Level;
 				building.Data = data;
 				building.Moving = false;
+				// Already placed and paid for: destroying it with the level must not remove it from the server.
+				building.Placed = true;
+				building.buildingStarted = true;
 			}
 		}
 		InvalidateAll();
@@ -1347,6 +1358,9 @@ public class BuildingManager : MonoBehaviour
 		GameObject go = prefab != null ? UnityEngine.Object.Instantiate(prefab) as GameObject : null;
 		if (go == null)
 			go = new GameObject(type.ToString());
+		// Building.Awake reads the collider every building prefab has; a blank placeholder (missing art) has none.
+		if (go.GetComponentInChildren<Collider>() == null)
+			go.AddComponent<BoxCollider>();
 
 		Building building = go.GetComponentInChildren<Building>();
 		if (building == null)
