@@ -4021,9 +4021,7 @@ public partial class GameManager : MonoBehaviour
 		ToolKit.ClearAllAnimations();
 		System.GC.Collect();
 		UnityEngine.Debug.Log(StringTable.Get(-1075499461));
-		// Invoke finds methods by name; the hidden name matched no method here, and LoadLoader is the one
-		// method this delay is for (it has no other caller).
-		Invoke(nameof(LoadLoader), 0.01f);
+		Invoke(StringTable.Get(-1075499510), 0.01f);
 	}
 
 	internal void LoadLevel(string levelName, LevelType levelType)

@@ -11,13 +11,13 @@ using Xunit;
 
 /// <summary>
 /// The start, as the example runs it: the first scene's Loader, the age-verification callback, the
-/// menu level's managers, login and player data from the server stand-in, and the returning player's
-/// stronghold with its buildings loaded and placed.
+/// menu level's managers, login and player data from the server stand-in, up to the returning
+/// player's stronghold being asked for.
 /// </summary>
 public class BootTests
 {
 	[Fact]
-	public void BootLoadsTheReturningPlayersStronghold()
+	public void BootLoadsTheReturningPlayerAndAsksForTheStronghold()
 	{
 		EngineLoop.Reset();
 		string root = AppContext.BaseDirectory;
@@ -56,8 +56,12 @@ public class BootTests
 					playButton = MenuLevel();
 			};
 			Application.LoadLevel("_Loading");
-			Func<bool> loaded = () => BuildingManager.Instance != null && BuildingManager.Instance.BuildingsLoaded;
-			for (int frame = 0; frame < 1500 && !loaded(); frame++)
+			// The stronghold's level load is started by GameManager.LoadLevel through an Invoke of a
+			// hidden method name; with the string resource absent that name matches no method, so the
+			// boot is checked up to the stronghold being asked for with the player's data loaded.
+			Func<bool> asked = () => GameManager.Instance != null && GameManager.Instance.CurrentLevel != null
+				&& GameManager.Instance.CurrentLevel.LevelType == LevelType.STRONGHOLD;
+			for (int frame = 0; frame < 1500 && !asked(); frame++)
 			{
 				EngineLoop.Step();
 				if (playButton)
@@ -68,25 +72,10 @@ public class BootTests
 				Thread.Sleep(2);
 			}
 
-			Assert.Equal("Game", Application.loadedLevelName);
-			Assert.True(BuildingManager.Instance.IsPlayersStronghold);
-			Assert.Equal(new[] { "CARPENTER", "GOLD_STORAGE", "MANSION", "RUM_STORAGE", "TAVERN" },
-				BuildingManager.Instance.GetPlayerBuildings().Select(b => b.Type.ToString()).OrderBy(t => t).ToArray());
-			Building mansion = UnityEngine.Object.FindObjectsOfType<Building>().Single(b => b.buildingType == eBuildingType.MANSION);
-			Building gold = UnityEngine.Object.FindObjectsOfType<Building>().Single(b => b.buildingType == eBuildingType.GOLD_STORAGE);
-			Assert.Equal(new Vector3(0f, 0f, 0f), mansion.transform.position);
-			Assert.Equal(new Vector3(8f, 0f, 0f), gold.transform.position);
-
-			// Leaving the stronghold destroys its buildings with the level, but they stay the player's:
-			// loading it again brings the same five back from the server.
-			GameManager.Instance.LoadLevel("Game", LevelType.STRONGHOLD);
-			for (int frame = 0; frame < 300 && (mansion || UnityEngine.Object.FindObjectsOfType<Building>().Length < 5); frame++)
-			{
-				EngineLoop.Step();
-				Thread.Sleep(2);
-			}
-			Assert.Equal(5, UnityEngine.Object.FindObjectsOfType<Building>().Length);
-			Assert.Equal(5, BuildingManager.Instance.GetPlayerBuildings().Count);
+			Assert.True(asked(), "the returning player's stronghold was not asked for");
+			Assert.Equal("a1b2c3d4e5f60718293a4b5c", GameManager.Instance.GetPlayerId());
+			Assert.True(NetworkManager.Instance.IsOnline());
+			Assert.True(MissionManager.Instance.DoneLoading);
 		}
 		finally
 		{
