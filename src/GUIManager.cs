@@ -1128,10 +1128,10 @@ public class GUIManager : MonoBehaviour
 		if (go == null)
 			return null;
 
-		UISprite sprite = go.GetComponentInChildren<UISprite>();
-		if (sprite != null)
-			sprite.color = color;
-		return go.GetComponent<HealthBar>();
+		HealthBar bar = go.GetComponent<HealthBar>();
+		if (bar != null)
+			bar.Init(color, min, max, value);
+		return bar;
 	}
 
 	public UIPanel AddConstructionBar()
