@@ -473,7 +473,7 @@ public class BaseTribePanel : MonoBehaviour
 	}
 	internal virtual void OpenPlayerProfile(string playerId)
 	{
-		GUIManager.Instance.PlayerProfilePanelOpenCb(playerId, PanelContainer.ContainerID.PLAYERPROFILE);
+		GUIManager.Instance.OpenProfile(playerId, PanelContainer.ContainerID.PLAYERPROFILE);
 	}
 	internal virtual void ApproveApplicant(string playerId, GameObject row)
 	{

@@ -114,7 +114,7 @@ public class FriendItem : MonoBehaviour
 		// GUIManager instance exists.
 		if (friendID != string.Empty && GUIManager.Instance)
 		{
-			GUIManager.Instance.RequestPlayerProfile(friendID, PanelContainer.ContainerID.PLAYERPROFILE);
+			GUIManager.Instance.OpenProfile(friendID, PanelContainer.ContainerID.PLAYERPROFILE);
 		}
 	}
 	

@@ -297,13 +297,6 @@ public class GUIManager : MonoBehaviour
 		return panel;
 	}
 
-	/// <summary>
-	/// Opens the profile window of the id (a player's or a gang's).
-	/// </summary>
-	public UIPanel ShowPanel(string id, PanelContainer.ContainerID panelID)
-	{
-		return OpenProfilePanel(id, panelID);
-	}
 
 	/// <summary>
 	/// The panel shown once the loading screen goes: at once when no loading screen is up.
@@ -487,67 +480,15 @@ public class GUIManager : MonoBehaviour
 
 	#region profiles
 
-	private UIPanel OpenProfilePanel(string id, PanelContainer.ContainerID panelID)
+	/// <summary>
+	/// Opens the profile window of the id (a player's or a gang's).
+	/// </summary>
+	public UIPanel OpenProfile(string id, PanelContainer.ContainerID panelID)
 	{
 		UIPanel panel = ShowInGamePanel(panelID, true);
 		if (panel != null)
 			panel.gameObject.SendMessage("PanelInit", id, SendMessageOptions.DontRequireReceiver);
 		return panel;
-	}
-
-	public void OpenGangProfilePanel(string id, PanelContainer.ContainerID panelID)
-	{
-		OpenProfilePanel(id, panelID);
-	}
-
-	public void OpenProfile(string id, PanelContainer.ContainerID panelID)
-	{
-		OpenProfilePanel(id, panelID);
-	}
-
-	public void PlayerProfilePanelOpenCb(string id, PanelContainer.ContainerID panelID)
-	{
-		OpenProfilePanel(id, panelID);
-	}
-
-	public void RequestPlayerProfile(string id, PanelContainer.ContainerID panelID)
-	{
-		OpenProfilePanel(id, panelID);
-	}
-
-	public void ShowPlayerProfilePanel(string id, PanelContainer.ContainerID panelID)
-	{
-		OpenProfilePanel(id, panelID);
-	}
-
-	public void ShowPlayerProfileUI(string id, PanelContainer.ContainerID panelID)
-	{
-		OpenProfilePanel(id, panelID);
-	}
-
-	public void UseGangProfilePanel(string id, PanelContainer.ContainerID panelID)
-	{
-		OpenProfilePanel(id, panelID);
-	}
-
-	public void PopUpTribeProfilePanel(string id, PanelContainer.ContainerID panelID)
-	{
-		OpenProfilePanel(id, panelID);
-	}
-
-	public void edg(string id, PanelContainer.ContainerID panelID)
-	{
-		OpenProfilePanel(id, panelID);
-	}
-
-	public void PopUpPlayerPanel(string playerId)
-	{
-		OpenProfilePanel(playerId, PanelContainer.ContainerID.PLAYERPROFILE);
-	}
-
-	public void ShowPlayerDetailsPopup(string playerId)
-	{
-		OpenProfilePanel(playerId, PanelContainer.ContainerID.PLAYERPROFILE);
 	}
 
 	/// <summary>
@@ -556,12 +497,12 @@ public class GUIManager : MonoBehaviour
 	public void OpenGangInfoPanel(bool fromSocialHub)
 	{
 		string gangId = GameManager.Instance != null ? GameManager.Instance.GetTribeId() : string.Empty;
-		OpenProfilePanel(gangId, PanelContainer.ContainerID.GANGPROFILE);
+		OpenProfile(gangId, PanelContainer.ContainerID.GANGPROFILE);
 	}
 
 	public void ShowMessagesPanel(string playerId)
 	{
-		OpenProfilePanel(playerId, PanelContainer.ContainerID.LEAVE_MESSAGE);
+		OpenProfile(playerId, PanelContainer.ContainerID.LEAVE_MESSAGE);
 	}
 
 	public void ShowSendGiftDialog(string playerId)

@@ -175,7 +175,7 @@ public class GangApplicationItem : MonoBehaviour
     /// </summary>
     void OnInfoClicked(GameObject junk)
     {
-        GUIManager.Instance.ShowPanel(_tribeId, PanelContainer.ContainerID.GANGPROFILE);
+        GUIManager.Instance.OpenProfile(_tribeId, PanelContainer.ContainerID.GANGPROFILE);
     }
 
     void OnCancelClicked(GameObject junk)

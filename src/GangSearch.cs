@@ -663,7 +663,7 @@ public partial class GangSearch : BaseTribePanel
 	/// </summary>
 	internal override void OpenPlayerProfile(string playerId)
 	{
-		GUIManager.Instance.PlayerProfilePanelOpenCb(playerId, PanelContainer.ContainerID.PLAYERPROFILE);
+		GUIManager.Instance.OpenProfile(playerId, PanelContainer.ContainerID.PLAYERPROFILE);
 	}
 
 	/// <summary>

@@ -173,7 +173,7 @@ public class GiftPopUp : MonoBehaviour
 			_gift.HideBarrel();
 
 		if(GUIManager.Instance)
-			GUIManager.Instance.ShowPlayerProfilePanel(_playerID, PanelContainer.ContainerID.PLAYERPROFILE);
+			GUIManager.Instance.OpenProfile(_playerID, PanelContainer.ContainerID.PLAYERPROFILE);
 	}
 
 	private void OnGiftBackButtonClick(GameObject goButton)

@@ -22,12 +22,12 @@ public class OpenProfilePanel : MonoBehaviour
 
 		switch (Type) {
 		case ProfileType.GANG:  
-            GUIManager.Instance.OpenGangProfilePanel(GameManager.Instance.GetTribeId(), PanelContainer.ContainerID.GANGPROFILE);
+            GUIManager.Instance.OpenProfile(GameManager.Instance.GetTribeId(), PanelContainer.ContainerID.GANGPROFILE);
 			break;
 		case ProfileType.PLAYER:   
             // The player profile also opens through OpenGangProfilePanel, with the PLAYERPROFILE
             // container.
-            GUIManager.Instance.OpenGangProfilePanel(GameManager.Instance.GetPlayerId(), PanelContainer.ContainerID.PLAYERPROFILE);
+            GUIManager.Instance.OpenProfile(GameManager.Instance.GetPlayerId(), PanelContainer.ContainerID.PLAYERPROFILE);
 			break;
 		// NONE does nothing.
 		default:

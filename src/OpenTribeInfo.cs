@@ -28,6 +28,6 @@ public class OpenTribeInfo : MonoBehaviour
     void OnOpenTribeInfo(GameObject button)
     {
         // TribeId must be set before the click; it is passed on unchecked.
-        GUIManager.Instance.OpenGangProfilePanel(this.TribeId, PanelContainer.ContainerID.GANGPROFILE);
+        GUIManager.Instance.OpenProfile(this.TribeId, PanelContainer.ContainerID.GANGPROFILE);
     }
 }

@@ -15,6 +15,6 @@ public class ShowPlayerProfile : MonoBehaviour {
             return;
         }
 
-        GUIManager.Instance.ShowPlayerDetailsPopup(playerId);
+        GUIManager.Instance.OpenProfile(playerId, PanelContainer.ContainerID.PLAYERPROFILE);
     }
 }

@@ -378,7 +378,7 @@ public partial class SocialHubChat : MonoBehaviour
 		if (string.IsNullOrEmpty(GameManager.Instance.GetTribeId()))
 			return;
 		
-		GUIManager.Instance.UseGangProfilePanel(GameManager.Instance.GetTribeId(), PanelContainer.ContainerID.GANGPROFILE);
+		GUIManager.Instance.OpenProfile(GameManager.Instance.GetTribeId(), PanelContainer.ContainerID.GANGPROFILE);
 	}
 	
 	/// <summary>
@@ -449,7 +449,7 @@ public partial class SocialHubChat : MonoBehaviour
 	{
 		if (GUIManager.Instance)
 		{
-			GUIManager.Instance.UseGangProfilePanel(previousPlayer, PanelContainer.ContainerID.PLAYERPROFILE);
+			GUIManager.Instance.OpenProfile(previousPlayer, PanelContainer.ContainerID.PLAYERPROFILE);
 		}
 	}
 	

@@ -51,7 +51,7 @@ public class TopListItem : MonoBehaviour
 	void OnMoreClick(GameObject go)
 	{
 		if (GUIManager.Instance)
-			GUIManager.Instance.ShowPlayerProfileUI(mPlayerId, PanelContainer.ContainerID.PLAYERPROFILE);
+			GUIManager.Instance.OpenProfile(mPlayerId, PanelContainer.ContainerID.PLAYERPROFILE);
 	}
 	
 	/// <summary>

@@ -151,7 +151,7 @@ public class TribeChatListItem : BaseTribePanel
 
     private void OnInfoButtonClicked(GameObject go)
     {
-        GUIManager.Instance.PopUpPlayerPanel(senderId);
+        GUIManager.Instance.OpenProfile(senderId, PanelContainer.ContainerID.PLAYERPROFILE);
     }
 
     private void OnClick()
@@ -187,7 +187,7 @@ public class TribeChatListItem : BaseTribePanel
             }
             else
             {
-                GUIManager.Instance.PopUpTribeProfilePanel(GameManager.Instance.GetMyTribeName(), PanelContainer.ContainerID.GANGPROFILE);
+                GUIManager.Instance.OpenProfile(GameManager.Instance.GetMyTribeName(), PanelContainer.ContainerID.GANGPROFILE);
             }
         }
         else

@@ -67,6 +67,6 @@ public class TribeListItem : BaseTribePanel
 	/// </summary>
 	private void OnMoreButtonClick(UnityEngine.GameObject button)
 	{
-		GUIManager.Instance.edg(tribeId, PanelContainer.ContainerID.GANGPROFILE);
+		GUIManager.Instance.OpenProfile(tribeId, PanelContainer.ContainerID.GANGPROFILE);
 	}
 }

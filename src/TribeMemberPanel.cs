@@ -75,7 +75,7 @@ public class TribeMemberPanel : UnityEngine.MonoBehaviour
 	{
 		if (GUIManager.Instance)
 		{
-			GUIManager.Instance.edg(PlayerId, PanelContainer.ContainerID.PLAYERPROFILE);
+			GUIManager.Instance.OpenProfile(PlayerId, PanelContainer.ContainerID.PLAYERPROFILE);
 		}
 	}
 	private void OnGiftButtonClick(UnityEngine.GameObject button)
