@@ -180,7 +180,7 @@ public class AirUnitAI : SquadMemberAI
         }
 
         // During replay the unit always moves, regardless of its state.
-        if (ReplayManager.Instance.isPlaying)
+        if (ReplayManager.Instance.IsPlayingPlayback())
         {
             hasTarget = true;
         }

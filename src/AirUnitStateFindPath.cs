@@ -22,7 +22,7 @@ public class AirUnitStateFindPath : FSMState<SquadMemberAI, SquadMemberAI.States
 
         // While recording, a move event is logged only for targets of the Transform objective
         // type.
-        if (ReplayManager.Instance.isRecording)
+        if (ReplayManager.Instance.IsRecording())
         {
             Squad squad = det.GetSquad();
             Squad.TargetObjective target = squad.GetTarget();
@@ -30,7 +30,7 @@ public class AirUnitStateFindPath : FSMState<SquadMemberAI, SquadMemberAI.States
 
             if (target != null && target.TargetObjectiveType == Squad.TargetObjective.ObjectiveType.Transform)
             {
-                ReplayManager.Instance.add(new MoveToUnitEvent(det.gameObject, target.TargetPosition, true));
+                ReplayManager.Instance.AddEvent(new MoveToUnitEvent(det.gameObject, target.TargetPosition, true));
             }
         } 
     }

@@ -707,7 +707,7 @@ public class BaseSoldierAI : MonoBehaviour
 
         // While a replay is playing, only hits forced by the replay itself apply. Live combat
         // logic is ignored so the recorded outcome is reproduced.
-        if (ReplayManager.Instance.IsPlaying() && !inForceTakeHit)
+        if (ReplayManager.Instance.IsPlayingPlayback() && !inForceTakeHit)
         {
             return;
         }
@@ -741,7 +741,7 @@ public class BaseSoldierAI : MonoBehaviour
 		// During replay playback a unit is kept alive at 1 hitpoint unless the damage is 99999,
 		// which is the value recorded for a killing hit. Only the recorded kill can end the unit,
 		// so live damage rounding cannot kill it early or leave it alive.
-		if(ReplayManager.Instance.IsPlaying() && m_iHitpoints <= 0 && inDmg < 99999) {
+		if(ReplayManager.Instance.IsPlayingPlayback() && m_iHitpoints <= 0 && inDmg < 99999) {
 			m_iHitpoints = 1;
 		}
 
@@ -751,7 +751,7 @@ public class BaseSoldierAI : MonoBehaviour
         {
             // A killing hit is recorded as 99999 rather than the real damage so that playback
             // reaches zero hitpoints whatever the replayed health is at that moment.
-            ReplayManager.Instance.RecordReplayEvent(new TakeHitUnitEvent(cachedGameObject, m_iHitpoints <= 0 ? 99999 : inDmg, inType, inEffectLifetime));
+            ReplayManager.Instance.AddEvent(new TakeHitUnitEvent(cachedGameObject, m_iHitpoints <= 0 ? 99999 : inDmg, inType, inEffectLifetime));
         }
 
         if (m_iHitpoints <= 0)
@@ -822,7 +822,7 @@ public class BaseSoldierAI : MonoBehaviour
             return;
         }
 
-        if (ReplayManager.Instance.IsPlaying() && !inForceHealing)
+        if (ReplayManager.Instance.IsPlayingPlayback() && !inForceHealing)
         {
             return;
         }
@@ -837,7 +837,7 @@ public class BaseSoldierAI : MonoBehaviour
 
         if (ReplayManager.Instance.IsRecording())
         {
-            ReplayManager.Instance.RecordReplayEvent(new HealUnitEvent(cachedGameObject, m_iHitpoints));
+            ReplayManager.Instance.AddEvent(new HealUnitEvent(cachedGameObject, m_iHitpoints));
         }
 
         PlayHealingSound();
@@ -1155,7 +1155,7 @@ public class BaseSoldierAI : MonoBehaviour
 
     public virtual void AddHitpoints(int inAmount, bool inForceHealing = false)
     {
-        if (ReplayManager.Instance.IsPlaying() && !inForceHealing)
+        if (ReplayManager.Instance.IsPlayingPlayback() && !inForceHealing)
         {
             return;
         }
@@ -1168,7 +1168,7 @@ public class BaseSoldierAI : MonoBehaviour
 
         if (ReplayManager.Instance.IsRecording())
         {
-            ReplayManager.Instance.RecordReplayEvent(new HealUnitEvent(cachedGameObject, m_iHitpoints));
+            ReplayManager.Instance.AddEvent(new HealUnitEvent(cachedGameObject, m_iHitpoints));
         }
 
         UpdateHealthBar();
@@ -1336,7 +1336,7 @@ public class BaseSoldierAI : MonoBehaviour
     {
         if (ReplayManager.Instance.IsRecording())
         {
-            ReplayManager.Instance.RecordReplayEvent(new CheerUnitEvent(cachedGameObject));
+            ReplayManager.Instance.AddEvent(new CheerUnitEvent(cachedGameObject));
         }
 
         cheering = true;
@@ -1403,7 +1403,7 @@ public class BaseSoldierAI : MonoBehaviour
         // repeat the same stop or go.
         if (ReplayManager.Instance.IsRecording())
         {
-            ReplayManager.Instance.RecordReplayEvent(new MoveToUnitEvent(cachedGameObject, point, Resume));
+            ReplayManager.Instance.AddEvent(new MoveToUnitEvent(cachedGameObject, point, Resume));
         }
         
         return r;

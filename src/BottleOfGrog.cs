@@ -17,14 +17,14 @@ public class BottleOfGrog : PlaceableItem
 	
 	public override void ActualAction ( Vector3 position )
 	{
-		if( ReplayManager.Instance.isReplaying == false )
+		if( ReplayManager.Instance.IsPlayingPlayback() == false )
             DailyMissionManager.Instance.UseConsumable( PowerupType.BottleOfGrog, 1 );
 
 		// health 
 		healthPerSec = (int) UnitManager.Instance.getPowerupStrength ( PowerupType.BottleOfGrog );
 		// Replays use durationForReplay so the heal window does not depend on the live powerup
 		// duration lookup.
-		duration = ReplayManager.Instance.isReplaying ? durationForReplay : UnitManager.Instance.getPowerupDuration ( PowerupType.BottleOfGrog );
+		duration = ReplayManager.Instance.IsPlayingPlayback() ? durationForReplay : UnitManager.Instance.getPowerupDuration ( PowerupType.BottleOfGrog );
 		float areaOfEffectSqr = m_Range * m_Range;
 		
 		_position = position;

@@ -2890,7 +2890,7 @@ public class Building : TouchableObject
 		this.hitpoints = Mathf.Clamp(this.hitpoints - amount, 0, this.maxHitpoints);
 		this.UpdateHealthBar();
 		this.UpdateCostOverride();
-		if (ReplayManager.Instance.IsPlayingRecord())
+		if (ReplayManager.Instance.IsRecording())
 		{
 			// When hitpoints reach zero, the replay stores 99999 as the damage so that playback is
 			// certain to destroy the building.
@@ -3762,7 +3762,7 @@ public class Building : TouchableObject
 					{
 						component.ConfigureFromBuildingLevel(buildingLevelDataFor);
 						component.transform.localScale = Vector3.one;
-						if (ReplayManager.Instance.IsPlayingRecord())
+						if (ReplayManager.Instance.IsRecording())
 						{
 							ReplayManager.Instance.AddEvent(new SpawnPickupEvent(gameObject, component.m_ItemLevel));
 						}
@@ -3778,7 +3778,7 @@ public class Building : TouchableObject
 					if (component2)
 					{
 						component2.ConfigureFromBuildingLevel(buildingLevelDataFor);
-						if (ReplayManager.Instance.IsPlayingRecord())
+						if (ReplayManager.Instance.IsRecording())
 						{
 							ReplayManager.Instance.AddEvent(new SpawnPickupEvent(gameObject, component2.m_ItemLevel));
 						}

@@ -15,16 +15,16 @@ public class ControlBomb : PlaceableItem
 
 	public override void ActualAction(Vector3 worldPos)
 	{
-		if (!ReplayManager.Instance.CurrentlyReplaying())
+		if (!ReplayManager.Instance.IsPlayingPlayback())
 		{
 			// Only live play counts towards daily missions, so replays don't count the same use
 			// again.
 			DailyMissionManager.Instance.UseConsumable(PowerupType.ControlBomb, 1);
 		}
-		controlTime = ((!ReplayManager.Instance.CurrentlyReplaying()) ? UnitManager.Instance.GetPowerUpDuration(PowerupType.ControlBomb) : durationForReplay);
+		controlTime = ((!ReplayManager.Instance.IsPlayingPlayback()) ? UnitManager.Instance.GetPowerUpDuration(PowerupType.ControlBomb) : durationForReplay);
 		// Replays use a fixed set of tower types, a range of 2 and the recorded duration. Each
 		// replayed use adds the types again, and Contains still matches them.
-		if (ReplayManager.Instance.CurrentlyReplaying())
+		if (ReplayManager.Instance.IsPlayingPlayback())
 		{
 			AffectsBuildings.Add(eBuildingType.ANTI_AIR_TOWER);
 			AffectsBuildings.Add(eBuildingType.ARCHER_TOWER);

@@ -122,7 +122,7 @@ public class GangConsumableIndicatorHandler : MonoBehaviour
 			return false;
 		}
 		
-		if (ReplayManager.Instance.IsRecordMode() == true)
+		if (ReplayManager.Instance.IsRecording() == true)
 		{
 			return false;
 		}

@@ -7,7 +7,7 @@ public class GrenadeBomb:PlaceableItem
 	public override void ActualAction(Vector3 hitPos)
 	{
         // Replays do not count toward daily missions.
-        if(!ReplayManager.Instance.IsPlayingReplay())
+        if(!ReplayManager.Instance.IsPlayingPlayback())
 		DailyMissionManager.Instance.UseConsumable(PowerupType.GrenadeBomb, 1);
 		
 		Object flyObject = Resources.Load("Magic/GrenadeExplosionEffect");

@@ -51,7 +51,7 @@ public class PlaceableItem : Item
     {
         // During replay playback consumables come only from recorded events, never from player
         // input.
-        if (ReplayManager.Instance.IsPlayingBack())
+        if (ReplayManager.Instance.IsPlayingPlayback())
         {
             return;
         }
@@ -119,7 +119,7 @@ public class PlaceableItem : Item
             return;
         }
 
-        if (ReplayManager.Instance.IsPlayingBack())
+        if (ReplayManager.Instance.IsPlayingPlayback())
         {
             return;
         }

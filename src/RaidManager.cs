@@ -273,7 +273,7 @@ public class RaidManager : MonoBehaviour
 	/// </summary>
 	public bool GetInRaidReplay()
 	{
-		return ReplayManager.Instance != null && ReplayManager.Instance.CurrentlyReplaying();
+		return ReplayManager.Instance != null && ReplayManager.Instance.IsPlayingPlayback();
 	}
 
 	/// <summary>

@@ -139,33 +139,13 @@ public class ReplayManager : MonoBehaviour
 		foreach (Building building in new List<Building>(Building.AllInstances))
 		{
 			if (building != null && !building.Destroyed)
-				Record(new SpawnBuildingEvent(building.gameObject, building.buildingType, building.Level, building.transform.position, building.transform.rotation));
+				AddEvent(new SpawnBuildingEvent(building.gameObject, building.buildingType, building.Level, building.transform.position, building.transform.rotation));
 		}
 	}
 
 	public bool IsRecording()
 	{
 		return m_Mode == Mode.Record && m_Record != null;
-	}
-
-	public bool isRecording
-	{
-		get { return IsRecording(); }
-	}
-
-	public bool CreatingRecord
-	{
-		get { return IsRecording(); }
-	}
-
-	public bool IsRecordMode()
-	{
-		return IsRecording();
-	}
-
-	public bool IsPlayingRecord()
-	{
-		return IsRecording();
 	}
 
 	/// <summary>
@@ -184,51 +164,11 @@ public class ReplayManager : MonoBehaviour
 		return IsRecording() || IsPlayingPlayback();
 	}
 
-	private void Record(ReplayEvent e)
+	public void AddEvent(ReplayEvent e)
 	{
 		if (!IsRecording() || e == null)
 			return;
 		m_Record.RecordEvent(e, m_Verbose);
-	}
-
-	public void AddEvent(ReplayEvent e)
-	{
-		Record(e);
-	}
-
-	public void AddReplayEvent(ReplayEvent e)
-	{
-		Record(e);
-	}
-
-	public void RecordEvent(ReplayEvent e)
-	{
-		Record(e);
-	}
-
-	public void RecordReplayEvent(ReplayEvent e)
-	{
-		Record(e);
-	}
-
-	public void SaveRecordEvent(ReplayEvent e)
-	{
-		Record(e);
-	}
-
-	public void SaveEvent(ReplayEvent e)
-	{
-		Record(e);
-	}
-
-	public void RegisterEvent(ReplayEvent e)
-	{
-		Record(e);
-	}
-
-	public void add(ReplayEvent e)
-	{
-		Record(e);
 	}
 
 	/// <summary>
@@ -376,56 +316,6 @@ public class ReplayManager : MonoBehaviour
 	public bool IsPlayingPlayback()
 	{
 		return m_Mode == Mode.Playback;
-	}
-
-	public bool CurrentlyReplaying()
-	{
-		return IsPlayingPlayback();
-	}
-
-	public bool GetInReplay()
-	{
-		return IsPlayingPlayback();
-	}
-
-	public bool GetReplayMode()
-	{
-		return IsPlayingPlayback();
-	}
-
-	public bool IsInReplay()
-	{
-		return IsPlayingPlayback();
-	}
-
-	public bool IsPlaying()
-	{
-		return IsPlayingPlayback();
-	}
-
-	public bool IsPlayingBack()
-	{
-		return IsPlayingPlayback();
-	}
-
-	public bool IsPlayingReplay()
-	{
-		return IsPlayingPlayback();
-	}
-
-	public bool isPlayingReplay()
-	{
-		return IsPlayingPlayback();
-	}
-
-	public bool isPlaying
-	{
-		get { return IsPlayingPlayback(); }
-	}
-
-	public bool isReplaying
-	{
-		get { return IsPlayingPlayback(); }
 	}
 
 	/// <summary>

@@ -9,7 +9,7 @@ public class ReplayRestartButton : MonoBehaviour
     private void OnClick()
     {
         // Make sure we're playing a replay
-        if (ReplayManager.Instance.isPlayingReplay())
+        if (ReplayManager.Instance.IsPlayingPlayback())
         {
             ReplayManager.Instance.startReplay();
         }

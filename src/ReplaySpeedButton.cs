@@ -16,7 +16,7 @@ public class ReplaySpeedButton : MonoBehaviour
     private void OnClick()
     {
         // Make sure we're playing a replay
-        if (ReplayManager.Instance.isPlayingReplay())
+        if (ReplayManager.Instance.IsPlayingPlayback())
         {
             // The speed changes only during a replay, but the label is refreshed after every
             // click.

@@ -271,7 +271,7 @@ public class Spawner : MonoBehaviour
                 instPrefab.transform.Rotate(0f, 180f, 0f);
 
                 // Save unit spawned event
-                if(ReplayManager.Instance.CreatingRecord)
+                if(ReplayManager.Instance.IsRecording())
                 {
                     var upgradePoints_hitpoints = 0;
                     var upgradePoints_damage = 0;
@@ -307,7 +307,7 @@ public class Spawner : MonoBehaviour
                     }
 
                     // save event
-                    ReplayManager.Instance.SaveRecordEvent(new SpawnUnitEvent(instPrefab, targetUnit, true, upgradePoints_hitpoints, upgradePoints_damage,
+                    ReplayManager.Instance.AddEvent(new SpawnUnitEvent(instPrefab, targetUnit, true, upgradePoints_hitpoints, upgradePoints_damage,
                         speed,
                         hitpoints,
                         instPrefab.transform.position,

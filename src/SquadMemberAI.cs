@@ -274,7 +274,7 @@ public class SquadMemberAI : BaseSoldierAI // This is both a player and an enemy
 		if ( isAlive == false    ) return;
 		if ( stunned             ) return;
 		// In replay the animation is synced before the state machine runs.
-		if ( ReplayManager.Instance.GetInReplay() )
+		if ( ReplayManager.Instance.IsPlayingPlayback() )
 		{
 			ReplayStateChange();
 		}
@@ -702,9 +702,9 @@ public class SquadMemberAI : BaseSoldierAI // This is both a player and an enemy
 		}
 		
 		// Replay recording logs every call, even when an attack is already under way.
-		if (ReplayManager.Instance.GetReplayMode() && m_Squad.GetTarget() != null)
+		if (ReplayManager.Instance.IsPlayingPlayback() && m_Squad.GetTarget() != null)
 		{
-			ReplayManager.Instance.RegisterEvent(new AttackUnitEvent(this.cachedGameObject, m_Squad.GetTarget().TargetGameObject));
+			ReplayManager.Instance.AddEvent(new AttackUnitEvent(this.cachedGameObject, m_Squad.GetTarget().TargetGameObject));
 		}
 	}
 	

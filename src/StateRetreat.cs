@@ -57,7 +57,7 @@ public class StateRetreat : FSMState<SquadMemberAI, SquadMemberAI.States>
                 // plus 4.
                 pos.y = Mathf.Min(20, Mathf.Max(12.0f, pos.y + 4.0f) );
 
-                ReplayManager.Instance.SaveEvent(new MoveToUnitEvent(det.gameObject, pos, true));
+                ReplayManager.Instance.AddEvent(new MoveToUnitEvent(det.gameObject, pos, true));
             }
             return;
         }

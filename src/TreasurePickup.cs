@@ -48,14 +48,14 @@ public class TreasurePickup : Pickup
 	protected override void Collect(TouchableObject to)
 	{
 		// Replays only show the collection; rewards and stats are applied during live play alone.
-		if (ReplayManager.Instance.IsInReplay())
+		if (ReplayManager.Instance.IsPlayingPlayback())
 		{
 			return;
 		}
 		// Recorded before rewards are granted so the replay captures the amounts as collected.
 		if (ReplayManager.Instance.IsRecording())
 		{
-			ReplayManager.Instance.RecordEvent(new CollectPickupEvent(base.gameObject, m_GoldAmount, base.m_OtherAmount));
+			ReplayManager.Instance.AddEvent(new CollectPickupEvent(base.gameObject, m_GoldAmount, base.m_OtherAmount));
 		}
 		if (m_GoldAmount > 0)
 		{
@@ -96,7 +96,7 @@ public class TreasurePickup : Pickup
 			return;
 		}
 		Vector2 mouseCursorPositionForCollectText = GUIManager.Instance.CalcLastTouchPosition();
-		if (ReplayManager.Instance.IsInReplay())
+		if (ReplayManager.Instance.IsPlayingPlayback())
 		{
 			mouseCursorPositionForCollectText = ToolKit.GetPositionOnScreen(base.transform.position);
 		}

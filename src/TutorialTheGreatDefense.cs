@@ -577,7 +577,7 @@ public class TutorialTheGreatDefense : TutorialBase
 					}
 
 					if( ReplayManager.Instance.IsRecordOrReport())
-			            ReplayManager.Instance.AddReplayEvent( new SpawnUnitEvent( go,
+			            ReplayManager.Instance.AddEvent( new SpawnUnitEvent( go,
 				            unitType, ! GameManager.Instance.CurrentLevel.IsHostile(),
 				            level, playerID, member.walkSpeed, member.maxHitpoints,
 							go.transform.position, go.transform.rotation));

@@ -15,12 +15,12 @@ public class VoodooDoll : PlaceableItem
 	{
 		// During a replay the consumable is not counted again, and the stored durationForReplay is
 		// used so the replay repeats the recorded stun length.
-		if(!ReplayManager.Instance.IsPlayingReplay())
+		if(!ReplayManager.Instance.IsPlayingPlayback())
 		{
 			DailyMissionManager.Instance.UseConsumable (PowerupType.FoofPowder, 1);
 		}
 
-		float duration = (!ReplayManager.Instance.IsPlayingReplay()) ? UnitManager.Instance.GetUpgradeSkillDuration( powerupType ) : durationForReplay;
+		float duration = (!ReplayManager.Instance.IsPlayingPlayback()) ? UnitManager.Instance.GetUpgradeSkillDuration( powerupType ) : durationForReplay;
 		UnitManager.Instance.Stun(duration, pos, m_Range, true);
 
 		ShowRangeBar(pos, Vector3.zero, duration);

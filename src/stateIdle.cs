@@ -46,7 +46,7 @@ public class StateIdle : FSMState<SquadMemberAI, SquadMemberAI.States>
 		if (agent != null && agent.pathPending == true)
 		{
 			// During a replay, a pending path leaves the soldier in Idle.
-			if(ReplayManager.Instance.IsPlayingReplay())
+			if(ReplayManager.Instance.IsPlayingPlayback())
 			{
 				return;
 			}
