@@ -24,7 +24,7 @@ public class BottleOfGrog : PlaceableItem
 		healthPerSec = (int) UnitManager.Instance.getPowerupStrength ( PowerupType.BottleOfGrog );
 		// Replays use durationForReplay so the heal window does not depend on the live powerup
 		// duration lookup.
-		duration = ReplayManager.Instance.IsPlayingPlayback() ? durationForReplay : UnitManager.Instance.getPowerupDuration ( PowerupType.BottleOfGrog );
+		duration = ReplayManager.Instance.IsPlayingPlayback() ? durationForReplay : UnitManager.Instance.GetConsumableDuration ( PowerupType.BottleOfGrog );
 		float areaOfEffectSqr = m_Range * m_Range;
 		
 		_position = position;

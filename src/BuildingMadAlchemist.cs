@@ -771,7 +771,7 @@ public class BuildingMadAlchemist : MonoBehaviour
 		int j = 0;
 		foreach(PowerupType type in UnitManager.Instance.GetGangConsumableTypes())
 		{
-			int amount = UnitManager.Instance.jgq(type);
+			int amount = UnitManager.Instance.GetConsumableAmount(type);
 			j += amount;
 			for(int i = 0; i < amount; i++)
 			{

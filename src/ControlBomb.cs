@@ -21,7 +21,7 @@ public class ControlBomb : PlaceableItem
 			// again.
 			DailyMissionManager.Instance.UseConsumable(PowerupType.ControlBomb, 1);
 		}
-		controlTime = ((!ReplayManager.Instance.IsPlayingPlayback()) ? UnitManager.Instance.GetPowerUpDuration(PowerupType.ControlBomb) : durationForReplay);
+		controlTime = ((!ReplayManager.Instance.IsPlayingPlayback()) ? UnitManager.Instance.GetConsumableDuration(PowerupType.ControlBomb) : durationForReplay);
 		// Replays use a fixed set of tower types, a range of 2 and the recorded duration. Each
 		// replayed use adds the types again, and Contains still matches them.
 		if (ReplayManager.Instance.IsPlayingPlayback())

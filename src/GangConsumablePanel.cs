@@ -78,7 +78,7 @@ public class GangConsumablePanel : MonoBehaviour
 
 		if(consumableType == PowerupType.GangBottleOfGrog)
 		{
-			txt = txt.Replace("{RATE}", UnitManager.Instance.GetGangPowerUp(consumableType).ToString()).Replace("{TIME}", UnitManager.Instance.GetGangPowerUpTime(consumableType).ToString());
+			txt = txt.Replace("{RATE}", UnitManager.Instance.GetGangPowerUp(consumableType).ToString()).Replace("{TIME}", UnitManager.Instance.GetConsumableDuration(consumableType).ToString());
 		}
 					  
 		if (InfoLabel)

@@ -1319,16 +1319,16 @@ public class HUDPanel : MonoBehaviour
             slot++;
         }
 
-        int grenades = UnitManager.Instance.jgq(PowerupType.GrenadeBomb);
-        int shipSupports = UnitManager.Instance.jgq(PowerupType.ShipSupport);
-        int controlBombs = UnitManager.Instance.jgq(PowerupType.ControlBomb);
-        int grogs = UnitManager.Instance.jgq(PowerupType.BottleOfGrog);
-        int foofPowders = UnitManager.Instance.jgq(PowerupType.FoofPowder);
-        int enragePotions = UnitManager.Instance.jgq(PowerupType.EnragePotion);
+        int grenades = UnitManager.Instance.GetConsumableAmount(PowerupType.GrenadeBomb);
+        int shipSupports = UnitManager.Instance.GetConsumableAmount(PowerupType.ShipSupport);
+        int controlBombs = UnitManager.Instance.GetConsumableAmount(PowerupType.ControlBomb);
+        int grogs = UnitManager.Instance.GetConsumableAmount(PowerupType.BottleOfGrog);
+        int foofPowders = UnitManager.Instance.GetConsumableAmount(PowerupType.FoofPowder);
+        int enragePotions = UnitManager.Instance.GetConsumableAmount(PowerupType.EnragePotion);
 
-        int gangGrogs = UnitManager.Instance.jgq(PowerupType.GangBottleOfGrog);
-        int gangBombardments = UnitManager.Instance.jgq(PowerupType.GangBombardment);
-        int gangClusterBombs = UnitManager.Instance.jgq(PowerupType.GangClusterBomb);
+        int gangGrogs = UnitManager.Instance.GetConsumableAmount(PowerupType.GangBottleOfGrog);
+        int gangBombardments = UnitManager.Instance.GetConsumableAmount(PowerupType.GangBombardment);
+        int gangClusterBombs = UnitManager.Instance.GetConsumableAmount(PowerupType.GangClusterBomb);
 
         // Consumables continue from the same slot counter, so they follow right after the troops.
         if (grenades > 0)

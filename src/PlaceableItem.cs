@@ -168,7 +168,7 @@ public class PlaceableItem : Item
                     if (GameManager.Instance.CurrentLevel.LevelType == LevelType.ENEMY_STRONGHOLD
                         || GameManager.Instance.CurrentLevel.LevelType == LevelType.FRIEND_STRONGHOLD)
                     {
-                        float m_fItemDuration = UnitManager.Instance.GetCurrentItemDuration(powerupType);
+                        float m_fItemDuration = UnitManager.Instance.GetConsumableDuration(powerupType);
                         ReplayManager.Instance.AddEvent(new ConsumableEvent(powerupType, hitPos, m_fItemDuration));
                     }
                 }

@@ -418,15 +418,15 @@ public class RandomBattleMenu : MonoBehaviour
 
 		// Consumables
 
-		int bombs = UnitManager.Instance.GetPowerupCount(PowerupType.GrenadeBomb);
-		int artilleries = UnitManager.Instance.GetPowerupCount(PowerupType.ShipSupport);
-		int cbombs = UnitManager.Instance.GetPowerupCount(PowerupType.ControlBomb);
-		int grogbottles = UnitManager.Instance.GetPowerupCount(PowerupType.BottleOfGrog);
-		int pepperoids = UnitManager.Instance.GetPowerupCount(PowerupType.FoofPowder);
-		int raageorbs = UnitManager.Instance.GetPowerupCount(PowerupType.EnragePotion);
-		int gangGrogL1 = UnitManager.Instance.GetPowerupCount(PowerupType.GangBottleOfGrog);
-		int gangGrogL2 = UnitManager.Instance.GetPowerupCount(PowerupType.GangBombardment);
-		int gangGrogL3 = UnitManager.Instance.GetPowerupCount(PowerupType.GangClusterBomb);
+		int bombs = UnitManager.Instance.GetConsumableAmount(PowerupType.GrenadeBomb);
+		int artilleries = UnitManager.Instance.GetConsumableAmount(PowerupType.ShipSupport);
+		int cbombs = UnitManager.Instance.GetConsumableAmount(PowerupType.ControlBomb);
+		int grogbottles = UnitManager.Instance.GetConsumableAmount(PowerupType.BottleOfGrog);
+		int pepperoids = UnitManager.Instance.GetConsumableAmount(PowerupType.FoofPowder);
+		int raageorbs = UnitManager.Instance.GetConsumableAmount(PowerupType.EnragePotion);
+		int gangGrogL1 = UnitManager.Instance.GetConsumableAmount(PowerupType.GangBottleOfGrog);
+		int gangGrogL2 = UnitManager.Instance.GetConsumableAmount(PowerupType.GangBombardment);
+		int gangGrogL3 = UnitManager.Instance.GetConsumableAmount(PowerupType.GangClusterBomb);
 
 		// Consumables use the same grid from slot 0 but start at x = 450, so they sit right of the
 		// troop columns.

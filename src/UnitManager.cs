@@ -985,21 +985,6 @@ public class UnitManager : MonoBehaviour
 		return m_Consumables.TryGetValue(type, out count) ? count : 0;
 	}
 
-	public int GetPowerupCount(PowerupType type)
-	{
-		return GetConsumableAmount(type);
-	}
-
-	public int jgq(PowerupType type)
-	{
-		return GetConsumableAmount(type);
-	}
-
-	public int GetGangBombCount(PowerupType type)
-	{
-		return GetConsumableAmount(type);
-	}
-
 	/// <summary>
 	/// Consumables received (tutorials, donations): added to the player's and unlocked.
 	/// </summary>
@@ -1139,26 +1124,6 @@ public class UnitManager : MonoBehaviour
 		return c != null ? c.range : 0f;
 	}
 
-	public float GetCurrentItemDuration(PowerupType type)
-	{
-		return GetConsumableDuration(type);
-	}
-
-	public float GetPowerUpDuration(PowerupType type)
-	{
-		return GetConsumableDuration(type);
-	}
-
-	public float getPowerupDuration(PowerupType type)
-	{
-		return GetConsumableDuration(type);
-	}
-
-	public float GetUpgradeSkillDuration(PowerupType type)
-	{
-		return GetConsumableDuration(type);
-	}
-
 	public float getPowerupStrength(PowerupType type)
 	{
 		ConsumableLevel c = CurrentConsumable(type);
@@ -1173,11 +1138,6 @@ public class UnitManager : MonoBehaviour
 	public int GetGangPowerUp(PowerupType type)
 	{
 		return GetConsumableDamage(type);
-	}
-
-	public float GetGangPowerUpTime(PowerupType type)
-	{
-		return GetConsumableDuration(type);
 	}
 
 	public float GetGangItemPower(PowerupType type)

@@ -20,7 +20,7 @@ public class VoodooDoll : PlaceableItem
 			DailyMissionManager.Instance.UseConsumable (PowerupType.FoofPowder, 1);
 		}
 
-		float duration = (!ReplayManager.Instance.IsPlayingPlayback()) ? UnitManager.Instance.GetUpgradeSkillDuration( powerupType ) : durationForReplay;
+		float duration = (!ReplayManager.Instance.IsPlayingPlayback()) ? UnitManager.Instance.GetConsumableDuration( powerupType ) : durationForReplay;
 		UnitManager.Instance.Stun(duration, pos, m_Range, true);
 
 		ShowRangeBar(pos, Vector3.zero, duration);
