@@ -89,7 +89,7 @@ public class BuildBuildingButton
 		}
 		int price = BuildingManager.Instance.GetPriceForLevel(buildingType, 1);
 
-		if (BuildingManager.Instance.GetBuildCurrency(buildingType) == InGameCurrency.GOLD)
+		if (BuildingManager.Instance.TypeToCurrency(buildingType) == InGameCurrency.GOLD)
 		{
 			int gold = GameManager.Instance.GetTotalGold();
 			// Waits while the purchase dialog is open, then reads gold again, because the player

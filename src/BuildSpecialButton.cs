@@ -35,7 +35,7 @@ public class BuildSpecialButton : MonoBehaviour
 		int price = BuildingManager.Instance.GetPriceForLevel(buildingType, 1);
 		if (canBuild)
 		{
-			bool gold = BuildingManager.Instance.GetBuildCurrency(buildingType) == InGameCurrency.GOLD;
+			bool gold = BuildingManager.Instance.TypeToCurrency(buildingType) == InGameCurrency.GOLD;
 			int owned = gold ? GameManager.Instance.GetTotalGold() : GameManager.Instance.GetSkulls();
 			if (price > owned)
 			{

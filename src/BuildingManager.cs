@@ -479,26 +479,6 @@ public class BuildingManager : MonoBehaviour
 		return m_Currency.TryGetValue(type, out currency) ? currency : InGameCurrency.GOLD;
 	}
 
-	public InGameCurrency GetCurrency(eBuildingType type)
-	{
-		return TypeToCurrency(type);
-	}
-
-	public InGameCurrency GetBuildCurrency(eBuildingType type)
-	{
-		return TypeToCurrency(type);
-	}
-
-	public InGameCurrency GetPriceCurrency(eBuildingType type)
-	{
-		return TypeToCurrency(type);
-	}
-
-	public InGameCurrency GetCurrencyType(eBuildingType type)
-	{
-		return TypeToCurrency(type);
-	}
-
 	/// <summary>
 	/// The currency an upgrade of the building costs (gold or rum).
 	/// </summary>

@@ -682,7 +682,7 @@ public class BuildingMenu : MonoBehaviour
             {
                 bool haveEnough = false;
 
-                InGameCurrency type = BuildingManager.Instance.GetCurrency(data[i].BuildingType);
+                InGameCurrency type = BuildingManager.Instance.TypeToCurrency(data[i].BuildingType);
                 switch (type)
                 {
                     case InGameCurrency.GOLD:

@@ -74,7 +74,7 @@ public class BuildingWallCorner : Building
 			if ((bool)BuildingManager.Instance.MovedBuilding.GetComponent<Building>() && this == BuildingManager.Instance.MovedBuilding.GetComponent<Building>() && CanPlace() && !buildingStarted)
 			{
 				int priceForLevel = BuildingManager.Instance.GetPriceForLevel(buildingType, 1);
-				InGameCurrency priceCurrency = BuildingManager.Instance.GetPriceCurrency(buildingType);
+				InGameCurrency priceCurrency = BuildingManager.Instance.TypeToCurrency(buildingType);
 				// Without skulls the corner is paid in gold. Once _bAreSkullsRequired is set by
 				// the space check, the same price is compared against skulls instead.
 				bool flag = GameManager.Instance.GetTotalGold() >= priceForLevel;

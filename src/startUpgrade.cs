@@ -198,7 +198,7 @@ public class StartUpgrade : MonoBehaviour
 
                 // The building type decides the currency; any type that is not gold is handled as
                 // skulls.
-                if (BuildingManager.Instance.GetCurrencyType(building.buildingType) == InGameCurrency.GOLD)
+                if (BuildingManager.Instance.TypeToCurrency(building.buildingType) == InGameCurrency.GOLD)
                 {
                     // check current gold count against the price we're about to route to startBuilda
                     int goldAmount   = GameManager.Instance.GetTotalGold();                    
