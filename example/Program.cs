@@ -5,6 +5,9 @@ using System.Globalization;
 using System.Threading;
 using UnityEngine;
 
+// The tests start the game through the same scenes.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Game.Tests")]
+
 static class Program
 {
 	static int Main(string[] args)
@@ -69,6 +72,12 @@ static class Scene
 		managers.AddComponent<BuildingManager>();
 		managers.AddComponent<UnitManager>();
 		managers.AddComponent<QuabefenAppParameters>();
+		managers.AddComponent<RaidManager>();
+		managers.AddComponent<ParticleManager>();
+		managers.AddComponent<OffersManager>();
+		managers.AddComponent<UniRateListener>();
+		// SquadBuilder looks the spawner up on TouchManager's object.
+		managers.AddComponent<Spawner>();
 		return managers;
 	}
 

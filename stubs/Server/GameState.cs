@@ -8,7 +8,7 @@ using System.Text.Json.Nodes;
 
 namespace GameServer
 {
-	internal sealed class GameState
+	internal sealed partial class GameState
 	{
 		// Sections of the state file (the server's own layout, not keys shared with the game).
 		internal const string DEVICES = "devices";

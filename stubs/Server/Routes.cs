@@ -9,7 +9,7 @@ using System.Text.Json.Nodes;
 
 namespace GameServer
 {
-	internal sealed class Routes
+	internal sealed partial class Routes
 	{
 		private readonly GameState state;
 
@@ -122,9 +122,24 @@ namespace GameServer
 			Prefix("data/", MissionData);
 			// NetworkManager.OfflineKeepAlive
 			Prefix("keepalive/", KeepAlive);
+			// OffersManager: the player's running offers and building tokens
+			Prefix(OffersAddress, Offers);
+
+			// Each family's addresses, in a file of its own (Routes.<Family>.cs).
+			EconomyRoutes();
+			BattleRoutes();
+			ProgressRoutes();
+			SocialRoutes();
+			StoreRoutes();
 
 			prefixed.Sort((a, b) => b.Key.Length.CompareTo(a.Key.Length));
 		}
+
+		partial void EconomyRoutes();
+		partial void BattleRoutes();
+		partial void ProgressRoutes();
+		partial void SocialRoutes();
+		partial void StoreRoutes();
 
 		private void Prefix(string prefix, Func<Call, string, Reply> handler)
 		{
@@ -991,6 +1006,28 @@ namespace GameServer
 		/// LeaderManager.Load: the leader tables (the "GetLeaders" document, when the documents folder
 		/// has it) and, under "player", the player's leaders as da last saved them.
 		/// </summary>
+		private const string OffersAddress = "offers/";
+		internal const string OFFERS = "offers";
+
+		/// <summary>OffersManager.Load: the offers and tokens kept for the player; none when nothing was kept.</summary>
+		private Reply Offers(Call call, string playerId)
+		{
+			JsonObject player = state.Player(playerId);
+			if (player == null)
+			{
+				return Reply.Error(404, "unknown_player", "unknown player " + playerId);
+			}
+			JsonObject body = player[OFFERS] is JsonObject kept ? (JsonObject)kept.DeepClone() : new JsonObject();
+			foreach (string list in new string[] { "offers", "free_building_tokens", "building_upgrade_tokens" })
+			{
+				if (body[list] == null)
+				{
+					body[list] = new JsonArray();
+				}
+			}
+			return Reply.Json(body);
+		}
+
 		private Reply GetLeaders(Call call)
 		{
 			JsonObject body = null;
