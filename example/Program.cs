@@ -101,6 +101,28 @@ static class Scene
 			gui.AddComponent<GUIManager>();
 			playButton = new GameObject("PlayNow").AddComponent<StartGame>();
 		}
+		if (Array.IndexOf(GameLevels, level) >= 0)
+		{
+			// The island's ground, on the layer the buildings are placed on and walls snap to, its
+			// top above the water line that Building._AttachAnchors asks for.
+			GameObject ground = new GameObject("Ground");
+			ground.layer = LayerMask.NameToLayer("Ground");
+			BoxCollider box = ground.AddComponent<BoxCollider>();
+			box.center = new Vector3(0f, 0.5f, 0f);
+			box.size = new Vector3(120f, 1f, 120f);
+			// The level's camera, looking down on the island.
+			GameObject view = new GameObject("Main Camera");
+			view.tag = "MainCamera";
+			view.AddComponent<Camera>();
+			view.transform.position = new Vector3(0f, 30f, -30f);
+			view.transform.rotation = Quaternion.Euler(45f, 0f, 0f);
+		}
+		if (level == GameLevels[0])
+		{
+			// The stronghold's locked areas: the gold price of the first, second, ... area bought
+			// (GridBlocker and its dialog ask BlockerManager for it).
+			new GameObject("Blockers").AddComponent<BlockerManager>().goldPrices.AddRange(new[] { 500, 1500, 3000 });
+		}
 	}
 
 	/// <summary>The player's part: clicks the play button once the game shows it.</summary>

@@ -25,6 +25,9 @@ public class BuffManager : MonoBehaviour
     private ActiveBuffContainer _MyActiveBuffs = new ActiveBuffContainer();
     private ActiveBuffContainer _RaidActiveBuffs = new ActiveBuffContainer();
 
+    /// <summary>The player's own active buffs.</summary>
+    internal ActiveBuffContainer MyActiveBuffs { get { return _MyActiveBuffs; } }
+
     private int _myActiveBuffID = -1;
     private int _raidActiveBuffID = -1;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -564,6 +565,21 @@ public class BuildingManager : MonoBehaviour
 				building.InitLevel = data.Level;
 				building.Data = data;
 				building.Moving = false;
+				if (data.HitPoints > 0)
+				{
+					building.maxHitpoints = data.HitPoints;
+					building.Hitpoints = data.HitPoints;
+				}
+				if (data.Upgrading)
+				{
+					// An upgrade under way goes on where it was: its times, its carpenter.
+					building.Upgrading = true;
+					building.m_bConstructing = data.Level <= 0;
+					building.ConstructionStarted = data.ConstructionStarted;
+					building.ConstructionReady = ReadyTime(data);
+					building.BuildingTime = (float)(building.ConstructionReady - data.ConstructionStarted).TotalSeconds;
+					UpdateCarpenterAsleep(1);
+				}
 				// Already placed and paid for: destroying it with the level must not remove it from the server.
 				building.Placed = true;
 				building.buildingStarted = true;
@@ -665,11 +681,58 @@ public class BuildingManager : MonoBehaviour
 		bool upgrading = false;
 		json.GetField(ref upgrading, "upgrading");
 		data.Upgrading = upgrading;
+		data.ConstructionStarted = TimeFromJson(json, "upgrade_started", data.ConstructionStarted);
+		data.UnitQueueNextTime = TimeFromJson(json, "unit_queue_next", data.UnitQueueNextTime);
+		JSONObject queue = json.GetField("unit_queue");
+		for (int i = 0; queue != null && queue.list != null && i < queue.list.Count; i++)
+		{
+			UnitTypes unit = UnitTypes.NONE;
+			int amount = 0;
+			queue.list[i].GetField(ref amount, "amount");
+			if (queue.list[i].HasField("type") && ToolKit.TryParseEnum(ref unit, queue.list[i]["type"].str) && amount > 0)
+				data.UnitQueue.AddLast(new BuildingData.QueueItem(unit, amount));
+		}
+		ApplyLevelValues(data);
 
 		string wall = string.Empty;
 		json.GetField(ref wall, "wall_connection");
 		data.wallConnectionID = wall ?? string.Empty;
 		return data;
+	}
+
+	private static DateTime TimeFromJson(JSONObject json, string field, DateTime otherwise)
+	{
+		string text = string.Empty;
+		json.GetField(ref text, field);
+		DateTime time;
+		return DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out time) ? time : otherwise;
+	}
+
+	/// <summary>
+	/// When an upgrade under way ends: its start and the build time of the level it leads to.
+	/// </summary>
+	private static DateTime ReadyTime(BuildingData data)
+	{
+		BuildingLevel next = s_Instance != null ? s_Instance.GetBuildingLevelDataFor(data.Type, data.Level + 1) : null;
+		return data.ConstructionStarted.AddSeconds(next != null ? next.buildingtime : 0f);
+	}
+
+	/// <summary>
+	/// The values of the building's level in the items document, as Building.ReloadLevelData applies them.
+	/// </summary>
+	private static void ApplyLevelValues(BuildingData data)
+	{
+		BuildingLevel level = s_Instance != null ? s_Instance.GetBuildingLevelDataFor(data.Type, data.Level) : null;
+		if (level == null)
+			return;
+		data.GoldStorageSpace = level.storage1;
+		data.RumStorageSpace = level.storage2;
+		data.ItemStorageSpace = level.itemStorageAmount;
+		data.UnitQueueMax = level.queuesize;
+		data.HitPoints = level.hitpoints;
+		data.Range = level.range;
+		data.Damage = level.damage;
+		data.FireRate = level.attackspeed;
 	}
 
 	private static JSONObject DataToJson(BuildingData data)
@@ -698,6 +761,21 @@ public class BuildingManager : MonoBehaviour
 		json.AddField("rum", data.RumAmount);
 		json.AddField("items", data.ItemAmount);
 		json.AddField("upgrading", data.Upgrading);
+		if (data.Upgrading)
+		{
+			json.AddField("upgrade_started", data.ConstructionStarted.ToString("o", CultureInfo.InvariantCulture));
+			json.AddField("upgrade_ready", ReadyTime(data).ToString("o", CultureInfo.InvariantCulture));
+		}
+		JSONObject queue = new JSONObject(JSONObject.Type.ARRAY);
+		foreach (BuildingData.QueueItem item in data.UnitQueue)
+		{
+			JSONObject entry = new JSONObject(JSONObject.Type.OBJECT);
+			entry.AddField("type", item.type.ToString());
+			entry.AddField("amount", item.amount);
+			queue.Add(entry);
+		}
+		json.AddField("unit_queue", queue);
+		json.AddField("unit_queue_next", data.UnitQueueNextTime.ToString("o", CultureInfo.InvariantCulture));
 		json.AddField("wall_connection", data.wallConnectionID ?? string.Empty);
 		return json;
 	}
@@ -1149,6 +1227,7 @@ public class BuildingManager : MonoBehaviour
 			if (data == null || data.GetGoldStorageSpace(true) <= 0)
 				continue;
 			left = data.AddGold(left);
+			SetBuildingData(data);
 		}
 		return left;
 	}
@@ -1162,6 +1241,7 @@ public class BuildingManager : MonoBehaviour
 			if (data == null || data.RumStorageSpace <= 0)
 				continue;
 			left = data.AddRum(left);
+			SetBuildingData(data);
 		}
 		return left;
 	}
@@ -1178,6 +1258,7 @@ public class BuildingManager : MonoBehaviour
 			if (data == null || data.GoldAmount <= 0)
 				continue;
 			left = data.RemoveGold(left);
+			SetBuildingData(data);
 		}
 		return left;
 	}
@@ -1191,6 +1272,7 @@ public class BuildingManager : MonoBehaviour
 			if (data == null || data.RumAmount <= 0)
 				continue;
 			left = data.RemoveRum(left);
+			SetBuildingData(data);
 		}
 		return left;
 	}
@@ -1347,6 +1429,8 @@ public class BuildingManager : MonoBehaviour
 		{
 			building = go.AddComponent<Building>();
 			building.buildingType = type;
+			// As the prefabs have it: placed on the ground's layer (where walls snap too).
+			building.BuildCollisionLayer = 1 << LayerMask.NameToLayer("Ground");
 			BuildingBaseData data = GetBaseData(type);
 			if (data != null)
 				building.buildingClass = data.BuildingClass;
@@ -1392,8 +1476,13 @@ public class BuildingManager : MonoBehaviour
 		if (building == null)
 			return;
 
-		if (building.Data != null)
-			m_Buildings.Remove(building.Data);
+		if (building.Data != null && m_Buildings.Remove(building.Data) && building.Placed && building.buildingStarted && IsOwnStronghold() && NetworkManager.Instance != null)
+		{
+			// Building.RemoveInstance takes off the server only buildings never started.
+			Hashtable parameters = new Hashtable();
+			parameters.Add("buildingID", building.Data.Id);
+			NetworkManager.Instance.Send_Request2(new RemoveBuildingRequest(string.Empty, parameters, null, false));
+		}
 		if (m_MovedBuilding == building.gameObject)
 			m_MovedBuilding = null;
 		if (activeBuilding == building.gameObject)

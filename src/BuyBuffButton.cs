@@ -79,7 +79,7 @@ public class BuyBuffButton : MonoBehaviour
 		{
 			return;
 		}
-		new ActiveBuffContainer().ActivateBuff(_buffID);
+		BuffManager.Instance.MyActiveBuffs.ActivateBuff(_buffID);
 		if (_item != null)
 		{
 			_item.SetEnabled(false);

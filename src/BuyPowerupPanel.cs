@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// One consumable in the mad alchemist's list: its icon, name, level, how many the player holds
-/// and its price. The upgrade button inside switches the entry into its upgrade confirmation view
-/// (TryUpgrade) and back (BackFromConfirmation).
+/// and its price. A tap on the entry brews one; the upgrade button inside switches the entry into
+/// its upgrade confirmation view (TryUpgrade) and accepts it (BackFromConfirmation).
 /// </summary>
 public class BuyPowerupPanel : MonoBehaviour
 {
@@ -103,11 +103,31 @@ public class BuyPowerupPanel : MonoBehaviour
 		ShowViews();
 	}
 
+	/// <summary>
+	/// The confirmation's accept (the upgrade button's second tap): the upgrade starts and the
+	/// entry goes back to its info view.
+	/// </summary>
 	public void BackFromConfirmation()
 	{
+		if (_inConfirmUpgradeMode && UnitManager.Instance != null)
+		{
+			UnitManager.Instance.UpgradeConsumable(powerupType);
+		}
 		_inConfirmUpgradeMode = false;
 		ShowViews();
 		Refresh();
+	}
+
+	/// <summary>
+	/// A tap on the entry (its brew button) brews one of the consumable.
+	/// </summary>
+	private void OnClick()
+	{
+		if (UnitManager.Instance != null && !_inConfirmUpgradeMode)
+		{
+			UnitManager.Instance.BrewConsumable(powerupType);
+			Refresh();
+		}
 	}
 
 	private void ShowViews()

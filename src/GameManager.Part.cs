@@ -713,10 +713,13 @@ public partial class GameManager
 		set { ActivateGoldBuildingBonus(value); }
 	}
 
-	internal int RumBonus
+	/// <summary>
+	/// The rum production multiplier (1 with no bonus); set with the bonus in percent.
+	/// </summary>
+	internal float RumBonus
 	{
-		get { return Mathf.RoundToInt(GetRumBuildingBonus() * 100f); }
-		set { ActivateRumBuildingBonus(value); }
+		get { return GetRumOfferMultiplier(); }
+		set { ActivateRumBuildingBonus(Mathf.RoundToInt(value)); }
 	}
 
 	/// <summary>
@@ -1035,21 +1038,13 @@ public partial class GameManager
 
 	#region session and account
 
-	private string currentGameId = string.Empty;
-
 	/// <summary>
-	/// The id of this game session, to which consumable buffs are attached on the server.
+	/// The id under which the player's consumable buffs are attached on the server and asked for
+	/// again (BuffManager asks with the player id).
 	/// </summary>
 	internal string CurrentGameId
 	{
-		get
-		{
-			if (string.IsNullOrEmpty(currentGameId))
-			{
-				currentGameId = GetPlayerId() + "_" + gameSessionCounter.ToString(CultureInfo.InvariantCulture);
-			}
-			return currentGameId;
-		}
+		get { return GetPlayerId(); }
 	}
 
 	internal string GetUserToken()

@@ -52,6 +52,7 @@ public class UnitManager : MonoBehaviour
 	public const string UNITS_REQUEST = "GetUnits";
 	public const string SAVE_UPGRADES_REQUEST = "SaveUnitUpgrades";
 	public const string POUNDINGS_REQUEST = "GetPoundings";
+	public const string SAVE_CONSUMABLES_REQUEST = "SaveConsumables";
 	public const string UNIT_PREFAB_FOLDER = "Units/";
 	public const string WEAPON_PREFAB_FOLDER = "Weapons/";
 
@@ -398,6 +399,15 @@ public class UnitManager : MonoBehaviour
 			}
 		}
 
+		m_UpgradingConsumable = PowerupType.LAST_ITEM;
+		JSONObject consumableUpgrade = json.GetField("consumable_upgrade");
+		if (consumableUpgrade != null && consumableUpgrade.HasField("upgrading") && ToolKit.TryParseEnum(ref m_UpgradingConsumable, consumableUpgrade["upgrading"].str))
+		{
+			float seconds = 0f;
+			consumableUpgrade.GetField(ref seconds, "seconds_left");
+			m_ConsumableUpgradeDone = Now().AddSeconds(seconds);
+		}
+
 		JSONObject upgrade = json.GetField("unit_upgrade");
 		if (upgrade != null && upgrade.type == JSONObject.Type.OBJECT)
 		{
@@ -584,8 +594,74 @@ public class UnitManager : MonoBehaviour
 		if (building == null || building.Data == null)
 			return;
 
+		if (building.Data.GetUnitQueueCount() == 0 || !PaySkulls(building.Data.GetTotalQueueTimeLeft(false).TotalMinutes))
+			return;
 		Dictionary<UnitTypes, int> spawns;
 		building.Data.FinishQueue(out spawns);
+	}
+
+	/// <summary>
+	/// Pays the skull price of finishing that many minutes of work at once, as the panels show it;
+	/// with too few skulls the dialog tells how many are missing and nothing is paid.
+	/// </summary>
+	private static bool PaySkulls(double minutes)
+	{
+		int price = Mathf.Max(0, QuabefenAppParameters.AmountToSkulls(minutes, QuabefenAppParameters.ResourceToSkullsType.TIME, false));
+		int skulls = GameManager.Instance.GetSkulls();
+		if (skulls < price)
+		{
+			GUIManager.Instance.ShowNotEnoughSkullsDialog(price - skulls);
+			return false;
+		}
+		if (price > 0)
+			GameManager.Instance.SetSkulls(skulls - price);
+		return true;
+	}
+
+	/// <summary>
+	/// Pays a consumable's price in its currency.
+	/// </summary>
+	private static bool Pay(InGameCurrency currency, int price)
+	{
+		if (currency == InGameCurrency.SKULLS)
+		{
+			int skulls = GameManager.Instance.GetSkulls();
+			if (skulls < price)
+			{
+				GUIManager.Instance.ShowNotEnoughSkullsDialog(price - skulls);
+				return false;
+			}
+			GameManager.Instance.SetSkulls(skulls - price);
+			return true;
+		}
+		if (currency == InGameCurrency.GOLD)
+		{
+			int gold = GameManager.Instance.GetTotalGold();
+			if (gold < price)
+			{
+				GUIManager.Instance.ShowNotEnoughGoldDialog(price - gold);
+				return false;
+			}
+			GameManager.Instance.SpendGold(price);
+			return true;
+		}
+		return PayRum(price);
+	}
+
+	/// <summary>
+	/// Pays a rum price; with too little rum the dialog tells how much is missing and nothing is paid.
+	/// </summary>
+	private static bool PayRum(int price)
+	{
+		int rum = GameManager.Instance.GetTotalRum();
+		if (rum < price)
+		{
+			GUIManager.Instance.ShowNotEnoughRumDialog(price - rum);
+			return false;
+		}
+		if (price > 0)
+			GameManager.Instance.SpendRum(price);
+		return true;
 	}
 
 	/// <summary>
@@ -850,7 +926,7 @@ public class UnitManager : MonoBehaviour
 
 		int next = GetUpgradeLevel(unit, upgrade) + 1;
 		UpgradeStat stat = GetUpgradeStat(unit, upgrade, next);
-		if (stat == null)
+		if (stat == null || !PayRum(stat.rumPrice))
 			return false;
 
 		UnitUpgrade u = new UnitUpgrade();
@@ -890,14 +966,14 @@ public class UnitManager : MonoBehaviour
 
 	public void InstantFinishUpgrade()
 	{
-		if (m_UnitUpgrade != null)
+		if (m_UnitUpgrade != null && PaySkulls(GetUpgradeTimeLeft().TotalMinutes))
 			FinishUnitUpgrade();
 	}
 
 	public void InstantFinishUpgrade(UnitTypes unit, UpgradeType upgrade)
 	{
 		if (IsUpgrading(unit, upgrade))
-			FinishUnitUpgrade();
+			InstantFinishUpgrade();
 	}
 
 	public void CancelUpgrades()
@@ -995,6 +1071,8 @@ public class UnitManager : MonoBehaviour
 		m_Consumables[type] = GetConsumableAmount(type) + amount;
 		if (GetConsumableLevel(type) < 1)
 			m_ConsumableLevelsOwned[type] = 1;
+		SaveConsumables();
+		SaveUpgradingConsumables();
 	}
 
 	/// <summary>
@@ -1194,12 +1272,15 @@ public class UnitManager : MonoBehaviour
 	public void BrewConsumable(PowerupType type)
 	{
 		ConsumableLevel c = CurrentConsumable(type);
-		float seconds = c != null ? c.brewTime : 0f;
+		if (c == null || !Pay(c.currency, c.cost))
+			return;
+		float seconds = c.brewTime;
 		DateTime start = m_BrewQueue.Count > 0 ? m_BrewQueue[m_BrewQueue.Count - 1].done : Now();
 		BrewItem item = new BrewItem();
 		item.type = type;
 		item.done = start.AddSeconds(seconds);
 		m_BrewQueue.Add(item);
+		SaveConsumables();
 		if (onConsumableBrewStarted != null)
 			onConsumableBrewStarted(null);
 	}
@@ -1240,8 +1321,32 @@ public class UnitManager : MonoBehaviour
 		PowerupType type = m_BrewQueue[0].type;
 		m_BrewQueue.RemoveAt(0);
 		m_Consumables[type] = GetConsumableAmount(type) + 1;
+		SaveConsumables();
 		if (onConsumableBrewFinished != null)
 			onConsumableBrewFinished(null);
+	}
+
+	/// <summary>
+	/// Saves the consumables the player holds and the brews under way, as OnUnitsLoaded reads them.
+	/// </summary>
+	private void SaveConsumables()
+	{
+		if (NetworkManager.Instance == null)
+			return;
+
+		JSONObject brewing = new JSONObject(JSONObject.Type.ARRAY);
+		for (int i = 0; i < m_BrewQueue.Count; i++)
+		{
+			JSONObject item = new JSONObject(JSONObject.Type.OBJECT);
+			item.AddField("type", m_BrewQueue[i].type.ToString());
+			item.AddField("seconds_left", (float)Math.Max(0.0, (m_BrewQueue[i].done - Now()).TotalSeconds));
+			brewing.Add(item);
+		}
+		Hashtable parameters = new Hashtable();
+		parameters.Add("playerID", UserId());
+		parameters.Add("consumables", CountsToJson(m_Consumables));
+		parameters.Add("brewing", brewing.Print(false));
+		NetworkManager.Instance.Send_Request2(new ServerRequest(SAVE_CONSUMABLES_REQUEST, parameters, null, false));
 	}
 
 	#endregion
@@ -1285,6 +1390,8 @@ public class UnitManager : MonoBehaviour
 			return false;
 
 		ConsumableLevel next = GetConsumableData(type, GetConsumableLevel(type) + 1);
+		if (next == null || !PayRum(next.upgradeCost))
+			return false;
 		m_UpgradingConsumable = type;
 		m_ConsumableUpgradeDone = Now().AddSeconds(next != null ? next.upgradeTime * 60f : 0f);
 		SaveUpgradingConsumables();

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Collider: a component's collision shape; it keeps its settings and bounds and never collides.
+// Stands in for UnityEngine.Collider: a component's collision shape; it keeps its settings and bounds; rays test its bounds, nothing collides.
 namespace UnityEngine
 {
 	public class Collider : Component
@@ -34,11 +34,40 @@ namespace UnityEngine
 			return bounds.ClosestPoint(position);
 		}
 
-		/// <summary>The stand-in has no physics: a ray never hits a collider.</summary>
+		/// <summary>A ray against the collider's bounds (slab test); an enabled collider on an active object only.</summary>
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
 			hitInfo = default(RaycastHit);
-			return false;
+			if (!m_Enabled || !gameObject.activeInHierarchy)
+			{
+				return false;
+			}
+			Bounds b = bounds;
+			float near = 0f;
+			float far = maxDistance;
+			for (int axis = 0; axis < 3; axis++)
+			{
+				float origin = ray.origin[axis];
+				float direction = ray.direction[axis];
+				if (System.Math.Abs(direction) < 1e-7f)
+				{
+					if (origin < b.min[axis] || origin > b.max[axis])
+					{
+						return false;
+					}
+					continue;
+				}
+				float t1 = (b.min[axis] - origin) / direction;
+				float t2 = (b.max[axis] - origin) / direction;
+				near = System.Math.Max(near, System.Math.Min(t1, t2));
+				far = System.Math.Min(far, System.Math.Max(t1, t2));
+				if (near > far)
+				{
+					return false;
+				}
+			}
+			hitInfo = new RaycastHit(ray.GetPoint(near), near, this);
+			return true;
 		}
 
 		/// <summary>World bounds of a local box (centre and size in the transform's space), rotation and scale included.</summary>

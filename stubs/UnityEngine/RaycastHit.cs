@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.RaycastHit: what a physics query hit (the stand-in's physics hits nothing).
+// Stands in for UnityEngine.RaycastHit: what a physics query hit (a ray against a collider's bounds).
 namespace UnityEngine
 {
 	public struct RaycastHit
@@ -7,6 +7,14 @@ namespace UnityEngine
 		private Vector3 m_Normal;
 		private float m_Distance;
 		private Collider m_Collider;
+
+		internal RaycastHit(Vector3 point, float distance, Collider collider)
+		{
+			m_Point = point;
+			m_Normal = Vector3.up;
+			m_Distance = distance;
+			m_Collider = collider;
+		}
 
 		public Vector3 point
 		{
