@@ -1411,6 +1411,16 @@ public class BuildingManager : MonoBehaviour
 		get { return m_Moving; }
 	}
 
+	// The scripts that the prefabs of these types carry instead of Building itself.
+	private static readonly Dictionary<eBuildingType, Type> s_BuildingScripts = new Dictionary<eBuildingType, Type>
+	{
+		{ eBuildingType.DISTILLERY, typeof(BuildingDistillery) },
+		{ eBuildingType.BASIC_BARRACKS, typeof(BuildingBarracks) },
+		{ eBuildingType.SHOOTING_RANGE, typeof(BuildingBarracks) },
+		{ eBuildingType.BLACKSMITH, typeof(BuildingBlacksmith) },
+		{ eBuildingType.WALL, typeof(BuildingWall) }
+	};
+
 	/// <summary>
 	/// Creates the scene object of a building of the type (from its prefab under Buildings/).
 	/// </summary>
@@ -1427,10 +1437,14 @@ public class BuildingManager : MonoBehaviour
 		Building building = go.GetComponentInChildren<Building>();
 		if (building == null)
 		{
-			building = go.AddComponent<Building>();
+			Type script;
+			building = (Building)go.AddComponent(s_BuildingScripts.TryGetValue(type, out script) ? script : typeof(Building));
 			building.buildingType = type;
-			// As the prefabs have it: placed on the ground's layer (where walls snap too).
+			// As the prefabs have it: the player builds it, on the ground's layer (where walls snap
+			// too), with a model for the site and one for each level (missing art).
+			building.buildable = true;
 			building.BuildCollisionLayer = 1 << LayerMask.NameToLayer("Ground");
+			building.levelPrefabsString = new string[] { BUILDING_PREFAB_FOLDER + type + "_0", BUILDING_PREFAB_FOLDER + type + "_1" };
 			BuildingBaseData data = GetBaseData(type);
 			if (data != null)
 				building.buildingClass = data.BuildingClass;

@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The stronghold economy's jobs, each from its button or panel to its result on the server stand-in,
+/// and back after the stronghold is loaded anew.
+/// </summary>
+public class EconomyTests
+{
+	/// <summary>
+	/// The returning player with what these jobs work on added to his saved stronghold: the buildings
+	/// of his finished tutorials (a distillery, barracks, blacksmith, mad alchemist, a wall) and
+	/// 1000 gold and rum in his storages.
+	/// </summary>
+	static World Boot()
+	{
+		string root = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(root, "example", "returning-player")))
+			root = Path.GetDirectoryName(root);
+		string run = Path.Combine(Path.GetTempPath(), "game-economy-" + Guid.NewGuid().ToString("N"));
+		string from = Path.Combine(root, "example", "returning-player");
+		foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+		{
+			string target = Path.Combine(run, Path.GetRelativePath(from, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(target));
+			File.Copy(file, target);
+		}
+		string path = Path.Combine(run, "server", "server-state.json");
+		JsonObject state = (JsonObject)JsonNode.Parse(File.ReadAllText(path));
+		JsonObject buildings = (JsonObject)state["players"][World.PlayerId]["buildings"];
+		buildings["b2"]["gold"] = 1000;
+		buildings["b3"]["rum"] = 1000;
+		string[] added = { "DISTILLERY", "BASIC_BARRACKS", "BLACKSMITH", "MAD_ALCHEMIST", "WALL" };
+		for (int i = 0; i < added.Length; i++)
+			buildings["e" + i] = JsonNode.Parse("{\"id\":\"e" + i + "\",\"type\":\"" + added[i] + "\",\"level\":1,\"position\":{\"x\":" + (i * 8 - 16) + ",\"y\":1,\"z\":24}}");
+		File.WriteAllText(path, state.ToJsonString());
+		return World.Boot(run);
+	}
+
+	static Building Loaded(eBuildingType type)
+	{
+		return Building.AllInstances.First(b => b != null && b.buildingType == type);
+	}
+
+	static T Button<T>() where T : Component
+	{
+		return new GameObject(typeof(T).Name).AddComponent<T>();
+	}
+
+	[Fact]
+	public void BuildAndPlaceABuilding()
+	{
+		using (World world = Boot())
+		{
+			world.LoadStronghold();
+			int gold = GameManager.Instance.GetTotalGold();
+			Assert.Equal(1000, gold);
+
+			BuildBuildingButton build = Button<BuildBuildingButton>();
+			build.buildingType = eBuildingType.LIGHTHOUSE;
+			build.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => BuildingManager.Instance.MovedBuilding != null), "no building to place");
+			Building building = BuildingManager.Instance.MovedBuilding.GetComponent<Building>();
+			Assert.True(building.CanPlace(), "cannot place at " + building.transform.position);
+
+			PlaceBuilding place = Button<PlaceBuilding>();
+			world.StepUntil(() => false, 2);
+			place.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => building.Upgrading), "placed " + building.Placed + " started " + building.buildingStarted + " can " + building.CanPlace() + " moved " + BuildingManager.Instance.MovedBuilding + " pos " + building.transform.position + " level " + building.Level + " moving " + building.Moving);
+			Assert.Equal(gold - 500, GameManager.Instance.GetTotalGold());
+			world.Settle();
+			string id = building.Data.Id;
+			Assert.Equal("LIGHTHOUSE", (string)world.ServerPlayer()["buildings"][id]["type"]);
+
+			using (World again = World.Boot(world.Run))
+			{
+				again.LoadStronghold();
+				BuildingData data = BuildingManager.Instance.GetBuildingDataById(id);
+				Assert.True(data.Upgrading);
+				Assert.Equal(gold - 500, GameManager.Instance.GetTotalGold());
+				again.Settle();
+			}
+		}
+	}
+}
