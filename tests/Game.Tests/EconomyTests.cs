@@ -86,4 +86,61 @@ public class EconomyTests
 			}
 		}
 	}
+
+	/// <summary>
+	/// The radial menu opened over the building, holding the button as its prefab does (menu, buttons
+	/// row, button); the menu's own widgets are art the stand-in lacks, so only its building is set.
+	/// </summary>
+	static T RadialButton<T>(Building building) where T : Component
+	{
+		RadialMenu menu = new GameObject("RadialMenu").AddComponent<RadialMenu>();
+		GameObject row = new GameObject("Buttons");
+		row.transform.parent = menu.transform;
+		GameObject button = new GameObject(typeof(T).Name);
+		button.transform.parent = row.transform;
+		typeof(RadialMenu).GetField("m_activeBuilding", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(menu, building);
+		return button.AddComponent<T>();
+	}
+
+	[Fact]
+	public void UpgradeABuildingAndFinishItEarly()
+	{
+		using (World world = Boot())
+		{
+			world.LoadStronghold();
+			Building distillery = Loaded(eBuildingType.DISTILLERY);
+			BuildingManager.Instance.activeBuilding = distillery.gameObject;
+			UpgradeButton upgrade = Button<UpgradeButton>();
+			upgrade.SendMessage("OnClick");
+			upgrade.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => distillery.Upgrading));
+			Assert.Equal(600, GameManager.Instance.GetTotalRum());
+			world.Settle();
+
+			using (World again = World.Boot(world.Run))
+			{
+				again.LoadStronghold();
+				distillery = Loaded(eBuildingType.DISTILLERY);
+				Assert.True(distillery.Upgrading);
+				Assert.Equal(1, BuildingManager.Instance.GetConstructionCount());
+				Assert.Equal(0, BuildingManager.Instance.GetAvailableCarpenters());
+				int skulls = GameManager.Instance.GetSkulls();
+
+				RadialButton<FinishConstruction>(distillery).SendMessage("OnClick");
+				Assert.Equal(2, distillery.Level);
+				Assert.False(distillery.Upgrading);
+				Assert.True(GameManager.Instance.GetSkulls() < skulls);
+				again.Settle();
+				Assert.Equal(2, (int)again.ServerPlayer()["buildings"]["e0"]["level"]);
+			}
+			using (World third = World.Boot(world.Run))
+			{
+				third.LoadStronghold();
+				Assert.Equal(2, BuildingManager.Instance.GetBuildingLevel(eBuildingType.DISTILLERY));
+				Assert.Equal(0, BuildingManager.Instance.GetConstructionCount());
+				Assert.Equal(600, GameManager.Instance.GetTotalRum());
+				third.Settle();
+			}
+		}
+	}
 }
