@@ -143,4 +143,40 @@ public class EconomyTests
 			}
 		}
 	}
+
+	[Fact]
+	public void MoveABuildingAndRemoveAWall()
+	{
+		using (World world = Boot())
+		{
+			world.LoadStronghold();
+			// A long press picks the barracks up, the drag takes it to a free place on the ground.
+			Building barracks = Loaded(eBuildingType.BASIC_BARRACKS);
+			barracks.StartMove();
+			PlaceBuilding place = Button<PlaceBuilding>();
+			world.StepUntil(() => false, 2);
+			barracks.MoveTo(new Vector3(30f, 1f, -30f));
+			Assert.True(barracks.CanPlace());
+			place.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => BuildingManager.Instance.MovedBuilding == null));
+
+			Building wall = Loaded(eBuildingType.WALL);
+			wall.StartMove();
+			DestroyBuilding remove = Button<DestroyBuilding>();
+			world.StepUntil(() => false, 2);
+			remove.SendMessage("OnClick");
+			world.Settle();
+			JsonObject saved = (JsonObject)world.ServerPlayer()["buildings"];
+			Assert.Equal(30, (int)saved["e1"]["position"]["x"]);
+			Assert.False(saved.ContainsKey("e4"));
+
+			using (World again = World.Boot(world.Run))
+			{
+				again.LoadStronghold();
+				Assert.Equal(new Vector3(30f, 1f, -30f), BuildingManager.Instance.GetBuildingDataById("e1").Position);
+				Assert.Equal(0, BuildingManager.Instance.GetAmountOfBuilding(eBuildingType.WALL));
+				again.Settle();
+			}
+		}
+	}
 }
