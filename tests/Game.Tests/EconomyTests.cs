@@ -37,6 +37,8 @@ public class EconomyTests
 		string[] added = { "DISTILLERY", "BASIC_BARRACKS", "BLACKSMITH", "MAD_ALCHEMIST", "WALL" };
 		for (int i = 0; i < added.Length; i++)
 			buildings["e" + i] = JsonNode.Parse("{\"id\":\"e" + i + "\",\"type\":\"" + added[i] + "\",\"level\":1,\"position\":{\"x\":" + (i * 8 - 16) + ",\"y\":1,\"z\":24}}");
+		// Rum the distillery made while the player was away.
+		buildings["e0"]["items"] = 100;
 		File.WriteAllText(path, state.ToJsonString());
 		return World.Boot(run);
 	}
@@ -175,6 +177,35 @@ public class EconomyTests
 				again.LoadStronghold();
 				Assert.Equal(new Vector3(30f, 1f, -30f), BuildingManager.Instance.GetBuildingDataById("e1").Position);
 				Assert.Equal(0, BuildingManager.Instance.GetAmountOfBuilding(eBuildingType.WALL));
+				again.Settle();
+			}
+		}
+	}
+
+	[Fact]
+	public void CollectRumFromTheDistillery()
+	{
+		using (World world = Boot())
+		{
+			world.LoadStronghold();
+			BuildingDistillery distillery = (BuildingDistillery)Loaded(eBuildingType.DISTILLERY);
+			Assert.True(world.StepUntil(() => distillery.Data.ItemAmount >= 101f), "the distillery produced nothing");
+
+			// The indicator over the distillery (the GUI's collectable), tapped.
+			CollectResource indicator = Button<CollectResource>();
+			indicator.OwnerBuilding = distillery;
+			indicator.SetClickType(CollectibleType.Rum);
+			int collected = (int)distillery.Data.ItemAmount;
+			indicator.SendMessage("OnClick");
+			Assert.True(distillery.Data.ItemAmount < 1f);
+			Assert.Equal(1000 + collected, GameManager.Instance.GetTotalRum());
+			world.Settle();
+			Assert.Equal(1000 + collected, ((JsonObject)world.ServerPlayer()["buildings"]).Sum(b => (int?)b.Value["rum"] ?? 0));
+
+			using (World again = World.Boot(world.Run))
+			{
+				again.LoadStronghold();
+				Assert.Equal(1000 + collected, GameManager.Instance.GetTotalRum());
 				again.Settle();
 			}
 		}
