@@ -210,4 +210,45 @@ public class EconomyTests
 			}
 		}
 	}
+
+	/// <summary>A locked area of the stronghold as its scene holds it: the blocker over a piece of the island.</summary>
+	static GridBlocker Area(string id)
+	{
+		GameObject go = new GameObject("Blocker " + id);
+		new GameObject("Rocks").transform.parent = go.transform;
+		GridBlocker blocker = go.AddComponent<GridBlocker>();
+		blocker.UniqueID = id;
+		blocker.UnlockDependancyALL = new string[0];
+		blocker.UnlockTargets = new System.Collections.Generic.List<GameObject>();
+		blocker.subGrids = new AreaSubGrid[0];
+		return blocker;
+	}
+
+	[Fact]
+	public void UnlockABlockedArea()
+	{
+		using (World world = Boot())
+		{
+			world.LoadStronghold();
+			GridBlocker area = Area("north");
+			world.StepUntil(() => false, 2);
+
+			// The purchase dialog's yes.
+			area.YesClicked();
+			Assert.True(world.StepUntil(() => BlockerManager.Instance.IsBlockerUnlocked("north")));
+			Assert.Equal(500, GameManager.Instance.GetTotalGold());
+			Assert.Equal(1500, BlockerManager.Instance.GetNextUnblockPrice());
+			world.Settle();
+
+			using (World again = World.Boot(world.Run))
+			{
+				again.LoadStronghold();
+				area = Area("north");
+				again.StepUntil(() => false, 3);
+				Assert.Equal(0, area.transform.childCount);
+				Assert.Equal(500, GameManager.Instance.GetTotalGold());
+				again.Settle();
+			}
+		}
+	}
 }
