@@ -189,6 +189,8 @@ public class UnitManager : MonoBehaviour
 		m_DefenderUpgrades = new Dictionary<UnitTypes, Dictionary<UpgradeType, int>>();
 		SelectedUnit = UnitTypes.NONE;
 		RequestedUnitCount = 0;
+		// The player's units are asked for again (Update).
+		m_LoadedUser = string.Empty;
 
 		if (GameManager.Instance != null && !string.IsNullOrEmpty(GameManager.Instance.xmlDocument))
 			LoadConfig(GameManager.Instance.xmlDocument);

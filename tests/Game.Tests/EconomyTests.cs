@@ -251,4 +251,45 @@ public class EconomyTests
 			}
 		}
 	}
+
+	[Fact]
+	public void TrainUnitsInTheQueueAndHireThemAtOnce()
+	{
+		using (World world = Boot())
+		{
+			world.LoadStronghold();
+			Building barracks = Loaded(eBuildingType.BASIC_BARRACKS);
+			TrainUnit train = RadialButton<TrainUnit>(barracks);
+			train.ParentMenu = train.GetComponentInParent<RadialMenu>();
+			train.type = UnitTypes.SCALLYWAG;
+			// Held down until two units are in the queue.
+			train.SendMessage("OnPress", true);
+			Assert.True(world.StepUntil(() => barracks.Data.GetUnitQueueCount() == 2));
+			train.SendMessage("OnPress", false);
+			Assert.Equal(1000 - 80, GameManager.Instance.GetTotalRum());
+			world.Settle();
+
+			using (World again = World.Boot(world.Run))
+			{
+				again.LoadStronghold();
+				barracks = Loaded(eBuildingType.BASIC_BARRACKS);
+				Assert.Equal(2, barracks.Data.GetUnitQueueCount());
+				Assert.True(barracks.Data.CanHire(UnitTypes.SCALLYWAG));
+
+				InstaHireUnit hire = Button<InstaHireUnit>();
+				hire.building = barracks;
+				hire.SendMessage("OnClick");
+				Assert.Equal(0, barracks.Data.GetUnitQueueCount());
+				Assert.Equal(2, UnitManager.Instance.GetUnitCountByType(UnitTypes.SCALLYWAG));
+				again.Settle();
+			}
+			using (World third = World.Boot(world.Run))
+			{
+				third.LoadStronghold();
+				Assert.True(third.StepUntil(() => UnitManager.Instance.GetUnitCountByType(UnitTypes.SCALLYWAG) == 2));
+				Assert.Equal(0, BuildingManager.Instance.GetBuildingDataById("e1").GetUnitQueueCount());
+				third.Settle();
+			}
+		}
+	}
 }
