@@ -292,4 +292,39 @@ public class EconomyTests
 			}
 		}
 	}
+
+	[Fact]
+	public void UpgradeUnitsAtTheBlacksmith()
+	{
+		using (World world = Boot())
+		{
+			world.LoadStronghold();
+			UpgradeUnitButton upgrade = Button<UpgradeUnitButton>();
+			upgrade.unitType = UnitTypes.SCALLYWAG;
+			upgrade.upgradeType = UpgradeType.Damage;
+			upgrade.SendMessage("OnClick");
+			upgrade.SendMessage("OnClick");
+			Assert.True(UnitManager.Instance.IsUpgrading(UnitTypes.SCALLYWAG, UpgradeType.Damage));
+			Assert.Equal(900, GameManager.Instance.GetTotalRum());
+			world.Settle();
+
+			using (World again = World.Boot(world.Run))
+			{
+				again.LoadStronghold();
+				Assert.True(again.StepUntil(() => UnitManager.Instance.IsUpgrading(UnitTypes.SCALLYWAG, UpgradeType.Damage)));
+				RadialButton<FinishConstruction>(Loaded(eBuildingType.BLACKSMITH)).SendMessage("OnClick");
+				Assert.Equal(1, UnitManager.Instance.GetUpgradeLevel(UnitTypes.SCALLYWAG, UpgradeType.Damage));
+				Assert.False(UnitManager.Instance.IsAnyUnitBeingUpgraded());
+				again.Settle();
+			}
+			using (World third = World.Boot(world.Run))
+			{
+				third.LoadStronghold();
+				Assert.True(third.StepUntil(() => UnitManager.Instance.GetUpgradeLevel(UnitTypes.SCALLYWAG, UpgradeType.Damage) == 1));
+				Assert.False(UnitManager.Instance.IsAnyUnitBeingUpgraded());
+				Assert.Equal(900, GameManager.Instance.GetTotalRum());
+				third.Settle();
+			}
+		}
+	}
 }
