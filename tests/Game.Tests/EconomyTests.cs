@@ -16,7 +16,7 @@ public class EconomyTests
 	/// of his finished tutorials (a distillery, barracks, blacksmith, mad alchemist, a wall) and
 	/// 1000 gold and rum in his storages.
 	/// </summary>
-	static World Boot()
+	static World Boot(params string[] more)
 	{
 		string root = AppContext.BaseDirectory;
 		while (!Directory.Exists(Path.Combine(root, "example", "returning-player")))
@@ -34,10 +34,11 @@ public class EconomyTests
 		JsonObject buildings = (JsonObject)state["players"][World.PlayerId]["buildings"];
 		buildings["b2"]["gold"] = 1000;
 		buildings["b3"]["rum"] = 1000;
-		string[] added = { "DISTILLERY", "BASIC_BARRACKS", "BLACKSMITH", "MAD_ALCHEMIST", "WALL" };
+		string[] added = new[] { "DISTILLERY", "BASIC_BARRACKS", "BLACKSMITH", "MAD_ALCHEMIST", "WALL" }.Concat(more).ToArray();
 		for (int i = 0; i < added.Length; i++)
 			buildings["e" + i] = JsonNode.Parse("{\"id\":\"e" + i + "\",\"type\":\"" + added[i] + "\",\"level\":1,\"position\":{\"x\":" + (i * 8 - 16) + ",\"y\":1,\"z\":24}}");
-		// Rum the distillery made while the player was away.
+		// His first consumable, and the rum the distillery made while he was away.
+		state["players"][World.PlayerId]["units"] = JsonNode.Parse("{\"consumable_levels\":{\"BottleOfGrog\":1}}");
 		buildings["e0"]["items"] = 100;
 		File.WriteAllText(path, state.ToJsonString());
 		return World.Boot(run);
@@ -323,6 +324,59 @@ public class EconomyTests
 				Assert.True(third.StepUntil(() => UnitManager.Instance.GetUpgradeLevel(UnitTypes.SCALLYWAG, UpgradeType.Damage) == 1));
 				Assert.False(UnitManager.Instance.IsAnyUnitBeingUpgraded());
 				Assert.Equal(900, GameManager.Instance.GetTotalRum());
+				third.Settle();
+			}
+		}
+	}
+
+	[Fact]
+	public void BrewAndUpgradeConsumablesAndBuyABuff()
+	{
+		using (World world = Boot("LIGHTHOUSE"))
+		{
+			world.LoadStronghold();
+			Assert.True(world.StepUntil(() => BuffManager.Instance.hasReceivedBuffData), "no buff catalogue");
+			world.Settle();
+
+			// The mad alchemist's entry for the grog: its upgrade button tapped twice (upgrade, accept), then the entry tapped (brew).
+			BuyPowerupPanel grog = new GameObject("Grog").AddComponent<BuyPowerupPanel>();
+			grog.powerupType = PowerupType.BottleOfGrog;
+			GameObject row = new GameObject("Buttons");
+			row.transform.parent = grog.transform;
+			GameObject button = new GameObject("Upgrade");
+			button.transform.parent = row.transform;
+			UpgradePowerupButton upgrade = button.AddComponent<UpgradePowerupButton>();
+			upgrade.SendMessage("OnClick");
+			upgrade.SendMessage("OnClick");
+			Assert.Equal(PowerupType.BottleOfGrog, UnitManager.Instance.GetCunsumableTypeToUpgrade());
+			grog.SendMessage("OnClick");
+			Assert.True(UnitManager.Instance.isBrewingConsumable(PowerupType.BottleOfGrog));
+			Assert.Equal(1000 - 200 - 30, GameManager.Instance.GetTotalRum());
+
+			// The buff shop's buy button.
+			BuyBuffButton buy = Button<BuyBuffButton>();
+			buy.Init(null, BuffID.CLEVER_ACCOUNTING, InGameCurrency.RUM, 50);
+			buy.SendMessage("OnClick");
+			Assert.True(BuffManager.Instance.IsActive(true, BuffID.CLEVER_ACCOUNTING));
+			Assert.Equal(1000 - 280, GameManager.Instance.GetTotalRum());
+			world.Settle();
+
+			using (World again = World.Boot(world.Run))
+			{
+				again.LoadStronghold();
+				Assert.True(again.StepUntil(() => UnitManager.Instance.isBrewingConsumable(PowerupType.BottleOfGrog) && UnitManager.Instance.IsAnyConsumableBeingUpgraded()));
+				Assert.True(again.StepUntil(() => BuffManager.Instance.IsActive(true, BuffID.CLEVER_ACCOUNTING)), "the buff is gone");
+				RadialButton<FinishConstruction>(Loaded(eBuildingType.MAD_ALCHEMIST)).SendMessage("OnClick");
+				Assert.Equal(1, UnitManager.Instance.GetConsumableAmount(PowerupType.BottleOfGrog));
+				again.Settle();
+			}
+			using (World third = World.Boot(world.Run))
+			{
+				third.LoadStronghold();
+				Assert.True(third.StepUntil(() => UnitManager.Instance.GetConsumableAmount(PowerupType.BottleOfGrog) == 1));
+				Assert.Equal(1, UnitManager.Instance.GetConsumableLevel(PowerupType.BottleOfGrog));
+				Assert.True(UnitManager.Instance.IsAnyConsumableBeingUpgraded());
+				Assert.Equal(720, GameManager.Instance.GetTotalRum());
 				third.Settle();
 			}
 		}
