@@ -1414,6 +1414,8 @@ public class BuildingManager : MonoBehaviour
 	// The scripts that the prefabs of these types carry instead of Building itself.
 	private static readonly Dictionary<eBuildingType, Type> s_BuildingScripts = new Dictionary<eBuildingType, Type>
 	{
+		{ eBuildingType.GOLD_STORAGE, typeof(BuildingGoldStorage) },
+		{ eBuildingType.RUM_STORAGE, typeof(BuildingRumStorage) },
 		{ eBuildingType.DISTILLERY, typeof(BuildingDistillery) },
 		{ eBuildingType.BASIC_BARRACKS, typeof(BuildingBarracks) },
 		{ eBuildingType.SHOOTING_RANGE, typeof(BuildingBarracks) },

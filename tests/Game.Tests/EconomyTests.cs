@@ -113,7 +113,11 @@ public class EconomyTests
 			world.LoadStronghold();
 			Building distillery = Loaded(eBuildingType.DISTILLERY);
 			BuildingManager.Instance.activeBuilding = distillery.gameObject;
-			UpgradeButton upgrade = Button<UpgradeButton>();
+			// The window's upgrade button with its icon.
+			GameObject icon = new GameObject("Icon");
+			icon.AddComponent<UISprite>();
+			icon.transform.parent = new GameObject("UpgradeContainer").transform;
+			UpgradeButton upgrade = icon.transform.parent.gameObject.AddComponent<UpgradeButton>();
 			upgrade.SendMessage("OnClick");
 			upgrade.SendMessage("OnClick");
 			Assert.True(world.StepUntil(() => distillery.Upgrading));
@@ -379,6 +383,52 @@ public class EconomyTests
 				Assert.Equal(720, GameManager.Instance.GetTotalRum());
 				third.Settle();
 			}
+		}
+	}
+
+	[Fact]
+	public void TheBuildingInfoWindowShowsTheLevelsValues()
+	{
+		using (World world = Boot())
+		{
+			world.LoadStronghold();
+			// The GUI's building window: its panel, the info part and its five value bars.
+			GameObject window = new GameObject("BuildingWindow");
+			window.SetActive(false);
+			window.AddComponent<UIPanel>();
+			window.AddComponent<BuildingPanel>();
+			GameObject tabs = new GameObject("TabNavigation");
+			tabs.transform.parent = window.transform;
+			tabs.AddComponent<UITabGroup>();
+			for (int i = 1; i <= 3; i++)
+				new GameObject("Tab" + i).transform.parent = tabs.transform;
+			GameObject info = new GameObject("Info");
+			info.transform.parent = window.transform;
+			BuildingInfoPanel infoPanel = info.AddComponent<BuildingInfoPanel>();
+			infoPanel.InstantUpgradeBtn = new GameObject("InstantUpgrade").AddComponent<UIButton>();
+			infoPanel.InstantUpgradeBtn.transform.parent = info.transform;
+			for (int i = 0; i < BuildingInfoPanel.BAR_AMOUNT; i++)
+			{
+				GameObject bar = new GameObject("Hitpoints" + i);
+				bar.transform.parent = info.transform;
+				bar.AddComponent<BuildingInfoHitpoints>();
+			}
+			GUIManager.Instance.inGamePanelResources.Add(new NewPanelContainer { resource = window, ID = PanelContainer.ContainerID.BUILDING_INFO_WINDOW });
+
+			Building storage = Loaded(eBuildingType.RUM_STORAGE);
+			RadialMenu menu = RadialButton<OpenBuildingInfo>(storage).GetComponentInParent<RadialMenu>();
+			OpenBuildingInfo open = menu.GetComponentInChildren<OpenBuildingInfo>();
+			open.transform.parent = menu.transform;
+			open.SendMessage("OnClick");
+			world.StepUntil(() => false, 2);
+
+			Assert.Equal(PanelContainer.ContainerID.BUILDING_INFO_WINDOW, GUIManager.Instance.CurrentInGamePanelID);
+			BuildingInfoPanel shown = GUIManager.Instance.GetCurrentInGameWindow().GetComponentInChildren<BuildingInfoPanel>();
+			Assert.Same(storage, shown.ParentBuilding);
+			BuildingInfoHitpoints[] bars = shown.GetComponentsInChildren<BuildingInfoHitpoints>();
+			Assert.Equal(800f, bars[0].CurrentValue);
+			Assert.Equal(1500f, bars[1].CurrentValue);
+			world.Settle();
 		}
 	}
 }
