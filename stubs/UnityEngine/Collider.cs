@@ -45,6 +45,7 @@ namespace UnityEngine
 			Bounds b = bounds;
 			float near = 0f;
 			float far = maxDistance;
+			Vector3 normal = -ray.direction;
 			for (int axis = 0; axis < 3; axis++)
 			{
 				float origin = ray.origin[axis];
@@ -59,14 +60,19 @@ namespace UnityEngine
 				}
 				float t1 = (b.min[axis] - origin) / direction;
 				float t2 = (b.max[axis] - origin) / direction;
-				near = System.Math.Max(near, System.Math.Min(t1, t2));
+				if (System.Math.Min(t1, t2) > near)
+				{
+					near = System.Math.Min(t1, t2);
+					normal = Vector3.zero;
+					normal[axis] = direction > 0f ? -1f : 1f;
+				}
 				far = System.Math.Min(far, System.Math.Max(t1, t2));
 				if (near > far)
 				{
 					return false;
 				}
 			}
-			hitInfo = new RaycastHit(ray.GetPoint(near), near, this);
+			hitInfo = new RaycastHit(ray.GetPoint(near), normal, near, this);
 			return true;
 		}
 

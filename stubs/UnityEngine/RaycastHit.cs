@@ -8,10 +8,10 @@ namespace UnityEngine
 		private float m_Distance;
 		private Collider m_Collider;
 
-		internal RaycastHit(Vector3 point, float distance, Collider collider)
+		internal RaycastHit(Vector3 point, Vector3 normal, float distance, Collider collider)
 		{
 			m_Point = point;
-			m_Normal = Vector3.up;
+			m_Normal = normal;
 			m_Distance = distance;
 			m_Collider = collider;
 		}
