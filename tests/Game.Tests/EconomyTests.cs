@@ -49,6 +49,12 @@ public class EconomyTests
 		return Building.AllInstances.First(b => b != null && b.buildingType == type);
 	}
 
+	/// <summary>Lets the new objects start (a few frames).</summary>
+	static void Frames(World world, int frames)
+	{
+		world.StepUntil(() => false, frames);
+	}
+
 	static T Button<T>() where T : Component
 	{
 		return new GameObject(typeof(T).Name).AddComponent<T>();
@@ -68,12 +74,12 @@ public class EconomyTests
 			build.SendMessage("OnClick");
 			Assert.True(world.StepUntil(() => BuildingManager.Instance.MovedBuilding != null), "no building to place");
 			Building building = BuildingManager.Instance.MovedBuilding.GetComponent<Building>();
-			Assert.True(building.CanPlace(), "cannot place at " + building.transform.position);
+			Assert.True(building.CanPlace());
 
 			PlaceBuilding place = Button<PlaceBuilding>();
-			world.StepUntil(() => false, 2);
+			Frames(world, 2);
 			place.SendMessage("OnClick");
-			Assert.True(world.StepUntil(() => building.Upgrading), "placed " + building.Placed + " started " + building.buildingStarted + " can " + building.CanPlace() + " moved " + BuildingManager.Instance.MovedBuilding + " pos " + building.transform.position + " level " + building.Level + " moving " + building.Moving);
+			Assert.True(world.StepUntil(() => building.Upgrading));
 			Assert.Equal(gold - 500, GameManager.Instance.GetTotalGold());
 			world.Settle();
 			string id = building.Data.Id;
@@ -161,7 +167,7 @@ public class EconomyTests
 			Building barracks = Loaded(eBuildingType.BASIC_BARRACKS);
 			barracks.StartMove();
 			PlaceBuilding place = Button<PlaceBuilding>();
-			world.StepUntil(() => false, 2);
+			Frames(world, 2);
 			barracks.MoveTo(new Vector3(30f, 1f, -30f));
 			Assert.True(barracks.CanPlace());
 			place.SendMessage("OnClick");
@@ -170,7 +176,7 @@ public class EconomyTests
 			Building wall = Loaded(eBuildingType.WALL);
 			wall.StartMove();
 			DestroyBuilding remove = Button<DestroyBuilding>();
-			world.StepUntil(() => false, 2);
+			Frames(world, 2);
 			remove.SendMessage("OnClick");
 			world.Settle();
 			JsonObject saved = (JsonObject)world.ServerPlayer()["buildings"];
@@ -236,7 +242,7 @@ public class EconomyTests
 		{
 			world.LoadStronghold();
 			GridBlocker area = Area("north");
-			world.StepUntil(() => false, 2);
+			Frames(world, 2);
 
 			// The purchase dialog's yes.
 			area.YesClicked();
@@ -249,7 +255,7 @@ public class EconomyTests
 			{
 				again.LoadStronghold();
 				area = Area("north");
-				again.StepUntil(() => false, 3);
+				Frames(again, 3);
 				Assert.Equal(0, area.transform.childCount);
 				Assert.Equal(500, GameManager.Instance.GetTotalGold());
 				again.Settle();
@@ -420,7 +426,7 @@ public class EconomyTests
 			OpenBuildingInfo open = menu.GetComponentInChildren<OpenBuildingInfo>();
 			open.transform.parent = menu.transform;
 			open.SendMessage("OnClick");
-			world.StepUntil(() => false, 2);
+			Frames(world, 2);
 
 			Assert.Equal(PanelContainer.ContainerID.BUILDING_INFO_WINDOW, GUIManager.Instance.CurrentInGamePanelID);
 			BuildingInfoPanel shown = GUIManager.Instance.GetCurrentInGameWindow().GetComponentInChildren<BuildingInfoPanel>();
