@@ -1417,6 +1417,7 @@ public class BuildingManager : MonoBehaviour
 		{ eBuildingType.GOLD_STORAGE, typeof(BuildingGoldStorage) },
 		{ eBuildingType.RUM_STORAGE, typeof(BuildingRumStorage) },
 		{ eBuildingType.DISTILLERY, typeof(BuildingDistillery) },
+		{ eBuildingType.RAID_CAMP, typeof(BuildingRaidCamp) },
 		{ eBuildingType.BASIC_BARRACKS, typeof(BuildingBarracks) },
 		{ eBuildingType.SHOOTING_RANGE, typeof(BuildingBarracks) },
 		{ eBuildingType.BLACKSMITH, typeof(BuildingBlacksmith) },

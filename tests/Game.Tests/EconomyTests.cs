@@ -13,7 +13,7 @@ public class EconomyTests
 {
 	/// <summary>
 	/// The returning player with what these jobs work on added to his saved stronghold: the buildings
-	/// of his finished tutorials (a distillery, barracks, blacksmith, mad alchemist, a wall) and
+	/// of his finished tutorials (a distillery, barracks, blacksmith, mad alchemist, a wall, a gold camp) and
 	/// 1000 gold and rum in his storages.
 	/// </summary>
 	static World Boot(params string[] more)
@@ -34,12 +34,13 @@ public class EconomyTests
 		JsonObject buildings = (JsonObject)state["players"][World.PlayerId]["buildings"];
 		buildings["b2"]["gold"] = 1000;
 		buildings["b3"]["rum"] = 1000;
-		string[] added = new[] { "DISTILLERY", "BASIC_BARRACKS", "BLACKSMITH", "MAD_ALCHEMIST", "WALL" }.Concat(more).ToArray();
+		string[] added = new[] { "DISTILLERY", "BASIC_BARRACKS", "BLACKSMITH", "MAD_ALCHEMIST", "WALL", "RAID_CAMP" }.Concat(more).ToArray();
 		for (int i = 0; i < added.Length; i++)
 			buildings["e" + i] = JsonNode.Parse("{\"id\":\"e" + i + "\",\"type\":\"" + added[i] + "\",\"level\":1,\"position\":{\"x\":" + (i * 8 - 16) + ",\"y\":1,\"z\":24}}");
-		// His first consumable, and the rum the distillery made while he was away.
+		// His first consumable, and the rum and gold his distillery and camp made while he was away.
 		state["players"][World.PlayerId]["units"] = JsonNode.Parse("{\"consumable_levels\":{\"BottleOfGrog\":1}}");
 		buildings["e0"]["items"] = 100;
+		buildings["e5"]["items"] = 100;
 		File.WriteAllText(path, state.ToJsonString());
 		return World.Boot(run);
 	}
@@ -193,30 +194,42 @@ public class EconomyTests
 		}
 	}
 
+	/// <summary>The collect indicator over the building (the GUI's collectable), tapped; what it collected.</summary>
+	static int Collect(ResourceBuilding building, CollectibleType type)
+	{
+		CollectResource indicator = Button<CollectResource>();
+		indicator.OwnerBuilding = building;
+		indicator.SetClickType(type);
+		int stored = (int)building.Data.ItemAmount;
+		indicator.SendMessage("OnClick");
+		Assert.True(building.Data.ItemAmount < 1f);
+		return stored;
+	}
+
 	[Fact]
-	public void CollectRumFromTheDistillery()
+	public void CollectGoldAndRum()
 	{
 		using (World world = Boot())
 		{
 			world.LoadStronghold();
-			BuildingDistillery distillery = (BuildingDistillery)Loaded(eBuildingType.DISTILLERY);
-			Assert.True(world.StepUntil(() => distillery.Data.ItemAmount >= 101f), "the distillery produced nothing");
+			ResourceBuilding distillery = (ResourceBuilding)Loaded(eBuildingType.DISTILLERY);
+			ResourceBuilding camp = (ResourceBuilding)Loaded(eBuildingType.RAID_CAMP);
+			Assert.True(world.StepUntil(() => distillery.Data.ItemAmount >= 101f && camp.Data.ItemAmount >= 101f), "nothing was produced");
 
-			// The indicator over the distillery (the GUI's collectable), tapped.
-			CollectResource indicator = Button<CollectResource>();
-			indicator.OwnerBuilding = distillery;
-			indicator.SetClickType(CollectibleType.Rum);
-			int collected = (int)distillery.Data.ItemAmount;
-			indicator.SendMessage("OnClick");
-			Assert.True(distillery.Data.ItemAmount < 1f);
-			Assert.Equal(1000 + collected, GameManager.Instance.GetTotalRum());
+			int rum = 1000 + Collect(distillery, CollectibleType.Rum);
+			int gold = 1000 + Collect(camp, CollectibleType.Gold);
+			Assert.Equal(rum, GameManager.Instance.GetTotalRum());
+			Assert.Equal(gold, GameManager.Instance.GetTotalGold());
 			world.Settle();
-			Assert.Equal(1000 + collected, ((JsonObject)world.ServerPlayer()["buildings"]).Sum(b => (int?)b.Value["rum"] ?? 0));
+			JsonObject saved = (JsonObject)world.ServerPlayer()["buildings"];
+			Assert.Equal(rum, saved.Sum(b => (int?)b.Value["rum"] ?? 0));
+			Assert.Equal(gold, saved.Sum(b => (int?)b.Value["gold"] ?? 0));
 
 			using (World again = World.Boot(world.Run))
 			{
 				again.LoadStronghold();
-				Assert.Equal(1000 + collected, GameManager.Instance.GetTotalRum());
+				Assert.Equal(rum, GameManager.Instance.GetTotalRum());
+				Assert.Equal(gold, GameManager.Instance.GetTotalGold());
 				again.Settle();
 			}
 		}
