@@ -136,20 +136,14 @@ sealed class World : IDisposable
 			Environment.SetEnvironmentVariable(pair.Key, pair.Value);
 	}
 
+	/// <summary>
+	/// Whether the port is listening, asked of the system rather than by connecting: a probe that
+	/// connects and drops at once can reach the listener's first accept as a reset connection, which
+	/// crashes HttpListener.Start.
+	/// </summary>
 	static bool Listening(int port)
 	{
-		try
-		{
-			using (TcpClient client = new TcpClient())
-			{
-				client.Connect(IPAddress.Loopback, port);
-				return true;
-			}
-		}
-		catch (SocketException)
-		{
-			return false;
-		}
+		return System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Any(e => e.Port == port);
 	}
 
 	static void CopyFolder(string from, string to)
