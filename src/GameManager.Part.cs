@@ -413,6 +413,19 @@ public partial class GameManager
 		return playerData.Notoriety;
 	}
 
+	/// <summary>
+	/// Notoriety won in a raid: added to the player's and saved with his record.
+	/// </summary>
+	internal void AddNotoriety(int amount)
+	{
+		if (amount == 0)
+		{
+			return;
+		}
+		playerData.Notoriety = playerData.Notoriety + amount;
+		SavePlayerData(true);
+	}
+
 	internal int Rank
 	{
 		get { return rank; }

@@ -2845,6 +2845,8 @@ public partial class GameManager : MonoBehaviour
 
 		playerData = new PlayerData();
 		playerData.setPlayerId(idNode.str);
+		LoadColonies();
+		LoadOfflinePveData();
 
 		int gold = 0, rum = 0, skulls = 0, gems = 0, spins = 0;
 		playerObject.GetField(ref gold, "gold");
@@ -4197,6 +4199,7 @@ public partial class GameManager : MonoBehaviour
 		if (levelData.LevelType == LevelType.STRONGHOLD && GUIManager.Instance.CurrentInGamePanelID != PanelContainer.ContainerID.MAP)
 		{
 			CheckBroadcastMessages();
+			CheckAttackNotices();
 		}
 		if (nextAssetBundle == string.Empty)
 		{

@@ -50,7 +50,7 @@ public class GangClusterBomb : PlaceableItem
     {
 		// Overwrites the inspector value of ArtillyShells with the server-side count each time, so
 		// the field's default of 5 only matters until this runs.
-		ArtillyShells = UnitManager.Instance.GetConsumableAmount(PowerupType.GangClusterBomb);
+		ArtillyShells = UnitManager.Instance.GetGangBombCount(PowerupType.GangClusterBomb);
 		var PiecePow = UnitManager.Instance.GetGangPowerUp(PowerupType.GangClusterBombPiece);
         if (SmallExplosiveList != null && SmallBomb != null)
         {

@@ -566,7 +566,7 @@ public class HUDPanel : MonoBehaviour
 
                 // Village raids show gold and rum loot and hide brawl points. Brawl matches do the
                 // reverse. Any other attack type changes none of these loot widgets.
-                if (RaidManager.Instance._attackType == RaidManager.AttackType.VILLAGE)
+                if (RaidManager.Instance._attackType == RaidManager.AttackType.REGULAR_PVP_BATTLE)
                 {
                     if (availableRumLabel)
                     {
@@ -1039,7 +1039,7 @@ public class HUDPanel : MonoBehaviour
         int rum = 0;
         // Gold and rum are read only for village attacks. Otherwise they stay 0, and a missing
         // field also counts as 0.
-        if (RaidManager.Instance._attackType == RaidManager.AttackType.VILLAGE)
+        if (RaidManager.Instance._attackType == RaidManager.AttackType.REGULAR_PVP_BATTLE)
         {
             gold = jsonResult.HasField(bl.wn(-1075472077)) ? (int)jsonResult[bl.wn(-1075472077)].n : 0;
             rum = jsonResult.HasField(bl.wn(-1075472109)) ? (int)jsonResult[bl.wn(-1075472109)].n : 0;
@@ -1059,7 +1059,7 @@ public class HUDPanel : MonoBehaviour
 
         // Brawl matches hide the gold and rum rows and take brawl points from RaidManager, not
         // from the response.
-        if (RaidManager.Instance._attackType == RaidManager.AttackType.VILLAGE)
+        if (RaidManager.Instance._attackType == RaidManager.AttackType.REGULAR_PVP_BATTLE)
         {
             if (_pbLootRum != null)
             {

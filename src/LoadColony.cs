@@ -190,10 +190,10 @@ public class LoadColony : MonoBehaviour
 				mapVillageSpawn = obj.GetComponent<MapVillageSpawn>();
 				if (mapVillageSpawn != null)
 				{
-					list.Add(mapVillageSpawn.UniqueIDString);
+					list.Add(mapVillageSpawn.levelName);
 				}
-				GameManager.Instance.RemoveCompletedEncounter(list);
 			}
+			GameManager.Instance.SetColonyUnlocksOnConquer(list);
 		}
 	}
 }

@@ -131,7 +131,7 @@ public class NextButton : MonoBehaviour
 
 	private void RequestRandomPlayer()
 	{
-		if (RaidManager.Instance._attackType == RaidManager.AttackType.ORDINARY)
+		if (RaidManager.Instance._attackType == RaidManager.AttackType.REGULAR_PVP_BATTLE)
 		{
 			_randomRequest = NetworkManager.Instance.Send_Request(new FSGetRequest("getRandomNeighbour/" + GameManager.Instance.GetPlayerId(), null, OnRandomPlayer));
 		}

@@ -487,7 +487,7 @@ public class PanelConquered : MonoBehaviour {
         }
 
         // Other attack types leave both the rum and brawl widgets untouched.
-        if (RaidManager.Instance._attackType == RaidManager.AttackType.NORMAL)
+        if (RaidManager.Instance._attackType == RaidManager.AttackType.REGULAR_PVP_BATTLE)
         {
             if (_rumLabel)
             {

@@ -13,12 +13,16 @@ using UnityEngine;
 /// </summary>
 public class RaidManager : MonoBehaviour
 {
+	/// <summary>
+	/// A raid for gold and rum (on a camp, a colony or a stronghold) or a brawl match for brawl
+	/// points; the other names stand for the first kind.
+	/// </summary>
 	public enum AttackType
 	{
-		NORMAL,
-		ORDINARY,
-		VILLAGE,
 		REGULAR_PVP_BATTLE,
+		NORMAL = REGULAR_PVP_BATTLE,
+		ORDINARY = REGULAR_PVP_BATTLE,
+		VILLAGE = REGULAR_PVP_BATTLE,
 		BRAWL_MATCH
 	}
 
@@ -41,7 +45,7 @@ public class RaidManager : MonoBehaviour
 
 	#region state
 
-	public AttackType _attackType = AttackType.NORMAL;
+	public AttackType _attackType = AttackType.REGULAR_PVP_BATTLE;
 	public ColonyData currentColonyData;
 	public eColonyDifficulty m_Difficulty = eColonyDifficulty.EASY;
 
@@ -75,6 +79,10 @@ public class RaidManager : MonoBehaviour
 	private int m_TotalRum;
 	private int m_LootedGold;
 	private int m_LootedRum;
+	private int m_PaidGold;
+	private int m_PaidRum;
+	private int m_PendingGold;
+	private int m_PendingRum;
 	private int m_BrawlPointsTotal;
 	private int m_Notoriety;
 	private int m_Skulls;
@@ -108,6 +116,33 @@ public class RaidManager : MonoBehaviour
 		ToolKit.DontDestroyOnLoad(gameObject);
 	}
 
+	void Start()
+	{
+		if (BuildingManager.Instance != null)
+			BuildingManager.Instance.onBuildingsLoaded += OnBuildingsLoaded;
+	}
+
+	/// <summary>
+	/// Loot won on another player's stronghold goes into the player's storages once his own are loaded.
+	/// </summary>
+	private void OnBuildingsLoaded(bool loaded)
+	{
+		if (loaded && BuildingManager.Instance.IsPlayersStronghold)
+			PayLoot();
+	}
+
+	private void PayLoot()
+	{
+		if (GameManager.Instance == null)
+			return;
+		if (m_PendingGold > 0)
+			GameManager.Instance.AddGold(m_PendingGold, true);
+		if (m_PendingRum > 0)
+			GameManager.Instance.AddRum(m_PendingRum, true);
+		m_PendingGold = 0;
+		m_PendingRum = 0;
+	}
+
 	void OnDestroy()
 	{
 		if (s_Instance == this)
@@ -139,6 +174,8 @@ public class RaidManager : MonoBehaviour
 		m_Abandoned = false;
 		m_LootedGold = 0;
 		m_LootedRum = 0;
+		m_PaidGold = 0;
+		m_PaidRum = 0;
 		DestroyedBuildingCount = 0;
 		m_MansionDestroyed = false;
 		percentagedamage = 0;
@@ -156,11 +193,39 @@ public class RaidManager : MonoBehaviour
 				m_BuildingsTotal++;
 		}
 
-		if (BuildingManager.Instance != null && _attackType != AttackType.VILLAGE)
+		// A stronghold's loot is what its storages hold; a camp's or colony's is the one the map gave.
+		if (BuildingManager.Instance != null && !IsCampOrColony())
 		{
 			m_TotalGold = BuildingManager.Instance.GetGoldAmountInStorages();
 			m_TotalRum = BuildingManager.Instance.GetRumAmountInStorages();
 		}
+
+		// The loot lies in the defender's buildings, shared among them; a hit takes its part.
+		int counted = 0;
+		for (int i = 0; buildings != null && i < buildings.Count; i++)
+		{
+			if (!CountsForDestruction(buildings[i]))
+				continue;
+			buildings[i].RaidableGold = Share(m_TotalGold, counted);
+			buildings[i].RaidableRum = Share(m_TotalRum, counted);
+			counted++;
+		}
+	}
+
+	private int Share(int total, int index)
+	{
+		return total / m_BuildingsTotal + (index < total % m_BuildingsTotal ? 1 : 0);
+	}
+
+	private static LevelType CurrentLevelType()
+	{
+		return GameManager.Instance != null && GameManager.Instance.CurrentLevel != null ? GameManager.Instance.CurrentLevel.LevelType : LevelType.NONE;
+	}
+
+	private static bool IsCampOrColony()
+	{
+		LevelType type = CurrentLevelType();
+		return type == LevelType.COLONY || type == LevelType.EVIL_PIRATE_CAMP;
 	}
 
 	private static bool CountsForDestruction(Building building)
@@ -250,6 +315,95 @@ public class RaidManager : MonoBehaviour
 		SaveRaid();
 		if (ReplayManager.Instance != null)
 			ReplayManager.Instance.FinishRecord(fillerlevel > 0);
+		if (GetInRaidReplay() || GameManager.Instance == null)
+			return;
+
+		bool victory = fillerlevel > 0;
+		int gold = m_LootedGold - m_PaidGold;
+		int rum = m_LootedRum - m_PaidRum;
+		m_PendingGold += gold;
+		m_PendingRum += rum;
+		if (BuildingManager.Instance == null || BuildingManager.Instance.IsPlayersStronghold)
+			PayLoot();
+		int skulls = victory ? gpk() : 0;
+		GameManager.Instance.SetSkullsEarned(skulls);
+		int notoriety = gpe();
+		GameManager.Instance.AddNotoriety(notoriety);
+		if (LeaderManager.Instance != null && m_Deployed.ContainsKey(LeaderManager.Instance.Leader))
+			LeaderManager.Instance.AddXP(percentagedamage);
+
+		HandOnToColonyAndMissions(victory, gold, rum);
+		ShowResult(victory, gold, rum, notoriety);
+	}
+
+	/// <summary>
+	/// The colony's result (stars, loot, tries; conquered with a star) and the raid's mission stats.
+	/// </summary>
+	private void HandOnToColonyAndMissions(bool victory, int gold, int rum)
+	{
+		LevelType type = CurrentLevelType();
+		MissionManager.StatsTypes stat = MissionManager.StatsTypes.NONE;
+		if (type == LevelType.ENEMY_STRONGHOLD)
+			stat = MissionManager.StatsTypes.ENEMIES_RAIDED;
+		else if (type == LevelType.EVIL_PIRATE_CAMP)
+			stat = MissionManager.StatsTypes.EVIL_PIRATES_RAIDED;
+		else if (type == LevelType.COLONY)
+			stat = m_Difficulty == eColonyDifficulty.HARD ? MissionManager.StatsTypes.HARD_COLONY_RAIDED
+				: m_Difficulty == eColonyDifficulty.MEDIUM ? MissionManager.StatsTypes.MEDIUM_COLONY_RAIDED : MissionManager.StatsTypes.EASY_COLONY_RAIDED;
+
+		if (IsCampOrColony() && !string.IsNullOrEmpty(m_ServerHash))
+		{
+			ColonyData colony = GameManager.Instance.GetColonyData(Application.loadedLevelName, m_ServerHash, (int)m_Difficulty, true);
+			colony.Stars = Mathf.Max(colony.Stars, fillerlevel);
+			colony.Percentage = Mathf.Max(colony.Percentage, percentagedamage);
+			colony.GoldLooted += gold;
+			colony.RumLooted += rum;
+			colony.Tries++;
+			if (victory)
+				GameManager.Instance.ConquerColony(colony);
+			else
+				GameManager.Instance.RefreshColonyData(colony);
+		}
+		if (!victory)
+			return;
+		if (MissionManager.Instance != null)
+			MissionManager.Instance.IncStat(stat, 1);
+		if (DailyMissionManager.Instance != null)
+		{
+			if (type == LevelType.ENEMY_STRONGHOLD)
+				DailyMissionManager.Instance.IncStat(DailyMissionManager.StatsTypes.ENEMIES_RAIDED, 1);
+			else
+				DailyMissionManager.Instance.IncStat(DailyMissionManager.StatsTypes.STARS_COLLECTED, fillerlevel);
+		}
+	}
+
+	/// <summary>
+	/// The result window: the naval one after a sea battle, else the conquered panel with its loot.
+	/// </summary>
+	private void ShowResult(bool victory, int gold, int rum, int notoriety)
+	{
+		if (GUIManager.Instance == null)
+			return;
+		if (CurrentLevelType() == LevelType.NAVAL)
+		{
+			GUIManager.Instance.ShowInGamePanel(victory ? PanelContainer.ContainerID.NAVAL_VICTORY : PanelContainer.ContainerID.NAVAL_DEFEAT, true);
+			return;
+		}
+		UIPanel panel = GUIManager.Instance.ShowInGamePanel(PanelContainer.ContainerID.COLONY_CONQUERED, true);
+		PanelConquered conquered = panel != null ? panel.GetComponent<PanelConquered>() : null;
+		if (conquered == null)
+			return;
+		conquered.SetTitle(Language.Get(victory ? "VICTORY" : "DEFEAT"), victory ? Color.green : Color.red);
+		conquered.SetCurrencyLabels(m_LootedGold, m_LootedRum);
+		if (notoriety != 0)
+			conquered.SetNotorietyAmount(notoriety);
+		else
+			conquered.SetNoNotoriety();
+		if (IsCampOrColony())
+			conquered.HideGoldflow();
+		else
+			conquered.SetGoldFlowAmount(Mathf.RoundToInt(100f * m_LootedGold / gpq()));
+		conquered.winstate(victory);
 	}
 
 	/// <summary>
@@ -341,6 +495,14 @@ public class RaidManager : MonoBehaviour
 
 		if (building.buildingType == eBuildingType.MANSION)
 			m_MansionDestroyed = true;
+		if (building.buildingClass == eBuildingClass.DEFENCE && MissionManager.Instance != null)
+			MissionManager.Instance.IncStat(MissionManager.StatsTypes.TOWERS_DESTROYED, 1);
+		if (DailyMissionManager.Instance != null && !GetInRaidReplay())
+		{
+			DailyMissionManager.Instance.IncStat(DailyMissionManager.StatsTypes.BUILDINGS_DESTROYED, 1);
+			if (LeaderManager.Instance != null && m_Deployed.ContainsKey(LeaderManager.Instance.Leader))
+				DailyMissionManager.Instance.BuildingDestroyedWithLeader(LeaderManager.Instance.Leader, 1);
+		}
 		percentagedamage = m_BuildingsTotal > 0 ? Mathf.Min(100, Mathf.FloorToInt(100f * DestroyedBuildingCount / m_BuildingsTotal)) : 0;
 
 		if (percentagedamage >= 100 && m_Phase == Phase.Attacking && TutorialAllowsEnd())
@@ -398,6 +560,7 @@ public class RaidManager : MonoBehaviour
 	public void CollectGold(int amount)
 	{
 		AddLootedGold(amount);
+		m_PaidGold += Mathf.Max(0, amount);
 		if (GameManager.Instance != null)
 			GameManager.Instance.AddGold(amount, false);
 	}
@@ -405,6 +568,7 @@ public class RaidManager : MonoBehaviour
 	public void CollectRum(int amount)
 	{
 		AddLootedRum(amount);
+		m_PaidRum += Mathf.Max(0, amount);
 		if (GameManager.Instance != null)
 			GameManager.Instance.AddRum(amount, false);
 	}

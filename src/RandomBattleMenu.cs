@@ -125,7 +125,7 @@ public class RandomBattleMenu : MonoBehaviour
 		NGUITools.SetActive(_loadingWheel, true);
 
 
-		if (RaidManager.Instance._attackType == RaidManager.AttackType.NORMAL)
+		if (RaidManager.Instance._attackType == RaidManager.AttackType.REGULAR_PVP_BATTLE)
 		{
 			priceRequestID1 = NetworkManager.Instance.Send_Request(
 			new GetCommand(
@@ -236,7 +236,7 @@ public class RandomBattleMenu : MonoBehaviour
 		int loot1 = 0;
 		int loot2 = 0;
 
-		if (RaidManager.Instance._attackType == RaidManager.AttackType.NORMAL)
+		if (RaidManager.Instance._attackType == RaidManager.AttackType.REGULAR_PVP_BATTLE)
 		{
 			_opponentLootGold.SetActive(true);
 			_opponentLootRum.SetActive(true);

@@ -341,5 +341,9 @@ public class SquadBuilder : MonoBehaviour {
 				}
 			}
 		}
+		else if (target != null && !SquadManager.Instance.ConsumeIgnoreClick())
+		{
+			SquadManager.Instance.OrderSelectedSquads(target);
+		}
 	}
 }

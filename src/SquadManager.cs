@@ -203,7 +203,29 @@ public class SquadManager : MonoBehaviour
 	public void Retreat()
 	{
 		RetreatOrderGiven = true;
+		for (int i = 0; i < m_Squads.Count; i++)
+		{
+			Squad squad = m_Squads[i];
+			for (int m = 0; squad != null && m < squad.GetMemberCount(); m++)
+			{
+				SquadMemberAI member = squad.GetMemberAt(m);
+				if (member != null && member.isAlive)
+					member.Retreat();
+			}
+		}
 		ClearSelection();
+	}
+
+	/// <summary>
+	/// The selected squads are sent at what the player touched.
+	/// </summary>
+	public void OrderSelectedSquads(GameObject target)
+	{
+		for (int i = 0; i < m_Selected.Count; i++)
+		{
+			if (m_Selected[i] != null)
+				m_Selected[i].SetUserTarget(target);
+		}
 	}
 
 	#endregion

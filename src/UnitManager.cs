@@ -17,7 +17,8 @@ using UnityEngine;
 /// names), "unit_upgrades" one entry per step ("unit", "upgrade", "level" and UpgradeStat's field
 /// names), and "consumables" one entry per consumable and level ("type", "category", "level",
 /// "priority", "cost", "currency", "damage", "hitpoints", "duration", "range", "strength", "speed",
-/// "brew_time", "upgrade_cost", "upgrade_time", "alchemist_level", "sprite", "gang").
+/// "brew_time", "upgrade_cost", "upgrade_time", "alchemist_level", "sprite", "gang", and for a
+/// bomb that drops bomblets, "bomblets").
 /// </summary>
 public class UnitManager : MonoBehaviour
 {
@@ -41,6 +42,7 @@ public class UnitManager : MonoBehaviour
 		public int alchemistLevel = 1;
 		public string sprite = string.Empty;
 		public bool gang;
+		public int bomblets;
 	}
 
 	private class BrewItem
@@ -271,6 +273,7 @@ public class UnitManager : MonoBehaviour
 			entry.GetField(ref c.alchemistLevel, "alchemist_level");
 			entry.GetField(ref c.sprite, "sprite");
 			entry.GetField(ref c.gang, "gang");
+			entry.GetField(ref c.bomblets, "bomblets");
 			m_ConsumableLevels.Add(c);
 		}
 		consumableStatsDataHash = consumables != null ? GameUtils.CalculateMD5Hash(consumables.Print(false)) : string.Empty;
@@ -1133,6 +1136,15 @@ public class UnitManager : MonoBehaviour
 	public int GetMagicValue(PowerupType type)
 	{
 		return GetConsumableDamage(type);
+	}
+
+	/// <summary>
+	/// The bomblets a bomb of this type drops.
+	/// </summary>
+	public int GetGangBombCount(PowerupType type)
+	{
+		ConsumableLevel c = CurrentConsumable(type);
+		return c != null ? c.bomblets : 0;
 	}
 
 	public int GetGangPowerUp(PowerupType type)
