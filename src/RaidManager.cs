@@ -468,6 +468,7 @@ public class RaidManager : MonoBehaviour
 		JSONObject result = new JSONObject(JSONObject.Type.OBJECT);
 		result.AddField("attack_type", _attackType.ToString());
 		result.AddField("colony", m_ServerHash);
+		result.AddField("defender", GameManager.Instance.CurrentLevel != null ? GameManager.Instance.CurrentLevel.PlayerId : string.Empty);
 		result.AddField("destruction", percentagedamage);
 		result.AddField("stars", gpl());
 		result.AddField("gold", m_LootedGold);
