@@ -669,6 +669,9 @@ public class RaidManager : MonoBehaviour
 
 	public void UnitCreated(UnitTypes type)
 	{
+		// On a camp or a colony the raid begins with the first unit deployed.
+		if (m_Phase == Phase.Prepare && IsCampOrColony())
+			BattleStart();
 		int count;
 		m_Deployed.TryGetValue(type, out count);
 		m_Deployed[type] = count + 1;

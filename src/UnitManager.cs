@@ -190,6 +190,8 @@ public class UnitManager : MonoBehaviour
 		m_DefenderUpgrades = new Dictionary<UnitTypes, Dictionary<UpgradeType, int>>();
 		SelectedUnit = UnitTypes.NONE;
 		RequestedUnitCount = 0;
+		// The player's own units are asked for again.
+		m_LoadedUser = null;
 
 		if (GameManager.Instance != null && !string.IsNullOrEmpty(GameManager.Instance.xmlDocument))
 			LoadConfig(GameManager.Instance.xmlDocument);

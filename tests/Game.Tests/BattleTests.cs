@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -170,5 +173,124 @@ public class BattleTests
 		Assert.Equal(left, target.Hitpoints);
 		Assert.Equal(SquadMemberAI.States.FindPath, soldier.GetCurrentState());
 		Assert.True(soldier.IsInAttackRange());
+	}
+
+	/// <summary>The returning player's game, with his state changed before the start (his units, a second player).</summary>
+	static World BootWith(Action<JsonObject> change)
+	{
+		string run = Path.Combine(Path.GetTempPath(), "game-world-" + Guid.NewGuid().ToString("N"));
+		string root = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(root, "example", "returning-player")))
+			root = Path.GetDirectoryName(root);
+		foreach (string file in Directory.GetFiles(Path.Combine(root, "example", "returning-player"), "*", SearchOption.AllDirectories))
+		{
+			string target = Path.Combine(run, Path.GetRelativePath(Path.Combine(root, "example", "returning-player"), file));
+			Directory.CreateDirectory(Path.GetDirectoryName(target));
+			File.Copy(file, target);
+		}
+		string statePath = Path.Combine(run, "server", "server-state.json");
+		JsonObject state = (JsonObject)JsonNode.Parse(File.ReadAllText(statePath));
+		change(state);
+		File.WriteAllText(statePath, state.ToJsonString());
+		return World.Boot(run);
+	}
+
+	/// <summary>The player has soldiers; an opponent with a stronghold (lighthouse level 2, a gold storage) is stored beside him.</summary>
+	static void SoldiersAndOpponent(JsonObject state)
+	{
+		JsonObject players = (JsonObject)state["players"];
+		players[World.PlayerId]["units"] = new JsonObject { ["units"] = new JsonObject { ["SCOUNDRELL"] = 5 } };
+		JsonObject other = (JsonObject)players[World.PlayerId].DeepClone();
+		other.Remove("device");
+		other["profile"][StringTable.Get(-1075472192)] = Opponent;
+		other["buildings"]["b4"]["type"] = "LIGHTHOUSE";
+		other["buildings"]["b4"]["level"] = 2;
+		players[Opponent] = other;
+	}
+
+	const string Opponent = "0f1e2d3c4b5a69788796a5b4";
+
+	/// <summary>The result window as the scene holds it (its stars under ConqueredTop), registered with GUIManager.</summary>
+	static PanelConquered ResultWindow()
+	{
+		GameObject go = new GameObject("PanelConquered");
+		UIPanel panel = go.AddComponent<UIPanel>();
+		GameObject top = new GameObject("ConqueredTop");
+		top.transform.parent = go.transform;
+		foreach (string star in new[] { "Star1", "Star2", "Star3" })
+		{
+			GameObject s = new GameObject(star);
+			s.AddComponent<UISprite>();
+			s.transform.parent = top.transform;
+		}
+		PanelConquered conquered = go.AddComponent<PanelConquered>();
+		conquered.labelTitle = new GameObject("Title").AddComponent<UILabel>();
+		conquered._goldLabel = new GameObject("Gold").AddComponent<UILabel>();
+		go.SetActive(false);
+		System.Collections.IDictionary panels = (System.Collections.IDictionary)typeof(GUIManager).GetField("m_Panels", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GUIManager.Instance);
+		panels[PanelContainer.ContainerID.COLONY_CONQUERED] = panel;
+		return conquered;
+	}
+
+	/// <summary>The raid destroys every building of the level (the soldier's part, run by the existing AI tests).</summary>
+	static void DestroyAll(World world, List<Building> buildings)
+	{
+		foreach (Building building in buildings)
+			building.Takehit(building.Hitpoints, null, default(eWeaponTypes));
+		Assert.True(world.StepUntil(() => RaidManager.Instance.IsRaidOver()));
+	}
+
+	[Fact]
+	public void ACampRaidFromTheMapPaysItsLootShowsTheWindowAndConquersTheColony()
+	{
+		using (World world = BootWith(SoldiersAndOpponent))
+		{
+			world.LoadStronghold();
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetLevelPveData("ColonyEasy") != null && UnitManager.Instance.GetCurrentPopulation(false) > 0));
+			int gold = GameManager.Instance.GetTotalGold();
+
+			new GameObject("MapButton").AddComponent<OpenMap>().gameObject.SendMessage("OnClick");
+			Assert.True(World.AskedFor(LevelType.MAP));
+			world.LoadLevel("Map");
+			// The map's colony and the one it opens, and the radial menu of the colony touched.
+			MapVillageSpawn next = new GameObject("ColonyMedium").AddComponent<MapVillageSpawn>();
+			next.levelName = "ColonyMedium";
+			next.UniqueIDString = "c2";
+			MapVillageSpawn spawn = new GameObject("ColonyEasy").AddComponent<MapVillageSpawn>();
+			spawn.levelName = "ColonyEasy";
+			spawn.UniqueIDString = "c1";
+			spawn.DefaultUnlocked = true;
+			spawn.UnlockMaps.Add(next.gameObject);
+			GameObject holder = new GameObject("Map");
+			holder.AddComponent<Map>();
+			GameObject radial = new GameObject("Radial");
+			radial.transform.parent = new GameObject("b").transform;
+			radial.transform.parent.parent = new GameObject("a").transform;
+			radial.transform.parent.parent.parent = holder.transform;
+			MapRadialMenu menu = radial.AddComponent<MapRadialMenu>();
+			menu.AttackButton = new GameObject("Attack");
+			menu.StarSprites = new UISprite[3];
+			menu.SetData(eColonyDifficulty.EASY, "ColonyEasy", -1, "colony", "Easy", spawn);
+			EngineLoop.Step();
+			menu.AttackButton.SendMessage("OnClick");
+
+			Assert.True(World.AskedFor(LevelType.COLONY));
+			world.LoadLevel("ColonyEasy");
+			PanelConquered window = ResultWindow();
+			List<Building> camp = new List<Building> { EnemyBuilding(new Vector3(10f, 0f, 0f), 10), EnemyBuilding(new Vector3(-10f, 0f, 0f), 10) };
+			camp[0].buildingType = eBuildingType.MANSION;
+			RaidManager.Instance.UnitCreated(UnitTypes.SCOUNDRELL);
+			Assert.True(RaidManager.Instance.IsPlayerAttacking());
+			DestroyAll(world, camp);
+
+			Assert.Equal(3, RaidManager.Instance.fillerlevel);
+			Assert.Equal(gold + 1000, GameManager.Instance.GetTotalGold());
+			Assert.Equal(PanelContainer.ContainerID.COLONY_CONQUERED, GUIManager.Instance.CurrentInGamePanelID);
+			Assert.Equal("1000", window._goldLabel.text);
+			Assert.Equal(1, MissionManager.Instance.GetStat(MissionManager.StatsTypes.EASY_COLONY_RAIDED));
+			Assert.True(GameManager.Instance.IsColonyConquered("ColonyEasy"));
+			world.Settle();
+			Assert.Equal(3, (int)world.ServerPlayer()["colonies"]["ColonyEasy"][StringTable.Get(-1075471876)]);
+		}
 	}
 }
