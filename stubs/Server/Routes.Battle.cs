@@ -46,6 +46,8 @@ namespace GameServer
 			Prefix(K(-1075472256), AttackNotices);
 			// GameManager.SetSkulls (TrackCurrencies.TrackSkullGain): the skull gain of a raid's end
 			exact["billing/report"] = call => Reply.Text(K(-1075476299));
+			// BuffManager on a stronghold with a lighthouse (the economy's catalogue, until it ships): no buffs
+			exact["buffs/static"] = call => Reply.Json(new JsonArray());
 		}
 
 		private const string RAIDS = "raids";

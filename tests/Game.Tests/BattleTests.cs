@@ -195,16 +195,18 @@ public class BattleTests
 		return World.Boot(run);
 	}
 
-	/// <summary>The player has soldiers; an opponent with a stronghold (lighthouse level 2, a gold storage) is stored beside him.</summary>
+	/// <summary>The player has soldiers and a lighthouse of level 2; an opponent with the same stronghold is stored beside him.</summary>
 	static void SoldiersAndOpponent(JsonObject state)
 	{
 		JsonObject players = (JsonObject)state["players"];
 		players[World.PlayerId]["units"] = new JsonObject { ["units"] = new JsonObject { ["SCOUNDRELL"] = 5 } };
+		players[World.PlayerId]["buildings"]["b4"]["type"] = "LIGHTHOUSE";
+		players[World.PlayerId]["buildings"]["b4"]["level"] = 2;
+		// The record's gold, under the key the player's reader spells.
+		players[World.PlayerId]["profile"]["gold"] = 1000;
 		JsonObject other = (JsonObject)players[World.PlayerId].DeepClone();
 		other.Remove("device");
 		other["profile"][StringTable.Get(-1075472192)] = Opponent;
-		other["buildings"]["b4"]["type"] = "LIGHTHOUSE";
-		other["buildings"]["b4"]["level"] = 2;
 		players[Opponent] = other;
 	}
 
@@ -291,6 +293,47 @@ public class BattleTests
 			Assert.True(GameManager.Instance.IsColonyConquered("ColonyEasy"));
 			world.Settle();
 			Assert.Equal(3, (int)world.ServerPlayer()["colonies"]["ColonyEasy"][StringTable.Get(-1075471876)]);
+		}
+	}
+
+	/// <summary>The player attacks the opponent the server picked (LoadPVP, BeginAttack) and leaves him nothing standing.</summary>
+	static List<Building> AttackOpponent(World world)
+	{
+		world.LoadStronghold();
+		Assert.True(world.StepUntil(() => UnitManager.Instance.GetCurrentPopulation(false) > 0));
+		LoadPVP search = new GameObject("PvP").AddComponent<LoadPVP>();
+		search.scene = "Game";
+		search.gameObject.SendMessage("OnClick");
+		Assert.True(world.StepUntil(() => World.AskedFor(LevelType.ENEMY_STRONGHOLD)));
+		Assert.Equal(Opponent, GameManager.Instance.CurrentLevel.PlayerId);
+		world.LoadLevel("Game");
+		Assert.True(world.StepUntil(() => BuildingManager.Instance.BuildingsLoaded && !BuildingManager.Instance.IsPlayersStronghold));
+
+		BeginAttack begin = new GameObject("BeginAttack").AddComponent<BeginAttack>();
+		EngineLoop.Step();
+		begin.gameObject.SendMessage("OnClick");
+		Assert.True(world.StepUntil(() => RaidManager.Instance.IsPlayerAttacking()));
+		return new List<Building>(UnityEngine.Object.FindObjectsOfType<Building>());
+	}
+
+	[Fact]
+	public void APvPAttackOnTheOpponentTheServerPicksEndsWithTheWindowAndIsKeptInHisBattleLog()
+	{
+		using (World world = BootWith(SoldiersAndOpponent))
+		{
+			List<Building> stronghold = AttackOpponent(world);
+			PanelConquered window = ResultWindow();
+			Assert.Equal(5, stronghold.Count);
+			DestroyAll(world, stronghold);
+
+			Assert.Equal(3, RaidManager.Instance.fillerlevel);
+			Assert.Equal(PanelContainer.ContainerID.COLONY_CONQUERED, GUIManager.Instance.CurrentInGamePanelID);
+			Assert.Equal(1, MissionManager.Instance.GetStat(MissionManager.StatsTypes.ENEMIES_RAIDED));
+			Assert.Equal(GameManager.Instance.GetNotoriety(), 13);
+			world.Settle();
+			JsonArray log = (JsonArray)world.ServerPlayer(Opponent)["battle_log"];
+			Assert.Equal(World.PlayerId, (string)log[0]["battlelog_target_id"]);
+			Assert.Equal(3, (int)log[0]["result"]);
 		}
 	}
 }
