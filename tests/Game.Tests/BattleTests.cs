@@ -336,4 +336,78 @@ public class BattleTests
 			Assert.Equal(3, (int)log[0]["result"]);
 		}
 	}
+
+	[Fact]
+	public void TheAttacksReplayIsSavedWithTheDefendersLogAndPlaysBackFromTheServer()
+	{
+		using (World world = BootWith(SoldiersAndOpponent))
+		{
+			DestroyAll(world, AttackOpponent(world));
+			world.Settle();
+			string replayId = (string)world.ServerPlayer(Opponent)["battle_log"][0]["replay_file_path"];
+
+			LoadReplay play = new GameObject("ReplayButton").AddComponent<LoadReplay>();
+			play.ReplayId = replayId;
+			play.gameObject.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => World.AskedFor(LevelType.REPLAY)));
+			Assert.True(ReplayManager.Instance.ReplayOK);
+			world.LoadLevel("Game");
+			Assert.True(ReplayManager.Instance.IsPlayingPlayback());
+			world.Settle();
+		}
+	}
+
+	[Fact]
+	public void TheDefenderHearsOfTheAttackAndTakesRevengeOnTheAttackersStronghold()
+	{
+		using (World world = BootWith(SoldiersAndOpponent))
+		{
+			// The opponent's raid on the player, as his game saves it.
+			using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
+			{
+				string result = new JsonObject { ["stars"] = 2, ["gold"] = 300, ["destruction"] = 60, ["defender"] = World.PlayerId }.ToJsonString();
+				client.PostAsync("http://127.0.0.1:" + world.Port + "/api/talsavia_gold_rush_test_v1/SaveRaid", new System.Net.Http.FormUrlEncodedContent(new Dictionary<string, string> { ["playerID"] = Opponent, ["result"] = result })).Result.EnsureSuccessStatusCode();
+			}
+			world.LoadStronghold();
+			Assert.True(world.StepUntil(() => GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.ATTACK_NOTICE));
+			world.Settle();
+			JsonObject entry = (JsonObject)world.ServerPlayer()["battle_log"][0];
+			Assert.Equal(300, (int)entry["gold_exp"]);
+
+			// The log entry's revenge button: the attacker's stronghold.
+			GUIManager.Instance.HideCurrentInGamePanel();
+			LoadFriendStronghold revenge = new GameObject("Revenge").AddComponent<LoadFriendStronghold>();
+			revenge.SetData((string)entry["battlelog_target_id"], (string)entry["name"], false, "Game");
+			revenge.gameObject.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => World.AskedFor(LevelType.FRIEND_STRONGHOLD)));
+			Assert.Equal(Opponent, GameManager.Instance.CurrentLevel.PlayerId);
+			world.LoadLevel("Game");
+			Assert.True(world.StepUntil(() => BuildingManager.Instance.BuildingsLoaded && !BuildingManager.Instance.IsPlayersStronghold));
+			world.Settle();
+		}
+	}
+
+	[Fact]
+	public void AFriendsStrongholdIsVisitedAndTheOwnStrongholdSparredAgainst()
+	{
+		using (World world = BootWith(SoldiersAndOpponent))
+		{
+			world.LoadStronghold();
+			LoadFriendStronghold visit = new GameObject("Visit").AddComponent<LoadFriendStronghold>();
+			visit.SetData(Opponent, "friend", false, "Game");
+			visit.gameObject.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => World.AskedFor(LevelType.FRIEND_STRONGHOLD)));
+			world.LoadLevel("Game");
+			Assert.True(world.StepUntil(() => BuildingManager.Instance.BuildingsLoaded && !BuildingManager.Instance.IsPlayersStronghold));
+			Assert.Equal(5, UnityEngine.Object.FindObjectsOfType<Building>().Length);
+			Assert.Equal(1, MissionManager.Instance.GetStat(MissionManager.StatsTypes.PLAYERS_VISITED));
+
+			new GameObject("Spar").AddComponent<LoadStrongholdSpar>().gameObject.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => World.AskedFor(LevelType.ENEMY_STRONGHOLD)));
+			Assert.Equal(World.PlayerId, GameManager.Instance.CurrentLevel.PlayerId);
+			world.LoadLevel("Game");
+			Assert.True(world.StepUntil(() => BuildingManager.Instance.BuildingsLoaded && BuildingManager.Instance.IsPlayersStronghold));
+			world.Settle();
+		}
+	}
 }
