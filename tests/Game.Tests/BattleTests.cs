@@ -410,4 +410,39 @@ public class BattleTests
 			world.Settle();
 		}
 	}
+
+	[Fact]
+	public void InBattleTheSelectedSquadTakesTheTouchedTargetAndRetreatsOnTheFinishButton()
+	{
+		using (World world = BootWith(SoldiersAndOpponent))
+		{
+			List<Building> stronghold = AttackOpponent(world);
+			SquadManager squads = new GameObject("Squads").AddComponent<SquadManager>();
+			new GameObject("Builder").AddComponent<SquadBuilder>();
+			EngineLoop.Step();
+			SquadMemberAI soldier = SpawnSoldier(new Vector3(20f, 0f, 20f));
+			Squad squad = soldier.GetSquad();
+			Assert.True(squads.IsSelected(squad));
+
+			// A touch released on a building orders the selected squad at it.
+			TouchManager.onRelease(stronghold[0].gameObject);
+			Assert.Same(stronghold[0].gameObject, squad.userTarget.TargetGameObject);
+			// A release the spawner took is not an order.
+			squads.IgnoreClick();
+			TouchManager.onRelease(stronghold[1].gameObject);
+			Assert.Same(stronghold[0].gameObject, squad.userTarget.TargetGameObject);
+
+			// The finish button, pressed twice: the soldiers retreat and the raid ends abandoned.
+			FinishRaid finish = new GameObject("Finish").AddComponent<FinishRaid>();
+			EngineLoop.Step();
+			finish.OnClick();
+			finish.OnClick();
+			Assert.True(soldier.IsRetreating());
+			Assert.Equal(SquadMemberAI.States.Retreat, soldier.GetCurrentState());
+			Assert.True(RaidManager.Instance.IsRaidOver());
+			world.Settle();
+			JsonArray raids = (JsonArray)world.ServerPlayer()["raids"];
+			Assert.True((bool)raids[0]["abandoned"]);
+		}
+	}
 }
