@@ -445,4 +445,73 @@ public class BattleTests
 			Assert.True((bool)raids[0]["abandoned"]);
 		}
 	}
+
+	[Fact]
+	public void AGangClusterBombDropsItsBombletsWhateverThePlayerOwns()
+	{
+		using (World world = BootWith(SoldiersAndOpponent))
+		{
+			List<Building> stronghold = AttackOpponent(world);
+			// The cluster bomb of the items document: four bomblets; the player owns one bomb.
+			UnitManager.Instance.LoadConfig("{\"consumables\":[{\"type\":\"GangClusterBomb\",\"level\":1,\"damage\":20,\"gang\":true,\"bomblets\":4},{\"type\":\"GangClusterBombPiece\",\"level\":1,\"damage\":5,\"strength\":2,\"gang\":true}]}");
+			UnitManager.Instance.AddConsumable(PowerupType.GangClusterBomb, 1);
+
+			GangClusterBomb bomb = new GameObject("ClusterBomb").AddComponent<GangClusterBomb>();
+			bomb.ActualAction(stronghold[0].transform.position);
+			Assert.True(world.StepUntil(() => UnityEngine.Object.FindObjectsOfType<SmallerBombs>().Length > 0, 400));
+			Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<SmallerBombs>().Length);
+			Assert.Equal(4, bomb.ArtillyShells);
+			world.Settle();
+		}
+	}
+
+	[Fact]
+	public void TheColoniesTheServerKeptShowOnTheMapWithTheirLootAndTreasure()
+	{
+		using (World world = BootWith(state =>
+		{
+			SoldiersAndOpponent(state);
+			state["players"][World.PlayerId]["colonies"] = new JsonObject
+			{
+				["ColonyEasy"] = new JsonObject
+				{
+					[StringTable.Get(-1075474902)] = "ColonyEasy", [StringTable.Get(-1075496427)] = "EASY", [StringTable.Get(-1075496376)] = true,
+					[StringTable.Get(-1075496360)] = true, [StringTable.Get(-1075471876)] = 2, [StringTable.Get(-1075496309)] = 400
+				}
+			};
+		}))
+		{
+			world.LoadStronghold();
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetColoniesData().Count == 1 && GameManager.Instance.GetLevelPveData("ColonyMedium") != null));
+			new GameObject("MapButton").AddComponent<OpenMap>().gameObject.SendMessage("OnClick");
+			world.LoadLevel("Map");
+
+			// The conquered colony opens the map part that it unlocks; its radial menu shows the loot left.
+			GameObject next = new GameObject("NextPart");
+			next.SetActive(false);
+			MapVillageSpawn spawn = new GameObject("ColonyEasy").AddComponent<MapVillageSpawn>();
+			spawn.levelName = "ColonyEasy";
+			spawn.UniqueIDString = "c1";
+			spawn.UnlockMaps.Add(next);
+			Map map = new GameObject("Map").AddComponent<Map>();
+			spawn.transform.parent = map.transform;
+			map.Populate();
+			Assert.True(next.activeSelf);
+			GameObject radial = new GameObject("Radial");
+			radial.transform.parent = new GameObject("b").transform;
+			radial.transform.parent.parent = new GameObject("a").transform;
+			radial.transform.parent.parent.parent = map.transform;
+			MapRadialMenu menu = radial.AddComponent<MapRadialMenu>();
+			menu.StarSprites = new[] { new GameObject("s1").AddComponent<UISprite>(), new GameObject("s2").AddComponent<UISprite>(), new GameObject("s3").AddComponent<UISprite>() };
+			menu.GoldLabel = new GameObject("Gold").AddComponent<UILabel>();
+			menu.SetData(eColonyDifficulty.EASY, "ColonyEasy", -1, "colony", "Easy", spawn);
+			Assert.Equal("600", menu.GoldLabel.text);
+			Assert.True(menu.StarSprites[1].gameObject.activeSelf && !menu.StarSprites[2].gameObject.activeSelf);
+
+			// A treasure on the map pays its gold (into the storages' room) and counts as collected.
+			new GameObject("Treasure").AddComponent<MapTreasure>().gameObject.SendMessage("OnClick");
+			Assert.Equal(500, MissionManager.Instance.GetStat(MissionManager.StatsTypes.GOLD_COLLECTED));
+			world.Settle();
+		}
+	}
 }
