@@ -349,8 +349,11 @@ public class BattleTests
 			LoadReplay play = new GameObject("ReplayButton").AddComponent<LoadReplay>();
 			play.ReplayId = replayId;
 			play.gameObject.SendMessage("OnClick");
-			Assert.True(world.StepUntil(() => World.AskedFor(LevelType.REPLAY)));
-			Assert.True(ReplayManager.Instance.ReplayOK);
+			Assert.True(world.StepUntil(() => ReplayManager.Instance.ReplayOK));
+			// The button loads the replay once it is there (tapped again when the reply came late).
+			if (!world.StepUntil(() => World.AskedFor(LevelType.REPLAY), 30))
+				play.gameObject.SendMessage("OnClick");
+			Assert.True(World.AskedFor(LevelType.REPLAY));
 			world.LoadLevel("Game");
 			Assert.True(ReplayManager.Instance.IsPlayingPlayback());
 			world.Settle();

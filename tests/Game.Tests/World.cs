@@ -62,6 +62,9 @@ sealed class World : IDisposable
 		MethodInfo main = Assembly.Load("Server").GetType("GameServer.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
 		Thread server = new Thread(() => main.Invoke(null, new object[] { new string[0] })) { IsBackground = true };
 		server.Start();
+		// A connection that arrives while HttpListener.Start is still setting up its socket crashes
+		// the listener's accept (a null lock in .NET's HttpEndPointListener): the probes wait for it.
+		Thread.Sleep(200);
 		Assert.True(SpinWait.SpinUntil(() => Listening(world.Port), 10000), "the server stand-in did not start");
 
 		EngineLoop.LevelLoaded = Scene.LevelLoaded;
