@@ -242,6 +242,43 @@ public class BattleTests
 		Assert.True(world.StepUntil(() => RaidManager.Instance.IsRaidOver()));
 	}
 
+	/// <summary>The player opens the map, touches the easy colony (which opens the medium one) and attacks it; his first unit lands.</summary>
+	static List<Building> RaidCampFromMap(World world, out PanelConquered window)
+	{
+		new GameObject("MapButton").AddComponent<OpenMap>().gameObject.SendMessage("OnClick");
+		Assert.True(World.AskedFor(LevelType.MAP));
+		world.LoadLevel("Map");
+		// The map's colony and the one it opens, and the radial menu of the colony touched.
+		MapVillageSpawn next = new GameObject("ColonyMedium").AddComponent<MapVillageSpawn>();
+		next.levelName = "ColonyMedium";
+		next.UniqueIDString = "c2";
+		MapVillageSpawn spawn = new GameObject("ColonyEasy").AddComponent<MapVillageSpawn>();
+		spawn.levelName = "ColonyEasy";
+		spawn.UniqueIDString = "c1";
+		spawn.DefaultUnlocked = true;
+		spawn.UnlockMaps.Add(next.gameObject);
+		GameObject holder = new GameObject("Map");
+		holder.AddComponent<Map>();
+		GameObject radial = new GameObject("Radial");
+		radial.transform.parent = new GameObject("b").transform;
+		radial.transform.parent.parent = new GameObject("a").transform;
+		radial.transform.parent.parent.parent = holder.transform;
+		MapRadialMenu menu = radial.AddComponent<MapRadialMenu>();
+		menu.AttackButton = new GameObject("Attack");
+		menu.StarSprites = new UISprite[3];
+		menu.SetData(eColonyDifficulty.EASY, "ColonyEasy", -1, "colony", "Easy", spawn);
+		EngineLoop.Step();
+		menu.AttackButton.SendMessage("OnClick");
+
+		Assert.True(World.AskedFor(LevelType.COLONY));
+		world.LoadLevel("ColonyEasy");
+		window = ResultWindow();
+		List<Building> camp = new List<Building> { EnemyBuilding(new Vector3(10f, 0f, 0f), 10), EnemyBuilding(new Vector3(-10f, 0f, 0f), 10) };
+		camp[0].buildingType = eBuildingType.MANSION;
+		RaidManager.Instance.UnitCreated(UnitTypes.SCOUNDRELL);
+		return camp;
+	}
+
 	[Fact]
 	public void ACampRaidFromTheMapPaysItsLootShowsTheWindowAndConquersTheColony()
 	{
@@ -251,37 +288,8 @@ public class BattleTests
 			Assert.True(world.StepUntil(() => GameManager.Instance.GetLevelPveData("ColonyEasy") != null && UnitManager.Instance.GetCurrentPopulation(false) > 0));
 			int gold = GameManager.Instance.GetTotalGold();
 
-			new GameObject("MapButton").AddComponent<OpenMap>().gameObject.SendMessage("OnClick");
-			Assert.True(World.AskedFor(LevelType.MAP));
-			world.LoadLevel("Map");
-			// The map's colony and the one it opens, and the radial menu of the colony touched.
-			MapVillageSpawn next = new GameObject("ColonyMedium").AddComponent<MapVillageSpawn>();
-			next.levelName = "ColonyMedium";
-			next.UniqueIDString = "c2";
-			MapVillageSpawn spawn = new GameObject("ColonyEasy").AddComponent<MapVillageSpawn>();
-			spawn.levelName = "ColonyEasy";
-			spawn.UniqueIDString = "c1";
-			spawn.DefaultUnlocked = true;
-			spawn.UnlockMaps.Add(next.gameObject);
-			GameObject holder = new GameObject("Map");
-			holder.AddComponent<Map>();
-			GameObject radial = new GameObject("Radial");
-			radial.transform.parent = new GameObject("b").transform;
-			radial.transform.parent.parent = new GameObject("a").transform;
-			radial.transform.parent.parent.parent = holder.transform;
-			MapRadialMenu menu = radial.AddComponent<MapRadialMenu>();
-			menu.AttackButton = new GameObject("Attack");
-			menu.StarSprites = new UISprite[3];
-			menu.SetData(eColonyDifficulty.EASY, "ColonyEasy", -1, "colony", "Easy", spawn);
-			EngineLoop.Step();
-			menu.AttackButton.SendMessage("OnClick");
-
-			Assert.True(World.AskedFor(LevelType.COLONY));
-			world.LoadLevel("ColonyEasy");
-			PanelConquered window = ResultWindow();
-			List<Building> camp = new List<Building> { EnemyBuilding(new Vector3(10f, 0f, 0f), 10), EnemyBuilding(new Vector3(-10f, 0f, 0f), 10) };
-			camp[0].buildingType = eBuildingType.MANSION;
-			RaidManager.Instance.UnitCreated(UnitTypes.SCOUNDRELL);
+			PanelConquered window;
+			List<Building> camp = RaidCampFromMap(world, out window);
 			Assert.True(RaidManager.Instance.IsPlayerAttacking());
 			DestroyAll(world, camp);
 
@@ -515,6 +523,34 @@ public class BattleTests
 			new GameObject("Treasure").AddComponent<MapTreasure>().gameObject.SendMessage("OnClick");
 			Assert.Equal(500, MissionManager.Instance.GetStat(MissionManager.StatsTypes.GOLD_COLLECTED));
 			world.Settle();
+		}
+	}
+
+	[Fact]
+	public void ARaidLostOnTimeShowsTheDefeatPaysNothingAndTheReturnHomeLoadsTheStronghold()
+	{
+		using (World world = BootWith(SoldiersAndOpponent))
+		{
+			world.LoadStronghold();
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetLevelPveData("ColonyEasy") != null && UnitManager.Instance.GetCurrentPopulation(false) > 0));
+			int gold = GameManager.Instance.GetTotalGold();
+			RaidManager.Instance.raidSeconds = 2f;
+			PanelConquered window;
+			RaidCampFromMap(world, out window);
+			Assert.True(world.StepUntil(() => RaidManager.Instance.IsRaidOver()));
+
+			Assert.Equal(0, RaidManager.Instance.fillerlevel);
+			Assert.Equal(PanelContainer.ContainerID.COLONY_CONQUERED, GUIManager.Instance.CurrentInGamePanelID);
+			Assert.Equal(Color.red, window.labelTitle.color);
+			Assert.Equal(gold, GameManager.Instance.GetTotalGold());
+			Assert.False(GameManager.Instance.IsColonyConquered("ColonyEasy"));
+			Assert.Equal(0, MissionManager.Instance.GetStat(MissionManager.StatsTypes.EASY_COLONY_RAIDED));
+
+			new GameObject("ReturnHome").AddComponent<ReturnHome>().gameObject.SendMessage("OnClick");
+			Assert.True(World.AskedFor(LevelType.STRONGHOLD));
+			world.LoadStronghold();
+			world.Settle();
+			Assert.Equal(1, (int)world.ServerPlayer()["colonies"]["ColonyEasy"][StringTable.Get(-1075496299)]);
 		}
 	}
 }
