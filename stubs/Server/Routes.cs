@@ -832,7 +832,7 @@ namespace GameServer
 			JsonObject counts = ParseObject(call.Field(K(-1075474340)));
 			if (IsColony(counts))
 			{
-				return KeepColony(call, call.Field(K(-1075474902)), counts);
+				return KeepColony(call, call.Field(K(-1075474902)), counts, true);
 			}
 			JsonObject units = UnitsOf(call, call.Field(K(-1075474902)));
 			if (units == null || counts == null)
@@ -851,7 +851,7 @@ namespace GameServer
 			JsonObject counts = ParseObject(call.Field(K(-1075474340)));
 			if (IsColony(counts))
 			{
-				return KeepColony(call, call.Field(K(-1075474902)), counts);
+				return KeepColony(call, call.Field(K(-1075474902)), counts, false);
 			}
 			JsonObject units = UnitsOf(call, call.Field(K(-1075474902)));
 			if (units == null || counts == null)
@@ -967,7 +967,7 @@ namespace GameServer
 		}
 
 		/// <summary>CreateColonyRequest and UpdateColonyRequest: the colony record kept under its id with the player.</summary>
-		private Reply KeepColony(Call call, string playerId, JsonObject colony)
+		private Reply KeepColony(Call call, string playerId, JsonObject colony, bool create)
 		{
 			JsonObject player = state.Player(playerId) ?? state.Player(CallerId(call));
 			if (player == null)
@@ -975,6 +975,11 @@ namespace GameServer
 				return Reply.Error(404, "unknown_player", "unknown player " + playerId);
 			}
 			string colonyId = colony[K(-1075474902)].GetValue<string>();
+			// The game's requests may arrive out of order: a creation does not undo a later update.
+			if (create && GameState.Child(player, COLONIES)[colonyId] is JsonObject kept)
+			{
+				return Reply.Json(kept.DeepClone());
+			}
 			GameState.Child(player, COLONIES)[colonyId] = colony;
 			state.Save();
 			return Reply.Json(colony.DeepClone());
