@@ -474,6 +474,7 @@ public class RaidManager : MonoBehaviour
 		result.AddField("gold", m_LootedGold);
 		result.AddField("rum", m_LootedRum);
 		result.AddField("abandoned", m_Abandoned);
+		result.AddField("over", m_Phase == Phase.Over);
 		JSONObject lost = new JSONObject(JSONObject.Type.OBJECT);
 		foreach (KeyValuePair<UnitTypes, int> pair in m_Lost)
 			lost.AddField(pair.Key.ToString(), pair.Value);

@@ -145,7 +145,8 @@ namespace GameServer
 
 		/// <summary>
 		/// RaidManager.SaveRaid: the result kept with the attacker; on a stored defender, an entry in
-		/// his battle log and attack notices, in the fields BattleLog and WelcomeScreen read.
+		/// his battle log and attack notices, in the fields BattleLog and WelcomeScreen read. A save
+		/// before the raid is over is kept as the raid in progress.
 		/// </summary>
 		private Reply SaveRaid(Call call)
 		{
@@ -156,6 +157,14 @@ namespace GameServer
 			{
 				return Reply.Error(400, "bad_request", "a raid needs a known playerID and a result object");
 			}
+			// A save during the raid (a treasure picked up) is its state so far; the end's save is the result.
+			if (result["over"] is JsonValue over && !over.GetValue<bool>())
+			{
+				player["raid_in_progress"] = result;
+				state.Save();
+				return Reply.Text(K(-1075476299));
+			}
+			player.Remove("raid_in_progress");
 			List(player, RAIDS).Add(result.DeepClone());
 			string defenderId = result["defender"] is JsonValue d ? d.ToString() : null;
 			JsonObject defender = defenderId == attacker ? null : state.Player(defenderId);
