@@ -337,7 +337,7 @@ public class BattleTests
 			Assert.Equal(3, RaidManager.Instance.fillerlevel);
 			Assert.Equal(PanelContainer.ContainerID.COLONY_CONQUERED, GUIManager.Instance.CurrentInGamePanelID);
 			Assert.Equal(1, MissionManager.Instance.GetStat(MissionManager.StatsTypes.ENEMIES_RAIDED));
-			Assert.Equal(GameManager.Instance.GetNotoriety(), 13);
+			Assert.Equal(13, GameManager.Instance.GetNotoriety());
 			world.Settle();
 			JsonArray log = (JsonArray)world.ServerPlayer(Opponent)["battle_log"];
 			Assert.Equal(World.PlayerId, (string)log[0]["battlelog_target_id"]);
@@ -551,6 +551,36 @@ public class BattleTests
 			world.LoadStronghold();
 			world.Settle();
 			Assert.Equal(1, (int)world.ServerPlayer()["colonies"]["ColonyEasy"][StringTable.Get(-1075496299)]);
+		}
+	}
+
+	[Fact]
+	public void APvPSearchFindsTheStoredOpponentWithHisLootAndItsAttackButtonLoadsHisStronghold()
+	{
+		using (World world = BootWith(SoldiersAndOpponent))
+		{
+			world.LoadStronghold();
+			// The random battle panel as its prefab holds it; opening it sets the regular attack kind.
+			RaidManager.Instance._attackType = RaidManager.AttackType.REGULAR_PVP_BATTLE;
+			GameObject go = new GameObject("RandomBattle");
+			go.SetActive(false);
+			RandomBattleMenu menu = go.AddComponent<RandomBattleMenu>();
+			foreach (FieldInfo field in typeof(RandomBattleMenu).GetFields())
+			{
+				if (field.FieldType == typeof(GameObject))
+					field.SetValue(menu, new GameObject(field.Name));
+				else if (field.FieldType == typeof(UILabel))
+					field.SetValue(menu, new GameObject(field.Name).AddComponent<UILabel>());
+			}
+			menu._nextButton.AddComponent<UIButton>();
+			LoadFriendStronghold attack = menu._attackButton.AddComponent<LoadFriendStronghold>();
+			go.SetActive(true);
+			Assert.True(world.StepUntil(() => menu._opponentNameLabel.text != null && menu._opponentLootGoldLabel.text == "1000"));
+
+			attack.gameObject.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => World.AskedFor(LevelType.FRIEND_STRONGHOLD)));
+			Assert.Equal(Opponent, GameManager.Instance.CurrentLevel.PlayerId);
+			world.Settle();
 		}
 	}
 }
