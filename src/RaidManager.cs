@@ -319,6 +319,12 @@ public class RaidManager : MonoBehaviour
 			return;
 
 		bool victory = fillerlevel > 0;
+		// A spar on the player's own stronghold is practice: it shows its result and pays nothing.
+		if (GameManager.Instance.CurrentLevel != null && GameManager.Instance.IsItMe(GameManager.Instance.CurrentLevel.PlayerId))
+		{
+			ShowResult(victory, 0, 0, 0);
+			return;
+		}
 		int gold = m_LootedGold - m_PaidGold;
 		int rum = m_LootedRum - m_PaidRum;
 		m_PendingGold += gold;
@@ -333,7 +339,7 @@ public class RaidManager : MonoBehaviour
 			LeaderManager.Instance.AddXP(percentagedamage);
 
 		HandOnToColonyAndMissions(victory, gold, rum);
-		ShowResult(victory, gold, rum, notoriety);
+		ShowResult(victory, m_LootedGold, m_LootedRum, notoriety);
 	}
 
 	/// <summary>
@@ -378,7 +384,7 @@ public class RaidManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The result window: the naval one after a sea battle, else the conquered panel with its loot.
+	/// The result window: the naval one after a sea battle, else the conquered panel with the loot taken.
 	/// </summary>
 	private void ShowResult(bool victory, int gold, int rum, int notoriety)
 	{
@@ -394,7 +400,7 @@ public class RaidManager : MonoBehaviour
 		if (conquered == null)
 			return;
 		conquered.SetTitle(Language.Get(victory ? "VICTORY" : "DEFEAT"), victory ? Color.green : Color.red);
-		conquered.SetCurrencyLabels(m_LootedGold, m_LootedRum);
+		conquered.SetCurrencyLabels(gold, rum);
 		if (notoriety != 0)
 			conquered.SetNotorietyAmount(notoriety);
 		else
@@ -402,7 +408,7 @@ public class RaidManager : MonoBehaviour
 		if (IsCampOrColony())
 			conquered.HideGoldflow();
 		else
-			conquered.SetGoldFlowAmount(Mathf.RoundToInt(100f * m_LootedGold / gpq()));
+			conquered.SetGoldFlowAmount(Mathf.RoundToInt(100f * gold / gpq()));
 		conquered.winstate(victory);
 	}
 

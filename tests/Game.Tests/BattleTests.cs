@@ -228,6 +228,7 @@ public class BattleTests
 		PanelConquered conquered = go.AddComponent<PanelConquered>();
 		conquered.labelTitle = new GameObject("Title").AddComponent<UILabel>();
 		conquered._goldLabel = new GameObject("Gold").AddComponent<UILabel>();
+		conquered._notorietyInfo = new GameObject("NotorietyInfo");
 		go.SetActive(false);
 		System.Collections.IDictionary panels = (System.Collections.IDictionary)typeof(GUIManager).GetField("m_Panels", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GUIManager.Instance);
 		panels[PanelContainer.ContainerID.COLONY_CONQUERED] = panel;
@@ -418,6 +419,17 @@ public class BattleTests
 			Assert.Equal(World.PlayerId, GameManager.Instance.CurrentLevel.PlayerId);
 			world.LoadLevel("Game");
 			Assert.True(world.StepUntil(() => BuildingManager.Instance.BuildingsLoaded && BuildingManager.Instance.IsPlayersStronghold));
+			// The spar is fought to its result and pays nothing.
+			int gold = GameManager.Instance.GetTotalGold();
+			BeginAttack begin = new GameObject("BeginAttack").AddComponent<BeginAttack>();
+			EngineLoop.Step();
+			begin.gameObject.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => RaidManager.Instance.IsPlayerAttacking()));
+			ResultWindow();
+			DestroyAll(world, new List<Building>(UnityEngine.Object.FindObjectsOfType<Building>()));
+			Assert.Equal(PanelContainer.ContainerID.COLONY_CONQUERED, GUIManager.Instance.CurrentInGamePanelID);
+			Assert.Equal(gold, GameManager.Instance.GetTotalGold());
+			Assert.Equal(0, GameManager.Instance.GetNotoriety());
 			world.Settle();
 		}
 	}
