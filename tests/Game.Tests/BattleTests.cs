@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -170,5 +173,426 @@ public class BattleTests
 		Assert.Equal(left, target.Hitpoints);
 		Assert.Equal(SquadMemberAI.States.FindPath, soldier.GetCurrentState());
 		Assert.True(soldier.IsInAttackRange());
+	}
+
+	/// <summary>The returning player's game, with his state changed before the start (his units, a second player).</summary>
+	static World BootWith(Action<JsonObject> change)
+	{
+		string run = Path.Combine(Path.GetTempPath(), "game-world-" + Guid.NewGuid().ToString("N"));
+		string root = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(root, "example", "returning-player")))
+			root = Path.GetDirectoryName(root);
+		foreach (string file in Directory.GetFiles(Path.Combine(root, "example", "returning-player"), "*", SearchOption.AllDirectories))
+		{
+			string target = Path.Combine(run, Path.GetRelativePath(Path.Combine(root, "example", "returning-player"), file));
+			Directory.CreateDirectory(Path.GetDirectoryName(target));
+			File.Copy(file, target);
+		}
+		string statePath = Path.Combine(run, "server", "server-state.json");
+		JsonObject state = (JsonObject)JsonNode.Parse(File.ReadAllText(statePath));
+		change(state);
+		File.WriteAllText(statePath, state.ToJsonString());
+		return World.Boot(run);
+	}
+
+	/// <summary>The player has soldiers and a lighthouse of level 2; an opponent with the same stronghold is stored beside him.</summary>
+	static void SoldiersAndOpponent(JsonObject state)
+	{
+		JsonObject players = (JsonObject)state["players"];
+		players[World.PlayerId]["units"] = new JsonObject { ["units"] = new JsonObject { ["SCOUNDRELL"] = 5 } };
+		players[World.PlayerId]["buildings"]["b4"]["type"] = "LIGHTHOUSE";
+		players[World.PlayerId]["buildings"]["b4"]["level"] = 2;
+		// The record's gold, under the key the player's reader spells.
+		players[World.PlayerId]["profile"]["gold"] = 1000;
+		JsonObject other = (JsonObject)players[World.PlayerId].DeepClone();
+		other.Remove("device");
+		other["profile"][StringTable.Get(-1075472192)] = Opponent;
+		players[Opponent] = other;
+	}
+
+	const string Opponent = "0f1e2d3c4b5a69788796a5b4";
+
+	/// <summary>The result window as the scene holds it (its stars under ConqueredTop), registered with GUIManager.</summary>
+	static PanelConquered ResultWindow()
+	{
+		GameObject go = new GameObject("PanelConquered");
+		UIPanel panel = go.AddComponent<UIPanel>();
+		GameObject top = new GameObject("ConqueredTop");
+		top.transform.parent = go.transform;
+		foreach (string star in new[] { "Star1", "Star2", "Star3" })
+		{
+			GameObject s = new GameObject(star);
+			s.AddComponent<UISprite>();
+			s.transform.parent = top.transform;
+		}
+		PanelConquered conquered = go.AddComponent<PanelConquered>();
+		conquered.labelTitle = new GameObject("Title").AddComponent<UILabel>();
+		conquered._goldLabel = new GameObject("Gold").AddComponent<UILabel>();
+		conquered._notorietyInfo = new GameObject("NotorietyInfo");
+		go.SetActive(false);
+		System.Collections.IDictionary panels = (System.Collections.IDictionary)typeof(GUIManager).GetField("m_Panels", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GUIManager.Instance);
+		panels[PanelContainer.ContainerID.COLONY_CONQUERED] = panel;
+		return conquered;
+	}
+
+	/// <summary>The raid destroys every building of the level (the soldier's part, run by the existing AI tests).</summary>
+	static void DestroyAll(World world, List<Building> buildings)
+	{
+		foreach (Building building in buildings)
+			building.Takehit(building.Hitpoints, null, default(eWeaponTypes));
+		Assert.True(world.StepUntil(() => RaidManager.Instance.IsRaidOver()));
+	}
+
+	/// <summary>The player opens the map, touches the easy colony (which opens the medium one) and attacks it; his first unit lands.</summary>
+	static List<Building> RaidCampFromMap(World world, out PanelConquered window)
+	{
+		new GameObject("MapButton").AddComponent<OpenMap>().gameObject.SendMessage("OnClick");
+		Assert.True(World.AskedFor(LevelType.MAP));
+		world.LoadLevel("Map");
+		// The map's colony and the one it opens, and the radial menu of the colony touched.
+		MapVillageSpawn next = new GameObject("ColonyMedium").AddComponent<MapVillageSpawn>();
+		next.levelName = "ColonyMedium";
+		next.UniqueIDString = "c2";
+		MapVillageSpawn spawn = new GameObject("ColonyEasy").AddComponent<MapVillageSpawn>();
+		spawn.levelName = "ColonyEasy";
+		spawn.UniqueIDString = "c1";
+		spawn.DefaultUnlocked = true;
+		spawn.UnlockMaps.Add(next.gameObject);
+		GameObject holder = new GameObject("Map");
+		holder.AddComponent<Map>();
+		GameObject radial = new GameObject("Radial");
+		radial.transform.parent = new GameObject("b").transform;
+		radial.transform.parent.parent = new GameObject("a").transform;
+		radial.transform.parent.parent.parent = holder.transform;
+		MapRadialMenu menu = radial.AddComponent<MapRadialMenu>();
+		menu.AttackButton = new GameObject("Attack");
+		menu.StarSprites = new UISprite[3];
+		menu.SetData(eColonyDifficulty.EASY, "ColonyEasy", -1, "colony", "Easy", spawn);
+		EngineLoop.Step();
+		menu.AttackButton.SendMessage("OnClick");
+
+		Assert.True(World.AskedFor(LevelType.COLONY));
+		world.LoadLevel("ColonyEasy");
+		window = ResultWindow();
+		List<Building> camp = new List<Building> { EnemyBuilding(new Vector3(10f, 0f, 0f), 10), EnemyBuilding(new Vector3(-10f, 0f, 0f), 10) };
+		camp[0].buildingType = eBuildingType.MANSION;
+		RaidManager.Instance.UnitCreated(UnitTypes.SCOUNDRELL);
+		return camp;
+	}
+
+	[Fact]
+	public void ACampRaidFromTheMapPaysItsLootShowsTheWindowAndConquersTheColony()
+	{
+		using (World world = BootWith(SoldiersAndOpponent))
+		{
+			world.LoadStronghold();
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetLevelPveData("ColonyEasy") != null && UnitManager.Instance.GetCurrentPopulation(false) > 0));
+			int gold = GameManager.Instance.GetTotalGold();
+
+			PanelConquered window;
+			List<Building> camp = RaidCampFromMap(world, out window);
+			Assert.True(RaidManager.Instance.IsPlayerAttacking());
+			DestroyAll(world, camp);
+
+			Assert.Equal(3, RaidManager.Instance.fillerlevel);
+			Assert.Equal(gold + 1000, GameManager.Instance.GetTotalGold());
+			Assert.Equal(PanelContainer.ContainerID.COLONY_CONQUERED, GUIManager.Instance.CurrentInGamePanelID);
+			Assert.Equal("1000", window._goldLabel.text);
+			Assert.Equal(1, MissionManager.Instance.GetStat(MissionManager.StatsTypes.EASY_COLONY_RAIDED));
+			Assert.True(GameManager.Instance.IsColonyConquered("ColonyEasy"));
+			world.Settle();
+			Assert.Equal(3, (int)world.ServerPlayer()["colonies"]["ColonyEasy"][StringTable.Get(-1075471876)]);
+		}
+	}
+
+	/// <summary>The player attacks the opponent the server picked (LoadPVP, BeginAttack) and leaves him nothing standing.</summary>
+	static List<Building> AttackOpponent(World world)
+	{
+		world.LoadStronghold();
+		Assert.True(world.StepUntil(() => UnitManager.Instance.GetCurrentPopulation(false) > 0));
+		LoadPVP search = new GameObject("PvP").AddComponent<LoadPVP>();
+		search.scene = "Game";
+		search.gameObject.SendMessage("OnClick");
+		Assert.True(world.StepUntil(() => World.AskedFor(LevelType.ENEMY_STRONGHOLD)));
+		Assert.Equal(Opponent, GameManager.Instance.CurrentLevel.PlayerId);
+		world.LoadLevel("Game");
+		Assert.True(world.StepUntil(() => BuildingManager.Instance.BuildingsLoaded && !BuildingManager.Instance.IsPlayersStronghold));
+
+		BeginAttack begin = new GameObject("BeginAttack").AddComponent<BeginAttack>();
+		EngineLoop.Step();
+		begin.gameObject.SendMessage("OnClick");
+		Assert.True(world.StepUntil(() => RaidManager.Instance.IsPlayerAttacking()));
+		return new List<Building>(UnityEngine.Object.FindObjectsOfType<Building>());
+	}
+
+	[Fact]
+	public void APvPAttackOnTheOpponentTheServerPicksEndsWithTheWindowAndIsKeptInHisBattleLog()
+	{
+		using (World world = BootWith(SoldiersAndOpponent))
+		{
+			List<Building> stronghold = AttackOpponent(world);
+			PanelConquered window = ResultWindow();
+			Assert.Equal(5, stronghold.Count);
+			DestroyAll(world, stronghold);
+
+			Assert.Equal(3, RaidManager.Instance.fillerlevel);
+			Assert.Equal(PanelContainer.ContainerID.COLONY_CONQUERED, GUIManager.Instance.CurrentInGamePanelID);
+			Assert.Equal(1, MissionManager.Instance.GetStat(MissionManager.StatsTypes.ENEMIES_RAIDED));
+			Assert.Equal(13, GameManager.Instance.GetNotoriety());
+			world.Settle();
+			JsonArray log = (JsonArray)world.ServerPlayer(Opponent)["battle_log"];
+			Assert.Equal(World.PlayerId, (string)log[0]["battlelog_target_id"]);
+			Assert.Equal(3, (int)log[0]["result"]);
+		}
+	}
+
+	[Fact]
+	public void TheAttacksReplayIsSavedWithTheDefendersLogAndPlaysBackFromTheServer()
+	{
+		using (World world = BootWith(SoldiersAndOpponent))
+		{
+			DestroyAll(world, AttackOpponent(world));
+			world.Settle();
+			string replayId = (string)world.ServerPlayer(Opponent)["battle_log"][0]["replay_file_path"];
+
+			LoadReplay play = new GameObject("ReplayButton").AddComponent<LoadReplay>();
+			play.ReplayId = replayId;
+			play.gameObject.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => ReplayManager.Instance.ReplayOK));
+			// The button loads the replay once it is there (tapped again when the reply came late).
+			if (!world.StepUntil(() => World.AskedFor(LevelType.REPLAY), 30))
+				play.gameObject.SendMessage("OnClick");
+			Assert.True(World.AskedFor(LevelType.REPLAY));
+			world.LoadLevel("Game");
+			Assert.True(ReplayManager.Instance.IsPlayingPlayback());
+			world.Settle();
+		}
+	}
+
+	[Fact]
+	public void TheDefenderHearsOfTheAttackAndTakesRevengeOnTheAttackersStronghold()
+	{
+		using (World world = BootWith(SoldiersAndOpponent))
+		{
+			// The opponent's raid on the player, as his game saves it.
+			using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
+			{
+				string result = new JsonObject { ["stars"] = 2, ["gold"] = 300, ["destruction"] = 60, ["defender"] = World.PlayerId }.ToJsonString();
+				client.PostAsync("http://127.0.0.1:" + world.Port + "/api/talsavia_gold_rush_test_v1/SaveRaid", new System.Net.Http.FormUrlEncodedContent(new Dictionary<string, string> { ["playerID"] = Opponent, ["result"] = result })).Result.EnsureSuccessStatusCode();
+			}
+			world.LoadStronghold();
+			Assert.True(world.StepUntil(() => GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.ATTACK_NOTICE));
+			world.Settle();
+			JsonObject entry = (JsonObject)world.ServerPlayer()["battle_log"][0];
+			Assert.Equal(300, (int)entry["gold_exp"]);
+
+			// The log entry's revenge button: the attacker's stronghold.
+			GUIManager.Instance.HideCurrentInGamePanel();
+			LoadFriendStronghold revenge = new GameObject("Revenge").AddComponent<LoadFriendStronghold>();
+			revenge.SetData((string)entry["battlelog_target_id"], (string)entry["name"], false, "Game");
+			revenge.gameObject.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => World.AskedFor(LevelType.FRIEND_STRONGHOLD)));
+			Assert.Equal(Opponent, GameManager.Instance.CurrentLevel.PlayerId);
+			world.LoadLevel("Game");
+			Assert.True(world.StepUntil(() => BuildingManager.Instance.BuildingsLoaded && !BuildingManager.Instance.IsPlayersStronghold));
+			world.Settle();
+		}
+	}
+
+	[Fact]
+	public void AFriendsStrongholdIsVisitedAndTheOwnStrongholdSparredAgainst()
+	{
+		using (World world = BootWith(SoldiersAndOpponent))
+		{
+			world.LoadStronghold();
+			LoadFriendStronghold visit = new GameObject("Visit").AddComponent<LoadFriendStronghold>();
+			visit.SetData(Opponent, "friend", false, "Game");
+			visit.gameObject.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => World.AskedFor(LevelType.FRIEND_STRONGHOLD)));
+			world.LoadLevel("Game");
+			Assert.True(world.StepUntil(() => BuildingManager.Instance.BuildingsLoaded && !BuildingManager.Instance.IsPlayersStronghold));
+			Assert.Equal(5, UnityEngine.Object.FindObjectsOfType<Building>().Length);
+			Assert.Equal(1, MissionManager.Instance.GetStat(MissionManager.StatsTypes.PLAYERS_VISITED));
+
+			new GameObject("Spar").AddComponent<LoadStrongholdSpar>().gameObject.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => World.AskedFor(LevelType.ENEMY_STRONGHOLD)));
+			Assert.Equal(World.PlayerId, GameManager.Instance.CurrentLevel.PlayerId);
+			world.LoadLevel("Game");
+			Assert.True(world.StepUntil(() => BuildingManager.Instance.BuildingsLoaded && BuildingManager.Instance.IsPlayersStronghold));
+			// The spar is fought to its result and pays nothing.
+			int gold = GameManager.Instance.GetTotalGold();
+			BeginAttack begin = new GameObject("BeginAttack").AddComponent<BeginAttack>();
+			EngineLoop.Step();
+			begin.gameObject.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => RaidManager.Instance.IsPlayerAttacking()));
+			ResultWindow();
+			DestroyAll(world, new List<Building>(UnityEngine.Object.FindObjectsOfType<Building>()));
+			Assert.Equal(PanelContainer.ContainerID.COLONY_CONQUERED, GUIManager.Instance.CurrentInGamePanelID);
+			Assert.Equal(gold, GameManager.Instance.GetTotalGold());
+			Assert.Equal(0, GameManager.Instance.GetNotoriety());
+			world.Settle();
+		}
+	}
+
+	[Fact]
+	public void InBattleTheSelectedSquadTakesTheTouchedTargetAndRetreatsOnTheFinishButton()
+	{
+		using (World world = BootWith(SoldiersAndOpponent))
+		{
+			List<Building> stronghold = AttackOpponent(world);
+			SquadManager squads = new GameObject("Squads").AddComponent<SquadManager>();
+			new GameObject("Builder").AddComponent<SquadBuilder>();
+			EngineLoop.Step();
+			SquadMemberAI soldier = SpawnSoldier(new Vector3(20f, 0f, 20f));
+			Squad squad = soldier.GetSquad();
+			Assert.True(squads.IsSelected(squad));
+
+			// A touch released on a building orders the selected squad at it.
+			TouchManager.onRelease(stronghold[0].gameObject);
+			Assert.Same(stronghold[0].gameObject, squad.userTarget.TargetGameObject);
+			// A release the spawner took is not an order.
+			squads.IgnoreClick();
+			TouchManager.onRelease(stronghold[1].gameObject);
+			Assert.Same(stronghold[0].gameObject, squad.userTarget.TargetGameObject);
+
+			// The finish button, pressed twice: the soldiers retreat and the raid ends abandoned.
+			FinishRaid finish = new GameObject("Finish").AddComponent<FinishRaid>();
+			EngineLoop.Step();
+			finish.OnClick();
+			finish.OnClick();
+			Assert.True(soldier.IsRetreating());
+			Assert.Equal(SquadMemberAI.States.Retreat, soldier.GetCurrentState());
+			Assert.True(RaidManager.Instance.IsRaidOver());
+			world.Settle();
+			JsonArray raids = (JsonArray)world.ServerPlayer()["raids"];
+			Assert.True((bool)raids[0]["abandoned"]);
+		}
+	}
+
+	[Fact]
+	public void AGangClusterBombDropsItsBombletsWhateverThePlayerOwns()
+	{
+		using (World world = BootWith(SoldiersAndOpponent))
+		{
+			List<Building> stronghold = AttackOpponent(world);
+			// The cluster bomb of the items document: four bomblets; the player owns one bomb.
+			UnitManager.Instance.LoadConfig("{\"consumables\":[{\"type\":\"GangClusterBomb\",\"level\":1,\"damage\":20,\"gang\":true,\"bomblets\":4},{\"type\":\"GangClusterBombPiece\",\"level\":1,\"damage\":5,\"strength\":2,\"gang\":true}]}");
+			UnitManager.Instance.AddConsumable(PowerupType.GangClusterBomb, 1);
+
+			GangClusterBomb bomb = new GameObject("ClusterBomb").AddComponent<GangClusterBomb>();
+			bomb.ActualAction(stronghold[0].transform.position);
+			Assert.True(world.StepUntil(() => UnityEngine.Object.FindObjectsOfType<SmallerBombs>().Length > 0, 400));
+			Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<SmallerBombs>().Length);
+			Assert.Equal(4, bomb.ArtillyShells);
+			world.Settle();
+		}
+	}
+
+	[Fact]
+	public void TheColoniesTheServerKeptShowOnTheMapWithTheirLootAndTreasure()
+	{
+		using (World world = BootWith(state =>
+		{
+			SoldiersAndOpponent(state);
+			state["players"][World.PlayerId]["colonies"] = new JsonObject
+			{
+				["ColonyEasy"] = new JsonObject
+				{
+					[StringTable.Get(-1075474902)] = "ColonyEasy", [StringTable.Get(-1075496427)] = "EASY", [StringTable.Get(-1075496376)] = true,
+					[StringTable.Get(-1075496360)] = true, [StringTable.Get(-1075471876)] = 2, [StringTable.Get(-1075496309)] = 400
+				}
+			};
+		}))
+		{
+			world.LoadStronghold();
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetColoniesData().Count == 1 && GameManager.Instance.GetLevelPveData("ColonyMedium") != null));
+			new GameObject("MapButton").AddComponent<OpenMap>().gameObject.SendMessage("OnClick");
+			world.LoadLevel("Map");
+
+			// The conquered colony opens the map part that it unlocks; its radial menu shows the loot left.
+			GameObject next = new GameObject("NextPart");
+			next.SetActive(false);
+			MapVillageSpawn spawn = new GameObject("ColonyEasy").AddComponent<MapVillageSpawn>();
+			spawn.levelName = "ColonyEasy";
+			spawn.UniqueIDString = "c1";
+			spawn.UnlockMaps.Add(next);
+			Map map = new GameObject("Map").AddComponent<Map>();
+			spawn.transform.parent = map.transform;
+			map.Populate();
+			Assert.True(next.activeSelf);
+			GameObject radial = new GameObject("Radial");
+			radial.transform.parent = new GameObject("b").transform;
+			radial.transform.parent.parent = new GameObject("a").transform;
+			radial.transform.parent.parent.parent = map.transform;
+			MapRadialMenu menu = radial.AddComponent<MapRadialMenu>();
+			menu.StarSprites = new[] { new GameObject("s1").AddComponent<UISprite>(), new GameObject("s2").AddComponent<UISprite>(), new GameObject("s3").AddComponent<UISprite>() };
+			menu.GoldLabel = new GameObject("Gold").AddComponent<UILabel>();
+			menu.SetData(eColonyDifficulty.EASY, "ColonyEasy", -1, "colony", "Easy", spawn);
+			Assert.Equal("600", menu.GoldLabel.text);
+			Assert.True(menu.StarSprites[1].gameObject.activeSelf && !menu.StarSprites[2].gameObject.activeSelf);
+
+			// A treasure on the map pays its gold (into the storages' room) and counts as collected.
+			new GameObject("Treasure").AddComponent<MapTreasure>().gameObject.SendMessage("OnClick");
+			Assert.Equal(500, MissionManager.Instance.GetStat(MissionManager.StatsTypes.GOLD_COLLECTED));
+			world.Settle();
+		}
+	}
+
+	[Fact]
+	public void ARaidLostOnTimeShowsTheDefeatPaysNothingAndTheReturnHomeLoadsTheStronghold()
+	{
+		using (World world = BootWith(SoldiersAndOpponent))
+		{
+			world.LoadStronghold();
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetLevelPveData("ColonyEasy") != null && UnitManager.Instance.GetCurrentPopulation(false) > 0));
+			int gold = GameManager.Instance.GetTotalGold();
+			RaidManager.Instance.raidSeconds = 2f;
+			PanelConquered window;
+			RaidCampFromMap(world, out window);
+			Assert.True(world.StepUntil(() => RaidManager.Instance.IsRaidOver()));
+
+			Assert.Equal(0, RaidManager.Instance.fillerlevel);
+			Assert.Equal(PanelContainer.ContainerID.COLONY_CONQUERED, GUIManager.Instance.CurrentInGamePanelID);
+			Assert.Equal(Color.red, window.labelTitle.color);
+			Assert.Equal(gold, GameManager.Instance.GetTotalGold());
+			Assert.False(GameManager.Instance.IsColonyConquered("ColonyEasy"));
+			Assert.Equal(0, MissionManager.Instance.GetStat(MissionManager.StatsTypes.EASY_COLONY_RAIDED));
+
+			new GameObject("ReturnHome").AddComponent<ReturnHome>().gameObject.SendMessage("OnClick");
+			Assert.True(World.AskedFor(LevelType.STRONGHOLD));
+			world.LoadStronghold();
+			world.Settle();
+			Assert.Equal(1, (int)world.ServerPlayer()["colonies"]["ColonyEasy"][StringTable.Get(-1075496299)]);
+		}
+	}
+
+	[Fact]
+	public void APvPSearchFindsTheStoredOpponentWithHisLootAndItsAttackButtonLoadsHisStronghold()
+	{
+		using (World world = BootWith(SoldiersAndOpponent))
+		{
+			world.LoadStronghold();
+			// The random battle panel as its prefab holds it; opening it sets the regular attack kind.
+			RaidManager.Instance._attackType = RaidManager.AttackType.REGULAR_PVP_BATTLE;
+			GameObject go = new GameObject("RandomBattle");
+			go.SetActive(false);
+			RandomBattleMenu menu = go.AddComponent<RandomBattleMenu>();
+			foreach (FieldInfo field in typeof(RandomBattleMenu).GetFields())
+			{
+				if (field.FieldType == typeof(GameObject))
+					field.SetValue(menu, new GameObject(field.Name));
+				else if (field.FieldType == typeof(UILabel))
+					field.SetValue(menu, new GameObject(field.Name).AddComponent<UILabel>());
+			}
+			menu._nextButton.AddComponent<UIButton>();
+			LoadFriendStronghold attack = menu._attackButton.AddComponent<LoadFriendStronghold>();
+			go.SetActive(true);
+			Assert.True(world.StepUntil(() => menu._opponentNameLabel.text != null && menu._opponentLootGoldLabel.text == "1000"));
+
+			attack.gameObject.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => World.AskedFor(LevelType.FRIEND_STRONGHOLD)));
+			Assert.Equal(Opponent, GameManager.Instance.CurrentLevel.PlayerId);
+			world.Settle();
+		}
 	}
 }
