@@ -76,6 +76,8 @@ static class Scene
 		managers.AddComponent<ParticleManager>();
 		managers.AddComponent<OffersManager>();
 		managers.AddComponent<UniRateListener>();
+		// The rating plug-in's object, whose prompt UniRateListener opens.
+		managers.AddComponent<UniRate>();
 		// SquadBuilder looks the spawner up on TouchManager's object.
 		managers.AddComponent<Spawner>();
 		return managers;

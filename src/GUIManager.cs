@@ -853,7 +853,11 @@ public class GUIManager : MonoBehaviour
 		get { return m_NotEnoughCarpentersPanel != null && m_NotEnoughCarpentersPanel.gameObject.activeInHierarchy; }
 	}
 
-	private UIPanel ShowNotEnough(GameObject prefab, int missing)
+	/// <summary>
+	/// The dialog of the missing currency: gold and rum offer to pay the missing amount with skulls
+	/// (UseSkullsDialog), skulls offer the skull store (BuySkullsDialog).
+	/// </summary>
+	private UIPanel ShowNotEnough(GameObject prefab, int missing, InGameCurrency currency)
 	{
 		if (m_NotEnoughPanel != null)
 			Destroy(m_NotEnoughPanel.gameObject);
@@ -862,25 +866,76 @@ public class GUIManager : MonoBehaviour
 		m_NotEnoughPanel = PanelOf(go);
 		if (go != null)
 		{
-			go.SendMessage("SetMissingAmount", missing, SendMessageOptions.DontRequireReceiver);
-			SetLabel(go, missing.ToString());
+			UseSkullsDialog useSkulls = go.GetComponentInChildren<UseSkullsDialog>();
+			BuySkullsDialog buySkulls = go.GetComponentInChildren<BuySkullsDialog>();
+			if (useSkulls != null)
+			{
+				if (currency == InGameCurrency.GOLD)
+					useSkulls.GoldNeeded = missing;
+				else
+					useSkulls.RumNeeded = missing;
+				useSkulls.OnClicked += OnUseSkullsClicked;
+			}
+			else if (buySkulls != null)
+			{
+				buySkulls.SkullsNeeded = missing;
+				buySkulls.OnClicked += OnBuySkullsClicked;
+			}
+			else
+			{
+				SetLabel(go, missing.ToString());
+			}
 		}
 		return m_NotEnoughPanel;
 	}
 
+	/// <summary>
+	/// Apply pays the dialog's skull price for the gold or rum missing (kept beyond the storages, as
+	/// it is about to be spent); without enough skulls the skulls dialog follows.
+	/// </summary>
+	private void OnUseSkullsClicked(UseSkullsDialog dialog)
+	{
+		if (!dialog.WasApplyClicked)
+			return;
+		GameManager game = GameManager.Instance;
+		if (game.Skulls < dialog.SkullsNeeded)
+		{
+			ShowNotEnoughSkullsDialog(dialog.SkullsNeeded - game.Skulls);
+			return;
+		}
+		game.Skulls -= dialog.SkullsNeeded;
+		if (dialog.GoldNeeded > 0)
+			game.AddGold(dialog.GoldNeeded, true);
+		else if (dialog.RumNeeded > 0)
+			game.AddRum(dialog.RumNeeded, true);
+	}
+
+	/// <summary>
+	/// Apply opens the store at the skull packs, as the HUD's store button does.
+	/// </summary>
+	private void OnBuySkullsClicked(BuySkullsDialog dialog)
+	{
+		if (!dialog.WasApplyClicked)
+			return;
+		UIPanel store = ShowInGamePanel(PanelContainer.ContainerID.CONSTRUCTION_MENU, true);
+		BuildingMenu menu = store != null ? store.GetComponent<BuildingMenu>() : null;
+		if (menu != null)
+			menu._expectedCategory = eBuildingCategory.SKULLS;
+	}
+
 	public UIPanel ShowNotEnoughGoldDialog(int missing)
 	{
-		return ShowNotEnough(notEnoughGoldPrefab, missing);
+		return ShowNotEnough(notEnoughGoldPrefab, missing, InGameCurrency.GOLD);
 	}
 
 	public UIPanel ShowNotEnoughRumDialog(int missing)
 	{
-		return ShowNotEnough(notEnoughRumPrefab, missing);
+		return ShowNotEnough(notEnoughRumPrefab, missing, InGameCurrency.RUM);
 	}
 
 	public UIPanel ShowNotEnoughSkullsDialog(int missing)
 	{
-		return ShowNotEnough(notEnoughSkullsPrefab, missing);
+		return ShowNotEnough(notEnoughSkullsPrefab, missing, InGameCurrency.SKULLS);
 	}
 
 	public UIPanel ShowNotEnoughCarpentersDialog()

@@ -404,6 +404,14 @@ public partial class GameManager
 		syncLock = locks;
 	}
 
+	/// <summary>
+	/// Whether a profile set-up step (the select-account dialog) holds the offline game's sync back.
+	/// </summary>
+	internal bool IsSyncLocked()
+	{
+		return syncLock != NetworkManager.SyncLocks.NONE;
+	}
+
 	#endregion
 
 	#region notoriety and ranks

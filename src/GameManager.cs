@@ -4587,6 +4587,11 @@ public partial class GameManager : MonoBehaviour
 			storeObject.GetField(ref storeData.duration, StringTable.Get(-1075475533));
 			storeObject.GetField(ref storeData.offer, StringTable.Get(-1075499077));
 			storeData.showInStore = !storeData.offer;
+			for (int j = 0; storeObject.keys != null && j < storeObject.keys.Count; j++)
+			{
+				JSONObject param = storeObject.list[j];
+				storeData.storeParams[storeObject.keys[j]] = param.IsString ? param.str : param.Print(false);
+			}
 			if (categoryType == StoreCategory.MAIN)
 			{
 				QuabefenAppParameters.OverrideStoreData(storeData);

@@ -143,6 +143,41 @@ public partial class NetworkManager
 	}
 
 	/// <summary>
+	/// Skulls asked in place of an amount of gold or rum, or of minutes of time: the app config's
+	/// price, or, without one (a negative answer), the game's own cost curves.
+	/// </summary>
+	internal int AmountToSkulls(double amount, QuabefenAppParameters.ResourceToSkullsType type)
+	{
+		int skulls = QuabefenAppParameters.AmountToSkulls(amount, type, false);
+		if(skulls >= 0)
+			return skulls;
+		float num = (float)amount;
+		if(type == QuabefenAppParameters.ResourceToSkullsType.TIME)
+		{
+			float seconds = num * 60f;
+			if(seconds <= 60f) return 1;
+			if(seconds <= 3600f) return (int)Mathf.Round(0.00960452f * (seconds - 60f) + 1f);
+			if(seconds <= 86400f) return (int)Mathf.Round(0.006884058f * (seconds - 3600f) + 30f);
+			return (int)Mathf.Round(0.006095679f * (seconds - 86400f) + 640f);
+		}
+		if(num <= 0) return 0;
+		if(num <= 1000) return 1;
+		if(type == QuabefenAppParameters.ResourceToSkullsType.GOLD)
+		{
+			if(num <= 5000) return (int)Mathf.Round(.00475f * (num - 1000) + 1);
+			if(num <= 10000) return (int)Mathf.Round(.006f * (num - 5000) + 20);
+			if(num <= 100000) return (int)Mathf.Round(.0022222223f * (num - 10000) + 50);
+			if(num <= 1000000) return (int)Mathf.Round(.0019444445f * (num - 100000) + 250);
+			return (int)Mathf.Round(.0006f * (num - 1000000) + 2000);
+		}
+		if(num <= 7500) return (int)Mathf.Round(.0044615385f * (num - 1000) + 1);
+		if(num <= 15000) return (int)Mathf.Round(.006f * (num - 7500) + 30);
+		if(num <= 100000) return (int)Mathf.Round(.002352941f * (num - 15000) + 75);
+		if(num <= 1000000) return (int)Mathf.Round(.0016944445f * (num - 100000) + 275);
+		return (int)Mathf.Round(.0014f * (num - 1000000) + 1800);
+	}
+
+	/// <summary>
 	/// Time from now until dateTime, in whole seconds (rounded up), never negative.
 	/// </summary>
 	internal TimeSpan RoundToSeconds(DateTime dateTime, DateTime now)

@@ -72,35 +72,82 @@ public class PearlShopItem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Skull-priced offers are paid here and grant their yield at once; the others go through the
-	/// store by product id.
+	/// Pays the offer's price in its own currency (pearls, skulls or gold; any other price is real
+	/// money and goes through the store by product id) and grants its yield: a pearl-priced gold,
+	/// rum or experience offer is a boost of yield percent for _duration hours, any other offer
+	/// gives its yield of that currency.
 	/// </summary>
 	internal void Buy(StoreCurrency payWith)
 	{
-		if (payWith != StoreCurrency.SKULLS)
+		GameManager game = GameManager.Instance;
+		int cost = (int)price;
+		if (currency == StoreCurrency.PEARLS)
+		{
+			if (game.GetGems() < cost)
+			{
+				GUIManager.Instance.ShowPurchaseResults(false, productId);
+				return;
+			}
+			game.ChangeGems(cost, GameManager.GemChangeReason.SPENT);
+		}
+		else if (currency == StoreCurrency.SKULLS)
+		{
+			if (game.Skulls < cost)
+			{
+				GUIManager.Instance.ShowNotEnoughSkullsDialog(cost - game.Skulls);
+				return;
+			}
+			game.Skulls -= cost;
+			EventManager.Instance.AddEvent(PirateEventCreator.CurrencyUse(InGameCurrency.SKULLS, cost, "Store_Purchase-" + category.ToString()));
+		}
+		else if (currency == StoreCurrency.GOLD)
+		{
+			if (game.GetTotalGold() < cost)
+			{
+				GUIManager.Instance.ShowNotEnoughGoldDialog(cost - game.GetTotalGold());
+				return;
+			}
+			game.SpendGold(cost);
+		}
+		else
 		{
 			PurchaseManager.Instance.PurchaseItem(productId);
 			return;
 		}
-		int cost = (int)price;
-		if (GameManager.Instance.Skulls < cost)
-		{
-			GUIManager.Instance.ShowNotEnoughSkullsDialog(cost - GameManager.Instance.Skulls);
-			return;
-		}
-		GameManager.Instance.Skulls -= cost;
-		EventManager.Instance.AddEvent(PirateEventCreator.CurrencyUse(InGameCurrency.SKULLS, cost, "Store_Purchase-" + category.ToString()));
+		bool boost = currency == StoreCurrency.PEARLS;
 		if (yieldtype == InGameCurrency.GOLD)
 		{
-			GameManager.Instance.AddGold(yield, false);
+			if (boost)
+			{
+				game.ClaimGoldPotionReward(yield, _duration);
+			}
+			else
+			{
+				game.AddGold(yield, false);
+			}
 		}
 		else if (yieldtype == InGameCurrency.RUM)
 		{
-			GameManager.Instance.AddRum(yield, false);
+			if (boost)
+			{
+				game.ClaimRumPotionReward(yield, _duration);
+			}
+			else
+			{
+				game.AddRum(yield, false);
+			}
+		}
+		else if (yieldtype == InGameCurrency.LEADERXP)
+		{
+			game.ClaimXpPotionReward(yield, _duration);
 		}
 		else if (yieldtype == InGameCurrency.SKULLS)
 		{
-			GameManager.Instance.Skulls += yield;
+			game.Skulls += yield;
+		}
+		else if (yieldtype == InGameCurrency.PEARLS)
+		{
+			game.ChangeGems(yield, GameManager.GemChangeReason.EARNED);
 		}
 		if (parentTab != null)
 		{

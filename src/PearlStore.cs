@@ -440,7 +440,7 @@ public class PearlStore : MonoBehaviour
 							item.Price.text = item.price.ToString();
 							// Gold prices are checked against the player's currency, and pearl
 							// prices against pearls. Red marks a price the player can't afford.
-							if (item.price > GameManager.Instance.GetGems())
+							if (item.price > GameManager.Instance.GetTotalGold())
 							{
 								item.Price.color = Color.red;
 							}

@@ -27,10 +27,11 @@ internal sealed class UploadSyncDataRequest : NetworkRequest
 
 	internal override void __n6a1131e37be14ebc0abb0be8()
 	{
-		if (!NetworkManager.Instance.IsAccountUpdateDone())
+		if (!NetworkManager.Instance.IsAccountUpdateDone() || global::GameManager.Instance.IsSyncLocked())
 		{
-			// When kgr() returns false, the upload is abandoned before the sync data is read, and
-			// the handler gets the same table string as the no-argument override.
+			// When kgr() returns false or a profile set-up step locks the sync, the upload is
+			// abandoned before the sync data is read, and the handler gets the same table string
+			// as the no-argument override.
 			global::GUIManager.Instance.edi(false);
 			global::UnityEngine.Debug.LogError(base.GetType() + StringTable.LookupString(-1075545036) + this.vn);
 			this.__ncf8b53b2856dac17193eb496(StringTable.LookupString(-1075545044));

@@ -43,7 +43,7 @@ public class UseSkullsDialog : MonoBehaviour {
             time = 0;
 
             gold = value;
-            this.skullsNeeded = QuabefenAppParameters.AmountToSkulls(gold, QuabefenAppParameters.ResourceToSkullsType.GOLD, false);
+            this.skullsNeeded = NetworkManager.Instance.AmountToSkulls(gold, QuabefenAppParameters.ResourceToSkullsType.GOLD);
 
             SetButtonText(skullsNeeded.ToString());
 
@@ -76,7 +76,7 @@ public class UseSkullsDialog : MonoBehaviour {
             time = 0;
 
             rum = value;
-            this.skullsNeeded = QuabefenAppParameters.AmountToSkulls(rum, QuabefenAppParameters.ResourceToSkullsType.RUM, false);
+            this.skullsNeeded = NetworkManager.Instance.AmountToSkulls(rum, QuabefenAppParameters.ResourceToSkullsType.RUM);
 
             SetButtonText(skullsNeeded.ToString());
 
@@ -110,7 +110,7 @@ public class UseSkullsDialog : MonoBehaviour {
             // Time has no amount or icon to show, so the resource labels and image are hidden and
             // the button's skull price is all the player sees.
             time = value;
-            this.skullsNeeded = QuabefenAppParameters.AmountToSkulls(time, QuabefenAppParameters.ResourceToSkullsType.TIME, false);
+            this.skullsNeeded = NetworkManager.Instance.AmountToSkulls(time, QuabefenAppParameters.ResourceToSkullsType.TIME);
 
             SetButtonText(skullsNeeded.ToString());
 

@@ -625,14 +625,13 @@ namespace GameServer
 			return Reply.Text(K(-1075476299));
 		}
 
-		/// <summary>UploadSyncDataRequest: the offline game's sync log, kept with the player.</summary>
+		/// <summary>
+		/// UploadSyncDataRequest: the offline game's sync log, kept with the player (made here when
+		/// the game made it offline) and applied; answered under the result key the request reads.
+		/// </summary>
 		private Reply SyncUpload(Call call, string id)
 		{
-			JsonObject player = state.Player(id);
-			if (player == null)
-			{
-				return Reply.Error(404, "unknown_player", "unknown player " + id);
-			}
+			JsonObject player = state.Player(id) ?? state.CreateOfflinePlayer(id, call.Field(K(-1075544980)));
 			JsonObject saved = GameState.Child(player, GameState.SAVED);
 			JsonArray log = saved[K(-1075547157)] as JsonArray;
 			if (log == null)
@@ -641,8 +640,11 @@ namespace GameServer
 				saved[K(-1075547157)] = log;
 			}
 			log.Add(new JsonObject { ["time"] = DateTime.UtcNow.ToString("o"), ["form"] = FormAsJson(call) });
+			ApplySyncLog(id, call.Field(K(-1075474340)));
 			state.Save();
-			return Reply.Text(K(-1075476299));
+			JsonObject body = new JsonObject();
+			body[K(-1075475046)] = K(-1075476299);
+			return Reply.Json(body);
 		}
 
 		#endregion
