@@ -13,7 +13,7 @@ using Xunit;
 /// </summary>
 public class StoreTests
 {
-	static readonly Type[] WidgetTypes = { typeof(UILabel), typeof(UISprite), typeof(UIGrid), typeof(UIDraggablePanel), typeof(BuildMenuCategory) };
+	static readonly Type[] WidgetTypes = { typeof(UILabel), typeof(UISprite), typeof(UIGrid), typeof(UIDraggablePanel), typeof(BuildMenuCategory), typeof(UITabGroup), typeof(UITab) };
 
 	/// <summary>
 	/// An object holding T, with a child object or widget for each of T's object and widget fields,
@@ -22,26 +22,32 @@ public class StoreTests
 	static T Widget<T>(string name) where T : Component
 	{
 		T component = new GameObject(name).AddComponent<T>();
-		foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
+		Fill(component);
+		return component;
+	}
+
+	static void Fill(Component component)
+	{
+		foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
 		{
-			GameObject child;
+			GameObject child = new GameObject(field.Name);
 			if (field.FieldType == typeof(GameObject))
 			{
-				child = new GameObject(field.Name);
 				field.SetValue(component, child);
 			}
 			else if (WidgetTypes.Contains(field.FieldType))
 			{
-				child = new GameObject(field.Name);
-				field.SetValue(component, child.AddComponent(field.FieldType));
+				Component widget = child.AddComponent(field.FieldType);
+				field.SetValue(component, widget);
+				Fill(widget);
 			}
 			else
 			{
+				UnityEngine.Object.DestroyImmediate(child);
 				continue;
 			}
 			child.transform.parent = component.transform;
 		}
-		return component;
 	}
 
 	static GameObject DialogPrefab<T>() where T : Component
@@ -91,6 +97,187 @@ public class StoreTests
 			Assert.Equal(140, game.GetGems());
 			// The record's delayed save keeps the pearls on the server.
 			Assert.True(world.StepUntil(() => (int)world.ServerPlayer()["profile"][Key(-1075501481)] == 140, 500));
+			world.Settle();
+		}
+	}
+
+	/// <summary>The store window as the HUD's store button opens it at a category (its prefab registered as the scene holds it).</summary>
+	static BuildingMenu OpenStore(World world, eBuildingCategory category)
+	{
+		BuildingMenu prefab = Widget<BuildingMenu>("ConstructionMenu");
+		prefab.gameObject.AddComponent<UIPanel>();
+		ShopItem item = Widget<ShopItem>("ShopItem");
+		item._icon.gameObject.AddComponent<KeepSpriteAspectRatio>();
+		prefab._shopItemPrefab = item.gameObject;
+		prefab.gameObject.SetActive(false);
+		GUIManager.Instance.inGamePanelResources.Add(new NewPanelContainer { ID = PanelContainer.ContainerID.CONSTRUCTION_MENU, resource = prefab.gameObject });
+		// The store tutorial opens the black market's tabs.
+		HUDElement.Unlock(eHUDElement.BLACK_MARKET);
+		ShowStoreButton button = new GameObject("StoreButton").AddComponent<ShowStoreButton>();
+		button.categoryToShow = category;
+		Click(button.gameObject);
+		BuildingMenu menu = GUIManager.Instance.GetCurrentInGameWindow().GetComponent<BuildingMenu>();
+		Assert.True(world.StepUntil(() => menu._currentCategory == category, 10));
+		return menu;
+	}
+
+	static ShopItem StoreItem(BuildingMenu menu, string key)
+	{
+		return menu._buildingListPanel.GetComponentsInChildren<ShopItem>().Single(i => i.localizationKey == key);
+	}
+
+	[Fact]
+	public void TheResourceStoreSellsAShieldForSkullsThatTheServerKeeps()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			GameManager game = GameManager.Instance;
+			int skulls = game.GetSkulls();
+			// The lighthouse opens the shields.
+			BuildingData lighthouse = new BuildingData();
+			lighthouse.Type = eBuildingType.LIGHTHOUSE;
+			lighthouse.Level = 1;
+			BuildingManager.Instance.AddBuildingDataToBackEnd(lighthouse);
+			BuildingMenu menu = OpenStore(world, eBuildingCategory.IMMUNITY);
+			Click(StoreItem(menu, "SHIELD_SMALL")._buildButton);
+			Assert.Equal(skulls - 10, game.GetSkulls());
+			Assert.InRange((game.GetShieldEndDate() - NetworkManager.GetServerTime()).TotalHours, 23.9, 24.1);
+			world.Settle();
+			string shield = (string)world.ServerPlayer()["profile"][Key(-1075502384)];
+			Assert.InRange((NetworkManager.StringToData(shield) - DateTime.UtcNow).TotalHours, 23.9, 24.1);
+		}
+	}
+
+	[Fact]
+	public void ASkullPackBoughtWithRealMoneyStaysUnpaid()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			int skulls = GameManager.Instance.GetSkulls();
+			List<string> failed = new List<string>();
+			Action<string> onFailed = failed.Add;
+			PurchaseManager.onPurchaseFailed += onFailed;
+			try
+			{
+				BuildingMenu menu = OpenStore(world, eBuildingCategory.SKULLS);
+				// The offer is kept out of the store's list.
+				Assert.Equal(new[] { "SKULLS_PACK_1", "SKULLS_PACK_2" }, menu._buildingListPanel.GetComponentsInChildren<ShopItem>().Select(i => i.localizationKey));
+				Click(StoreItem(menu, "SKULLS_PACK_1")._buildButton);
+				Assert.Equal(new[] { "skulls_pack_1" }, failed);
+				Assert.Equal(skulls, GameManager.Instance.GetSkulls());
+				world.Settle();
+			}
+			finally
+			{
+				PurchaseManager.onPurchaseFailed -= onFailed;
+			}
+		}
+	}
+
+	[Fact]
+	public void TheNotEnoughGoldDialogPaysSkullsForTheGoldOrLeadsToTheSkullStore()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			GameManager game = GameManager.Instance;
+			GUIManager gui = GUIManager.Instance;
+			gui.notEnoughGoldPrefab = DialogPrefab<UseSkullsDialog>();
+			gui.notEnoughSkullsPrefab = DialogPrefab<BuySkullsDialog>();
+			int skulls = game.GetSkulls();
+			int gold = game.GetTotalGold();
+
+			// Without the app config's prices, the game's own cost curve: 5000 gold for 20 skulls.
+			UseSkullsDialog dialog = gui.ShowNotEnoughGoldDialog(5000).GetComponent<UseSkullsDialog>();
+			Assert.Equal(20, dialog.SkullsNeeded);
+			dialog.ApplyClicked();
+			Assert.Equal(skulls - 20, game.GetSkulls());
+			Assert.Equal(gold + 5000, game.GetTotalGold());
+			EngineLoop.Step();
+			Assert.False(gui.NotEnoughDialogOpen);
+
+			// Short of skulls, the skulls dialog follows and opens the store at the skull packs.
+			gui.ShowNotEnoughGoldDialog(100000).GetComponent<UseSkullsDialog>().ApplyClicked();
+			Assert.Equal(skulls - 20, game.GetSkulls());
+			Assert.True(gui.NotEnoughDialogOpen);
+			gui.UIRoot.GetComponentsInChildren<BuySkullsDialog>().Single().ApplyClicked();
+			Assert.Equal(PanelContainer.ContainerID.CONSTRUCTION_MENU, gui.CurrentInGamePanelID);
+			world.Settle();
+		}
+	}
+
+	[Fact]
+	public void TheSpecialOffersShopSellsABoostForTheEventCurrency()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			GameManager game = GameManager.Instance;
+			game.Shamrock = 15;
+
+			// The window and its offers tab as their prefabs hold them.
+			GameObject window = new GameObject("SpecialShop");
+			window.SetActive(false);
+			window.AddComponent<UIPanel>();
+			Fill(window.AddComponent<SpecialShopWindow>());
+			SpecialStoreTab tab = Widget<SpecialStoreTab>("Offers");
+			tab._shopItemPrefab = Widget<ShopItem>("ShopItem").gameObject;
+			tab.transform.parent = window.GetComponent<SpecialShopWindow>().Tab2.transform;
+			gui(world).inGamePanelResources.Add(new NewPanelContainer { ID = PanelContainer.ContainerID.SPECIAL_SHOP, resource = window });
+			UIPanel shop = GUIManager.Instance.ShowInGamePanel(PanelContainer.ContainerID.SPECIAL_SHOP, true);
+			EngineLoop.Step();
+
+			ShopItem[] offers = shop.GetComponentsInChildren<ShopItem>();
+			Assert.Equal(2, offers.Length);
+			Click(offers.Single(o => o.currency == StoreCurrency.SPECIAL)._buildButton);
+			Assert.Equal(5, game.Shamrock);
+			Assert.Equal(20, game.GoldBonus);
+			Assert.True(game.GetGoldBuildingEndDate() > NetworkManager.GetServerTime());
+			world.Settle();
+		}
+	}
+
+	static GUIManager gui(World world)
+	{
+		return GUIManager.Instance;
+	}
+
+	[Fact]
+	public void WatchingAnAdWhenNoneIsAvailableSaysSoAndGivesNothing()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			GUIManager.Instance.okDialogPrefab = DialogPrefab<OkDialog>();
+			int gold = GameManager.Instance.GetTotalGold();
+			WatchAdButton button = new GameObject("WatchAd").AddComponent<WatchAdButton>();
+			EngineLoop.Step();
+			Click(button.gameObject);
+			Assert.Single(GUIManager.Instance.UIRoot.GetComponentsInChildren<OkDialog>());
+			Assert.Equal(0, GameManager.Instance.DailyAdWatches);
+			Assert.Equal(gold, GameManager.Instance.GetTotalGold());
+			world.Settle();
+		}
+	}
+
+	[Fact]
+	public void TheRestartDialogStartsTheGameAgainAndALevelUpAsksForARating()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			// The level-up window, once closed, tells the rating listener.
+			UnityEngine.Object.Destroy(new GameObject("LevelUp").AddComponent<LevelUpWindow>().gameObject);
+			EngineLoop.Step();
+			Assert.True(GameManager.Instance.LevelUp);
+
+			GameManager before = GameManager.Instance;
+			RestartDialog dialog = Widget<RestartDialog>("Restart");
+			dialog.Restart();
+			Assert.True(world.StepUntil(() => GameManager.Instance != null && GameManager.Instance != before && World.AskedFor(LevelType.STRONGHOLD), 2000));
+			Assert.Equal(World.PlayerId, GameManager.Instance.GetPlayerId());
 			world.Settle();
 		}
 	}
