@@ -21,8 +21,11 @@ public class StoreTests
 	/// </summary>
 	static T Widget<T>(string name) where T : Component
 	{
-		T component = new GameObject(name).AddComponent<T>();
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		T component = go.AddComponent<T>();
 		Fill(component);
+		go.SetActive(true);
 		return component;
 	}
 
@@ -138,6 +141,7 @@ public class StoreTests
 			BuildingData lighthouse = new BuildingData();
 			lighthouse.Type = eBuildingType.LIGHTHOUSE;
 			lighthouse.Level = 1;
+			lighthouse.Id = "lighthouse";
 			BuildingManager.Instance.AddBuildingDataToBackEnd(lighthouse);
 			BuildingMenu menu = OpenStore(world, eBuildingCategory.IMMUNITY);
 			Click(StoreItem(menu, "SHIELD_SMALL")._buildButton);
