@@ -285,4 +285,57 @@ public class StoreTests
 			world.Settle();
 		}
 	}
+
+	[Fact]
+	public void OfflinePlayIsSyncedOnceTheServerIsReachedAndTheGameStartsAgainOnline()
+	{
+		using (World world = World.BootWithoutServer())
+		{
+			try
+			{
+				string device = SystemInfo.deviceUniqueIdentifier;
+				Assert.True(world.StepUntil(() => NetworkManager.m_OfflineMode && GameManager.Instance != null && GameManager.Instance.GetPlayerId() == device));
+				// Units trained offline are kept on the device and logged for the sync.
+				UnitManager.Instance.UnitCreated(UnitTypes.SCALLYWAG, 3);
+
+				world.StartServer();
+				GameManager offline = GameManager.Instance;
+				offline.GoOnline();
+				Assert.True(world.StepUntil(() => GameManager.Instance != null && GameManager.Instance != offline && GameManager.Instance.GetPlayerId() == device, 3000));
+				Assert.False(NetworkManager.m_OfflineMode);
+				Assert.Equal(3, (int)world.ServerPlayer(device)["units"]["units"][UnitTypes.SCALLYWAG.ToString()]);
+				world.Settle();
+			}
+			finally
+			{
+				NetworkManager.m_OfflineMode = false;
+			}
+		}
+	}
+}
+
+sealed partial class World
+{
+	/// <summary>The start as Boot runs it, with no server reachable yet (StartServer starts it).</summary>
+	internal static World BootWithoutServer()
+	{
+		EngineLoop.Reset();
+		World world = new World(null);
+		Environment.SetEnvironmentVariable("GAME_SERVER_PORT", world.Port.ToString());
+		Environment.SetEnvironmentVariable("SERVER_DATA_PATH", System.IO.Path.Combine(world.Run, "server"));
+		Environment.SetEnvironmentVariable("SERVER_DOCUMENTS_PATH", System.IO.Path.Combine(world.Root, "example", "StreamingAssets"));
+		Environment.SetEnvironmentVariable("GAME_SERVER_STOP_AFTER", "120");
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", System.IO.Path.Combine(world.Run, "player"));
+		EngineLoop.LevelLoaded = Scene.LevelLoaded;
+		Application.LoadLevel(Scene.FirstLevel);
+		return world;
+	}
+
+	/// <summary>The server stand-in started late, as Boot starts it.</summary>
+	internal void StartServer()
+	{
+		MethodInfo main = Assembly.Load("Server").GetType("GameServer.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+		new System.Threading.Thread(() => main.Invoke(null, new object[] { new string[0] })) { IsBackground = true }.Start();
+		Assert.True(System.Threading.SpinWait.SpinUntil(() => Listening(Port), 10000), "the server stand-in did not start");
+	}
 }

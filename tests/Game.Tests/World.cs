@@ -16,7 +16,7 @@ using Xunit;
 /// example's scenes (Loader, menu level, play button) up to the stronghold being asked for. Past that
 /// point the test plays the engine's part of the blocked level load (see README).
 /// </summary>
-sealed class World : IDisposable
+sealed partial class World : IDisposable
 {
 	static readonly string[] Settings = { "GAME_SERVER_PORT", "SERVER_DATA_PATH", "SERVER_DOCUMENTS_PATH", "GAME_SERVER_STOP_AFTER", "PERSISTENT_DATA_PATH" };
 
