@@ -287,6 +287,35 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void TheLanguageChosenInTheSettingsBecomesThePlayersAndTheGames()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			string before = Language.CurrentLanguageString();
+			LanguagePanel panel = Widget<LanguagePanel>("Language");
+			EngineLoop.Step();
+			LanguageButton german = Widget<LanguageButton>("German");
+			german.languagePanel = panel;
+			german.language = LanguageCode.DE.ToString();
+			panel.languageButtons.Add(german);
+			try
+			{
+				Click(german.gameObject);
+				Assert.Equal("DE", GameManager.Instance.GetLanguage());
+				Assert.Equal("DE", Language.CurrentLanguageString());
+				Assert.Same(german, panel.currentSelection);
+				Assert.True(german.highlight.gameObject.activeSelf);
+				world.Settle();
+			}
+			finally
+			{
+				Language.SwitchLanguage(before);
+			}
+		}
+	}
+
+	[Fact]
 	public void OfflinePlayIsSyncedOnceTheServerIsReachedAndTheGameStartsAgainOnline()
 	{
 		using (World world = World.BootWithoutServer())
