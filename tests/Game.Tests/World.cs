@@ -136,20 +136,13 @@ sealed partial class World : IDisposable
 			Environment.SetEnvironmentVariable(pair.Key, pair.Value);
 	}
 
+	/// <summary>
+	/// Whether a listener is bound to the port, asked of the system: a test connection made while
+	/// HttpListener.Start is still setting up crashes the listener's accept (a .NET fault).
+	/// </summary>
 	static bool Listening(int port)
 	{
-		try
-		{
-			using (TcpClient client = new TcpClient())
-			{
-				client.Connect(IPAddress.Loopback, port);
-				return true;
-			}
-		}
-		catch (SocketException)
-		{
-			return false;
-		}
+		return System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Any(e => e.Port == port);
 	}
 
 	static void CopyFolder(string from, string to)
