@@ -470,6 +470,8 @@ public class BaseTribePanel : MonoBehaviour
 	}
 	internal virtual void PanelInit(string id)
 	{
+		if (!string.IsNullOrEmpty(id))
+			OpenTribeInfo(id, false);
 	}
 	internal virtual void OpenPlayerProfile(string playerId)
 	{
@@ -515,7 +517,7 @@ public class BaseTribePanel : MonoBehaviour
 	}
 	internal virtual void DemoteMember(string playerId, string tribeId, Action<string> callback)
 	{
-		SendMemberAction(tribeId, "tribe_demote", playerId, callback);
+		SendMemberAction(string.IsNullOrEmpty(tribeId) ? GameManager.Instance.GetTribeId() : tribeId, "tribe_demote", playerId, callback);
 	}
 	internal virtual void CancelApplication(string playerId, string tribeId, GameObject row)
 	{
@@ -536,8 +538,11 @@ public class BaseTribePanel : MonoBehaviour
 	}
 	internal virtual void RejectInvitation(string playerId, GameObject row)
 	{
+		GangApplicationItem item = row != null ? row.GetComponent<GangApplicationItem>() : null;
 		List<string> invitations = GameManager.Instance.GetGangInvitations();
-		if (invitations != null && invitations.Count > 0)
+		if (item != null && !string.IsNullOrEmpty(item._tribeId))
+			SendMemberAction(item._tribeId, "tribe_reject", playerId, null);
+		else if (invitations != null && invitations.Count > 0)
 			SendMemberAction(invitations[0], "tribe_reject", playerId, null);
 		RemoveApplicantRow(playerId, row);
 	}

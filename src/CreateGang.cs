@@ -165,7 +165,7 @@ public class CreateGang : BaseTribePanel
 			NGUITools.SetActive(applyButton, true);
 			NGUITools.SetActive(cancelButton, true);
 			NGUITools.SetActive(nameBox, false);
-			NetworkManager.Instance.Send_Request(new GetTribeRequest(GameManager.Instance.GetMyTribeName(), false, BackPressed));
+			NetworkManager.Instance.Send_Request(new GetTribeRequest(GameManager.Instance.GetTribeId(), false, BackPressed));
 		}
 		else
 		{
@@ -556,7 +556,7 @@ public class CreateGang : BaseTribePanel
 		Hashtable hashtable = new Hashtable();
 		hashtable.Add(StringTable.LookupString(-1075474902), GameManager.Instance.GetPlayerId());
 		hashtable.Add("data", jSONObject.Print(prettyPrint: false));
-		NetworkManager.Instance.Send_Request(new GangActionRequest(GameManager.Instance.GetMyTribeName(), hashtable, OnChangeTribeResponse, false));
+		NetworkManager.Instance.Send_Request(new GangActionRequest(GameManager.Instance.GetTribeId(), hashtable, OnChangeTribeResponse, false));
 	}
 
 	private void OnChangeTribeResponse(string result)

@@ -500,9 +500,15 @@ public class GUIManager : MonoBehaviour
 		OpenProfile(gangId, PanelContainer.ContainerID.GANGPROFILE);
 	}
 
+	/// <summary>
+	/// Opens the chat window on the private chat with the player.
+	/// </summary>
 	public void ShowMessagesPanel(string playerId)
 	{
-		OpenProfile(playerId, PanelContainer.ContainerID.LEAVE_MESSAGE);
+		UIPanel panel = ShowInGamePanel(PanelContainer.ContainerID.CHAT_WINDOW, true);
+		SocialHubChat chat = panel != null ? panel.GetComponentInChildren<SocialHubChat>() : null;
+		if (chat != null)
+			chat.SetChat(SocialHubChat.ChatType.PlayerChat, playerId);
 	}
 
 	public void ShowSendGiftDialog(string playerId)

@@ -286,6 +286,15 @@ public partial class GameManager
 		ProcessPendingRequests();
 	}
 
+	/// <summary>
+	/// The world the player plays on (the chat addresses end with it): the index of the server
+	/// connection in use.
+	/// </summary>
+	internal string GetWorldId()
+	{
+		return NetworkManager.m_SelectedConnection.ToString(CultureInfo.InvariantCulture);
+	}
+
 	internal List<string> GetPendingRequests()
 	{
 		return pendingGangRequests;
@@ -299,11 +308,7 @@ public partial class GameManager
 	{
 		if (string.IsNullOrEmpty(GetTribeId()))
 		{
-			pendingGangRequests.Clear();
-			if (PedingRequestsChanged != null)
-			{
-				PedingRequestsChanged();
-			}
+			ReadPendingRequests(new JSONObject(JSONObject.Type.ARRAY));
 			return;
 		}
 		NetworkManager.Instance.Send_Request(new GangRequest(GetTribeId(), false, OnGangJoinRequestsLoaded));
@@ -315,6 +320,7 @@ public partial class GameManager
 	/// </summary>
 	private void ReadPendingRequests(JSONObject requests)
 	{
+		List<string> before = new List<string>(pendingGangRequests);
 		pendingGangRequests.Clear();
 		for (int i = 0; i < requests.list.Count; i++)
 		{
@@ -328,7 +334,8 @@ public partial class GameManager
 				pendingGangRequests.Add(request["id"].str);
 			}
 		}
-		if (PedingRequestsChanged != null)
+		// Raised only when the list changed: its rows remove themselves on it.
+		if (!before.SequenceEqual(pendingGangRequests) && PedingRequestsChanged != null)
 		{
 			PedingRequestsChanged();
 		}

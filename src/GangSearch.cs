@@ -1417,7 +1417,7 @@ public partial class GangSearch : BaseTribePanel
 				SetInfoJoinButtonState(JoinButtonState.OtherTribe);
 			}
 		}
-		else if (_generatedMemberCount > 0 && _generatedMemberCount <= 50 && !flag && GameManager.Instance.GetPendingRequests().Count == 0 && BuildingManager.Instance.GetBuildingLevel(eBuildingType.LIGHTHOUSE) > 1 && num2 != 1)
+		else if (_generatedMemberCount > 0 && _generatedMemberCount <= 50 && !flag && GameManager.Instance.GetGangInvitations().Count == 0 && BuildingManager.Instance.GetBuildingLevel(eBuildingType.LIGHTHOUSE) > 1 && num2 != 1)
 		{
 			// A fresh clan-id query is sent only if none is pending, and the coroutine then waits
 			// for it.

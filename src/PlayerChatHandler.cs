@@ -17,12 +17,12 @@ public class PlayerChatHandler : ChatHandler
 
     protected override string GetRequestUrl()
     {
-        return SFSConfig.URL_CHAT_LIST + GameManager.Instance.GetLanguage();
+        return SFSConfig.URL_CHAT_LIST + GameManager.Instance.GetWorldId();
     }
 
     protected override string GetSendUrl()
     {
-        return SFSConfig.URL_SEND_CHAT + GameManager.Instance.GetLanguage();
+        return SFSConfig.URL_SEND_CHAT + GameManager.Instance.GetWorldId();
     }
 
     protected override Hashtable GetPostData()

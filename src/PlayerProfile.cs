@@ -174,7 +174,7 @@ public class PlayerProfile : BaseTribePanel{
         // Gift state decides both the friend buttons and whether messaging is enabled. Both gift
         // events therefore redraw them.
         GameManager.onFriendsListLoaded += RefreshFriendButtons;
-        GameManager.onFriendsListLoaded += RefreshFriendButtons;
+        GameManager.onNotificationsLoaded += RefreshFriendButtons;
     }
 
     private void OnDisable() {
@@ -211,7 +211,7 @@ public class PlayerProfile : BaseTribePanel{
 		}
 
         GameManager.onFriendsListLoaded -= RefreshFriendButtons;
-        GameManager.onFriendsListLoaded -= RefreshFriendButtons;
+        GameManager.onNotificationsLoaded -= RefreshFriendButtons;
 
         // Show all HUD buttons if we have previously disabled them.
         HUDElement.ShowAllHudButtons();
@@ -1107,5 +1107,12 @@ public class PlayerProfile : BaseTribePanel{
 			return true;
 		}
 		return false;
+	}
+
+	/// <summary>
+	/// The kick button's member leaves the tribe the profile showed.
+	/// </summary>
+	internal override void KickMember(string playerId, GameObject row) {
+		SendMemberAction(kickScript != null ? kickScript.kickTribeID : GameManager.Instance.GetTribeId(), "tribe_leave", playerId, null);
 	}
 }

@@ -150,7 +150,7 @@ public class SocialHubMenu : MenuWindow
 		// officers and leaders see TribeInvites, so a plain member's badge stays hidden.
 		if (string.IsNullOrEmpty(GameManager.Instance.GetTribeId()))
 		{
-            Count = GameManager.Instance.incomingFriendRequests.Count;
+            Count = GameManager.Instance.GetGangInvitations().Count;
 		}
 		else
 		{
@@ -158,7 +158,7 @@ public class SocialHubMenu : MenuWindow
 
 			if (tribe.role == BaseTribePanel.TribeRole.OFFICER || GameManager.Instance.GetMyTribe().role == BaseTribePanel.TribeRole.LEADER)
 			{
-                Count = GameManager.Instance.GetGangInvitations().Count;
+                Count = GameManager.Instance.GetPendingRequests().Count;
 			}
 		}
 

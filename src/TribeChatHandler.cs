@@ -53,11 +53,11 @@ public partial class TribeChatHandler : ChatHandler
     /// </summary>
     public void LoadRoles()
     {
-        if (GameManager.Instance.GetMyTribeName() != string.Empty)
+        if (GameManager.Instance.GetTribeId() != string.Empty)
         {
             rolesLoaded = false;
 
-            NetworkManager.Instance.Send_Request(new GetTribeRequest(GameManager.Instance.GetMyTribeName(), false, OnRolesReceived));
+            NetworkManager.Instance.Send_Request(new GetTribeRequest(GameManager.Instance.GetTribeId(), false, OnRolesReceived));
         }
         else
         {
@@ -67,13 +67,13 @@ public partial class TribeChatHandler : ChatHandler
 
     public void Reload()
     {
-        if (GameManager.Instance.GetMyTribeName() != string.Empty)
+        if (GameManager.Instance.GetTribeId() != string.Empty)
         {
             rolesLoaded = false;
             donationsLoaded = false;
 
-            NetworkManager.Instance.Send_Request(new GetTribeRequest(GameManager.Instance.GetMyTribeName(), false, OnRolesReceived));
-            NetworkManager.Instance.Send_Request(new PostRequest("donations-manager/getAllDonations/" + GameManager.Instance.GetMyTribeName(), null, OnDonationDataReceived, false));
+            NetworkManager.Instance.Send_Request(new GetTribeRequest(GameManager.Instance.GetTribeId(), false, OnRolesReceived));
+            NetworkManager.Instance.Send_Request(new PostRequest("donations-manager/getAllDonations/" + GameManager.Instance.GetTribeId(), null, OnDonationDataReceived, false));
         }
         else
         {
@@ -88,17 +88,17 @@ public partial class TribeChatHandler : ChatHandler
         {
             // With the filter on, allowSystemMessage is left out of the query; lastId is sent as
             // fetchSince.
-            return string.Format("embeds/getTribeMessages?platform={0}&name={1}&fetchSince={2}", GameManager.Instance.GetPlayerId(), GameManager.Instance.GetMyTribeName(), lastId);
+            return string.Format("embeds/getTribeMessages?platform={0}&name={1}&fetchSince={2}", GameManager.Instance.GetPlayerId(), GameManager.Instance.GetTribeId(), lastId);
         }
         else
         {
-            return string.Format("embeds/getTribeMessages?platform={0}&name={1}&fetchSince={2}&allowSystemMessage=true", GameManager.Instance.GetPlayerId(), GameManager.Instance.GetMyTribeName(), lastId );
+            return string.Format("embeds/getTribeMessages?platform={0}&name={1}&fetchSince={2}&allowSystemMessage=true", GameManager.Instance.GetPlayerId(), GameManager.Instance.GetTribeId(), lastId );
         }
     }
 
     protected override string GetSendUrl()
     {
-        return "embeds/insertTribeMessage?name=" + GameManager.Instance.GetMyTribeName() + "&platform=" + GameManager.Instance.GetPlayerId();
+        return "embeds/insertTribeMessage?name=" + GameManager.Instance.GetTribeId() + "&platform=" + GameManager.Instance.GetPlayerId();
     }
 
     protected override Hashtable GetPostData()

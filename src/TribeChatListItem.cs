@@ -187,7 +187,7 @@ public class TribeChatListItem : BaseTribePanel
             }
             else
             {
-                GUIManager.Instance.OpenProfile(GameManager.Instance.GetMyTribeName(), PanelContainer.ContainerID.GANGPROFILE);
+                GUIManager.Instance.OpenProfile(GameManager.Instance.GetTribeId(), PanelContainer.ContainerID.GANGPROFILE);
             }
         }
         else
@@ -305,7 +305,7 @@ public class TribeChatListItem : BaseTribePanel
             // GangInfoRequest by sender id, which LoadLogo answers.
             if (chat.senderId == GameManager.Instance.GetPlayerId())
             {
-                Logo.SetID(GameManager.Instance.GetMyTribeName(), true);
+                Logo.SetID(GameManager.Instance.GetTribeId(), true);
             }
             else if(NetworkManager.Instance)
             {
@@ -540,5 +540,13 @@ public class TribeChatListItem : BaseTribePanel
                 RankLabel.color = new Color(1f, 0.9019608f, 0.3254902f);
             }
         }
+    }
+
+    /// <summary>
+    /// The kick button's member leaves the player's own tribe.
+    /// </summary>
+    internal override void KickMember(string playerId, GameObject row)
+    {
+        SendMemberAction(GameManager.Instance.GetTribeId(), "tribe_leave", playerId, null);
     }
 }
