@@ -51,8 +51,8 @@ namespace GameServer
 			Prefix(K(-1075499869), OnlineData);
 			// GameManager.LoadFriends: the player's friends, one page
 			Prefix(K(-1075502096), Friends);
-			// GameManager.CheckBroadcastMessages: no broadcast message is waiting (no message field)
-			Prefix(K(-1075499300), (call, id) => Reply.Json(new JsonObject()));
+			// GameManager.CheckBroadcastMessages: the oldest broadcast message waiting (Routes.Social.cs)
+			Prefix(K(-1075499300), (call, id) => Broadcast(id));
 			// GameManager's friend request poll
 			Prefix(K(-1075499825), FriendRequests);
 			// GameManager's chat poll (ChatMessageCountHandler.OnPlayerPollCompleted)
@@ -490,18 +490,13 @@ namespace GameServer
 			{
 				return Reply.Text(K(-1075449030));
 			}
-			return Reply.Json(GameState.Child(player, GameState.PROFILE));
+			return Reply.Json(PlayerView(id));
 		}
 
-		/// <summary>cw: a tribe's record; this server keeps no tribes yet, so the "no data" marker.</summary>
+		/// <summary>cw: a tribe's record (Routes.Social.cs); the "no data" marker for an unknown tribe.</summary>
 		private Reply TribeRecord(Call call, string id)
 		{
-			JsonObject tribe = state.Section("tribes")[id] as JsonObject;
-			if (tribe == null)
-			{
-				return Reply.Text(K(-1075449030));
-			}
-			return Reply.Json(tribe.DeepClone());
+			return TribeReply(id);
 		}
 
 		/// <summary>GameManager.GoOnline's online data: kept with the player; the game's handler reads nothing.</summary>
@@ -524,6 +519,11 @@ namespace GameServer
 			if (player == null)
 			{
 				return Reply.Error(404, "unknown_player", "unknown player " + id);
+			}
+			JsonObject sent = ParseObject(call.Field(K(-1075474340)));
+			if (sent != null)
+			{
+				KeepFriendRequest(id, sent);
 			}
 			JsonArray requests = GameState.Child(player, GameState.SAVED)[K(-1075499724)] as JsonArray;
 			JsonObject body = new JsonObject();
@@ -578,14 +578,14 @@ namespace GameServer
 
 		private const string FRIENDS = "friends";
 
-		/// <summary>The chat poll: one entry per player with unread messages; this server keeps no chats yet.</summary>
+		/// <summary>The chat poll: one entry per player with unread messages (Routes.Social.cs).</summary>
 		private Reply ChatPoll(Call call, string id)
 		{
 			if (state.Player(id) == null)
 			{
 				return Reply.Error(404, "unknown_player", "unknown player " + id);
 			}
-			return Reply.Json(new JsonArray());
+			return ChatUnread(id);
 		}
 
 		/// <summary>PostValueRequest: the posted value and text kept in the player's list of them.</summary>
@@ -609,10 +609,14 @@ namespace GameServer
 			return Reply.Text(K(-1075476299));
 		}
 
-		/// <summary>de: the data field kept under the address with separators removed, as its local path keeps it.</summary>
+		/// <summary>
+		/// de: the data field (under the game's key or, as the tribe panels send it, "data") kept under
+		/// the address with separators removed, as its local path keeps it; a tribe's gang action is
+		/// carried out on the tribe (Routes.Social.cs).
+		/// </summary>
 		private Reply KeepData(Call call, string id)
 		{
-			string data = call.Field(K(-1075474340));
+			string data = call.Field(K(-1075474340)) ?? call.Field("data");
 			if (data == null)
 			{
 				return Reply.Text(K(-1075476319));
@@ -622,7 +626,7 @@ namespace GameServer
 			JsonObject saved = owner != null ? GameState.Child(state.Player(owner), GameState.SAVED) : state.Section("shared");
 			saved[key] = data;
 			state.Save();
-			return Reply.Text(K(-1075476299));
+			return GangAction(id, ParseObject(data), owner) ?? Reply.Text(K(-1075476299));
 		}
 
 		/// <summary>UploadSyncDataRequest: the offline game's sync log, kept with the player.</summary>
