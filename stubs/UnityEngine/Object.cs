@@ -141,7 +141,7 @@ namespace UnityEngine
 					else if (v is Array a && !(v is string))
 					{
 						var b = (Array)a.Clone();
-						for (int i = 0; i < b.Length; i++)
+						for (int i = 0; i < b.Length && b.Rank == 1; i++)
 							if (b.GetValue(i) is Object e && map.TryGetValue(e, out var ne)) b.SetValue(ne, i);
 						f.SetValue(copy, b);
 					}
