@@ -15,6 +15,9 @@ namespace GameServer
 		/// <summary>The path every address of the "Local" connection starts with (NetworkManager.Awake).</summary>
 		internal const string BasePath = "/api/talsavia_gold_rush_test_v1/";
 
+		/// <summary>Set once the listener has started (an in-process host waits for it rather than connecting early).</summary>
+		internal static volatile bool Started;
+
 		static int Main(string[] args)
 		{
 			int port = Settings.Port;
@@ -24,6 +27,7 @@ namespace GameServer
 			HttpListener listener = new HttpListener();
 			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			listener.Start();
+			Started = true;
 			Log("listening on http://127.0.0.1:" + port + BasePath + " data " + state.FilePath
 				+ " documents " + (Settings.DocumentsPath ?? "(none)"));
 

@@ -45,7 +45,9 @@ public class SocialTests
 	static T Prefab<T>(string path) where T : Component
 	{
 		GameObject prefab = (GameObject)Resources.Load(path);
-		return prefab.GetComponent<T>() ?? Prefab<T>(prefab);
+		T component = prefab.GetComponent<T>() ?? Prefab<T>(prefab);
+		prefab.SetActive(true);
+		return component;
 	}
 
 	/// <summary>Registers the in-game window's prefab with GUIManager, as the menu level lists it.</summary>
@@ -78,13 +80,25 @@ public class SocialTests
 		return (string)Tribe(world, tribe)?["members"]?[player];
 	}
 
-	/// <summary>The next start in this world's folder is the other player's device (a fresh device folder).</summary>
-	static void PlayAs(string run, string device)
+	/// <summary>A copy of example/returning-player whose server state is changed first, to start a world on.</summary>
+	static string Prepared(Action<JsonObject> change)
 	{
-		string folder = Path.Combine(run, "player");
-		Directory.Delete(folder, true);
-		Directory.CreateDirectory(folder);
-		File.WriteAllText(Path.Combine(folder, "deviceUniqueIdentifier"), device);
+		string root = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(root, "example", "returning-player")))
+			root = Path.GetDirectoryName(root);
+		string from = Path.Combine(root, "example", "returning-player");
+		string run = Path.Combine(Path.GetTempPath(), "game-world-" + Guid.NewGuid().ToString("N"));
+		foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+		{
+			string target = Path.Combine(run, Path.GetRelativePath(from, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(target));
+			File.Copy(file, target);
+		}
+		string statePath = Path.Combine(run, "server", "server-state.json");
+		JsonObject state = (JsonObject)JsonNode.Parse(File.ReadAllText(statePath));
+		change(state);
+		File.WriteAllText(statePath, state.ToJsonString());
+		return run;
 	}
 
 	[Fact]
@@ -122,6 +136,115 @@ public class SocialTests
 			world.Settle();
 			Assert.Null(Tribe(world, id));
 			Assert.Equal(string.Empty, GameManager.Instance.GetTribeId());
+		}
+	}
+
+	static void TribeWindows()
+	{
+		Prefab<TribeApplicationPanel>("NGUI/UI/TribeApplicationPanel");
+		Prefab<TribeMemberPanel>("NGUI/UI/TribeMemberPanel");
+		Window<Tribes>(PanelContainer.ContainerID.GANGPROFILE, t => t.memberList.AddComponent<UITable>());
+		Window<PlayerProfile>(PanelContainer.ContainerID.PLAYERPROFILE);
+	}
+
+	[Fact]
+	public void TribeIsFoundViewedAndAppliedTo()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			TribeWindows();
+
+			// Search: the other player's tribe is listed.
+			Prefab<TribeListItem>("Components/TribeListItem");
+			Prefab<SearchItem>("Components/TribeListItem");
+			SearchPanel search = Prefab<SearchPanel>();
+			search.gameObject.SetActive(true);
+			search.SetSearchType(SearchPanel.eSearchType.GANG);
+			search._searchNameInput.value = "flags";
+			Click(search._searchButton);
+			world.Settle();
+			TribeListItem found = search._resultList.GetComponentsInChildren<TribeListItem>(true).Single();
+			Assert.Equal("150", found.ClanNotorietyLabel.text);
+
+			// View and apply: the row opens the gang window on the tribe; joining it (the join
+			// button shows from lighthouse level 2, which this player lacks) is an application.
+			Click(found.MoreButton);
+			Tribes tribes = Shown<Tribes>();
+			world.Settle();
+			Assert.Equal("BlackFlags", tribes.clanName.text);
+			tribes.TryJoinTribe(OtherTribe);
+			world.Settle();
+			Assert.Contains(World.PlayerId, Tribe(world, OtherTribe)["applicants"].AsArray().Select(a => (string)a));
+			Assert.Null(Rank(world, OtherTribe, World.PlayerId));
+		}
+	}
+
+	/// <summary>The returning player leads BlackFlags, with the other player in it as given.</summary>
+	static string Leading(Action<JsonObject> other)
+	{
+		return Prepared(state =>
+		{
+			JsonObject tribe = (JsonObject)state["tribes"][OtherTribe];
+			tribe["members"] = new JsonObject { [World.PlayerId] = "LEADER" };
+			other(tribe);
+		});
+	}
+
+	World Lead(string run)
+	{
+		World world = World.Boot(run);
+		world.LoadStronghold();
+		TribeWindows();
+		GUIManager.Instance.OpenGangInfoPanel(true);
+		Assert.True(world.StepUntil(() => GameManager.Instance.GetTribeId() == OtherTribe));
+		return world;
+	}
+
+	[Fact]
+	public void LeaderAcceptsAnApplicantFromItsRow()
+	{
+		using (World world = Lead(Leading(tribe => tribe["applicants"] = new JsonArray(Other))))
+		{
+			GUIManager.Instance.OpenProfile(OtherTribe, PanelContainer.ContainerID.GANGPROFILE);
+			world.Settle();
+			TribeApplicationPanel applicant = Shown<Tribes>().memberList.GetComponentsInChildren<TribeApplicationPanel>().Single(row => row.PlayerId == Other);
+			Click(applicant.allowButton);
+			world.Settle();
+			Assert.Equal("MEMBER", Rank(world, OtherTribe, Other));
+			Assert.Empty(Tribe(world, OtherTribe)["applicants"].AsArray());
+		}
+	}
+
+	[Fact]
+	public void LeaderPromotesDemotesKicksAndInvitesFromTheProfile()
+	{
+		using (World world = Lead(Leading(tribe => tribe["members"][Other] = "VETERAN")))
+		{
+			GUIManager.Instance.OpenProfile(Other, PanelContainer.ContainerID.PLAYERPROFILE);
+			PlayerProfile profile = Shown<PlayerProfile>();
+			world.Settle();
+			Assert.Equal("Blackbeard", profile.playerText.text);
+			Assert.True(profile.promoteButton.activeSelf);
+			profile.promoteScript.OKClicked(null);
+			world.Settle();
+			Assert.Equal("OFFICER", Rank(world, OtherTribe, Other));
+
+			Assert.True(profile.demoteButton.activeSelf);
+			profile.demoteScript.OKClicked(null);
+			world.Settle();
+			Assert.Equal("VETERAN", Rank(world, OtherTribe, Other));
+
+			Assert.True(profile.kickButton.activeSelf);
+			profile.kickScript.OKClicked(null);
+			world.Settle();
+			Assert.Null(Rank(world, OtherTribe, Other));
+
+			// Invite: the profile of a tribeless player offers the invitation, kept for him.
+			Assert.True(profile.playerInviteButton.activeSelf);
+			Click(profile.playerInviteButton);
+			world.Settle();
+			Assert.Equal(OtherTribe, (string)world.ServerPlayer(Other)["profile"][StringTable.Get(-1075502696)][0]);
 		}
 	}
 }

@@ -59,10 +59,15 @@ sealed class World : IDisposable
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(world.Run, "player"));
 
 		// The server stand-in's own program, on a background thread; it stops by itself.
-		MethodInfo main = Assembly.Load("Server").GetType("GameServer.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+		// Its start is awaited through its Started flag: a connection that arrives while HttpListener
+		// starts can crash it.
+		Type program = Assembly.Load("Server").GetType("GameServer.Program");
+		MethodInfo main = program.GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+		FieldInfo started = program.GetField("Started", BindingFlags.Static | BindingFlags.NonPublic);
+		started.SetValue(null, false);
 		Thread server = new Thread(() => main.Invoke(null, new object[] { new string[0] })) { IsBackground = true };
 		server.Start();
-		Assert.True(SpinWait.SpinUntil(() => Listening(world.Port), 10000), "the server stand-in did not start");
+		Assert.True(SpinWait.SpinUntil(() => (bool)started.GetValue(null), 10000), "the server stand-in did not start");
 
 		EngineLoop.LevelLoaded = Scene.LevelLoaded;
 		Application.LoadLevel(Scene.FirstLevel);
@@ -134,22 +139,6 @@ sealed class World : IDisposable
 		EngineLoop.Reset();
 		foreach (KeyValuePair<string, string> pair in saved)
 			Environment.SetEnvironmentVariable(pair.Key, pair.Value);
-	}
-
-	static bool Listening(int port)
-	{
-		try
-		{
-			using (TcpClient client = new TcpClient())
-			{
-				client.Connect(IPAddress.Loopback, port);
-				return true;
-			}
-		}
-		catch (SocketException)
-		{
-			return false;
-		}
 	}
 
 	static void CopyFolder(string from, string to)
