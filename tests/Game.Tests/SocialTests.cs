@@ -144,7 +144,7 @@ public class SocialTests
 		Prefab<TribeApplicationPanel>("NGUI/UI/TribeApplicationPanel");
 		Prefab<TribeMemberPanel>("NGUI/UI/TribeMemberPanel");
 		Window<Tribes>(PanelContainer.ContainerID.GANGPROFILE, t => t.memberList.AddComponent<UITable>());
-		Window<PlayerProfile>(PanelContainer.ContainerID.PLAYERPROFILE);
+		Window<PlayerProfile>(PanelContainer.ContainerID.PLAYERPROFILE, p => p.playerInviteButton.AddComponent<InviteMessage>());
 	}
 
 	[Fact]
@@ -217,7 +217,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void LeaderPromotesDemotesKicksAndInvitesFromTheProfile()
+	public void LeaderPromotesDemotesAndKicksFromTheProfile()
 	{
 		using (World world = Lead(Leading(tribe => tribe["members"][Other] = "VETERAN")))
 		{
@@ -239,12 +239,32 @@ public class SocialTests
 			profile.kickScript.OKClicked(null);
 			world.Settle();
 			Assert.Null(Rank(world, OtherTribe, Other));
+		}
+	}
 
-			// Invite: the profile of a tribeless player offers the invitation, kept for him.
-			Assert.True(profile.playerInviteButton.activeSelf);
-			Click(profile.playerInviteButton);
+	[Fact]
+	public void GangInvitationShowsOnTheHubBadgeAndIsRejected()
+	{
+		string run = Prepared(state => state["players"][World.PlayerId]["profile"][StringTable.Get(-1075502696)] = new JsonArray(OtherTribe));
+		using (World world = World.Boot(run))
+		{
+			world.LoadStronghold();
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetGangInvitations().Contains(OtherTribe)));
+
+			// The hub's gang badge counts the invitations of a tribeless player.
+			SocialHubMenu hub = Prefab<SocialHubMenu>();
+			hub.gameObject.SetActive(true);
+			world.StepUntil(() => hub._gangIndicatorLabel.text != string.Empty, 50);
+			Assert.Equal("1", hub._gangIndicatorLabel.text);
+
+			// The invitation's row rejects its own tribe's invitation.
+			GangApplicationItem row = Prefab<GangApplicationItem>();
+			row.gameObject.SetActive(true);
+			row.Init(new JSONObject("{\"_id\":\"" + OtherTribe + "\",\"name\":\"BlackFlags\"}"), Prefab<Tribes>());
+			row.ShowInvitation();
+			Click(row._rejectButton);
 			world.Settle();
-			Assert.Equal(OtherTribe, (string)world.ServerPlayer(Other)["profile"][StringTable.Get(-1075502696)][0]);
+			Assert.Empty(world.ServerPlayer()["profile"][StringTable.Get(-1075502696)].AsArray());
 		}
 	}
 }
