@@ -38,7 +38,7 @@ namespace GameServer
 			Prefix("donations-manager/getDonations/", (call, id) => Reply.Json(state.Section(DONATIONS)[id] == null ? new JsonObject() : state.Section(DONATIONS)[id].DeepClone()));
 			Prefix("v2/user/", Donate);
 			// Chat: global, tribe, private (SFSConfig's addresses end with the world id) and the gang chat poll.
-			exact[CommonURL.GLOBAL_CHAT_RECEIVE.TrimEnd('/')] = call => ChatItems("global", null, null);
+			exact[CommonURL.GLOBAL_CHAT_RECEIVE] = call => ChatItems("global", null, null);
 			Prefix(CommonURL.GLOBAL_CHAT_RECEIVE, (call, since) => ChatItems("global", since, null));
 			Prefix(CommonURL.GLOBAL_CHAT_SEND, (call, id) => Post("global", call, id, Message(call), false));
 			exact["embeds/getTribeMessages"] = call => ChatItems("tribe:" + call.Field("name"), call.Field("fetchSince"), call.Field("platform"));

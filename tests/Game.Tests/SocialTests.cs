@@ -267,4 +267,65 @@ public class SocialTests
 			Assert.Empty(world.ServerPlayer()["profile"][StringTable.Get(-1075502696)].AsArray());
 		}
 	}
+
+	[Fact]
+	public void ChatsCarryMessagesAndThePollShowsTheUnread()
+	{
+		// The returning player is Blackbeard's friend and a member of his tribe; Blackbeard wrote to
+		// the tribe and to him.
+		string run = Prepared(state =>
+		{
+			state["tribes"][OtherTribe]["members"][World.PlayerId] = "MEMBER";
+			state["players"][World.PlayerId]["saved"] = new JsonObject { ["friends"] = new JsonArray(Other) };
+			state["players"][Other]["saved"] = new JsonObject { ["friends"] = new JsonArray(World.PlayerId) };
+			JsonObject said = new JsonObject { ["id"] = "00000001", ["senderId"] = Other, ["sender"] = "Blackbeard", ["message"] = "ahoy" };
+			state["chats"] = new JsonObject
+			{
+				["next"] = 2,
+				["tribe:" + OtherTribe] = new JsonArray(said.DeepClone()),
+				["player:" + World.PlayerId + ":" + Other] = new JsonArray(said.DeepClone())
+			};
+		});
+		using (World world = World.Boot(run))
+		{
+			world.LoadStronghold();
+			TribeWindows();
+			GameObject indicator = new GameObject("Indicator");
+			indicator.AddComponent<UILabel>();
+			indicator.transform.parent = new GameObject("ChatButton").transform;
+			indicator.transform.parent.gameObject.AddComponent<ShowChatIndicator>();
+			GUIManager.Instance.OpenGangInfoPanel(true);
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetTribeId() == OtherTribe));
+
+			// The poll counts one unread message from Blackbeard and one in the tribe chat.
+			Assert.True(world.StepUntil(() => indicator.GetComponent<UILabel>().text == "2", 5000));
+			Assert.True(indicator.activeSelf);
+
+			// Player chat, opened from Blackbeard's profile: the message is read and an answer sent.
+			Prefab<TribeChatListItem>("panel_social_hub_chat_Item_Message");
+			Window<SocialHubChat>(PanelContainer.ContainerID.CHAT_WINDOW);
+			GUIManager.Instance.OpenProfile(Other, PanelContainer.ContainerID.PLAYERPROFILE);
+			world.Settle();
+			Click(Shown<PlayerProfile>().MSGButton);
+			SocialHubChat chat = Shown<SocialHubChat>();
+			Assert.Equal(Other, chat.GetComponent<PlayerChatHandler>().OtherPlayer);
+			world.Settle();
+			chat.input.value = "arr";
+			Click(chat.sendButton);
+			world.Settle();
+
+			// Tribe and global chat: a message each, kept in its channel.
+			chat.SetChat(SocialHubChat.ChatType.TribeChat);
+			chat.input.value = "to the tribe";
+			Click(chat.sendButton);
+			chat.SetChat(SocialHubChat.ChatType.GlobalChat);
+			chat.input.value = "to all";
+			Click(chat.sendButton);
+			world.Settle();
+			JsonObject chats = (JsonObject)world.ServerState()["chats"];
+			Assert.Equal("arr", (string)chats["player:" + World.PlayerId + ":" + Other][1]["message"]);
+			Assert.Equal(2, chats["tribe:" + OtherTribe].AsArray().Count);
+			Assert.Single(chats["global"].AsArray());
+		}
+	}
 }
