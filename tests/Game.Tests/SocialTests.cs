@@ -328,4 +328,123 @@ public class SocialTests
 			Assert.Single(chats["global"].AsArray());
 		}
 	}
+
+	[Fact]
+	public void FriendRequestIsAcceptedListedRemovedAndSent()
+	{
+		// Blackbeard has asked the returning player to be his friend.
+		JsonObject request = new JsonObject
+		{
+			[StringTable.Get(-1075472192)] = "r1", [StringTable.Get(-1075449679)] = "ahoy",
+			[StringTable.Get(-1075499771)] = Other, [StringTable.Get(-1075499746)] = World.PlayerId
+		};
+		string run = Prepared(state =>
+		{
+			state["players"][World.PlayerId]["saved"] = new JsonObject { [StringTable.Get(-1075499724)] = new JsonArray(request.DeepClone()) };
+			state["players"][Other]["saved"] = new JsonObject { [StringTable.Get(-1075499724)] = new JsonArray(request.DeepClone()) };
+		});
+		using (World world = World.Boot(run))
+		{
+			world.LoadStronghold();
+			Assert.True(world.StepUntil(() => GameManager.Instance.incomingFriendRequests.Count == 1));
+
+			// Accept: the invitation row's dialog, answered OK.
+			GUIManager.Instance.friendRequestDialogPrefab = Prefab<FriendRequestDialog>().gameObject;
+			ShowFriendInvite invite = Prefab<ShowFriendInvite>();
+			invite.gameObject.SetActive(true);
+			invite.Init("r1", "Blackbeard", string.Empty);
+			invite.OnClick();
+			world.Settle();
+			UnityEngine.Object.FindObjectOfType<FriendRequestDialog>().OkClicked();
+			world.Settle();
+			Assert.True(world.StepUntil(() => GameManager.Instance.IsFriend(Other)));
+			Assert.Empty(GameManager.Instance.incomingFriendRequests);
+			Assert.Contains(World.PlayerId, world.ServerPlayer(Other)["saved"]["friends"].AsArray().Select(f => (string)f));
+
+			// Remove, then ask again: the request waits with Blackbeard.
+			GameManager.Instance.RemoveFriend(Other);
+			world.Settle();
+			Assert.Empty(world.ServerPlayer(Other)["saved"]["friends"].AsArray());
+			GameManager.Instance.AddFriend(Other, "again");
+			world.Settle();
+			JsonNode sent = world.ServerPlayer(Other)["saved"][StringTable.Get(-1075499724)].AsArray().Single();
+			Assert.Equal(World.PlayerId, (string)sent[StringTable.Get(-1075499771)]);
+			Assert.Equal("again", (string)sent[StringTable.Get(-1075449679)]);
+		}
+	}
+
+	[Fact]
+	public void BroadcastReachesTheOtherMembersOnce()
+	{
+		string run = Prepared(state =>
+		{
+			state["tribes"][OtherTribe]["members"] = new JsonObject { [World.PlayerId] = "LEADER", [Other] = "MEMBER" };
+			state["players"][World.PlayerId]["broadcasts"] = new JsonObject { ["b1"] = "muster at dawn" };
+		});
+		using (World world = World.Boot(run))
+		{
+			world.LoadStronghold();
+			BroadcastMessagesPanel shown = Window<BroadcastMessagesPanel>(PanelContainer.ContainerID.BROADCAST_MESSAGE);
+			GameManager.Instance.CheckBroadcastMessages();
+			world.Settle();
+			// The waiting message was given at the start already: the check finds none now.
+			Assert.Empty(world.ServerPlayer()["broadcasts"].AsObject());
+
+			CreateNewBroadCastMessage create = Prefab<CreateNewBroadCastMessage>();
+			create.gameObject.SetActive(true);
+			create._message.text = "raid\ntonight";
+			Click(create.gameObject);
+			world.Settle();
+			Assert.Equal("raidtonight", (string)world.ServerPlayer(Other)["broadcasts"].AsObject().Single().Value);
+		}
+	}
+
+	[Fact]
+	public void TopListsAndLeagueGroupListThePlayers()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			TopLists top = Prefab<TopLists>();
+			top.gameObject.SetActive(true);
+			Prefab<TopListItem>("UI/GUI/TopListSections/Prefabs/TopTribeListItem");
+			top.LoadData(TopLists.TopListType.TRIBES);
+			world.Settle();
+			Assert.NotEmpty(top.grid.GetComponentsInChildren<TopListItem>(true));
+			top.LoadData(TopLists.TopListType.GLOBAL);
+			world.Settle();
+
+			ShowMyLeagueGroup league = Prefab<ShowMyLeagueGroup>();
+			league._leftBrawlIcon = new UISprite[0];
+			league._leaguePlayerDisplayPrefab = Prefab<LeaguePlayerDisplay>().gameObject;
+			league.gameObject.SetActive(true);
+			world.Settle();
+			Assert.Equal(new[] { Other, World.PlayerId }, league._myBrawlPlayersData.Select(p => p.playerID).OrderByDescending(p => p == Other));
+		}
+	}
+
+	[Fact]
+	public void OwnProfileShowsTheRecordAndTheCaptainIsRenamed()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			TribeWindows();
+			GUIManager.Instance.OpenProfile(Other, PanelContainer.ContainerID.PLAYERPROFILE);
+			world.Settle();
+			Assert.Equal("Blackbeard", Shown<PlayerProfile>().playerText.text);
+			Assert.Equal("150", Shown<PlayerProfile>().playerNotoriety.text);
+
+			PlayerNaming naming = Prefab<PlayerNaming>();
+			naming.gameObject.SetActive(true);
+			naming.nameLbl.text = "Calico Jack";
+			naming.OkClicked();
+			world.Settle();
+			Assert.Equal(Uri.EscapeDataString("Calico Jack"), (string)world.ServerPlayer()["profile"][StringTable.Get(-1075478483)]);
+
+			GUIManager.Instance.OpenProfile(World.PlayerId, PanelContainer.ContainerID.PLAYERPROFILE);
+			world.Settle();
+			Assert.Equal("Calico Jack", Shown<PlayerProfile>().playerText.text);
+		}
+	}
 }
