@@ -407,10 +407,10 @@ public class SocialTests
 			world.LoadStronghold();
 			TopLists top = Prefab<TopLists>();
 			top.gameObject.SetActive(true);
-			Prefab<TopListItem>("UI/GUI/TopListSections/Prefabs/TopTribeListItem");
+			Prefab<TribeListItem>("UI/GUI/TopListSections/Prefabs/TopTribeListItem");
 			top.LoadData(TopLists.TopListType.TRIBES);
 			world.Settle();
-			Assert.NotEmpty(top.grid.GetComponentsInChildren<TopListItem>(true));
+			Assert.Equal("150", top.grid.GetComponentsInChildren<TribeListItem>(true).Single().ClanNotorietyLabel.text);
 			top.LoadData(TopLists.TopListType.GLOBAL);
 			world.Settle();
 
@@ -445,6 +445,33 @@ public class SocialTests
 			GUIManager.Instance.OpenProfile(World.PlayerId, PanelContainer.ContainerID.PLAYERPROFILE);
 			world.Settle();
 			Assert.Equal("Calico Jack", Shown<PlayerProfile>().playerText.text);
+		}
+	}
+
+	[Fact]
+	public void ConsumableIsDonatedToATribeMatesRequest()
+	{
+		// Blackbeard asked his tribe for consumables; the returning player is in it.
+		string run = Prepared(state =>
+		{
+			state["tribes"][OtherTribe]["members"][World.PlayerId] = "MEMBER";
+			state["donations"] = new JsonObject { ["00000001"] = new JsonObject { ["tribeID"] = "00000001", ["tribe"] = OtherTribe, ["requesterID"] = Other, ["donations"] = new JsonArray() } };
+		});
+		using (World world = World.Boot(run))
+		{
+			world.LoadStronghold();
+			Window<DonateConsumable>(PanelContainer.ContainerID.DONATE_CONSUMABLE, d =>
+			{
+				d.GrogItem.SendButton = new GameObject("SendButton");
+				d.GrogItem.SendButton.transform.parent = d.GrogItem.transform;
+			});
+			GUIManager.Instance.ShowConsumableDonation("00000001");
+			DonateConsumable donate = Shown<DonateConsumable>();
+			Click(donate.GrogItem.SendButton);
+			world.Settle();
+			JsonNode given = world.ServerState()["donations"]["00000001"]["donations"].AsArray().Single();
+			Assert.Equal(World.PlayerId, (string)given["playerID"]);
+			Assert.Equal(1, (int)world.ServerPlayer(Other)["units"]["consumables"][(string)given["powerupType"]]);
 		}
 	}
 }
