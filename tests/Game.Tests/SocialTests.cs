@@ -202,10 +202,18 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void LeaderAcceptsAnApplicantFromItsRow()
+	public void LeaderInvitesAndAcceptsTheOtherPlayer()
 	{
 		using (World world = Lead(Leading(tribe => tribe["applicants"] = new JsonArray(Other))))
 		{
+			// Invite: the tribeless applicant's profile offers the invitation, kept for him.
+			GUIManager.Instance.OpenProfile(Other, PanelContainer.ContainerID.PLAYERPROFILE);
+			world.Settle();
+			Assert.True(Shown<PlayerProfile>().playerInviteButton.activeSelf);
+			Click(Shown<PlayerProfile>().playerInviteButton);
+			world.Settle();
+			Assert.Equal(OtherTribe, (string)world.ServerPlayer(Other)["profile"][StringTable.Get(-1075502696)][0]);
+
 			GUIManager.Instance.OpenProfile(OtherTribe, PanelContainer.ContainerID.GANGPROFILE);
 			world.Settle();
 			TribeApplicationPanel applicant = Shown<Tribes>().memberList.GetComponentsInChildren<TribeApplicationPanel>().Single(row => row.PlayerId == Other);
