@@ -302,7 +302,7 @@ public partial class GameManager
 
 	/// <summary>
 	/// Asks the server again for the join requests to the player's tribe; the answer refreshes
-	/// GetPendingRequests and raises PedingRequestsChanged.
+	/// GetPendingRequests and, when they changed, raises PedingRequestsChanged.
 	/// </summary>
 	internal void ProcessPendingRequests()
 	{

@@ -566,7 +566,7 @@ namespace GameServer
 					}
 					if (index >= offset && list.Count < count)
 					{
-						list.Add(GameState.Child(friend, GameState.PROFILE).DeepClone());
+						list.Add(PlayerView(friendId.GetValue<string>()));
 					}
 					index++;
 				}

@@ -65,6 +65,13 @@ public class SocialTests
 		return GUIManager.Instance.GetCurrentInGameWindow().GetComponent<T>();
 	}
 
+	/// <summary>A start as a fresh process makes it: the game's reply cache (static) empty.</summary>
+	static World Boot(string run = null)
+	{
+		((System.Collections.IDictionary)typeof(Cache).GetField("_cache", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+		return World.Boot(run);
+	}
+
 	static void Click(GameObject button)
 	{
 		button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
@@ -104,7 +111,7 @@ public class SocialTests
 	[Fact]
 	public void TribeIsCreatedViewedAndLeft()
 	{
-		using (World world = World.Boot())
+		using (World world = Boot())
 		{
 			world.LoadStronghold();
 			Prefab<TribeApplicationPanel>("NGUI/UI/TribeApplicationPanel");
@@ -150,7 +157,7 @@ public class SocialTests
 	[Fact]
 	public void TribeIsFoundViewedAndAppliedTo()
 	{
-		using (World world = World.Boot())
+		using (World world = Boot())
 		{
 			world.LoadStronghold();
 			TribeWindows();
@@ -193,7 +200,7 @@ public class SocialTests
 
 	World Lead(string run)
 	{
-		World world = World.Boot(run);
+		World world = Boot(run);
 		world.LoadStronghold();
 		TribeWindows();
 		GUIManager.Instance.OpenGangInfoPanel(true);
@@ -254,7 +261,7 @@ public class SocialTests
 	public void GangInvitationShowsOnTheHubBadgeAndIsRejected()
 	{
 		string run = Prepared(state => state["players"][World.PlayerId]["profile"][StringTable.Get(-1075502696)] = new JsonArray(OtherTribe));
-		using (World world = World.Boot(run))
+		using (World world = Boot(run))
 		{
 			world.LoadStronghold();
 			Assert.True(world.StepUntil(() => GameManager.Instance.GetGangInvitations().Contains(OtherTribe)));
@@ -294,7 +301,7 @@ public class SocialTests
 				["player:" + World.PlayerId + ":" + Other] = new JsonArray(said.DeepClone())
 			};
 		});
-		using (World world = World.Boot(run))
+		using (World world = Boot(run))
 		{
 			world.LoadStronghold();
 			TribeWindows();
@@ -351,7 +358,7 @@ public class SocialTests
 			state["players"][World.PlayerId]["saved"] = new JsonObject { [StringTable.Get(-1075499724)] = new JsonArray(request.DeepClone()) };
 			state["players"][Other]["saved"] = new JsonObject { [StringTable.Get(-1075499724)] = new JsonArray(request.DeepClone()) };
 		});
-		using (World world = World.Boot(run))
+		using (World world = Boot(run))
 		{
 			world.LoadStronghold();
 			Assert.True(world.StepUntil(() => GameManager.Instance.incomingFriendRequests.Count == 1));
@@ -366,6 +373,7 @@ public class SocialTests
 			UnityEngine.Object.FindObjectOfType<FriendRequestDialog>().OkClicked();
 			world.Settle();
 			Assert.True(world.StepUntil(() => GameManager.Instance.IsFriend(Other)));
+			Assert.Equal("Blackbeard", GameManager.Instance.GetFriendIds().Single().name);
 			Assert.Empty(GameManager.Instance.incomingFriendRequests);
 			Assert.Contains(World.PlayerId, world.ServerPlayer(Other)["saved"]["friends"].AsArray().Select(f => (string)f));
 
@@ -389,7 +397,7 @@ public class SocialTests
 			state["tribes"][OtherTribe]["members"] = new JsonObject { [World.PlayerId] = "LEADER", [Other] = "MEMBER" };
 			state["players"][World.PlayerId]["broadcasts"] = new JsonObject { ["b1"] = "muster at dawn" };
 		});
-		using (World world = World.Boot(run))
+		using (World world = Boot(run))
 		{
 			world.LoadStronghold();
 			BroadcastMessagesPanel shown = Window<BroadcastMessagesPanel>(PanelContainer.ContainerID.BROADCAST_MESSAGE);
@@ -410,7 +418,7 @@ public class SocialTests
 	[Fact]
 	public void TopListsAndLeagueGroupListThePlayers()
 	{
-		using (World world = World.Boot())
+		using (World world = Boot())
 		{
 			world.LoadStronghold();
 			TopLists top = Prefab<TopLists>();
@@ -434,7 +442,7 @@ public class SocialTests
 	[Fact]
 	public void OwnProfileShowsTheRecordAndTheCaptainIsRenamed()
 	{
-		using (World world = World.Boot())
+		using (World world = Boot())
 		{
 			world.LoadStronghold();
 			TribeWindows();
@@ -465,7 +473,7 @@ public class SocialTests
 			state["tribes"][OtherTribe]["members"][World.PlayerId] = "MEMBER";
 			state["donations"] = new JsonObject { ["00000001"] = new JsonObject { ["tribeID"] = "00000001", ["tribe"] = OtherTribe, ["requesterID"] = Other, ["donations"] = new JsonArray() } };
 		});
-		using (World world = World.Boot(run))
+		using (World world = Boot(run))
 		{
 			world.LoadStronghold();
 			Window<DonateConsumable>(PanelContainer.ContainerID.DONATE_CONSUMABLE, d =>
