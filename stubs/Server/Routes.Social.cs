@@ -56,9 +56,9 @@ namespace GameServer
 			Prefix(K(-1075500449), (call, id) => Friends(call, id));
 			// Top lists (GetTopRequest puts the separator before the path and before the query).
 			exact[K(-1075478393) + "toplist-clans"] = call => Reply.Json(new JsonObject { ["items"] = new JsonArray(TribesByNotoriety().Select(t => (JsonNode)TribeView(t)).ToArray()) });
-			Prefix(K(-1075478393) + "toplist-globaltop-player-id" + K(-1075478393), (call, id) => PlayerTop(id, "top-pos"));
-			Prefix("toplist-globaltop-player-id/", (call, id) => PlayerTop(id, "before-pos"));
-			Prefix("toplist-globaltop/", (call, id) => PlayerTop(id, "after-pos"));
+			Prefix(K(-1075478393) + "toplist-globaltop-player-id" + K(-1075478393), (call, id) => PlayerTop(call, id, "top-pos"));
+			Prefix("toplist-globaltop-player-id/", (call, id) => PlayerTop(call, id, "before-pos"));
+			Prefix("toplist-globaltop/", (call, id) => PlayerTop(call, id, "after-pos"));
 			Prefix("clans/", ClanPosition);
 			Prefix(MsgGetMyLeagueTopList.Path, LeagueTop);
 			Prefix(LeagueGroupAction.Path, LeagueGroup);
@@ -115,7 +115,7 @@ namespace GameServer
 		private bool Online(string id)
 		{
 			string device = Str(state.Player(id), GameState.DEVICE);
-			return device != null && state.Section(GameState.TOKENS).Any(t => Str(new JsonObject { ["d"] = t.Value.DeepClone() }, "d") == device);
+			return device != null && state.Section(GameState.TOKENS).Any(t => t.Value != null && t.Value.GetValue<string>() == device);
 		}
 
 		private Reply SearchPlayers(Call call, string callerId)
@@ -699,11 +699,10 @@ namespace GameServer
 		}
 
 		/// <summary>TopLists: the list by notoriety from the position asked, and the players near the caller.</summary>
-		private Reply PlayerTop(string rest, string positionField)
+		private Reply PlayerTop(Call call, string id, string positionField)
 		{
 			List<string> order = PlayersByNotoriety().ToList();
-			string id = rest.Split('?')[0];
-			int.TryParse(Uri.UnescapeDataString(rest.Contains("=") ? rest.Substring(rest.IndexOf('=') + 1) : "0"), out int from);
+			int.TryParse(call.Field(positionField), out int from);
 			int own = Math.Max(0, order.IndexOf(id));
 			int start = positionField == "before-pos" ? Math.Max(0, from - 20) : from;
 			JsonObject body = new JsonObject
