@@ -427,11 +427,14 @@ public class SocialTests
 			top.LoadData(TopLists.TopListType.TRIBES);
 			world.Settle();
 			Assert.Equal("150", top.grid.GetComponentsInChildren<TribeListItem>(true).Single().ClanNotorietyLabel.text);
+			Prefab<TopListItem>("UI/GUI/TopListSections/Prefabs/TopListRepeatablePrefab");
 			top.LoadData(TopLists.TopListType.GLOBAL);
 			world.Settle();
+			Assert.Equal(new[] { Other, World.PlayerId }, top.grid.GetComponentsInChildren<TopListItem>(true).Select(row => row.PlayerId).Where(id => id != null).Distinct());
 
 			ShowMyLeagueGroup league = Prefab<ShowMyLeagueGroup>();
 			league._leftBrawlIcon = new UISprite[0];
+			league._myBrawlPlayersDisplay = new System.Collections.Generic.List<GameObject>();
 			league._leaguePlayerDisplayPrefab = Prefab<LeaguePlayerDisplay>().gameObject;
 			league.gameObject.SetActive(true);
 			world.Settle();
