@@ -286,11 +286,11 @@ public class SocialTests
 	[Fact]
 	public void ChatsCarryMessagesAndThePollShowsTheUnread()
 	{
-		// The returning player is Blackbeard's friend and a member of his tribe; Blackbeard wrote to
-		// the tribe and to him.
+		// The returning player is Blackbeard's friend and leads the tribe Blackbeard is a veteran of;
+		// Blackbeard wrote to the tribe and to him.
 		string run = Prepared(state =>
 		{
-			state["tribes"][OtherTribe]["members"][World.PlayerId] = "MEMBER";
+			state["tribes"][OtherTribe]["members"] = new JsonObject { [World.PlayerId] = "LEADER", [Other] = "VETERAN" };
 			state["players"][World.PlayerId]["saved"] = new JsonObject { ["friends"] = new JsonArray(Other) };
 			state["players"][Other]["saved"] = new JsonObject { ["friends"] = new JsonArray(World.PlayerId) };
 			JsonObject said = new JsonObject { ["id"] = "00000001", ["senderId"] = Other, ["sender"] = "Blackbeard", ["message"] = "ahoy" };
@@ -329,10 +329,21 @@ public class SocialTests
 			Click(chat.sendButton);
 			world.Settle();
 
-			// Tribe and global chat: a message each, kept in its channel.
+			// Tribe chat: a message kept; Blackbeard's row demotes and kicks him.
 			chat.SetChat(SocialHubChat.ChatType.TribeChat);
 			chat.input.value = "to the tribe";
 			Click(chat.sendButton);
+			world.Settle();
+			TribeChatListItem row = null;
+			Assert.True(world.StepUntil(() => (row = chat.tribeChatGrid.GetComponentsInChildren<TribeChatListItem>(true).FirstOrDefault(r => r.DemoteButton.GetComponent<DemoteMember>() != null)) != null));
+			row.DemoteButton.GetComponent<DemoteMember>().OKClicked(null);
+			world.Settle();
+			Assert.Equal("MEMBER", Rank(world, OtherTribe, Other));
+			row.KickButton.GetComponent<KickMember>().OKClicked(null);
+			world.Settle();
+			Assert.Null(Rank(world, OtherTribe, Other));
+
+			// Global chat: a message kept.
 			chat.SetChat(SocialHubChat.ChatType.GlobalChat);
 			chat.input.value = "to all";
 			Click(chat.sendButton);
