@@ -138,6 +138,14 @@ public class SocialTests
 			Assert.Equal(BaseTribePanel.EnumToColor(BaseTribePanel.EmblemColor.DarkBlue), tribes.clanIcon.color);
 			Assert.True(tribes.modifyButton.activeSelf);
 
+			// Logo: a gang logo of the tribe takes its colours from the record.
+			GangLogo logo = Prefab<GangLogo>();
+			logo.gameObject.SetActive(true);
+			logo.SetID(id, true);
+			world.Settle();
+			Assert.Equal(BaseTribePanel.EnumToColor(BaseTribePanel.EmblemColor.DarkBlue), logo.iconBackground.color);
+			Assert.Equal(BaseTribePanel.EnumToColor(BaseTribePanel.EmblemColor.LightGreen), logo.iconSymbol.color);
+
 			// Leave: the tribe had one member and is gone; the player has no tribe.
 			GameManager.Instance.LeaveGang(id);
 			world.Settle();
