@@ -43,7 +43,7 @@ namespace GameServer
 			Prefix(CommonURL.GLOBAL_CHAT_SEND, (call, id) => Post("global", call, id, Message(call), false));
 			exact["embeds/getTribeMessages"] = call => ChatItems("tribe:" + call.Field("name"), call.Field("fetchSince"), call.Field("platform"));
 			exact["embeds/insertTribeMessage"] = InsertTribeMessage;
-			exact["embeds/insertTribeReportedMessages"] = call => Reply.Text("{}");
+			exact["embeds/insertTribeReportedMessages"] = ReportMessage;
 			Prefix(SFSConfig.URL_CHAT_LIST, PrivateChat);
 			Prefix(SFSConfig.URL_SEND_CHAT, (call, world) => Post(PrivateChannel(CallerId(call), call.Field("receiverName")), call, CallerId(call), call.Field("message"), false));
 			exact[K(-1075495603)] = GangChatPoll;
@@ -497,6 +497,20 @@ namespace GameServer
 			state.Section(DONATIONS)[id] = new JsonObject { ["tribeID"] = id, ["tribe"] = tribeId, ["requesterID"] = sender, ["date"] = Str(item, "date"), ["donations"] = new JsonArray() };
 			state.Save();
 			return Reply.Json(item.DeepClone());
+		}
+
+		/// <summary>TribeChatListItem's report: the reported message kept with who reported it.</summary>
+		private Reply ReportMessage(Call call)
+		{
+			JsonObject data = ParseObject(call.Field("data"));
+			if (data == null || state.Player(call.Field("platform")) == null)
+			{
+				return Reply.Error(400, "bad_request", "a report needs a known reporter and data");
+			}
+			data["reporter"] = call.Field("platform");
+			Channel("reports").Add(data);
+			state.Save();
+			return Reply.Text("{}");
 		}
 
 		/// <summary>DonationItem: the caller's consumable goes into the request (three donors at most) and to the requester.</summary>
