@@ -18,7 +18,7 @@ using Xunit;
 /// </summary>
 sealed partial class World : IDisposable
 {
-	static readonly string[] Settings = { "GAME_SERVER_PORT", "SERVER_DATA_PATH", "SERVER_DOCUMENTS_PATH", "GAME_SERVER_STOP_AFTER", "PERSISTENT_DATA_PATH" };
+	static readonly string[] Names = { "GAME_SERVER_PORT", "SERVER_DATA_PATH", "SERVER_DOCUMENTS_PATH", "GAME_SERVER_STOP_AFTER", "PERSISTENT_DATA_PATH" };
 
 	/// <summary>The returning player of example/returning-player.</summary>
 	internal const string PlayerId = "a1b2c3d4e5f60718293a4b5c";
@@ -41,7 +41,7 @@ sealed partial class World : IDisposable
 		probe.Start();
 		Port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
-		saved = Settings.ToDictionary(n => n, Environment.GetEnvironmentVariable);
+		saved = Names.ToDictionary(n => n, Environment.GetEnvironmentVariable);
 	}
 
 	/// <summary>
@@ -50,6 +50,23 @@ sealed partial class World : IDisposable
 	/// </summary>
 	internal static World Boot(string run = null)
 	{
+		World world = Settings(run);
+		world.StartServer();
+		world.Start();
+		Assert.True(world.StepUntil(() => AskedFor(LevelType.STRONGHOLD), 1500), "the returning player's stronghold was not asked for");
+		return world;
+	}
+
+	/// <summary>The start as Boot runs it, with no server reachable yet (StartServer starts it).</summary>
+	internal static World BootWithoutServer()
+	{
+		World world = Settings(null);
+		world.Start();
+		return world;
+	}
+
+	static World Settings(string run)
+	{
 		EngineLoop.Reset();
 		World world = new World(run);
 		Environment.SetEnvironmentVariable("GAME_SERVER_PORT", world.Port.ToString());
@@ -57,17 +74,23 @@ sealed partial class World : IDisposable
 		Environment.SetEnvironmentVariable("SERVER_DOCUMENTS_PATH", Path.Combine(world.Root, "example", "StreamingAssets"));
 		Environment.SetEnvironmentVariable("GAME_SERVER_STOP_AFTER", "120");
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(world.Run, "player"));
+		return world;
+	}
 
-		// The server stand-in's own program, on a background thread; it stops by itself.
+	/// <summary>The server stand-in's own program, on a background thread; it stops by itself.</summary>
+	internal void StartServer()
+	{
 		MethodInfo main = Assembly.Load("Server").GetType("GameServer.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
 		Thread server = new Thread(() => main.Invoke(null, new object[] { new string[0] })) { IsBackground = true };
 		server.Start();
-		Assert.True(SpinWait.SpinUntil(() => Listening(world.Port), 10000), "the server stand-in did not start");
+		Assert.True(SpinWait.SpinUntil(() => Listening(Port), 10000), "the server stand-in did not start");
+	}
 
+	/// <summary>The player opens the build's first scene; the example's scenes hold the rest.</summary>
+	void Start()
+	{
 		EngineLoop.LevelLoaded = Scene.LevelLoaded;
 		Application.LoadLevel(Scene.FirstLevel);
-		Assert.True(world.StepUntil(() => AskedFor(LevelType.STRONGHOLD), 1500), "the returning player's stronghold was not asked for");
-		return world;
 	}
 
 	/// <summary>Whether GameManager has asked for a level of this type (its load stops at the hidden Invoke).</summary>

@@ -1,0 +1,515 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The social jobs against the server stand-in, with the two players it keeps: the returning player
+/// and Blackbeard, who leads the open tribe BlackFlags.
+/// </summary>
+public class SocialTests
+{
+	const string Other = "b2c3d4e5f60718293a4b5c6d";
+	const string OtherDevice = "6f8c1d2e3b4a5f6c9d0e1b2c3d4e5f60";
+	const string OtherTribe = "c3d4e5f60718293a4b5c6d7e";
+
+	/// <summary>
+	/// A component as its prefab would hold it: each public widget, object and component reference
+	/// gets a child object of its own. The object is left inactive, as a prefab.
+	/// </summary>
+	static T Prefab<T>(GameObject go = null) where T : Component
+	{
+		go = go ?? new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		T panel = go.AddComponent<T>();
+		foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			if (field.GetValue(panel) != null && !(field.GetValue(panel) is UnityEngine.Object o && !o))
+				continue;
+			GameObject child = new GameObject(field.Name);
+			child.transform.parent = go.transform;
+			if (field.FieldType == typeof(GameObject))
+				field.SetValue(panel, child);
+			else if (field.FieldType == typeof(Transform))
+				field.SetValue(panel, child.transform);
+			else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+				field.SetValue(panel, child.AddComponent(field.FieldType));
+		}
+		return panel;
+	}
+
+	/// <summary>The prefab the game loads by this path, holding its component as the asset would.</summary>
+	static T Prefab<T>(string path) where T : Component
+	{
+		GameObject prefab = (GameObject)Resources.Load(path);
+		T component = prefab.GetComponent<T>() ?? Prefab<T>(prefab);
+		prefab.SetActive(true);
+		return component;
+	}
+
+	/// <summary>Registers the in-game window's prefab with GUIManager, as the menu level lists it.</summary>
+	static T Window<T>(PanelContainer.ContainerID id, Action<T> prefab = null) where T : Component
+	{
+		T panel = Prefab<T>();
+		panel.gameObject.AddComponent<UIPanel>();
+		prefab?.Invoke(panel);
+		GUIManager.Instance.inGamePanelResources.Add(new NewPanelContainer { ID = id, resource = panel.gameObject });
+		return panel;
+	}
+
+	static T Shown<T>() where T : Component
+	{
+		return GUIManager.Instance.GetCurrentInGameWindow().GetComponent<T>();
+	}
+
+	/// <summary>A start as a fresh process makes it: the game's reply cache (static) empty.</summary>
+	static World Boot(string run = null)
+	{
+		((System.Collections.IDictionary)typeof(Cache).GetField("_cache", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+		return World.Boot(run);
+	}
+
+	static void Click(GameObject button)
+	{
+		button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+	}
+
+	static JsonObject Tribe(World world, string id)
+	{
+		return (JsonObject)world.ServerState()["tribes"]?[id];
+	}
+
+	static string Rank(World world, string tribe, string player)
+	{
+		return (string)Tribe(world, tribe)?["members"]?[player];
+	}
+
+	/// <summary>A copy of example/returning-player whose server state is changed first, to start a world on.</summary>
+	static string Prepared(Action<JsonObject> change)
+	{
+		string root = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(root, "example", "returning-player")))
+			root = Path.GetDirectoryName(root);
+		string from = Path.Combine(root, "example", "returning-player");
+		string run = Path.Combine(Path.GetTempPath(), "game-world-" + Guid.NewGuid().ToString("N"));
+		foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+		{
+			string target = Path.Combine(run, Path.GetRelativePath(from, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(target));
+			File.Copy(file, target);
+		}
+		string statePath = Path.Combine(run, "server", "server-state.json");
+		JsonObject state = (JsonObject)JsonNode.Parse(File.ReadAllText(statePath));
+		change(state);
+		File.WriteAllText(statePath, state.ToJsonString());
+		return run;
+	}
+
+	[Fact]
+	public void TribeIsCreatedViewedAndLeft()
+	{
+		using (World world = Boot())
+		{
+			world.LoadStronghold();
+			Prefab<TribeApplicationPanel>("NGUI/UI/TribeApplicationPanel");
+			Prefab<TribeMemberPanel>("NGUI/UI/TribeMemberPanel");
+			Window<Tribes>(PanelContainer.ContainerID.GANGPROFILE, t => t.memberList.AddComponent<UITable>());
+			GUIManager.Instance.OpenGangInfoPanel(true);
+			Tribes tribes = Shown<Tribes>();
+			world.Settle();
+
+			// Create: name, the colours and emblem on the form, sent from the create button.
+			tribes.nameBoxText.text = "Corsairs";
+			tribes.createNotorietyRequiredLabel.text = "10";
+			Click(tribes.createTribeButton);
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetTribeId() != string.Empty));
+			string id = GameManager.Instance.GetTribeId();
+			world.Settle();
+			JsonObject kept = Tribe(world, id);
+			Assert.Equal("Corsairs", (string)kept["name"]);
+			Assert.Equal("LEADER", Rank(world, id, World.PlayerId));
+			Assert.Equal(10, (int)kept["notoriety_required"]);
+
+			// View: the record comes back into the panel, with the player as its leader.
+			Assert.Equal("Corsairs", tribes.clanName.text);
+			Assert.Equal(BaseTribePanel.EnumToColor(BaseTribePanel.EmblemColor.DarkBlue), tribes.clanIcon.color);
+			Assert.True(tribes.modifyButton.activeSelf);
+
+			// Logo: a gang logo of the tribe takes its colours from the record.
+			GangLogo logo = Prefab<GangLogo>();
+			logo.gameObject.SetActive(true);
+			logo.SetID(id, true);
+			world.Settle();
+			Assert.Equal(BaseTribePanel.EnumToColor(BaseTribePanel.EmblemColor.DarkBlue), logo.iconBackground.color);
+			Assert.Equal(BaseTribePanel.EnumToColor(BaseTribePanel.EmblemColor.LightGreen), logo.iconSymbol.color);
+
+			// Leave: the tribe had one member and is gone; the player has no tribe.
+			GameManager.Instance.LeaveGang(id);
+			world.Settle();
+			Assert.Null(Tribe(world, id));
+			Assert.Equal(string.Empty, GameManager.Instance.GetTribeId());
+		}
+	}
+
+	static void TribeWindows()
+	{
+		Prefab<TribeApplicationPanel>("NGUI/UI/TribeApplicationPanel");
+		Prefab<TribeMemberPanel>("NGUI/UI/TribeMemberPanel");
+		Window<Tribes>(PanelContainer.ContainerID.GANGPROFILE, t => t.memberList.AddComponent<UITable>());
+		Window<PlayerProfile>(PanelContainer.ContainerID.PLAYERPROFILE, p => p.playerInviteButton.AddComponent<InviteMessage>());
+	}
+
+	[Fact]
+	public void TribeIsFoundViewedAndAppliedTo()
+	{
+		using (World world = Boot())
+		{
+			world.LoadStronghold();
+			TribeWindows();
+
+			// Search: the other player's tribe is listed.
+			Prefab<TribeListItem>("Components/TribeListItem");
+			Prefab<SearchItem>("Components/TribeListItem");
+			SearchPanel search = Prefab<SearchPanel>();
+			search.gameObject.SetActive(true);
+			search.SetSearchType(SearchPanel.eSearchType.GANG);
+			search._searchNameInput.value = "flags";
+			Click(search._searchButton);
+			world.Settle();
+			TribeListItem found = search._resultList.GetComponentsInChildren<TribeListItem>(true).Single();
+			Assert.Equal("150", found.ClanNotorietyLabel.text);
+
+			// View and apply: the row opens the gang window on the tribe; joining it (the join
+			// button shows from lighthouse level 2, which this player lacks) is an application.
+			Click(found.MoreButton);
+			Tribes tribes = Shown<Tribes>();
+			world.Settle();
+			Assert.Equal("BlackFlags", tribes.clanName.text);
+			tribes.TryJoinTribe(OtherTribe);
+			world.Settle();
+			Assert.Contains(World.PlayerId, Tribe(world, OtherTribe)["applicants"].AsArray().Select(a => (string)a));
+			Assert.Null(Rank(world, OtherTribe, World.PlayerId));
+		}
+	}
+
+	/// <summary>The returning player leads BlackFlags, with the other player in it as given.</summary>
+	static string Leading(Action<JsonObject> other)
+	{
+		return Prepared(state =>
+		{
+			JsonObject tribe = (JsonObject)state["tribes"][OtherTribe];
+			tribe["members"] = new JsonObject { [World.PlayerId] = "LEADER" };
+			other(tribe);
+		});
+	}
+
+	World Lead(string run)
+	{
+		World world = Boot(run);
+		world.LoadStronghold();
+		TribeWindows();
+		GUIManager.Instance.OpenGangInfoPanel(true);
+		Assert.True(world.StepUntil(() => GameManager.Instance.GetTribeId() == OtherTribe));
+		return world;
+	}
+
+	[Fact]
+	public void LeaderInvitesAndAcceptsTheOtherPlayer()
+	{
+		using (World world = Lead(Leading(tribe => tribe["applicants"] = new JsonArray(Other))))
+		{
+			// Invite: the tribeless applicant's profile offers the invitation, kept for him.
+			GUIManager.Instance.OpenProfile(Other, PanelContainer.ContainerID.PLAYERPROFILE);
+			world.Settle();
+			Assert.True(Shown<PlayerProfile>().playerInviteButton.activeSelf);
+			Click(Shown<PlayerProfile>().playerInviteButton);
+			world.Settle();
+			Assert.Equal(OtherTribe, (string)world.ServerPlayer(Other)["profile"][StringTable.Get(-1075502696)][0]);
+
+			GUIManager.Instance.OpenProfile(OtherTribe, PanelContainer.ContainerID.GANGPROFILE);
+			world.Settle();
+			TribeApplicationPanel applicant = Shown<Tribes>().memberList.GetComponentsInChildren<TribeApplicationPanel>().Single(row => row.PlayerId == Other);
+			Click(applicant.allowButton);
+			world.Settle();
+			Assert.Equal("MEMBER", Rank(world, OtherTribe, Other));
+			Assert.Empty(Tribe(world, OtherTribe)["applicants"].AsArray());
+		}
+	}
+
+	[Fact]
+	public void LeaderPromotesDemotesAndKicksFromTheProfile()
+	{
+		using (World world = Lead(Leading(tribe => tribe["members"][Other] = "VETERAN")))
+		{
+			GUIManager.Instance.OpenProfile(Other, PanelContainer.ContainerID.PLAYERPROFILE);
+			PlayerProfile profile = Shown<PlayerProfile>();
+			world.Settle();
+			Assert.Equal("Blackbeard", profile.playerText.text);
+			Assert.True(profile.promoteButton.activeSelf);
+			profile.promoteScript.OKClicked(null);
+			world.Settle();
+			Assert.Equal("OFFICER", Rank(world, OtherTribe, Other));
+
+			Assert.True(profile.demoteButton.activeSelf);
+			profile.demoteScript.OKClicked(null);
+			world.Settle();
+			Assert.Equal("VETERAN", Rank(world, OtherTribe, Other));
+
+			Assert.True(profile.kickButton.activeSelf);
+			profile.kickScript.OKClicked(null);
+			world.Settle();
+			Assert.Null(Rank(world, OtherTribe, Other));
+		}
+	}
+
+	[Fact]
+	public void GangInvitationShowsOnTheHubBadgeAndIsRejected()
+	{
+		string run = Prepared(state => state["players"][World.PlayerId]["profile"][StringTable.Get(-1075502696)] = new JsonArray(OtherTribe));
+		using (World world = Boot(run))
+		{
+			world.LoadStronghold();
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetGangInvitations().Contains(OtherTribe)));
+
+			// The hub's gang badge counts the invitations of a tribeless player.
+			SocialHubMenu hub = Prefab<SocialHubMenu>();
+			hub.gameObject.SetActive(true);
+			world.StepUntil(() => hub._gangIndicatorLabel.text != string.Empty, 50);
+			Assert.Equal("1", hub._gangIndicatorLabel.text);
+
+			// The invitation's row rejects its own tribe's invitation.
+			GangApplicationItem row = Prefab<GangApplicationItem>();
+			row.gameObject.SetActive(true);
+			row.Init(new JSONObject("{\"_id\":\"" + OtherTribe + "\",\"name\":\"BlackFlags\"}"), Prefab<Tribes>());
+			row.ShowInvitation();
+			Click(row._rejectButton);
+			world.Settle();
+			Assert.Empty(world.ServerPlayer()["profile"][StringTable.Get(-1075502696)].AsArray());
+		}
+	}
+
+	[Fact]
+	public void ChatsCarryMessagesAndThePollShowsTheUnread()
+	{
+		// The returning player is Blackbeard's friend and leads the tribe Blackbeard is a veteran of;
+		// Blackbeard wrote to the tribe and to him.
+		string run = Prepared(state =>
+		{
+			state["tribes"][OtherTribe]["members"] = new JsonObject { [World.PlayerId] = "LEADER", [Other] = "VETERAN" };
+			state["players"][World.PlayerId]["saved"] = new JsonObject { ["friends"] = new JsonArray(Other) };
+			state["players"][Other]["saved"] = new JsonObject { ["friends"] = new JsonArray(World.PlayerId) };
+			JsonObject said = new JsonObject { ["id"] = "00000001", ["senderId"] = Other, ["sender"] = "Blackbeard", ["message"] = "ahoy" };
+			state["chats"] = new JsonObject
+			{
+				["next"] = 2,
+				["tribe:" + OtherTribe] = new JsonArray(said.DeepClone()),
+				["player:" + World.PlayerId + ":" + Other] = new JsonArray(said.DeepClone())
+			};
+		});
+		using (World world = Boot(run))
+		{
+			world.LoadStronghold();
+			TribeWindows();
+			GameObject indicator = new GameObject("Indicator");
+			indicator.AddComponent<UILabel>();
+			indicator.transform.parent = new GameObject("ChatButton").transform;
+			indicator.transform.parent.gameObject.AddComponent<ShowChatIndicator>();
+			GUIManager.Instance.OpenGangInfoPanel(true);
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetTribeId() == OtherTribe));
+
+			// The poll counts one unread message from Blackbeard and one in the tribe chat.
+			Assert.True(world.StepUntil(() => indicator.GetComponent<UILabel>().text == "2", 5000));
+			Assert.True(indicator.activeSelf);
+
+			// Player chat, opened from Blackbeard's profile: the message is read and an answer sent.
+			Prefab<TribeChatListItem>("panel_social_hub_chat_Item_Message");
+			Window<SocialHubChat>(PanelContainer.ContainerID.CHAT_WINDOW);
+			GUIManager.Instance.OpenProfile(Other, PanelContainer.ContainerID.PLAYERPROFILE);
+			world.Settle();
+			Click(Shown<PlayerProfile>().MSGButton);
+			SocialHubChat chat = Shown<SocialHubChat>();
+			Assert.Equal(Other, chat.GetComponent<PlayerChatHandler>().OtherPlayer);
+			world.Settle();
+			chat.input.value = "arr";
+			Click(chat.sendButton);
+			world.Settle();
+
+			// Tribe chat: a message kept; Blackbeard's row demotes and kicks him.
+			chat.SetChat(SocialHubChat.ChatType.TribeChat);
+			chat.input.value = "to the tribe";
+			Click(chat.sendButton);
+			world.Settle();
+			TribeChatListItem row = null;
+			Assert.True(world.StepUntil(() => (row = chat.tribeChatGrid.GetComponentsInChildren<TribeChatListItem>(true).FirstOrDefault(r => r.DemoteButton.GetComponent<DemoteMember>() != null)) != null));
+			row.DemoteButton.GetComponent<DemoteMember>().OKClicked(null);
+			world.Settle();
+			Assert.Equal("MEMBER", Rank(world, OtherTribe, Other));
+			row.KickButton.GetComponent<KickMember>().OKClicked(null);
+			world.Settle();
+			Assert.Null(Rank(world, OtherTribe, Other));
+
+			// Global chat: a message kept.
+			chat.SetChat(SocialHubChat.ChatType.GlobalChat);
+			chat.input.value = "to all";
+			Click(chat.sendButton);
+			world.Settle();
+			JsonObject chats = (JsonObject)world.ServerState()["chats"];
+			Assert.Equal("arr", (string)chats["player:" + World.PlayerId + ":" + Other][1]["message"]);
+			Assert.Equal(2, chats["tribe:" + OtherTribe].AsArray().Count);
+			Assert.Single(chats["global"].AsArray());
+		}
+	}
+
+	[Fact]
+	public void FriendRequestIsAcceptedListedRemovedAndSent()
+	{
+		// Blackbeard has asked the returning player to be his friend.
+		JsonObject request = new JsonObject
+		{
+			[StringTable.Get(-1075472192)] = "r1", [StringTable.Get(-1075449679)] = "ahoy",
+			[StringTable.Get(-1075499771)] = Other, [StringTable.Get(-1075499746)] = World.PlayerId
+		};
+		string run = Prepared(state =>
+		{
+			state["players"][World.PlayerId]["saved"] = new JsonObject { [StringTable.Get(-1075499724)] = new JsonArray(request.DeepClone()) };
+			state["players"][Other]["saved"] = new JsonObject { [StringTable.Get(-1075499724)] = new JsonArray(request.DeepClone()) };
+		});
+		using (World world = Boot(run))
+		{
+			world.LoadStronghold();
+			Assert.True(world.StepUntil(() => GameManager.Instance.incomingFriendRequests.Count == 1));
+
+			// Accept: the invitation row's dialog, answered OK.
+			GUIManager.Instance.friendRequestDialogPrefab = Prefab<FriendRequestDialog>().gameObject;
+			ShowFriendInvite invite = Prefab<ShowFriendInvite>();
+			invite.gameObject.SetActive(true);
+			invite.Init("r1", "Blackbeard", string.Empty);
+			invite.OnClick();
+			world.Settle();
+			UnityEngine.Object.FindObjectOfType<FriendRequestDialog>().OkClicked();
+			world.Settle();
+			Assert.True(world.StepUntil(() => GameManager.Instance.IsFriend(Other)));
+			Assert.Equal("Blackbeard", GameManager.Instance.GetFriendIds().Single().name);
+			Assert.Empty(GameManager.Instance.incomingFriendRequests);
+			Assert.Contains(World.PlayerId, world.ServerPlayer(Other)["saved"]["friends"].AsArray().Select(f => (string)f));
+
+			// Remove, then ask again: the request waits with Blackbeard.
+			GameManager.Instance.RemoveFriend(Other);
+			world.Settle();
+			Assert.Empty(world.ServerPlayer(Other)["saved"]["friends"].AsArray());
+			GameManager.Instance.AddFriend(Other, "again");
+			world.Settle();
+			JsonNode sent = world.ServerPlayer(Other)["saved"][StringTable.Get(-1075499724)].AsArray().Single();
+			Assert.Equal(World.PlayerId, (string)sent[StringTable.Get(-1075499771)]);
+			Assert.Equal("again", (string)sent[StringTable.Get(-1075449679)]);
+		}
+	}
+
+	[Fact]
+	public void BroadcastReachesTheOtherMembersOnce()
+	{
+		string run = Prepared(state =>
+		{
+			state["tribes"][OtherTribe]["members"] = new JsonObject { [World.PlayerId] = "LEADER", [Other] = "MEMBER" };
+			state["players"][World.PlayerId]["broadcasts"] = new JsonObject { ["b1"] = "muster at dawn" };
+		});
+		using (World world = Boot(run))
+		{
+			world.LoadStronghold();
+			BroadcastMessagesPanel shown = Window<BroadcastMessagesPanel>(PanelContainer.ContainerID.BROADCAST_MESSAGE);
+			GameManager.Instance.CheckBroadcastMessages();
+			world.Settle();
+			// The waiting message was given at the start already: the check finds none now.
+			Assert.Empty(world.ServerPlayer()["broadcasts"].AsObject());
+
+			CreateNewBroadCastMessage create = Prefab<CreateNewBroadCastMessage>();
+			create.gameObject.SetActive(true);
+			create._message.text = "raid\ntonight";
+			Click(create.gameObject);
+			world.Settle();
+			Assert.Equal("raidtonight", (string)world.ServerPlayer(Other)["broadcasts"].AsObject().Single().Value);
+		}
+	}
+
+	[Fact]
+	public void TopListsAndLeagueGroupListThePlayers()
+	{
+		using (World world = Boot())
+		{
+			world.LoadStronghold();
+			TopLists top = Prefab<TopLists>();
+			top.gameObject.SetActive(true);
+			Prefab<TribeListItem>("UI/GUI/TopListSections/Prefabs/TopTribeListItem");
+			top.LoadData(TopLists.TopListType.TRIBES);
+			world.Settle();
+			Assert.Equal("150", top.grid.GetComponentsInChildren<TribeListItem>(true).Single().ClanNotorietyLabel.text);
+			Prefab<TopListItem>("UI/GUI/TopListSections/Prefabs/TopListRepeatablePrefab");
+			top.LoadData(TopLists.TopListType.GLOBAL);
+			world.Settle();
+			Assert.Equal(new[] { Other, World.PlayerId }, top.grid.GetComponentsInChildren<TopListItem>(true).Select(row => row.PlayerId).Where(id => id != null).Distinct());
+
+			ShowMyLeagueGroup league = Prefab<ShowMyLeagueGroup>();
+			league._leftBrawlIcon = new UISprite[0];
+			league._myBrawlPlayersDisplay = new System.Collections.Generic.List<GameObject>();
+			league._leaguePlayerDisplayPrefab = Prefab<LeaguePlayerDisplay>().gameObject;
+			league.gameObject.SetActive(true);
+			world.Settle();
+			Assert.Equal(new[] { Other, World.PlayerId }, league._myBrawlPlayersData.Select(p => p.playerID).OrderByDescending(p => p == Other));
+		}
+	}
+
+	[Fact]
+	public void OwnProfileShowsTheRecordAndTheCaptainIsRenamed()
+	{
+		using (World world = Boot())
+		{
+			world.LoadStronghold();
+			TribeWindows();
+			GUIManager.Instance.OpenProfile(Other, PanelContainer.ContainerID.PLAYERPROFILE);
+			world.Settle();
+			Assert.Equal("Blackbeard", Shown<PlayerProfile>().playerText.text);
+			Assert.Equal("150", Shown<PlayerProfile>().playerNotoriety.text);
+
+			PlayerNaming naming = Prefab<PlayerNaming>();
+			naming.gameObject.SetActive(true);
+			naming.nameLbl.text = "Calico Jack";
+			naming.OkClicked();
+			world.Settle();
+			Assert.Equal(Uri.EscapeDataString("Calico Jack"), (string)world.ServerPlayer()["profile"][StringTable.Get(-1075478483)]);
+
+			GUIManager.Instance.OpenProfile(World.PlayerId, PanelContainer.ContainerID.PLAYERPROFILE);
+			world.Settle();
+			Assert.Equal("Calico Jack", Shown<PlayerProfile>().playerText.text);
+		}
+	}
+
+	[Fact]
+	public void ConsumableIsDonatedToATribeMatesRequest()
+	{
+		// Blackbeard asked his tribe for consumables; the returning player is in it.
+		string run = Prepared(state =>
+		{
+			state["tribes"][OtherTribe]["members"][World.PlayerId] = "MEMBER";
+			state["donations"] = new JsonObject { ["00000001"] = new JsonObject { ["tribeID"] = "00000001", ["tribe"] = OtherTribe, ["requesterID"] = Other, ["donations"] = new JsonArray() } };
+		});
+		using (World world = Boot(run))
+		{
+			world.LoadStronghold();
+			Window<DonateConsumable>(PanelContainer.ContainerID.DONATE_CONSUMABLE, d =>
+			{
+				d.GrogItem.SendButton = new GameObject("SendButton");
+				d.GrogItem.SendButton.transform.parent = d.GrogItem.transform;
+			});
+			GUIManager.Instance.ShowConsumableDonation("00000001");
+			DonateConsumable donate = Shown<DonateConsumable>();
+			Click(donate.GrogItem.SendButton);
+			world.Settle();
+			JsonNode given = world.ServerState()["donations"]["00000001"]["donations"].AsArray().Single();
+			Assert.Equal(World.PlayerId, (string)given["playerID"]);
+			Assert.Equal(1, (int)world.ServerPlayer(Other)["units"]["consumables"][(string)given["powerupType"]]);
+		}
+	}
+}
