@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
 using UnityEngine;
@@ -208,6 +209,9 @@ public class BattleTests
 		other.Remove("device");
 		other["profile"][StringTable.Get(-1075472192)] = Opponent;
 		players[Opponent] = other;
+		// He is the one other player, the one the server picks.
+		foreach (string id in players.Select(p => p.Key).Where(id => id != World.PlayerId && id != Opponent).ToList())
+			players.Remove(id);
 	}
 
 	const string Opponent = "0f1e2d3c4b5a69788796a5b4";

@@ -34,6 +34,8 @@ public class EconomyTests
 		JsonObject buildings = (JsonObject)state["players"][World.PlayerId]["buildings"];
 		buildings["b2"]["gold"] = 1000;
 		buildings["b3"]["rum"] = 1000;
+		state["players"][World.PlayerId]["profile"]["gold"] = 0;
+		state["players"][World.PlayerId]["profile"]["rum"] = 0;
 		string[] added = new[] { "DISTILLERY", "BASIC_BARRACKS", "BLACKSMITH", "MAD_ALCHEMIST", "WALL", "RAID_CAMP" }.Concat(more).ToArray();
 		for (int i = 0; i < added.Length; i++)
 			buildings["e" + i] = JsonNode.Parse("{\"id\":\"e" + i + "\",\"type\":\"" + added[i] + "\",\"level\":1,\"position\":{\"x\":" + (i * 8 - 16) + ",\"y\":1,\"z\":24}}");
