@@ -179,21 +179,7 @@ public class BattleTests
 	/// <summary>The returning player's game, with his state changed before the start (his units, a second player).</summary>
 	static World BootWith(Action<JsonObject> change)
 	{
-		string run = Path.Combine(Path.GetTempPath(), "game-world-" + Guid.NewGuid().ToString("N"));
-		string root = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(root, "example", "returning-player")))
-			root = Path.GetDirectoryName(root);
-		foreach (string file in Directory.GetFiles(Path.Combine(root, "example", "returning-player"), "*", SearchOption.AllDirectories))
-		{
-			string target = Path.Combine(run, Path.GetRelativePath(Path.Combine(root, "example", "returning-player"), file));
-			Directory.CreateDirectory(Path.GetDirectoryName(target));
-			File.Copy(file, target);
-		}
-		string statePath = Path.Combine(run, "server", "server-state.json");
-		JsonObject state = (JsonObject)JsonNode.Parse(File.ReadAllText(statePath));
-		change(state);
-		File.WriteAllText(statePath, state.ToJsonString());
-		return World.Boot(run);
+		return World.Boot(World.Prepared(change));
 	}
 
 	/// <summary>The player has soldiers and a lighthouse of level 2; an opponent with the same stronghold is stored beside him.</summary>

@@ -18,33 +18,21 @@ public class EconomyTests
 	/// </summary>
 	static World Boot(params string[] more)
 	{
-		string root = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(root, "example", "returning-player")))
-			root = Path.GetDirectoryName(root);
-		string run = Path.Combine(Path.GetTempPath(), "game-economy-" + Guid.NewGuid().ToString("N"));
-		string from = Path.Combine(root, "example", "returning-player");
-		foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+		return World.Boot(World.Prepared(state =>
 		{
-			string target = Path.Combine(run, Path.GetRelativePath(from, file));
-			Directory.CreateDirectory(Path.GetDirectoryName(target));
-			File.Copy(file, target);
-		}
-		string path = Path.Combine(run, "server", "server-state.json");
-		JsonObject state = (JsonObject)JsonNode.Parse(File.ReadAllText(path));
-		JsonObject buildings = (JsonObject)state["players"][World.PlayerId]["buildings"];
-		buildings["b2"]["gold"] = 1000;
-		buildings["b3"]["rum"] = 1000;
-		state["players"][World.PlayerId]["profile"]["gold"] = 0;
-		state["players"][World.PlayerId]["profile"]["rum"] = 0;
-		string[] added = new[] { "DISTILLERY", "BASIC_BARRACKS", "BLACKSMITH", "MAD_ALCHEMIST", "WALL", "RAID_CAMP" }.Concat(more).ToArray();
-		for (int i = 0; i < added.Length; i++)
-			buildings["e" + i] = JsonNode.Parse("{\"id\":\"e" + i + "\",\"type\":\"" + added[i] + "\",\"level\":1,\"position\":{\"x\":" + (i * 8 - 16) + ",\"y\":1,\"z\":24}}");
-		// His first consumable, and the rum and gold his distillery and camp made while he was away.
-		state["players"][World.PlayerId]["units"] = JsonNode.Parse("{\"consumable_levels\":{\"BottleOfGrog\":1}}");
-		buildings["e0"]["items"] = 100;
-		buildings["e5"]["items"] = 100;
-		File.WriteAllText(path, state.ToJsonString());
-		return World.Boot(run);
+			JsonObject buildings = (JsonObject)state["players"][World.PlayerId]["buildings"];
+			buildings["b2"]["gold"] = 1000;
+			buildings["b3"]["rum"] = 1000;
+			state["players"][World.PlayerId]["profile"]["gold"] = 0;
+			state["players"][World.PlayerId]["profile"]["rum"] = 0;
+			string[] added = new[] { "DISTILLERY", "BASIC_BARRACKS", "BLACKSMITH", "MAD_ALCHEMIST", "WALL", "RAID_CAMP" }.Concat(more).ToArray();
+			for (int i = 0; i < added.Length; i++)
+				buildings["e" + i] = JsonNode.Parse("{\"id\":\"e" + i + "\",\"type\":\"" + added[i] + "\",\"level\":1,\"position\":{\"x\":" + (i * 8 - 16) + ",\"y\":1,\"z\":24}}");
+			// His first consumable, and the rum and gold his distillery and camp made while he was away.
+			state["players"][World.PlayerId]["units"] = JsonNode.Parse("{\"consumable_levels\":{\"BottleOfGrog\":1}}");
+			buildings["e0"]["items"] = 100;
+			buildings["e5"]["items"] = 100;
+		}));
 	}
 
 	static Building Loaded(eBuildingType type)

@@ -87,27 +87,6 @@ public class SocialTests
 		return (string)Tribe(world, tribe)?["members"]?[player];
 	}
 
-	/// <summary>A copy of example/returning-player whose server state is changed first, to start a world on.</summary>
-	static string Prepared(Action<JsonObject> change)
-	{
-		string root = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(root, "example", "returning-player")))
-			root = Path.GetDirectoryName(root);
-		string from = Path.Combine(root, "example", "returning-player");
-		string run = Path.Combine(Path.GetTempPath(), "game-world-" + Guid.NewGuid().ToString("N"));
-		foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-		{
-			string target = Path.Combine(run, Path.GetRelativePath(from, file));
-			Directory.CreateDirectory(Path.GetDirectoryName(target));
-			File.Copy(file, target);
-		}
-		string statePath = Path.Combine(run, "server", "server-state.json");
-		JsonObject state = (JsonObject)JsonNode.Parse(File.ReadAllText(statePath));
-		change(state);
-		File.WriteAllText(statePath, state.ToJsonString());
-		return run;
-	}
-
 	[Fact]
 	public void TribeIsCreatedViewedAndLeft()
 	{
@@ -198,7 +177,7 @@ public class SocialTests
 	/// <summary>The returning player leads BlackFlags, with the other player in it as given.</summary>
 	static string Leading(Action<JsonObject> other)
 	{
-		return Prepared(state =>
+		return World.Prepared(state =>
 		{
 			JsonObject tribe = (JsonObject)state["tribes"][OtherTribe];
 			tribe["members"] = new JsonObject { [World.PlayerId] = "LEADER" };
@@ -268,7 +247,7 @@ public class SocialTests
 	[Fact]
 	public void GangInvitationShowsOnTheHubBadgeAndIsRejected()
 	{
-		string run = Prepared(state => state["players"][World.PlayerId]["profile"][StringTable.Get(-1075502696)] = new JsonArray(OtherTribe));
+		string run = World.Prepared(state => state["players"][World.PlayerId]["profile"][StringTable.Get(-1075502696)] = new JsonArray(OtherTribe));
 		using (World world = Boot(run))
 		{
 			world.LoadStronghold();
@@ -296,7 +275,7 @@ public class SocialTests
 	{
 		// The returning player is Blackbeard's friend and leads the tribe Blackbeard is a veteran of;
 		// Blackbeard wrote to the tribe and to him.
-		string run = Prepared(state =>
+		string run = World.Prepared(state =>
 		{
 			state["tribes"][OtherTribe]["members"] = new JsonObject { [World.PlayerId] = "LEADER", [Other] = "VETERAN" };
 			state["players"][World.PlayerId]["saved"] = new JsonObject { ["friends"] = new JsonArray(Other) };
@@ -372,7 +351,7 @@ public class SocialTests
 			[StringTable.Get(-1075472192)] = "r1", [StringTable.Get(-1075449679)] = "ahoy",
 			[StringTable.Get(-1075499771)] = Other, [StringTable.Get(-1075499746)] = World.PlayerId
 		};
-		string run = Prepared(state =>
+		string run = World.Prepared(state =>
 		{
 			state["players"][World.PlayerId]["saved"] = new JsonObject { [StringTable.Get(-1075499724)] = new JsonArray(request.DeepClone()) };
 			state["players"][Other]["saved"] = new JsonObject { [StringTable.Get(-1075499724)] = new JsonArray(request.DeepClone()) };
@@ -411,7 +390,7 @@ public class SocialTests
 	[Fact]
 	public void BroadcastReachesTheOtherMembersOnce()
 	{
-		string run = Prepared(state =>
+		string run = World.Prepared(state =>
 		{
 			state["tribes"][OtherTribe]["members"] = new JsonObject { [World.PlayerId] = "LEADER", [Other] = "MEMBER" };
 			state["players"][World.PlayerId]["broadcasts"] = new JsonObject { ["b1"] = "muster at dawn" };
@@ -490,7 +469,7 @@ public class SocialTests
 	public void ConsumableIsDonatedToATribeMatesRequest()
 	{
 		// Blackbeard asked his tribe for consumables; the returning player is in it.
-		string run = Prepared(state =>
+		string run = World.Prepared(state =>
 		{
 			state["tribes"][OtherTribe]["members"][World.PlayerId] = "MEMBER";
 			state["donations"] = new JsonObject { ["00000001"] = new JsonObject { ["tribeID"] = "00000001", ["tribe"] = OtherTribe, ["requesterID"] = Other, ["donations"] = new JsonArray() } };

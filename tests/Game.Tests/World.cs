@@ -31,12 +31,8 @@ sealed partial class World : IDisposable
 
 	World(string run)
 	{
-		Root = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(Root, "example", "returning-player")))
-			Root = Path.GetDirectoryName(Root);
-		Run = run ?? Path.Combine(Path.GetTempPath(), "game-world-" + Guid.NewGuid().ToString("N"));
-		if (run == null)
-			CopyFolder(Path.Combine(Root, "example", "returning-player"), Run);
+		Root = RepositoryRoot();
+		Run = run ?? Prepared(state => { });
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		Port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -167,6 +163,26 @@ sealed partial class World : IDisposable
 	static bool Listening(int port)
 	{
 		return System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Any(e => e.Port == port);
+	}
+
+	static string RepositoryRoot()
+	{
+		string root = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(root, "example", "returning-player")))
+			root = Path.GetDirectoryName(root);
+		return root;
+	}
+
+	/// <summary>A copy of example/returning-player whose server state is changed first, to start a world on.</summary>
+	internal static string Prepared(Action<JsonObject> change)
+	{
+		string run = Path.Combine(Path.GetTempPath(), "game-world-" + Guid.NewGuid().ToString("N"));
+		CopyFolder(Path.Combine(RepositoryRoot(), "example", "returning-player"), run);
+		string statePath = Path.Combine(run, "server", "server-state.json");
+		JsonObject state = (JsonObject)JsonNode.Parse(File.ReadAllText(statePath));
+		change(state);
+		File.WriteAllText(statePath, state.ToJsonString());
+		return run;
 	}
 
 	static void CopyFolder(string from, string to)
