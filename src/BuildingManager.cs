@@ -702,7 +702,7 @@ public class BuildingManager : MonoBehaviour
 		return json;
 	}
 
-	// Only the player's own stronghold is saved.
+	// The player's own stronghold is saved.
 	private bool IsOwnStronghold()
 	{
 		if (GameManager.Instance == null)
@@ -713,7 +713,8 @@ public class BuildingManager : MonoBehaviour
 
 	private void SendBuilding(string request, BuildingData data)
 	{
-		if (!IsOwnStronghold() || NetworkManager.Instance == null || data == null)
+		// A gift barrel placed in a friend's stronghold is saved for the friend (his stronghold is the one loaded).
+		if (NetworkManager.Instance == null || data == null || !IsOwnStronghold() && !(data.Type == eBuildingType.GIFT_BARREL && GameManager.Instance.CurrentLevel.LevelType == LevelType.FRIEND_STRONGHOLD))
 			return;
 
 		Hashtable parameters = new Hashtable();
@@ -1330,6 +1331,27 @@ public class BuildingManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The class that a building of the type has on its prefab, for a building made without one.
+	/// </summary>
+	static readonly Dictionary<eBuildingType, Type> BuildingClasses = new Dictionary<eBuildingType, Type>
+	{
+		{ eBuildingType.MANSION, typeof(BuildingMansion) },
+		{ eBuildingType.BASIC_BARRACKS, typeof(BuildingBarracks) },
+		{ eBuildingType.SHOOTING_RANGE, typeof(BuildingBarracks) },
+		{ eBuildingType.OUTPOST, typeof(BuildingBarracks) },
+		{ eBuildingType.BLACKSMITH, typeof(BuildingBlacksmith) },
+		{ eBuildingType.BUFF_SHOP, typeof(BuildingBuffShop) },
+		{ eBuildingType.DISTILLERY, typeof(BuildingDistillery) },
+		{ eBuildingType.GOLD_STORAGE, typeof(BuildingGoldStorage) },
+		{ eBuildingType.RUM_STORAGE, typeof(BuildingRumStorage) },
+		{ eBuildingType.WALL_CORNER, typeof(BuildingWallCorner) },
+		{ eBuildingType.RAID_CAMP, typeof(BuildingRaidCamp) },
+		{ eBuildingType.GIFT_SIGN, typeof(BuildingGiftSign) },
+		{ eBuildingType.GIFT_BARREL, typeof(BuildingGiftBarrel) },
+		{ eBuildingType.SPECIAL_GIFT, typeof(BuildingSpecialGift) },
+	};
+
+	/// <summary>
 	/// Creates the scene object of a building of the type (from its prefab under Buildings/).
 	/// </summary>
 	public GameObject CreateBuilding(eBuildingType type)
@@ -1345,7 +1367,8 @@ public class BuildingManager : MonoBehaviour
 		Building building = go.GetComponentInChildren<Building>();
 		if (building == null)
 		{
-			building = go.AddComponent<Building>();
+			Type buildingClass;
+			building = (Building)go.AddComponent(BuildingClasses.TryGetValue(type, out buildingClass) ? buildingClass : typeof(Building));
 			building.buildingType = type;
 			BuildingBaseData data = GetBaseData(type);
 			if (data != null)

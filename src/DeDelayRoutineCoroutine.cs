@@ -10,7 +10,8 @@ using UnityEngine;
 internal sealed class DeDelayRoutineCoroutine : NetworkRequest
 {
 	internal const string MISSIONS_ADDRESS = "SaveUserMissions";
-	internal const string LOCAL_KEY_PREFIX = "UserMissions_";
+	/// <summary>The address MissionManager loads the missions' data from (dc keeps it offline under the address without separators).</summary>
+	internal const string LOCAL_KEY_PREFIX = "data/";
 
 	private readonly string userId;
 
@@ -39,7 +40,7 @@ internal sealed class DeDelayRoutineCoroutine : NetworkRequest
 			RaiseCompleted("error");
 			return;
 		}
-		LocalDB.SaveString(LOCAL_KEY_PREFIX + userId, data.ToString());
+		LocalDB.SaveString((LOCAL_KEY_PREFIX + userId).Replace(bl.wn(-1075478393), string.Empty), data.ToString());
 		RaiseCompleted("ok");
 	}
 

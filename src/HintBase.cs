@@ -44,6 +44,21 @@ public abstract class HintBase
 	}
 
 	/// <summary>
+	/// Whether an element of this hint is shown (a HintElement of the hint, active in the scene).
+	/// </summary>
+	protected bool ElementShown()
+	{
+		foreach (HintElement element in UnityEngine.Object.FindObjectsOfType<HintElement>())
+		{
+			if (element.AssosiatedHint == GetHintType() && element.gameObject.activeInHierarchy)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
 	/// Ends the hint and takes its highlight away.
 	/// </summary>
 	protected void Complete()
