@@ -361,7 +361,7 @@ namespace GameServer
 				error[K(-1075454527)] = "unknown player " + id;
 				return Reply.Json(error);
 			}
-			return Reply.Json(GameState.Child(player, GameState.PROFILE));
+			return Reply.Json(WithCardGame(player));
 		}
 
 		/// <summary>
@@ -393,6 +393,7 @@ namespace GameServer
 				JsonObject record = (JsonObject)GameState.Child(player, GameState.PROFILE).DeepClone();
 				JsonArray done = player[TUTORIALS] as JsonArray;
 				record["progress"] = done == null ? new JsonArray() : done.DeepClone();
+				record["progressClaims"] = ProgressClaims(player);
 				return Reply.Json(record);
 			}
 			JsonObject fields = ParseObject(data);
@@ -691,7 +692,7 @@ namespace GameServer
 
 		private Reply ConfigDocument(Call call, string name)
 		{
-			Reply reply = DocumentFile(name);
+			Reply reply = CardGameDocument(call, name) ?? DocumentFile(name);
 			if (reply != null)
 			{
 				return reply;
