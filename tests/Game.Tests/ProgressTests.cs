@@ -1,0 +1,289 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The progress jobs on the returning player's stronghold, against the server stand-in: missions,
+/// daily missions, the card game, tutorials and hints, show-me-how guides, leaders, experience and gifts.
+/// </summary>
+public class ProgressTests
+{
+	static T Field<T>(object target, string name)
+	{
+		return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+	}
+
+	static void Click(Component component)
+	{
+		component.gameObject.SendMessage("OnClick");
+	}
+
+	/// <summary>A run folder holding the returning player, his server state changed first (not yet booted).</summary>
+	static string RunWith(Action<JsonObject> change)
+	{
+		string root = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(root, "example", "returning-player")))
+			root = Path.GetDirectoryName(root);
+		string from = Path.Combine(root, "example", "returning-player");
+		string run = Path.Combine(Path.GetTempPath(), "game-progress-" + Guid.NewGuid().ToString("N"));
+		foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+		{
+			string target = Path.Combine(run, Path.GetRelativePath(from, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(target));
+			File.Copy(file, target);
+		}
+		string state = Path.Combine(run, "server", "server-state.json");
+		JsonObject root2 = (JsonObject)JsonNode.Parse(File.ReadAllText(state));
+		change(root2);
+		File.WriteAllText(state, root2.ToJsonString());
+		return run;
+	}
+
+	static JsonObject Player(JsonObject state)
+	{
+		return (JsonObject)state["players"][World.PlayerId];
+	}
+
+	static bool Has(JsonNode list, string value)
+	{
+		return list is JsonArray array && array.Any(n => n != null && n.ToString() == value);
+	}
+
+	[Fact]
+	public void MissionsAreListedProgressAndTheirRewardIsCollectedAndSaved()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			MissionManager missions = MissionManager.Instance;
+			Assert.Equal(2, missions.Missions.Count);
+			BaseMission train = missions.Missions.First(m => m.Id == "m_train");
+			Assert.False(train.Completed);
+
+			// One scallywag was trained before; two more reach the first goal of three.
+			missions.UnitBuilt(UnitTypes.SCALLYWAG, 2);
+			Assert.True(train.Completed);
+
+			int skulls = GameManager.Instance.GetSkulls();
+			GameObject row = new GameObject("MissionRow");
+			row.AddComponent<MissionItem>().missionId = "m_train";
+			GameObject button = new GameObject("Collect");
+			button.transform.parent = row.transform;
+			Click(button.AddComponent<CollectMissionRewards>());
+			Assert.Equal(skulls + 2, GameManager.Instance.GetSkulls());
+			Assert.Equal(2, train.CurrentLevel);
+
+			Assert.True(world.StepUntil(() => world.ServerPlayer()["missions"].ToJsonString().Contains("\"level\":2")));
+			world.Settle();
+		}
+	}
+
+	static BaseDailyMission DrawDailyMission(World world)
+	{
+		DailyMissionManager daily = DailyMissionManager.Instance;
+		daily.RequestNewDailyMission();
+		Assert.True(world.StepUntil(() => daily.CurrentDailyMissions.Count > 0 && daily.CurrentDailyMissions[0].ID != null && !daily.CurrentDailyMissions[0].ID.StartsWith("-")));
+		return daily.CurrentDailyMissions[0];
+	}
+
+	[Fact]
+	public void ADailyMissionIsDrawnFromThePoolWhenItsTimeHasComeProgressesAndPays()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			DailyMissionManager daily = DailyMissionManager.Instance;
+			Assert.Empty(daily.CurrentDailyMissions);
+			// The pool's next mission time is now: the timer gives a mission, kept by the server.
+			BaseDailyMission mission = DrawDailyMission(world);
+			Assert.NotNull(((JsonObject)world.ServerPlayer()["daily_missions"])[mission.ID]);
+
+			mission.DailyMissionVisible = true;
+			int gems = GameManager.Instance.GetGems();
+			for (int i = 0; i < 50 && !mission.DailyMissionCompleted; i++)
+			{
+				daily.UnitCreated(UnitTypes.SCALLYWAG, 1);
+				daily.IncStat(DailyMissionManager.StatsTypes.GOLD_COLLECTED, 1000);
+				daily.IncStat(DailyMissionManager.StatsTypes.RUM_COLLECTED, 1000);
+			}
+			Assert.True(mission.DailyMissionCompleted);
+			daily.CollectMission(mission);
+			Assert.Equal(gems + mission.Rarity._reward, GameManager.Instance.GetGems());
+			world.Settle();
+			Assert.Null(((JsonObject)world.ServerPlayer()["daily_missions"])[mission.ID]);
+		}
+	}
+
+	[Fact]
+	public void ASwappedDailyMissionIsReplacedInItsSlot()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			DailyMissionManager daily = DailyMissionManager.Instance;
+			BaseDailyMission mission = DrawDailyMission(world);
+			GameManager.Instance.SetGems(daily.SWAP_SKULL_COST);
+			GameManager.Instance.SetSkulls(daily.SWAP_SKULL_COST);
+
+			DailyMissionItem card = new GameObject("Card").AddComponent<DailyMissionItem>();
+			card._mission = mission;
+			SwapDailyMission swap = new GameObject("Swap").AddComponent<SwapDailyMission>();
+			swap._parent = card;
+			Click(swap);
+			Assert.Null(card._mission);
+			Assert.True(world.StepUntil(() => daily.CurrentDailyMissions.Count == 1 && daily.CurrentDailyMissions[0] != mission && daily.CurrentDailyMissions[0].ID != null && !daily.CurrentDailyMissions[0].ID.StartsWith("-")));
+			world.Settle();
+			JsonObject kept = (JsonObject)world.ServerPlayer()["daily_missions"];
+			Assert.Null(kept[mission.ID]);
+			Assert.NotNull(kept[daily.CurrentDailyMissions[0].ID]);
+		}
+	}
+
+	[Fact]
+	public void TheCardGameHasItsSheetAndAFreeDrawThatTheReportUsesUp()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			Assert.True(world.StepUntil(() => GameManager.Instance.HasFreeCardGames()));
+			List<DailyCardGame.CardDetails> cards;
+			float rate;
+			int cap, multiplier, size, chance;
+			GameManager.Instance.GetCardGameSettings(out cards, out rate, out cap, out multiplier, out size, out chance);
+			Assert.Equal(5, cards.Count);
+			Assert.Contains(cards, c => c.reward == CardRewards.JACKPOT);
+
+			NetworkManager.Instance.Send_Request(new Requests.ApiRequest(StringTable.Get(-1075453224) + GameManager.Instance.GetDailyRewardStreak(),
+				new System.Collections.Hashtable { { "data", "{\"draws\":0,\"claimed\":1,\"result\":false}" } }, null, false));
+			world.Settle();
+			Assert.Equal(0, (int)world.ServerPlayer()["card_game"]["draws"]);
+			NetworkManager.Instance.Send_Request(new PlayerDataRequest(GameManager.Instance.GetPlayerId(), data => { }));
+			world.Settle();
+		}
+	}
+
+	[Fact]
+	public void ShowMeHowTutorialRunsToItsEndAndItsRewardChestIsKept()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			TutorialsManager tutorials = TutorialsManager.Instance;
+			Assert.True(world.StepUntil(() => tutorials.GetCurrentRunningTutorial() == TutorialsManager.Tutorial.ShowMeHow, 3000));
+			TutorialElementDescriptor dismissed = new TutorialElementDescriptor();
+			dismissed.element = eHLElement.GUIDE_DISMISSED_BUTTON;
+			Assert.True(world.StepUntil(() =>
+			{
+				tutorials.TutorialElementClicked(dismissed);
+				return GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.NONE && Field<List<TutorialElementDescriptor>>(tutorials, "m_highlightedElements").Any(e => e.element == eHLElement.SHOW_ME_HOW);
+			}));
+			GUIManager.Instance.ShowInGamePanel(PanelContainer.ContainerID.SHOW_ME_HOW, true);
+			Assert.True(world.StepUntil(() => tutorials.IsTutorialCompelete(TutorialsManager.Tutorial.ShowMeHow)));
+			world.Settle();
+			Assert.True(Has(world.ServerPlayer()["tutorials"], "ShowMeHow"));
+
+			NetworkManager.Instance.Send_Request(new CollectReward("reward_type=tutorial", null, true));
+			world.Settle();
+			Assert.True(Has(world.ServerPlayer()["progress_claims"], "0"));
+		}
+	}
+
+	[Fact]
+	public void TheTutorialChainGoesOnPastTheGreatDefenseToTheDistilleryUpgrade()
+	{
+		string run = RunWith(state =>
+		{
+			JsonObject player = Player(state);
+			player["tutorials"] = new JsonArray("TheGreatEscape", "TheGreatDefense");
+			player["buildings"]["b6"] = JsonNode.Parse("{\"id\":\"b6\",\"type\":\"DISTILLERY\",\"level\":1,\"position\":{\"x\":16,\"y\":0,\"z\":0},\"rotation\":{\"x\":0,\"y\":0,\"z\":0,\"w\":1}}");
+		});
+		using (World world = World.Boot(run))
+		{
+			world.LoadStronghold();
+			TutorialsManager tutorials = TutorialsManager.Instance;
+			Assert.True(world.StepUntil(() => tutorials.GetCurrentRunningTutorial() == TutorialsManager.Tutorial.UpgradingDistillery, 3000));
+			// Finished at once (free while main tutorials are left).
+			Assert.True(Building.GetBuilding(eBuildingType.DISTILLERY).InstantFinishUpgrade());
+			Assert.True(world.StepUntil(() => tutorials.IsTutorialCompelete(TutorialsManager.Tutorial.UpgradingDistillery)));
+			world.Settle();
+			Assert.True(Has(world.ServerPlayer()["tutorials"], "UpgradingDistillery"));
+		}
+	}
+
+	[Fact]
+	public void TheCardGameHintShowsWhileAFreeDrawWaitsAndIsDoneOnceTheGameOpens()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			TutorialsManager tutorials = TutorialsManager.Instance;
+			Assert.True(world.StepUntil(() => tutorials.ShouldHighlight(TutorialsManager.Hint.DailyCardGame), 3000));
+			GameManager.Instance.ShowCardGame();
+			Assert.True(world.StepUntil(() => !tutorials.ShouldHighlight(TutorialsManager.Hint.DailyCardGame)));
+			Assert.True(world.StepUntil(() => Has(world.ServerPlayer()["tutorials"], "DailyCardGame")));
+			world.Settle();
+		}
+	}
+
+	[Fact]
+	public void AShowMeHowButtonOfADailyMissionStartsTheGuideThatHighlightsTheWay()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			BaseDailyMission mission = DrawDailyMission(world);
+			DailyMissionItem card = new GameObject("Card").AddComponent<DailyMissionItem>();
+			card._mission = mission;
+			ShowMeHowButton button = new GameObject("ShowMeHow").AddComponent<ShowMeHowButton>();
+			button._dailyMissionItem = card;
+			ShowMeHowManager.ShowMeHow kind = ShowMeHowManager.Instance.GetShowMeHowTypeOfMission(mission);
+			Assert.NotEqual(ShowMeHowManager.ShowMeHow.NONE, kind);
+			Click(button);
+			Assert.True(world.StepUntil(() => Field<List<TutorialElementDescriptor>>(TutorialsManager.Instance, "m_highlightedElements").Count > 0));
+			world.Settle();
+		}
+	}
+
+	[Fact]
+	public void TheLeadersAreLoadedSwitchedAndAFallenLeaderWaitsToHealWithTheServerKeepingIt()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			LeaderManager leaders = LeaderManager.Instance;
+			Assert.Equal(UnitTypes.LEADER_CAPTAIN_JACK_BARREL, leaders.Leader);
+			Click(new GameObject("SwitchLeader").AddComponent<SwitchLeader>());
+			Assert.Equal(UnitTypes.LEADER_WALKER_LE_PLANC, leaders.Leader);
+
+			leaders.SetLeaderRespawnTime();
+			Assert.False(GameManager.Instance.IsLeaderReady());
+			world.Settle();
+			JsonObject kept = (JsonObject)world.ServerPlayer()["leaders"];
+			Assert.Equal("LEADER_WALKER_LE_PLANC", (string)kept["leader"]);
+			Assert.True((double)kept["respawn_seconds"] > 0);
+			Assert.Equal(2, ((JsonArray)kept["leaders"]).Count);
+		}
+	}
+
+	[Fact]
+	public void ExperienceRaisesTheLevelAndPaysItsReward()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			int level = GameManager.Instance.GetLevel();
+			int skulls = GameManager.Instance.GetSkulls();
+			AddExperience add = new GameObject("AddExperience").AddComponent<AddExperience>();
+			add.Amount = 100;
+			Click(add);
+			Assert.Equal(level + 1, GameManager.Instance.GetLevel());
+			Assert.Equal(skulls + 5, GameManager.Instance.GetSkulls());
+			world.Settle();
+		}
+	}
+}
