@@ -210,7 +210,7 @@ namespace GameServer
 		/// </summary>
 		private Reply CardGameDocument(Call call, string name)
 		{
-			JsonObject report = ParseObject(call.Field(K(-1075474340)));
+			JsonObject report = ParseObject(call.Field("data"));
 			if (report != null)
 			{
 				JsonObject player = state.Player(CallerId(call));

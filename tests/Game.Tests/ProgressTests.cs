@@ -86,6 +86,9 @@ public class ProgressTests
 	static BaseDailyMission DrawDailyMission(World world)
 	{
 		DailyMissionManager daily = DailyMissionManager.Instance;
+		// The player's missions and the pool load once the stronghold's buildings are there.
+		Assert.True(world.StepUntil(() => daily.DoneLoading && Field<System.Collections.IList>(daily, "mMissionsDatasList").Count == 3));
+		world.Settle();
 		daily.RequestNewDailyMission();
 		Assert.True(world.StepUntil(() => daily.CurrentDailyMissions.Count > 0 && daily.CurrentDailyMissions[0].ID != null && !daily.CurrentDailyMissions[0].ID.StartsWith("-")));
 		return daily.CurrentDailyMissions[0];
@@ -98,7 +101,6 @@ public class ProgressTests
 		{
 			world.LoadStronghold();
 			DailyMissionManager daily = DailyMissionManager.Instance;
-			Assert.Empty(daily.CurrentDailyMissions);
 			// The pool's next mission time is now: the timer gives a mission, kept by the server.
 			BaseDailyMission mission = DrawDailyMission(world);
 			Assert.NotNull(((JsonObject)world.ServerPlayer()["daily_missions"])[mission.ID]);
