@@ -239,6 +239,10 @@ public class ProgressTests
 		{
 			world.LoadStronghold();
 			BaseDailyMission mission = DrawDailyMission(world);
+			// The stronghold scene's main camera, which the guides move.
+			GameObject camera = new GameObject("MainCamera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>();
 			DailyMissionItem card = new GameObject("Card").AddComponent<DailyMissionItem>();
 			card._mission = mission;
 			ShowMeHowButton button = new GameObject("ShowMeHow").AddComponent<ShowMeHowButton>();
