@@ -292,4 +292,61 @@ public class ProgressTests
 			world.Settle();
 		}
 	}
+
+	const string FriendId = "f1e2d3c4b5a6978812345678";
+
+	static UIButton Button(string name)
+	{
+		UIButton button = new GameObject(name).AddComponent<UIButton>();
+		new GameObject("Label").AddComponent<UILabel>().transform.parent = button.transform;
+		return button;
+	}
+
+	[Fact]
+	public void AGiftBarrelPlacedInAFriendsStrongholdAndTheGiftSentAreKeptForTheFriend()
+	{
+		string run = RunWith(state =>
+		{
+			JsonObject friend = new JsonObject();
+			friend["profile"] = JsonNode.Parse(Player(state)["profile"].ToJsonString());
+			friend["profile"]["-1075472192"] = FriendId;
+			friend["buildings"] = JsonNode.Parse(Player(state)["buildings"].ToJsonString());
+			state["players"][FriendId] = friend;
+		});
+		using (World world = World.Boot(run))
+		{
+			world.LoadStronghold();
+			GameManager.Instance.LoadLevel("Game", LevelType.FRIEND_STRONGHOLD, FriendId, string.Empty);
+			Assert.True(world.StepUntil(() => World.AskedFor(LevelType.FRIEND_STRONGHOLD)));
+			world.LoadLevel("Game");
+			Assert.True(world.StepUntil(() => BuildingManager.Instance.BuildingsLoaded && Field<string>(BuildingManager.Instance, "m_LoadedPlayerId") == FriendId));
+			world.Settle();
+
+			// The barrel placed (PlaceBuilding's part), then the send-gift dialog it opens.
+			Vector3 position = new Vector3(16, 0, 16);
+			Quaternion rotation = Quaternion.identity;
+			Vector3 scale = Vector3.one;
+			Building barrel = BuildingManager.Instance.RequestBuilding(eBuildingType.GIFT_BARREL, ref position, ref rotation, ref scale).GetComponent<Building>();
+			Assert.IsType<BuildingGiftBarrel>(barrel);
+			BuildingManager.Instance.AddBuildingDataToBackEnd(barrel.Data);
+
+			SendGiftDialog dialog = new GameObject("SendGift").AddComponent<SendGiftDialog>();
+			dialog.skullButton = Button("Skulls");
+			dialog.sendButton = Button("Send");
+			dialog.Init(FriendId);
+			world.Settle();
+			int skulls = GameManager.Instance.GetSkulls();
+			UIEventListener.Get(dialog.skullButton.gameObject).onClick(dialog.skullButton.gameObject);
+			UIEventListener.Get(dialog.sendButton.gameObject).onClick(dialog.sendButton.gameObject);
+			UIEventListener.Get(dialog.sendButton.gameObject).onClick(dialog.sendButton.gameObject);
+			world.Settle();
+			Assert.Equal(skulls - 1, GameManager.Instance.GetSkulls());
+
+			JsonObject friendState = world.ServerPlayer(FriendId);
+			Assert.Contains(((JsonObject)friendState["buildings"]).Select(b => (string)b.Value["type"]), t => t == "GIFT_BARREL");
+			JsonObject gift = (JsonObject)((JsonArray)friendState["gifts"])[0];
+			Assert.Equal(World.PlayerId, (string)gift["from"]);
+			Assert.Equal(1, (int)gift["skull"]);
+		}
+	}
 }
