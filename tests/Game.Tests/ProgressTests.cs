@@ -295,6 +295,48 @@ public class ProgressTests
 
 	const string FriendId = "f1e2d3c4b5a6978812345678";
 
+	/// <summary>The returning player, with a friend (a copy of him) on the server, visiting the friend's stronghold.</summary>
+	static World VisitFriend(Action<JsonObject> change)
+	{
+		string run = RunWith(state =>
+		{
+			JsonObject friend = new JsonObject();
+			friend["profile"] = JsonNode.Parse(Player(state)["profile"].ToJsonString());
+			friend["profile"]["-1075472192"] = FriendId;
+			friend["buildings"] = JsonNode.Parse(Player(state)["buildings"].ToJsonString());
+			state["players"][FriendId] = friend;
+			if (change != null)
+				change(state);
+		});
+		World world = World.Boot(run);
+		world.LoadStronghold();
+		GameManager.Instance.LoadLevel("Game", LevelType.FRIEND_STRONGHOLD, FriendId, string.Empty);
+		Assert.True(world.StepUntil(() => World.AskedFor(LevelType.FRIEND_STRONGHOLD)));
+		world.LoadLevel("Game");
+		Assert.True(world.StepUntil(() => BuildingManager.Instance.BuildingsLoaded && Field<string>(BuildingManager.Instance, "m_LoadedPlayerId") == FriendId));
+		world.Settle();
+		return world;
+	}
+
+	[Fact]
+	public void TheSpecialGiftShowsInAFriendsStrongholdDuringItsEventAndWaitsForAPurchase()
+	{
+		using (World world = VisitFriend(state => state["app_parameters"] = JsonNode.Parse("{\"isPiggySpecialGiftActive\":true}")))
+		{
+			GameManager.Instance.currentEvent = eEventType.VALENTINE;
+			GameObject holder = new GameObject("SpecialGift");
+			holder.SetActive(false);
+			SpecialGiftItem item = holder.AddComponent<SpecialGiftItem>();
+			item.m_Sprite = new GameObject("Sprite").AddComponent<UISprite>();
+			holder.SetActive(true);
+			world.Settle();
+			Assert.True(GameManager.Instance.isPiggySpecialGiftActive);
+			Assert.True(item.m_Sprite.gameObject.activeSelf);
+			// No purchase of the gift was paid (the store stays unpaid): the item stays unusable.
+			Assert.False(item.IsSetEnabled());
+		}
+	}
+
 	static UIButton Button(string name)
 	{
 		UIButton button = new GameObject(name).AddComponent<UIButton>();
@@ -305,23 +347,8 @@ public class ProgressTests
 	[Fact]
 	public void AGiftBarrelPlacedInAFriendsStrongholdAndTheGiftSentAreKeptForTheFriend()
 	{
-		string run = RunWith(state =>
+		using (World world = VisitFriend(null))
 		{
-			JsonObject friend = new JsonObject();
-			friend["profile"] = JsonNode.Parse(Player(state)["profile"].ToJsonString());
-			friend["profile"]["-1075472192"] = FriendId;
-			friend["buildings"] = JsonNode.Parse(Player(state)["buildings"].ToJsonString());
-			state["players"][FriendId] = friend;
-		});
-		using (World world = World.Boot(run))
-		{
-			world.LoadStronghold();
-			GameManager.Instance.LoadLevel("Game", LevelType.FRIEND_STRONGHOLD, FriendId, string.Empty);
-			Assert.True(world.StepUntil(() => World.AskedFor(LevelType.FRIEND_STRONGHOLD)));
-			world.LoadLevel("Game");
-			Assert.True(world.StepUntil(() => BuildingManager.Instance.BuildingsLoaded && Field<string>(BuildingManager.Instance, "m_LoadedPlayerId") == FriendId));
-			world.Settle();
-
 			// The barrel placed (PlaceBuilding's part), then the send-gift dialog it opens.
 			Vector3 position = new Vector3(16, 0, 16);
 			Quaternion rotation = Quaternion.identity;
