@@ -147,6 +147,36 @@ public class ProgressTests
 	}
 
 	[Fact]
+	public void ACancelledSwapShowsTheMissionAgainAndCostsNothing()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			BaseDailyMission mission = DrawDailyMission(world);
+			DailyMissionItem card = new GameObject("Card").AddComponent<DailyMissionItem>();
+			card._mission = mission;
+			card._animator = card.gameObject.AddComponent<Animator>();
+			card._visible = new GameObject("Visible");
+			card._swap = new GameObject("Swap");
+			ShowDailyMissionSwapPanel open = new GameObject("OpenSwap").AddComponent<ShowDailyMissionSwapPanel>();
+			open._parent = card;
+			CancelDailyMissionSwap cancel = new GameObject("Cancel").AddComponent<CancelDailyMissionSwap>();
+			cancel._parent = card;
+			int gems = GameManager.Instance.GetGems();
+
+			Click(open);
+			Assert.True(card._swap.activeSelf);
+			Click(cancel);
+			Assert.False(card._swap.activeSelf);
+			Assert.True(card._visible.activeSelf);
+			Assert.Same(mission, card._mission);
+			Assert.Equal(gems, GameManager.Instance.GetGems());
+			world.Settle();
+			Assert.NotNull(((JsonObject)world.ServerPlayer()["daily_missions"])[mission.ID]);
+		}
+	}
+
+	[Fact]
 	public void TheCardGameHasItsSheetAndAFreeDrawThatTheReportUsesUp()
 	{
 		using (World world = World.Boot())
