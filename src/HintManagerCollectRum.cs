@@ -1,6 +1,6 @@
 /// <summary>
-/// Points at the CollectRum icon over a resource building of the player's stronghold while no tutorial
-/// runs; a tap on the icon (its HintElement) completes it.
+/// Points at the CollectRum icon over a resource building of the player's stronghold; a
+/// tap on the icon (its HintElement) completes it.
 /// </summary>
 public class HintManagerCollectRum : HintBase
 {
@@ -11,7 +11,6 @@ public class HintManagerCollectRum : HintBase
 
 	public override bool IsReadyToStart()
 	{
-		return TutorialsManager.Instance != null && TutorialsManager.Instance.InPlayerStronghold()
-			&& TutorialsManager.Instance.CurrentMode != TutorialsManager.Mode.IN_TUTORIAL && ElementShown();
+		return TutorialsManager.Instance != null && TutorialsManager.Instance.InPlayerStronghold() && ElementShown();
 	}
 }

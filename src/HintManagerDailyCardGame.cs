@@ -12,7 +12,7 @@ public class HintManagerDailyCardGame : HintBase
 	public override bool IsReadyToStart()
 	{
 		return TutorialsManager.Instance != null && GameManager.Instance != null && TutorialsManager.Instance.InPlayerStronghold()
-			&& TutorialsManager.Instance.CurrentMode != TutorialsManager.Mode.IN_TUTORIAL && GameManager.Instance.HasFreeCardGames();
+			&& GameManager.Instance.HasFreeCardGames();
 	}
 
 	public override void Run()

@@ -89,6 +89,8 @@ public class ProgressTests
 		// The player's missions and the pool load once the stronghold's buildings are there.
 		Assert.True(world.StepUntil(() => daily.DoneLoading && Field<System.Collections.IList>(daily, "mMissionsDatasList").Count == 3));
 		world.Settle();
+		// The draw from the pool is weighted at random: the same draw in every run.
+		UnityEngine.Random.InitState(1);
 		daily.RequestNewDailyMission();
 		Assert.True(world.StepUntil(() => daily.CurrentDailyMissions.Count > 0 && daily.CurrentDailyMissions[0].ID != null && !daily.CurrentDailyMissions[0].ID.StartsWith("-")));
 		return daily.CurrentDailyMissions[0];
