@@ -116,6 +116,8 @@ public class ProgressTests
 				daily.IncStat(DailyMissionManager.StatsTypes.RUM_COLLECTED, 1000);
 			}
 			Assert.True(mission.DailyMissionCompleted);
+			// The progress saves answered first: a save answered after the collect puts the mission back.
+			world.Settle();
 			daily.CollectMission(mission);
 			Assert.Equal(gems + mission.Rarity._reward, GameManager.Instance.GetGems());
 			world.Settle();
