@@ -780,7 +780,7 @@ public class BuildingManager : MonoBehaviour
 		return json;
 	}
 
-	// Only the player's own stronghold is saved.
+	// The player's own stronghold is saved.
 	private bool IsOwnStronghold()
 	{
 		if (GameManager.Instance == null)
@@ -791,7 +791,8 @@ public class BuildingManager : MonoBehaviour
 
 	private void SendBuilding(string request, BuildingData data)
 	{
-		if (!IsOwnStronghold() || NetworkManager.Instance == null || data == null)
+		// A gift barrel placed in a friend's stronghold is saved for the friend (his stronghold is the one loaded).
+		if (NetworkManager.Instance == null || data == null || !IsOwnStronghold() && !(data.Type == eBuildingType.GIFT_BARREL && GameManager.Instance.CurrentLevel.LevelType == LevelType.FRIEND_STRONGHOLD))
 			return;
 
 		Hashtable parameters = new Hashtable();
@@ -1411,17 +1412,26 @@ public class BuildingManager : MonoBehaviour
 		get { return m_Moving; }
 	}
 
-	// The scripts that the prefabs of these types carry instead of Building itself.
-	private static readonly Dictionary<eBuildingType, Type> s_BuildingScripts = new Dictionary<eBuildingType, Type>
+	/// <summary>
+	/// The class that a building of the type has on its prefab, for a building made without one.
+	/// </summary>
+	static readonly Dictionary<eBuildingType, Type> BuildingClasses = new Dictionary<eBuildingType, Type>
 	{
-		{ eBuildingType.GOLD_STORAGE, typeof(BuildingGoldStorage) },
-		{ eBuildingType.RUM_STORAGE, typeof(BuildingRumStorage) },
-		{ eBuildingType.DISTILLERY, typeof(BuildingDistillery) },
-		{ eBuildingType.RAID_CAMP, typeof(BuildingRaidCamp) },
+		{ eBuildingType.MANSION, typeof(BuildingMansion) },
 		{ eBuildingType.BASIC_BARRACKS, typeof(BuildingBarracks) },
 		{ eBuildingType.SHOOTING_RANGE, typeof(BuildingBarracks) },
+		{ eBuildingType.OUTPOST, typeof(BuildingBarracks) },
 		{ eBuildingType.BLACKSMITH, typeof(BuildingBlacksmith) },
-		{ eBuildingType.WALL, typeof(BuildingWall) }
+		{ eBuildingType.BUFF_SHOP, typeof(BuildingBuffShop) },
+		{ eBuildingType.DISTILLERY, typeof(BuildingDistillery) },
+		{ eBuildingType.GOLD_STORAGE, typeof(BuildingGoldStorage) },
+		{ eBuildingType.RUM_STORAGE, typeof(BuildingRumStorage) },
+		{ eBuildingType.WALL, typeof(BuildingWall) },
+		{ eBuildingType.WALL_CORNER, typeof(BuildingWallCorner) },
+		{ eBuildingType.RAID_CAMP, typeof(BuildingRaidCamp) },
+		{ eBuildingType.GIFT_SIGN, typeof(BuildingGiftSign) },
+		{ eBuildingType.GIFT_BARREL, typeof(BuildingGiftBarrel) },
+		{ eBuildingType.SPECIAL_GIFT, typeof(BuildingSpecialGift) },
 	};
 
 	/// <summary>
@@ -1440,8 +1450,8 @@ public class BuildingManager : MonoBehaviour
 		Building building = go.GetComponentInChildren<Building>();
 		if (building == null)
 		{
-			Type script;
-			building = (Building)go.AddComponent(s_BuildingScripts.TryGetValue(type, out script) ? script : typeof(Building));
+			Type buildingClass;
+			building = (Building)go.AddComponent(BuildingClasses.TryGetValue(type, out buildingClass) ? buildingClass : typeof(Building));
 			building.buildingType = type;
 			// As the prefabs have it: the player builds it, on the ground's layer (where walls snap
 			// too), with a model for the site and one for each level (missing art).
