@@ -31,25 +31,6 @@ namespace GameServer
 			// SpecialGiftItem
 			exact["punchclub/getSpecialGifts"] = SpecialGifts;
 			exact["punchclub/getPurchaseCount"] = PurchaseCount;
-			// NetworkManager.SendBillingReport (every skull gain): the economy family's address; kept here
-			// only until that family answers it, so that a reward's skulls do not stop the queue.
-			if (!exact.ContainsKey("billing/report"))
-			{
-				exact["billing/report"] = KeepBillingReport;
-			}
-		}
-
-		/// <summary>The billing report, kept with the caller.</summary>
-		private Reply KeepBillingReport(Call call)
-		{
-			JsonObject player = state.Player(CallerId(call));
-			if (player == null)
-			{
-				return Reply.Error(404, "unknown_player", "no player for the billing report");
-			}
-			ListOf(GameState.Child(player, GameState.SAVED), "billing_reports").Add(FormAsJson(call));
-			state.Save();
-			return Reply.Text(K(-1075476299));
 		}
 
 		private static string Today()
