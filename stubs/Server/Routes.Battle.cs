@@ -30,8 +30,8 @@ namespace GameServer
 			exact["encounters/random"] = call => Opponent(call.Field("stronghold_id"), "user_id");
 			Prefix("source_stronghold_id=", EncounterLoot);
 			exact["brawl/seek"] = call => Reply.Json(new JsonObject { ["result"] = true });
-			// ShowInGamePanel: brawl and league matchmaking
-			exact["/matchmaking/available"] = call => Reply.Json(new JsonObject { ["available"] = true });
+			// ShowInGamePanel: brawl and league matchmaking (the queue sends the address without its leading "/")
+			exact["matchmaking/available"] = call => Reply.Json(new JsonObject { ["available"] = true });
 			// NextButton: a random neighbour (his social id, PID his player id) and the neighbour
 			Prefix("getRandomNeighbour/", (call, id) => Neighbour(id));
 			Prefix("getNeighbour/", (call, id) => PlayerRecord(call, id));

@@ -131,6 +131,7 @@ namespace GameServer
 			ProgressRoutes();
 			SocialRoutes();
 			StoreRoutes();
+			OtherRoutes();
 
 			prefixed.Sort((a, b) => b.Key.Length.CompareTo(a.Key.Length));
 		}
@@ -140,6 +141,7 @@ namespace GameServer
 		partial void ProgressRoutes();
 		partial void SocialRoutes();
 		partial void StoreRoutes();
+		partial void OtherRoutes();
 
 		private void Prefix(string prefix, Func<Call, string, Reply> handler)
 		{
