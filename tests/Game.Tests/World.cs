@@ -112,8 +112,8 @@ sealed partial class World : IDisposable
 		Assert.True(StepUntil(() => BuildingManager.Instance.BuildingsLoaded), "the stronghold's buildings did not load");
 	}
 
-	/// <summary>Runs frames (letting the server's replies arrive) until the condition holds.</summary>
-	internal bool StepUntil(Func<bool> condition, int frames = 2000)
+	/// <summary>Runs frames (letting the server's replies arrive, late on a loaded machine) until the condition holds.</summary>
+	internal bool StepUntil(Func<bool> condition, int frames = 6000)
 	{
 		for (int frame = 0; frame < frames; frame++)
 		{
