@@ -62,11 +62,16 @@ namespace GameServer
 		/// <summary>A list the server hands out as it is kept (login's config params and valid keys); empty when none was set.</summary>
 		internal JsonArray List(string name)
 		{
-			JsonArray list = root[name] as JsonArray;
+			return ChildList(root, name);
+		}
+
+		internal static JsonArray ChildList(JsonObject parent, string name)
+		{
+			JsonArray list = parent[name] as JsonArray;
 			if (list == null)
 			{
 				list = new JsonArray();
-				root[name] = list;
+				parent[name] = list;
 			}
 			return list;
 		}

@@ -32,13 +32,7 @@ namespace GameServer
 			{
 				return Reply.Error(404, "unknown_player", "no player for the billing report");
 			}
-			JsonArray reports = player[BILLING_REPORTS] as JsonArray;
-			if (reports == null)
-			{
-				reports = new JsonArray();
-				player[BILLING_REPORTS] = reports;
-			}
-			reports.Add(FormAsJson(call));
+			GameState.ChildList(player, BILLING_REPORTS).Add(FormAsJson(call));
 			state.Save();
 			return Reply.Text(string.Empty);
 		}

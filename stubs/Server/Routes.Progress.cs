@@ -38,17 +38,6 @@ namespace GameServer
 			return DateTime.UtcNow.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 		}
 
-		private static JsonArray ListOf(JsonObject owner, string name)
-		{
-			JsonArray list = owner[name] as JsonArray;
-			if (list == null)
-			{
-				list = new JsonArray();
-				owner[name] = list;
-			}
-			return list;
-		}
-
 		/// <summary>
 		/// The tutorial reward chest: the claim is kept (the tutorials' load gives it back under
 		/// "progressClaims"); the reply carries no gold, so the game pays its own default.
@@ -60,7 +49,7 @@ namespace GameServer
 			{
 				return Reply.Error(404, "unknown_player", "no player for the reward");
 			}
-			JsonArray claims = ListOf(player, PROGRESS_CLAIMS);
+			JsonArray claims = GameState.ChildList(player, PROGRESS_CLAIMS);
 			JsonObject body = new JsonObject();
 			body["reward_type"] = call.Field("reward_type");
 			body["claim"] = claims.Count;
@@ -80,7 +69,7 @@ namespace GameServer
 		private int SentToday(string sender, JsonObject friend, string resource)
 		{
 			int sent = 0;
-			foreach (JsonNode gift in ListOf(friend, GIFTS))
+			foreach (JsonNode gift in GameState.ChildList(friend, GIFTS))
 			{
 				if (gift is JsonObject g && (string)g["from"] == sender && (string)g["day"] == Today() && g[resource] != null)
 				{
@@ -121,7 +110,7 @@ namespace GameServer
 			{
 				gift[field] = sent[field] == null ? null : sent[field].DeepClone();
 			}
-			ListOf(friend, GIFTS).Add(gift);
+			GameState.ChildList(friend, GIFTS).Add(gift);
 			state.Save();
 			JsonObject body = new JsonObject();
 			body["result"] = "SUCCESS";
@@ -153,7 +142,7 @@ namespace GameServer
 			bool allowed = other != null && state.Player(ids[0]) != null;
 			if (allowed)
 			{
-				foreach (JsonNode gift in ListOf(other, GIFTS))
+				foreach (JsonNode gift in GameState.ChildList(other, GIFTS))
 				{
 					allowed &= !(gift is JsonObject g && (string)g["from"] == ids[0] && (string)g["day"] == Today());
 				}

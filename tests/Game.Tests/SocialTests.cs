@@ -65,13 +65,6 @@ public class SocialTests
 		return GUIManager.Instance.GetCurrentInGameWindow().GetComponent<T>();
 	}
 
-	/// <summary>A start as a fresh process makes it: the game's reply cache (static) empty.</summary>
-	static World Boot(string run = null)
-	{
-		((System.Collections.IDictionary)typeof(Cache).GetField("_cache", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-		return World.Boot(run);
-	}
-
 	static void Click(GameObject button)
 	{
 		button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
@@ -90,7 +83,7 @@ public class SocialTests
 	[Fact]
 	public void TribeIsCreatedViewedAndLeft()
 	{
-		using (World world = Boot())
+		using (World world = World.Boot())
 		{
 			world.LoadStronghold();
 			Prefab<TribeApplicationPanel>("NGUI/UI/TribeApplicationPanel");
@@ -144,7 +137,7 @@ public class SocialTests
 	[Fact]
 	public void TribeIsFoundViewedAndAppliedTo()
 	{
-		using (World world = Boot())
+		using (World world = World.Boot())
 		{
 			world.LoadStronghold();
 			TribeWindows();
@@ -187,7 +180,7 @@ public class SocialTests
 
 	World Lead(string run)
 	{
-		World world = Boot(run);
+		World world = World.Boot(run);
 		world.LoadStronghold();
 		TribeWindows();
 		GUIManager.Instance.OpenGangInfoPanel(true);
@@ -248,7 +241,7 @@ public class SocialTests
 	public void GangInvitationShowsOnTheHubBadgeAndIsRejected()
 	{
 		string run = World.Prepared(state => state["players"][World.PlayerId]["profile"][StringTable.Get(-1075502696)] = new JsonArray(OtherTribe));
-		using (World world = Boot(run))
+		using (World world = World.Boot(run))
 		{
 			world.LoadStronghold();
 			Assert.True(world.StepUntil(() => GameManager.Instance.GetGangInvitations().Contains(OtherTribe)));
@@ -288,7 +281,7 @@ public class SocialTests
 				["player:" + World.PlayerId + ":" + Other] = new JsonArray(said.DeepClone())
 			};
 		});
-		using (World world = Boot(run))
+		using (World world = World.Boot(run))
 		{
 			world.LoadStronghold();
 			TribeWindows();
@@ -356,7 +349,7 @@ public class SocialTests
 			state["players"][World.PlayerId]["saved"] = new JsonObject { [StringTable.Get(-1075499724)] = new JsonArray(request.DeepClone()) };
 			state["players"][Other]["saved"] = new JsonObject { [StringTable.Get(-1075499724)] = new JsonArray(request.DeepClone()) };
 		});
-		using (World world = Boot(run))
+		using (World world = World.Boot(run))
 		{
 			world.LoadStronghold();
 			Assert.True(world.StepUntil(() => GameManager.Instance.incomingFriendRequests.Count == 1));
@@ -395,7 +388,7 @@ public class SocialTests
 			state["tribes"][OtherTribe]["members"] = new JsonObject { [World.PlayerId] = "LEADER", [Other] = "MEMBER" };
 			state["players"][World.PlayerId]["broadcasts"] = new JsonObject { ["b1"] = "muster at dawn" };
 		});
-		using (World world = Boot(run))
+		using (World world = World.Boot(run))
 		{
 			world.LoadStronghold();
 			BroadcastMessagesPanel shown = Window<BroadcastMessagesPanel>(PanelContainer.ContainerID.BROADCAST_MESSAGE);
@@ -416,7 +409,7 @@ public class SocialTests
 	[Fact]
 	public void TopListsAndLeagueGroupListThePlayers()
 	{
-		using (World world = Boot())
+		using (World world = World.Boot())
 		{
 			world.LoadStronghold();
 			TopLists top = Prefab<TopLists>();
@@ -443,7 +436,7 @@ public class SocialTests
 	[Fact]
 	public void OwnProfileShowsTheRecordAndTheCaptainIsRenamed()
 	{
-		using (World world = Boot())
+		using (World world = World.Boot())
 		{
 			world.LoadStronghold();
 			TribeWindows();
@@ -474,7 +467,7 @@ public class SocialTests
 			state["tribes"][OtherTribe]["members"][World.PlayerId] = "MEMBER";
 			state["donations"] = new JsonObject { ["00000001"] = new JsonObject { ["tribeID"] = "00000001", ["tribe"] = OtherTribe, ["requesterID"] = Other, ["donations"] = new JsonArray() } };
 		});
-		using (World world = Boot(run))
+		using (World world = World.Boot(run))
 		{
 			world.LoadStronghold();
 			Window<DonateConsumable>(PanelContainer.ContainerID.DONATE_CONSUMABLE, d =>

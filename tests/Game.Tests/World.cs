@@ -64,6 +64,8 @@ sealed partial class World : IDisposable
 	static World Settings(string run)
 	{
 		EngineLoop.Reset();
+		// As in a fresh process: the game's reply cache (static) is empty.
+		((System.Collections.IDictionary)typeof(Cache).GetField("_cache", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 		World world = new World(run);
 		Environment.SetEnvironmentVariable("GAME_SERVER_PORT", world.Port.ToString());
 		Environment.SetEnvironmentVariable("SERVER_DATA_PATH", Path.Combine(world.Run, "server"));
