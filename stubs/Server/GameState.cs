@@ -65,6 +65,17 @@ namespace GameServer
 			return ChildList(root, name);
 		}
 
+		/// <summary>Copies of the records kept by id under the name, as a list.</summary>
+		internal static JsonArray ChildValues(JsonObject parent, string name)
+		{
+			JsonArray list = new JsonArray();
+			foreach (KeyValuePair<string, JsonNode> record in Child(parent, name))
+			{
+				list.Add(record.Value == null ? null : record.Value.DeepClone());
+			}
+			return list;
+		}
+
 		internal static JsonArray ChildList(JsonObject parent, string name)
 		{
 			JsonArray list = parent[name] as JsonArray;

@@ -45,12 +45,7 @@ namespace GameServer
 			{
 				return Reply.Error(404, "unknown_player", "unknown player " + id);
 			}
-			JsonArray list = new JsonArray();
-			foreach (KeyValuePair<string, JsonNode> buff in GameState.Child(player, BUFFS))
-			{
-				list.Add(buff.Value == null ? null : buff.Value.DeepClone());
-			}
-			return Reply.Json(list);
+			return Reply.Json(GameState.ChildValues(player, BUFFS));
 		}
 
 		/// <summary>A buff bought: kept under its type (a new expiry replaces the old one).</summary>

@@ -1002,11 +1002,7 @@ namespace GameServer
 			{
 				return Reply.Error(404, "unknown_player", "unknown player " + id);
 			}
-			JsonArray list = new JsonArray();
-			foreach (KeyValuePair<string, JsonNode> colony in GameState.Child(player, COLONIES))
-			{
-				list.Add(colony.Value == null ? null : colony.Value.DeepClone());
-			}
+			JsonArray list = GameState.ChildValues(player, COLONIES);
 			JsonObject body = new JsonObject();
 			body[K(-1075496390)] = list;
 			return Reply.Json(body);
