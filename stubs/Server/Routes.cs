@@ -123,7 +123,7 @@ namespace GameServer
 			// NetworkManager.OfflineKeepAlive
 			Prefix("keepalive/", KeepAlive);
 			// OffersManager: the player's running offers and building tokens
-			Prefix(OffersAddress, Offers);
+			Prefix(OffersManager.OFFERS_ADDRESS, Offers);
 
 			// Each family's addresses, in a file of its own (Routes.<Family>.cs).
 			EconomyRoutes();
@@ -1016,8 +1016,7 @@ namespace GameServer
 		/// LeaderManager.Load: the leader tables (the "GetLeaders" document, when the documents folder
 		/// has it) and, under "player", the player's leaders as da last saved them.
 		/// </summary>
-		private const string OffersAddress = "offers/";
-		internal const string OFFERS = "offers";
+		private const string OFFERS = "offers";
 
 		/// <summary>OffersManager.Load: the offers and tokens kept for the player; none when nothing was kept.</summary>
 		private Reply Offers(Call call, string playerId)
