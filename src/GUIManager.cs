@@ -5,8 +5,9 @@ using UnityEngine;
 /// <summary>
 /// Shows and hides the game's screens. The full-screen panels (main menu, HUD, ...) are the scene's
 /// panels listed in panels; one of them is shown at a time (CurrentPanelID). The in-game windows
-/// (shop, map, profiles, dialogs, ...) are made from the prefabs listed in inGamePanelResources the
-/// first time they are asked for, one at a time above the current panel (CurrentInGamePanelID).
+/// (shop, map, profiles, dialogs, ...) are made from the prefabs listed in inGamePanelResources each
+/// time they open and destroyed when they close, one at a time above the current panel
+/// (CurrentInGamePanelID).
 /// It also puts up the messages, dialogs, bars, indicators and tutorial highlights the game asks
 /// for, from the prefabs it holds, under the UI root. The state (which window is open, which message
 /// and dialog is up) is kept whether or not a prefab is there to show it.
@@ -129,6 +130,7 @@ public class GUIManager : MonoBehaviour
 	#region state
 
 	private readonly Dictionary<PanelContainer.ContainerID, UIPanel> m_Panels = new Dictionary<PanelContainer.ContainerID, UIPanel>();
+	private readonly Dictionary<PanelContainer.ContainerID, GameObject> m_MadeWindows = new Dictionary<PanelContainer.ContainerID, GameObject>();
 	private PanelContainer.ContainerID m_CurrentPanelID = PanelContainer.ContainerID.NONE;
 	private PanelContainer.ContainerID m_CurrentInGamePanelID = PanelContainer.ContainerID.NONE;
 	private PanelContainer.ContainerID m_PanelAfterLoading = PanelContainer.ContainerID.NONE;
@@ -247,7 +249,8 @@ public class GUIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The panel of the id: a scene panel, or the in-game window made from its prefab (made once).
+	/// The panel of the id: a scene panel, or the in-game window made from its prefab (made anew each
+	/// time it opens, destroyed when it closes).
 	/// </summary>
 	private UIPanel GetPanel(PanelContainer.ContainerID id)
 	{
@@ -271,6 +274,7 @@ public class GUIManager : MonoBehaviour
 			{
 				go.SetActive(false);
 				m_Panels[id] = panel;
+				m_MadeWindows[id] = go;
 			}
 			return panel;
 		}
@@ -383,6 +387,13 @@ public class GUIManager : MonoBehaviour
 		UIPanel panel;
 		if (m_Panels.TryGetValue(id, out panel))
 			SetVisible(panel, false);
+		GameObject made;
+		if (m_MadeWindows.TryGetValue(id, out made))
+		{
+			m_MadeWindows.Remove(id);
+			m_Panels.Remove(id);
+			Destroy(made);
+		}
 		m_CurrentInGamePanelID = PanelContainer.ContainerID.NONE;
 
 		if (onWindowClose != null)

@@ -606,12 +606,13 @@ public class UnitManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Pays the skull price of finishing that many minutes of work at once, as the panels show it;
-	/// with too few skulls the dialog tells how many are missing and nothing is paid.
+	/// Pays the skull price of finishing that many minutes of work at once: the app config's price or,
+	/// without one, the game's cost curve; with too few skulls the dialog tells how many are missing
+	/// and nothing is paid.
 	/// </summary>
 	private static bool PaySkulls(double minutes)
 	{
-		int price = Mathf.Max(0, QuabefenAppParameters.AmountToSkulls(minutes, QuabefenAppParameters.ResourceToSkullsType.TIME, false));
+		int price = NetworkManager.Instance.AmountToSkulls(minutes, QuabefenAppParameters.ResourceToSkullsType.TIME);
 		int skulls = GameManager.Instance.GetSkulls();
 		if (skulls < price)
 		{
@@ -1326,6 +1327,8 @@ public class UnitManager : MonoBehaviour
 
 	public void InstantFinishConsumableBrews()
 	{
+		if (m_BrewQueue.Count == 0 || !PaySkulls(GetBrewQueueTimeLeft().TotalMinutes))
+			return;
 		while (m_BrewQueue.Count > 0)
 			FinishBrew();
 	}
@@ -1433,7 +1436,7 @@ public class UnitManager : MonoBehaviour
 
 	public void InstantFinishConsumableUpgrades()
 	{
-		if (IsAnyConsumableBeingUpgraded())
+		if (IsAnyConsumableBeingUpgraded() && PaySkulls(GetConsumableUpgradeTimeLeft().TotalMinutes))
 			FinishConsumableUpgrade();
 	}
 

@@ -60,6 +60,25 @@ public class EconomyTests
 			int gold = GameManager.Instance.GetTotalGold();
 			Assert.Equal(1000, gold);
 
+			// A wall from the build menu comes out as a corner piece, a wall at the wall's price.
+			BuildBuildingButton wallButton = Button<BuildBuildingButton>();
+			wallButton.buildingType = eBuildingType.WALL;
+			wallButton.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => BuildingManager.Instance.MovedBuilding != null), "no wall to place");
+			Building wall = BuildingManager.Instance.MovedBuilding.GetComponent<Building>();
+			Assert.Equal(eBuildingClass.WALL, wall.buildingClass);
+			PlaceBuilding placeWall = Button<PlaceBuilding>();
+			Frames(world, 2);
+			placeWall.SendMessage("OnClick");
+			gold -= 50;
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetTotalGold() == gold), "the wall was not paid");
+			// The next corner of the chain is offered; the cancel button drops it.
+			Assert.True(world.StepUntil(() => BuildingManager.Instance.MovedBuilding != null && BuildingManager.Instance.MovedBuilding != wall.gameObject));
+			DestroyBuilding cancel = Button<DestroyBuilding>();
+			Frames(world, 2);
+			cancel.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => BuildingManager.Instance.MovedBuilding == null));
+
 			BuildBuildingButton build = Button<BuildBuildingButton>();
 			build.buildingType = eBuildingType.LIGHTHOUSE;
 			build.SendMessage("OnClick");
@@ -290,10 +309,12 @@ public class EconomyTests
 				Assert.Equal(2, barracks.Data.GetUnitQueueCount());
 				Assert.True(barracks.Data.CanHire(UnitTypes.SCALLYWAG));
 
+				int skulls = GameManager.Instance.GetSkulls();
 				InstaHireUnit hire = Button<InstaHireUnit>();
 				hire.building = barracks;
 				hire.SendMessage("OnClick");
 				Assert.Equal(0, barracks.Data.GetUnitQueueCount());
+				Assert.True(GameManager.Instance.GetSkulls() < skulls);
 				Assert.Equal(2, UnitManager.Instance.GetUnitCountByType(UnitTypes.SCALLYWAG));
 				again.Settle();
 			}
@@ -326,8 +347,10 @@ public class EconomyTests
 			{
 				again.LoadStronghold();
 				Assert.True(again.StepUntil(() => UnitManager.Instance.IsUpgrading(UnitTypes.SCALLYWAG, UpgradeType.Damage)));
+				int skulls = GameManager.Instance.GetSkulls();
 				RadialButton<FinishConstruction>(Loaded(eBuildingType.BLACKSMITH)).SendMessage("OnClick");
 				Assert.Equal(1, UnitManager.Instance.GetUpgradeLevel(UnitTypes.SCALLYWAG, UpgradeType.Damage));
+				Assert.True(GameManager.Instance.GetSkulls() < skulls);
 				Assert.False(UnitManager.Instance.IsAnyUnitBeingUpgraded());
 				again.Settle();
 			}
@@ -379,16 +402,23 @@ public class EconomyTests
 				again.LoadStronghold();
 				Assert.True(again.StepUntil(() => UnitManager.Instance.isBrewingConsumable(PowerupType.BottleOfGrog) && UnitManager.Instance.IsAnyConsumableBeingUpgraded()));
 				Assert.True(again.StepUntil(() => BuffManager.Instance.IsActive(true, BuffID.CLEVER_ACCOUNTING)), "the buff is gone");
+				// The first finish pays for the brew, the second for the upgrade.
+				int skulls = GameManager.Instance.GetSkulls();
 				RadialButton<FinishConstruction>(Loaded(eBuildingType.MAD_ALCHEMIST)).SendMessage("OnClick");
 				Assert.Equal(1, UnitManager.Instance.GetConsumableAmount(PowerupType.BottleOfGrog));
+				Assert.True(GameManager.Instance.GetSkulls() < skulls);
+				skulls = GameManager.Instance.GetSkulls();
+				RadialButton<FinishConstruction>(Loaded(eBuildingType.MAD_ALCHEMIST)).SendMessage("OnClick");
+				Assert.Equal(2, UnitManager.Instance.GetConsumableLevel(PowerupType.BottleOfGrog));
+				Assert.True(GameManager.Instance.GetSkulls() < skulls);
 				again.Settle();
 			}
 			using (World third = World.Boot(world.Run))
 			{
 				third.LoadStronghold();
 				Assert.True(third.StepUntil(() => UnitManager.Instance.GetConsumableAmount(PowerupType.BottleOfGrog) == 1));
-				Assert.Equal(1, UnitManager.Instance.GetConsumableLevel(PowerupType.BottleOfGrog));
-				Assert.True(UnitManager.Instance.IsAnyConsumableBeingUpgraded());
+				Assert.Equal(2, UnitManager.Instance.GetConsumableLevel(PowerupType.BottleOfGrog));
+				Assert.False(UnitManager.Instance.IsAnyConsumableBeingUpgraded());
 				Assert.Equal(720, GameManager.Instance.GetTotalRum());
 				third.Settle();
 			}
@@ -437,6 +467,25 @@ public class EconomyTests
 			BuildingInfoHitpoints[] bars = shown.GetComponentsInChildren<BuildingInfoHitpoints>();
 			Assert.Equal(800f, bars[0].CurrentValue);
 			Assert.Equal(1500f, bars[1].CurrentValue);
+			// The HUD's build button is hidden while the window is open.
+			GameObject construction = new GameObject("ConstructionButton");
+			construction.AddComponent<HUDElement>().ElementType = eHUDElement.CONSTRUCTION;
+			Frames(world, 2);
+			Assert.False(construction.activeSelf);
+
+			// Opened again on another building, the window shows that one.
+			Building gold = Loaded(eBuildingType.GOLD_STORAGE);
+			menu = RadialButton<OpenBuildingInfo>(gold).GetComponentInParent<RadialMenu>();
+			open = menu.GetComponentInChildren<OpenBuildingInfo>();
+			open.transform.parent = menu.transform;
+			open.SendMessage("OnClick");
+			Frames(world, 2);
+			Assert.Same(gold, GUIManager.Instance.GetCurrentInGameWindow().GetComponentInChildren<BuildingInfoPanel>().ParentBuilding);
+
+			// Closed, the window goes and the HUD's buttons come back.
+			GUIManager.Instance.HideCurrentInGamePanel();
+			Frames(world, 2);
+			Assert.True(construction.activeSelf);
 			world.Settle();
 		}
 	}

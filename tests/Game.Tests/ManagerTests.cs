@@ -128,7 +128,11 @@ public class ManagerTests
 			Assert.False(settings.gameObject.activeSelf);
 			Assert.Equal(PanelContainer.ContainerID.NONE, gui.CurrentInGamePanelID);
 			Assert.Equal(new[] { PanelContainer.ContainerID.SETTINGS }, closed);
-			Assert.Same(settings, gui.ShowInGamePanel(PanelContainer.ContainerID.SETTINGS, false));
+			// Closed, the window made from its prefab goes; opened again, it is made anew.
+			EngineLoop.Step();
+			Assert.True(settings == null);
+			UIPanel again = gui.ShowInGamePanel(PanelContainer.ContainerID.SETTINGS, false);
+			Assert.True(again != null && again.gameObject.activeSelf);
 		}
 		finally
 		{
