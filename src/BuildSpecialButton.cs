@@ -33,7 +33,16 @@ public class BuildSpecialButton : MonoBehaviour
 		string message = string.Empty;
 		bool canBuild = BuildingManager.Instance.CanBuild(buildingType, 0, ref message, true);
 		int price = BuildingManager.Instance.GetPriceForLevel(buildingType, 1);
-		if (canBuild)
+		if (canBuild && BuildingManager.Instance.TypeToCurrency(buildingType) == InGameCurrency.PEARLS)
+		{
+			// A pearl-shop building is paid in pearls once placed; pearls are bought in the store only.
+			if (price > GameManager.Instance.GetGems())
+			{
+				message = Language.Get("PURCHASE_FAILED");
+				canBuild = false;
+			}
+		}
+		else if (canBuild)
 		{
 			bool gold = BuildingManager.Instance.TypeToCurrency(buildingType) == InGameCurrency.GOLD;
 			int owned = gold ? GameManager.Instance.GetTotalGold() : GameManager.Instance.GetSkulls();

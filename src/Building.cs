@@ -2145,7 +2145,7 @@ public class Building : TouchableObject
 
 	/// <summary>
 	/// The PEARLSHOP miniature ships map to a tier, 1 or 2. The price found by matching the store
-	/// item's name is given back through AddGold in ship-scalable pearl mode.
+	/// item's name is paid in pearls through AddGold in ship-scalable pearl mode.
 	/// </summary>
 	private void BuildingPlacedPVECheck(eBuildingCategory buildingType)
 	{

@@ -548,12 +548,13 @@ public partial class GameManager
 	}
 
 	/// <summary>
-	/// Gold bought in the pearl shop: a scalable ship delivery fills the storages and keeps what
-	/// does not fit, a fixed one fills the storages only.
+	/// The pearl currency changed by a pearl-shop building's store price, paid once the building is
+	/// placed (Building.BuildingPlacedPVECheck); returns the pearls left.
 	/// </summary>
 	internal int AddGold(int amount, ChangePearlCurrency change)
 	{
-		return AddGold(amount, change == ChangePearlCurrency.ShipScalable);
+		ChangeGems(amount, GemChangeReason.SPENT);
+		return GetGems();
 	}
 
 	/// <summary>

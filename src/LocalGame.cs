@@ -452,12 +452,16 @@ public class LocalGame
 	#region sync
 
 	/// <summary>
-	/// The changes made without the server since the last upload, as a JSON array; the log is
+	/// The changes made without the server since the last upload, as a JSON array, ending with the
+	/// player record as last saved offline (SaveDataRequest keeps it in LocalDB); the log is
 	/// emptied, the upload carries them now.
 	/// </summary>
 	public static string GetSyncData()
 	{
 		string user = CurrentUser();
+		JSONObject record = Parse(LocalDB.LoadString(StringTable.LookupString(-1075450020)));
+		if (record.type == JSONObject.Type.OBJECT)
+			Log(user, "player_data", record);
 		JSONObject log = Load(user, SYNC_LOG, JSONObject.Type.ARRAY);
 		Save(user, SYNC_LOG, new JSONObject(JSONObject.Type.ARRAY));
 		return log.Print(false);

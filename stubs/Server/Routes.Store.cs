@@ -63,7 +63,8 @@ namespace GameServer
 
 		/// <summary>
 		/// The entries of the offline game's sync log (LocalGame) that the server keeps elsewhere too:
-		/// unit counts added or lost, tutorials finished and their rewards collected.
+		/// unit counts added or lost, tutorials finished and their rewards collected, the player record
+		/// saved offline.
 		/// </summary>
 		private void ApplySyncLog(string id, string data)
 		{
@@ -92,6 +93,10 @@ namespace GameServer
 				else if ((action == "tutorial_completed" || action == "tutorial_reward") && value is JsonValue text)
 				{
 					AddToPlayerList(id, action == "tutorial_completed" ? TUTORIALS : TUTORIAL_REWARDS, text.ToString());
+				}
+				else if (action == "player_data" && value is JsonObject fields)
+				{
+					KeepRecord(player, fields);
 				}
 			}
 		}

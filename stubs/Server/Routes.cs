@@ -404,13 +404,19 @@ namespace GameServer
 				Program.Log("save refused: " + (player == null ? "unknown player " + rest : "data is not a JSON object"));
 				return Reply.Text(K(-1075476319));
 			}
+			KeepRecord(player, fields);
+			state.Save();
+			return Reply.Text(K(-1075476299));
+		}
+
+		/// <summary>The player record's fields kept in the player's profile.</summary>
+		private static void KeepRecord(JsonObject player, JsonObject fields)
+		{
 			JsonObject profile = GameState.Child(player, GameState.PROFILE);
 			foreach (KeyValuePair<string, JsonNode> field in fields)
 			{
 				profile[field.Key] = field.Value == null ? null : field.Value.DeepClone();
 			}
-			state.Save();
-			return Reply.Text(K(-1075476299));
 		}
 
 		private const string TUTORIALS = "tutorials";

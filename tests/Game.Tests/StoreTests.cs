@@ -100,6 +100,22 @@ public class StoreTests
 			Assert.Equal(140, game.GetGems());
 			// The record's delayed save keeps the pearls on the server.
 			Assert.True(world.StepUntil(() => (int)world.ServerPlayer()["profile"][Key(-1075501481)] == 140, 500));
+
+			// The decorative ship, built and placed, costs the store's 20 pearls.
+			PearlShopItem ship = items.Single(i => i.yieldtype == InGameCurrency.DECORATIVE);
+			Assert.True(ship._buildButton.activeSelf);
+			int gold = game.GetTotalGold();
+			Click(ship._buildButton);
+			Assert.True(world.StepUntil(() => BuildingManager.Instance.MovedBuilding != null), "no ship to place");
+			PlaceBuilding place = new GameObject("Place").AddComponent<PlaceBuilding>();
+			EngineLoop.Step();
+			// Dragged to a free place on the ground.
+			BuildingManager.Instance.MovedBuilding.GetComponent<Building>().MoveTo(new Vector3(30f, 1f, -30f));
+			Click(place.gameObject);
+			Assert.True(world.StepUntil(() => BuildingManager.Instance.MovedBuilding == null));
+			Assert.Equal(120, game.GetGems());
+			Assert.Equal(gold, game.GetTotalGold());
+			Assert.Equal(skulls - 5, game.GetSkulls());
 			world.Settle();
 		}
 	}
@@ -324,8 +340,12 @@ public class StoreTests
 			{
 				string device = SystemInfo.deviceUniqueIdentifier;
 				Assert.True(world.StepUntil(() => NetworkManager.m_OfflineMode && GameManager.Instance != null && GameManager.Instance.GetPlayerId() == device));
-				// Units trained offline are kept on the device and logged for the sync.
+				// Units trained offline are kept on the device and logged for the sync; pearls earned
+				// offline are kept in the player record saved on the device.
 				UnitManager.Instance.UnitCreated(UnitTypes.SCALLYWAG, 3);
+				GameManager.Instance.ChangeGems(12, GameManager.GemChangeReason.BONUS);
+				// The record's delayed save (1.5 s).
+				world.StepUntil(() => false, 60);
 
 				world.StartServer();
 				GameManager offline = GameManager.Instance;
@@ -333,6 +353,8 @@ public class StoreTests
 				Assert.True(world.StepUntil(() => GameManager.Instance != null && GameManager.Instance != offline && GameManager.Instance.GetPlayerId() == device, 3000));
 				Assert.False(NetworkManager.m_OfflineMode);
 				Assert.Equal(3, (int)world.ServerPlayer(device)["units"]["units"][UnitTypes.SCALLYWAG.ToString()]);
+				Assert.Equal(12, (int)world.ServerPlayer(device)["profile"][Key(-1075501481)]);
+				Assert.True(world.StepUntil(() => GameManager.Instance.GetGems() == 12), "the pearls earned offline are gone");
 				world.Settle();
 			}
 			finally
