@@ -51,11 +51,14 @@ static class Scene
 	static GameObject CreateManagers()
 	{
 		GameObject managers = new GameObject("Game");
+		// The audio manager's pool of sources, which the scene sets before its Awake builds the pool.
+		managers.SetActive(false);
+		managers.AddComponent<AudioManager>().audioPoolSize = 8;
+		managers.SetActive(true);
 		managers.AddComponent<NetworkManager>();
 		managers.AddComponent<GameDataManager>();
 		managers.AddComponent<GameManager>();
 		managers.AddComponent<AudioDataContainer>();
-		managers.AddComponent<AudioManager>();
 		managers.AddComponent<TouchManager>();
 		managers.AddComponent<TutorialsManager>();
 		managers.AddComponent<BuildScenes>().levels.AddRange(new[] { FirstLevel, StringTable.Get(-1075542086) });

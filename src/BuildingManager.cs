@@ -564,6 +564,12 @@ public class BuildingManager : MonoBehaviour
 			{
 				building.InitLevel = data.Level;
 				building.Data = data;
+				// It stands where it was placed: a collectable asks its own placement check at Start.
+				if (building is BuildingCollectable)
+				{
+					building.Moving = true;
+					building.CheckPlacement();
+				}
 				building.Moving = false;
 				if (data.HitPoints > 0)
 				{
@@ -697,6 +703,15 @@ public class BuildingManager : MonoBehaviour
 		string wall = string.Empty;
 		json.GetField(ref wall, "wall_connection");
 		data.wallConnectionID = wall ?? string.Empty;
+
+		// A gift barrel carries what its sender sent with it (SendGiftDialog.SendGift's fields).
+		JSONObject gift = json.GetField("gift");
+		if (gift != null)
+		{
+			gift.GetField(ref data.giftGoldAmount, "gold");
+			gift.GetField(ref data.giftRumAmount, "rum");
+			gift.GetField(ref data.giftSkullsAmount, "skull");
+		}
 		return data;
 	}
 

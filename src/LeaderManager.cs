@@ -398,6 +398,7 @@ public class LeaderManager : MonoBehaviour
 		m_Leader = leader;
 		previousXP = Leader_XP;
 		previousLevel = Leader_XPLevel;
+		SaveLeaderData();
 	}
 
 	/// <summary>

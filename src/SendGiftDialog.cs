@@ -415,10 +415,9 @@ public class SendGiftDialog : MonoBehaviour
 	
 	private void Success(string result)
 	{
-		// Runs on the server's confirmation; gold and rum are passed to the Add methods as given,
-		// while skulls are subtracted from the current count.
-		GameManager.Instance.AddGold((int)goldValue);
-		GameManager.Instance.AddRum((int)rumValue);
+		// Runs on the server's confirmation: the gold, rum and skulls sent leave the sender.
+		GameManager.Instance.SpendGold((int)goldValue);
+		GameManager.Instance.SpendRum((int)rumValue);
 		GameManager.Instance.SetSkulls(GameManager.Instance.GetSkulls() - (int)skullValue);
 
 		//Close dialog

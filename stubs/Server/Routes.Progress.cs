@@ -94,7 +94,7 @@ namespace GameServer
 			return Reply.Json(body);
 		}
 
-		/// <summary>SendGiftDialog.SendGift: the gift kept with the friend it is for (sent_by_uid).</summary>
+		/// <summary>SendGiftDialog.SendGift: the gift kept with the friend it is for (sent_by_uid) and on his barrel.</summary>
 		private Reply GiftSend(Call call, string sender)
 		{
 			JsonObject sent = ParseObject(call.Field("body"));
@@ -111,6 +111,19 @@ namespace GameServer
 				gift[field] = sent[field] == null ? null : sent[field].DeepClone();
 			}
 			GameState.ChildList(friend, GIFTS).Add(gift);
+			// The barrel placed for it (the friend's last barrel without a gift) carries it to the friend.
+			JsonObject barrel = null;
+			foreach (KeyValuePair<string, JsonNode> building in GameState.Child(friend, GameState.BUILDINGS))
+			{
+				if (building.Value is JsonObject b && (string)b["type"] == "GIFT_BARREL" && b["gift"] == null)
+				{
+					barrel = b;
+				}
+			}
+			if (barrel != null)
+			{
+				barrel["gift"] = gift.DeepClone();
+			}
 			state.Save();
 			JsonObject body = new JsonObject();
 			body["result"] = "SUCCESS";

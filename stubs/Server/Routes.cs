@@ -1086,6 +1086,22 @@ namespace GameServer
 		#region daily missions
 
 		private const string DAILY_MISSIONS = "daily_missions";
+		private const string NEXT_DAILY_MISSION = "next_daily_mission";
+
+		/// <summary>How long after a draw the next daily mission comes.</summary>
+		private static readonly TimeSpan DAILY_MISSION_INTERVAL = TimeSpan.FromHours(8);
+
+		private static string ServerTime(TimeSpan later)
+		{
+			return DateTime.UtcNow.Add(later).ToString(Communications.DATETIME_FORMAT, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>"next_mission_time": the time kept at the last draw while it is ahead (the format sorts as time does), else empty, meaning now.</summary>
+		private string NextDailyMissionTime(string id)
+		{
+			string next = (string)state.Player(id)[NEXT_DAILY_MISSION];
+			return next != null && string.CompareOrdinal(next, ServerTime(TimeSpan.Zero)) > 0 ? next : string.Empty;
+		}
 
 		private JsonObject DailyMissionsOf(string id)
 		{
@@ -1136,7 +1152,7 @@ namespace GameServer
 				Program.Log("document '" + K(-1075449990) + "' (daily mission pool) has no file in the documents folder: no missions in the answer");
 				body = new JsonObject();
 			}
-			body["next_mission_time"] = string.Empty;
+			body["next_mission_time"] = NextDailyMissionTime(id);
 			return Reply.Json(body);
 		}
 
@@ -1148,7 +1164,7 @@ namespace GameServer
 				return Reply.Error(404, "unknown_player", "unknown player " + id);
 			}
 			JsonObject body = new JsonObject();
-			body["next_mission_time"] = string.Empty;
+			body["next_mission_time"] = NextDailyMissionTime(id);
 			return Reply.Json(body);
 		}
 
@@ -1167,6 +1183,8 @@ namespace GameServer
 				// Ids below zero are the game's local pool; the server gives each mission its own.
 				missionId = Guid.NewGuid().ToString("N").Substring(0, 24);
 				mission["id"] = missionId;
+				// A mission drawn from the pool: the next comes after the interval.
+				state.Player(id)[NEXT_DAILY_MISSION] = ServerTime(DAILY_MISSION_INTERVAL);
 			}
 			missions[missionId] = mission;
 			state.Save();

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
+using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
@@ -106,6 +107,18 @@ public class ProgressTests
 			// The pool's next mission time is now: the timer gives a mission, kept by the server.
 			BaseDailyMission mission = DrawDailyMission(world);
 			Assert.NotNull(((JsonObject)world.ServerPlayer()["daily_missions"])[mission.ID]);
+			// The next mission comes hours after this draw: the empty card beside it stops loading and counts down.
+			DailyMissionItem next = new GameObject("NextCard").AddComponent<DailyMissionItem>();
+			MissionsPanel panel = new GameObject("Missions").AddComponent<MissionsPanel>();
+			panel._completedAchievementsIndicator = new GameObject("Achievements");
+			panel._completedAchievementsIndicatorLabel = Child<UILabel>(panel._completedAchievementsIndicator, "Count");
+			panel._completedDailyMissionsIndicator = new GameObject("DailyMissions");
+			panel._completedDailyMissionsIndicatorLabel = Child<UILabel>(panel._completedDailyMissionsIndicator, "Count");
+			next._parent = panel;
+			next._hiddenLabel = new GameObject("Countdown").AddComponent<UILabel>();
+			next._hiddenLabel.gameObject.SetActive(false);
+			Assert.True(world.StepUntil(() => !daily.LoadingNewMission && next._hiddenLabel.gameObject.activeSelf));
+			Assert.True(daily.NextTimeCardExpected > NetworkManager.GetServerTime().AddHours(1));
 
 			mission.DailyMissionVisible = true;
 			int gems = GameManager.Instance.GetGems();
@@ -180,8 +193,15 @@ public class ProgressTests
 		}
 	}
 
+	static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		T child = new GameObject(name).AddComponent<T>();
+		child.transform.parent = parent.transform;
+		return child;
+	}
+
 	[Fact]
-	public void TheCardGameHasItsSheetAndAFreeDrawThatTheReportUsesUp()
+	public void TheCardGameOpensOnItsSheetAndAFreeDrawPaysAndIsReported()
 	{
 		using (World world = World.Boot())
 		{
@@ -194,12 +214,42 @@ public class ProgressTests
 			Assert.Equal(5, cards.Count);
 			Assert.Contains(cards, c => c.reward == CardRewards.JACKPOT);
 
-			NetworkManager.Instance.Send_Request(new Requests.ApiRequest(StringTable.Get(-1075453224) + GameManager.Instance.GetDailyRewardStreak(),
-				new System.Collections.Hashtable { { "data", "{\"draws\":0,\"claimed\":1,\"result\":false}" } }, null, false));
+			// The card game's window as its prefab holds it: labels, five cards, the jackpot card, the overlay that takes taps.
+			GameObject window = new GameObject("CardGame");
+			window.SetActive(false);
+			window.AddComponent<UIPanel>();
+			DailyCardGame prefab = window.AddComponent<DailyCardGame>();
+			prefab.dayLabel = Child<UILabel>(window, "Day");
+			prefab.streakLabel = Child<UILabel>(window, "Streak");
+			prefab.drawsLabel = Child<UILabel>(window, "Draws");
+			prefab.overlay = Child<UIWidget>(window, "Overlay").gameObject;
+			prefab.cards = Enumerable.Range(0, 5).Select(i => Child<Card>(window, "Card" + i)).ToArray();
+			prefab.jackpot = Child<Card>(window, "Jackpot");
+			prefab.slots = new TimelineBarSlot[0];
+			GUIManager.Instance.inGamePanelResources.Add(new NewPanelContainer { ID = PanelContainer.ContainerID.CARD_GAME, resource = window });
+
+			GameManager.Instance.ShowCardGame();
+			DailyCardGame game = GUIManager.Instance.GetCurrentInGameWindow().GetComponent<DailyCardGame>();
+			// The intro (its sound first), then the jackpot's: each waits for a tap.
+			for (int i = 0; i < 2; i++)
+			{
+				Assert.True(world.StepUntil(() => game.overlay.activeSelf));
+				UIEventListener.Get(game.overlay).onClick(game.overlay);
+			}
+			// Once the cards are dealt, the skulls card is drawn: it pays, and the draw is reported.
+			int skulls = GameManager.Instance.GetSkulls();
+			Card drawn = null;
+			Assert.True(world.StepUntil(() =>
+			{
+				drawn = game.cards.Single(c => Field<CardRewards>(c, "reward") == CardRewards.SKULLS);
+				Click(drawn);
+				return game.GetDrawsLeft() == 0;
+			}));
+			Assert.True(Field<int>(drawn, "amount") > 0);
+			Assert.Equal(skulls + Field<int>(drawn, "amount"), GameManager.Instance.GetSkulls());
 			world.Settle();
 			Assert.Equal(0, (int)world.ServerPlayer()["card_game"]["draws"]);
-			NetworkManager.Instance.Send_Request(new PlayerDataRequest(GameManager.Instance.GetPlayerId(), data => { }));
-			world.Settle();
+			Assert.Equal(1, (int)world.ServerPlayer()["card_game"]["claimed"]);
 		}
 	}
 
@@ -299,6 +349,8 @@ public class ProgressTests
 			Assert.Equal(UnitTypes.LEADER_CAPTAIN_JACK_BARREL, leaders.Leader);
 			Click(new GameObject("SwitchLeader").AddComponent<SwitchLeader>());
 			Assert.Equal(UnitTypes.LEADER_WALKER_LE_PLANC, leaders.Leader);
+			world.Settle();
+			Assert.Equal("LEADER_WALKER_LE_PLANC", (string)world.ServerPlayer()["leaders"]["leader"]);
 
 			leaders.SetLeaderRespawnTime();
 			Assert.False(GameManager.Instance.IsLeaderReady());
@@ -392,22 +444,84 @@ public class ProgressTests
 			BuildingManager.Instance.AddBuildingDataToBackEnd(barrel.Data);
 
 			SendGiftDialog dialog = new GameObject("SendGift").AddComponent<SendGiftDialog>();
+			dialog.goldButton = Button("Gold");
+			dialog.rumButton = Button("Rum");
 			dialog.skullButton = Button("Skulls");
 			dialog.sendButton = Button("Send");
 			dialog.Init(FriendId);
 			world.Settle();
+			int gold = GameManager.Instance.GetTotalGold();
+			int rum = GameManager.Instance.GetTotalRum();
 			int skulls = GameManager.Instance.GetSkulls();
+			// Held, the gold and the rum rise by 100 a step.
+			Hold(world, dialog.goldButton, () => (int)Field<ObscuredInt>(dialog, "goldValue") == 200);
+			Hold(world, dialog.rumButton, () => (int)Field<ObscuredInt>(dialog, "rumValue") == 100);
 			UIEventListener.Get(dialog.skullButton.gameObject).onClick(dialog.skullButton.gameObject);
 			UIEventListener.Get(dialog.sendButton.gameObject).onClick(dialog.sendButton.gameObject);
 			UIEventListener.Get(dialog.sendButton.gameObject).onClick(dialog.sendButton.gameObject);
 			world.Settle();
+			// What is sent leaves the sender.
+			Assert.Equal(gold - 200, GameManager.Instance.GetTotalGold());
+			Assert.Equal(rum - 100, GameManager.Instance.GetTotalRum());
 			Assert.Equal(skulls - 1, GameManager.Instance.GetSkulls());
 
 			JsonObject friendState = world.ServerPlayer(FriendId);
-			Assert.Contains(((JsonObject)friendState["buildings"]).Select(b => (string)b.Value["type"]), t => t == "GIFT_BARREL");
 			JsonObject gift = (JsonObject)((JsonArray)friendState["gifts"])[0];
 			Assert.Equal(World.PlayerId, (string)gift["from"]);
 			Assert.Equal(1, (int)gift["skull"]);
+			// The friend's barrel carries it.
+			JsonNode kept = ((JsonObject)friendState["buildings"]).Single(b => (string)b.Value["type"] == "GIFT_BARREL").Value;
+			Assert.Equal(200, (int)kept["gift"]["gold"]);
+			Assert.Equal(100, (int)kept["gift"]["rum"]);
+			Assert.Equal(1, (int)kept["gift"]["skull"]);
+		}
+	}
+
+	static void Hold(World world, UIButton button, Func<bool> until)
+	{
+		UIEventListener.Get(button.gameObject).onPress(button.gameObject, true);
+		Assert.True(world.StepUntil(until));
+		UIEventListener.Get(button.gameObject).onPress(button.gameObject, false);
+	}
+
+	[Fact]
+	public void AGiftBarrelFromTheServerStandsAndPaysWhatItsSenderSent()
+	{
+		string run = RunWith(state =>
+		{
+			JsonObject player = Player(state);
+			player["profile"]["gold"] = 0;
+			player["profile"]["rum"] = 0;
+			// A barrel a friend placed in the player's stronghold, with what he sent, as the server keeps it.
+			player["buildings"]["g1"] = JsonNode.Parse("{\"id\":\"g1\",\"type\":\"GIFT_BARREL\",\"level\":1,\"position\":{\"x\":16,\"y\":1,\"z\":16},\"gift\":{\"gold\":200,\"rum\":100,\"skull\":1}}");
+		});
+		using (World world = World.Boot(run))
+		{
+			world.LoadStronghold();
+			// The receive window as its prefab holds it.
+			GameObject window = new GameObject("ReceiveGift");
+			window.SetActive(false);
+			window.AddComponent<UIPanel>();
+			window.AddComponent<GiftPopUp>()._okButton = Child<UIWidget>(window, "Ok").gameObject;
+			GUIManager.Instance.inGamePanelResources.Add(new NewPanelContainer { ID = PanelContainer.ContainerID.RECEIVE_GIFT, resource = window });
+			// The barrel's chest, as its prefab holds it.
+			BuildingGiftBarrel building = UnityEngine.Object.FindObjectOfType<BuildingGiftBarrel>();
+			GiftBarrel barrel = Child<GiftBarrel>(building.gameObject, "Chest");
+			Assert.True(world.StepUntil(() => barrel.GoldAmount == 200 && barrel.RumAmount == 100 && barrel.SkullAmount == 1));
+			int gold = GameManager.Instance.GetTotalGold();
+			int rum = GameManager.Instance.GetTotalRum();
+			int skulls = GameManager.Instance.GetSkulls();
+
+			// Tapped, the barrel sounds, bounces and opens the window; its OK pays the gift and removes the barrel.
+			barrel.BeginCollect(barrel);
+			Assert.True(world.StepUntil(() => GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.RECEIVE_GIFT));
+			GiftPopUp popUp = GUIManager.Instance.GetCurrentInGameWindow().GetComponent<GiftPopUp>();
+			UIEventListener.Get(popUp._okButton).onClick(popUp._okButton);
+			Assert.Equal(gold + 200, GameManager.Instance.GetTotalGold());
+			Assert.Equal(rum + 100, GameManager.Instance.GetTotalRum());
+			Assert.Equal(skulls + 1, GameManager.Instance.GetSkulls());
+			world.Settle();
+			Assert.Null(world.ServerPlayer()["buildings"]["g1"]);
 		}
 	}
 }
