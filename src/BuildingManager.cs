@@ -780,13 +780,14 @@ public class BuildingManager : MonoBehaviour
 		return json;
 	}
 
-	// The player's own stronghold is saved.
+	// The player's own stronghold is saved, also while another level (a camp, a colony, the map)
+	// is loaded over it, except in a spar on it.
 	private bool IsOwnStronghold()
 	{
 		if (GameManager.Instance == null)
 			return false;
 		LevelData level = GameManager.Instance.CurrentLevel;
-		return level != null && level.LevelType == LevelType.STRONGHOLD;
+		return level != null && (level.LevelType == LevelType.STRONGHOLD || IsPlayersStronghold && level.LevelType != LevelType.ENEMY_STRONGHOLD);
 	}
 
 	private void SendBuilding(string request, BuildingData data)

@@ -179,6 +179,7 @@ public class LoadColony : MonoBehaviour
 				GameManager.Instance.StartLoadingLevel(m_MVS.levelName, LevelType.EVIL_PIRATE_CAMP, string.Empty, this.targetName);
 			}
 		}
+		RaidManager.Instance.m_Difficulty = this.sceneDifficulty;
 		RaidManager.Instance.SetServerHash(this.colonyID);
 		GUIManager.Instance.ShowPanel(PanelContainer.ContainerID.HUD);
 		if (this.m_MVS != null)

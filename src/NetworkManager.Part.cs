@@ -302,11 +302,12 @@ public partial class NetworkManager
 	}
 
 	/// <summary>
-	/// Whether the id is a social network's id: digits only.
+	/// Whether the id is one a player is known by: a social network's (digits) or the server's
+	/// (hex digits).
 	/// </summary>
 	internal static bool IsSocialId(string id)
 	{
-		return !string.IsNullOrEmpty(id) && Regex.IsMatch(id, @"^\d+$");
+		return !string.IsNullOrEmpty(id) && Regex.IsMatch(id, @"^[0-9a-fA-F]+$");
 	}
 
 	internal static bool IsNonNullNonEmptyString(string text)

@@ -803,6 +803,16 @@ public class UnitManager : MonoBehaviour
 		UnityEngine.Object prefab = Resources.Load(path, typeof(GameObject));
 		if (prefab == null)
 			prefab = Resources.Load(UNIT_PREFAB_FOLDER + type, typeof(GameObject));
+		// A blank placeholder (missing art) gets what the unit's prefab holds: the zeppelin and the
+		// sapper fly (AirUnitAI), the others walk (SquadMemberAI on a NavMeshAgent).
+		GameObject unit = prefab as GameObject;
+		if (unit != null && unit.GetComponent<BaseSoldierAI>() == null)
+		{
+			bool flies = type == UnitTypes.ZEPPELIN || type == UnitTypes.SAPPER;
+			if (!flies)
+				unit.AddComponent<NavMeshAgent>();
+			((BaseSoldierAI)unit.AddComponent(flies ? typeof(AirUnitAI) : typeof(SquadMemberAI))).unitType = type;
+		}
 		return prefab;
 	}
 

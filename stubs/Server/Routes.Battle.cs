@@ -27,12 +27,12 @@ namespace GameServer
 			Prefix("raid/takeOverLock/", (call, id) => NotLocked());
 			Prefix("raid/shipHP/", (call, id) => Reply.Json(new JsonObject()));
 			// RandomBattleMenu: an opponent, his loot (an address that is only a query) and the brawl seek
-			exact["encounters/random"] = call => Opponent(call.Field("stronghold_id"), "user_id");
+			exact["encounters/random"] = call => Opponent(call.Field("stronghold_id"), "user_id", true);
 			Prefix("source_stronghold_id=", EncounterLoot);
 			exact["brawl/seek"] = call => Reply.Json(new JsonObject { ["result"] = true });
 			// ShowInGamePanel: brawl and league matchmaking (the queue sends the address without its leading "/")
 			exact["matchmaking/available"] = call => Reply.Json(new JsonObject { ["available"] = true });
-			// NextButton: a random neighbour (his social id, PID his player id) and the neighbour
+			// NextButton: a random neighbour (his player id as his social id and as PID) and the neighbour
 			Prefix("getRandomNeighbour/", (call, id) => Neighbour(id));
 			Prefix("getNeighbour/", (call, id) => PlayerRecord(call, id));
 			// MapRadialMenu: a player's rank and ocean info
@@ -51,10 +51,18 @@ namespace GameServer
 		private const string ATTACK_NOTICES = "attack_notices";
 		private const string REPLAYS = "replays";
 
-		/// <summary>Another stored player than the one given: the first with a stronghold, else any.</summary>
-		private string OtherPlayer(string id)
+		/// <summary>The player a random pick gave last.</summary>
+		private string lastPicked;
+
+		/// <summary>
+		/// Another stored player than the one given: the first with a stronghold, else any. A random
+		/// pick (next) gives the one with a stronghold after the one it gave last, so that a pick
+		/// asked again brings a new face where there are two.
+		/// </summary>
+		private string OtherPlayer(string id, bool next = false)
 		{
 			string any = null;
+			List<string> strongholds = new List<string>();
 			foreach (KeyValuePair<string, JsonNode> player in state.Section(GameState.PLAYERS))
 			{
 				if (player.Key == id)
@@ -63,11 +71,20 @@ namespace GameServer
 				}
 				if (player.Value[GameState.BUILDINGS] is JsonObject buildings && buildings.Count > 0)
 				{
-					return player.Key;
+					strongholds.Add(player.Key);
 				}
 				any = any ?? player.Key;
 			}
-			return any;
+			if (strongholds.Count == 0)
+			{
+				return any;
+			}
+			if (!next)
+			{
+				return strongholds[0];
+			}
+			lastPicked = strongholds[(strongholds.IndexOf(lastPicked) + 1) % strongholds.Count];
+			return lastPicked;
 		}
 
 		private string NameOf(string id)
@@ -78,9 +95,9 @@ namespace GameServer
 		}
 
 		/// <summary>An opponent for the player: his id under the key the reader takes, and his name.</summary>
-		private Reply Opponent(string playerId, string idKey)
+		private Reply Opponent(string playerId, string idKey, bool next = false)
 		{
-			string other = OtherPlayer(playerId);
+			string other = OtherPlayer(playerId, next);
 			if (other == null)
 			{
 				return Reply.Json(new JsonObject());
@@ -90,7 +107,7 @@ namespace GameServer
 
 		private Reply Neighbour(string playerId)
 		{
-			string other = OtherPlayer(playerId);
+			string other = OtherPlayer(playerId, true);
 			return Reply.Json(other == null ? new JsonObject() : new JsonObject { ["friend"] = other, ["PID"] = other });
 		}
 
@@ -108,14 +125,19 @@ namespace GameServer
 			return Reply.Json(new JsonObject { ["battle_ok"] = state.Player(target) != null ? 1 : -4 });
 		}
 
-		/// <summary>The loot the destination's storages hold, under the keys RandomBattleMenu and the HUD read.</summary>
+		/// <summary>The loot the destination's buildings hold (what a raid on them takes), under the keys RandomBattleMenu and the HUD read.</summary>
 		private Reply EncounterLoot(Call call, string rest)
 		{
 			System.Collections.Specialized.NameValueCollection query = HttpUtility.ParseQueryString("source_stronghold_id=" + rest);
 			JsonObject player = state.Player(query["destination_stronghold_id"]);
 			JsonObject profile = player == null ? new JsonObject() : GameState.Child(player, GameState.PROFILE);
-			double gold = profile[K(-1075472077)] == null ? 0 : Number(profile[K(-1075472077)]);
-			double rum = profile[K(-1075472109)] == null ? 0 : Number(profile[K(-1075472109)]);
+			double gold = 0;
+			double rum = 0;
+			foreach (KeyValuePair<string, JsonNode> building in player == null ? new JsonObject() : GameState.Child(player, GameState.BUILDINGS))
+			{
+				gold += building.Value["gold"] == null ? 0 : Number(building.Value["gold"]);
+				rum += building.Value["rum"] == null ? 0 : Number(building.Value["rum"]);
+			}
 			return Reply.Json(new JsonObject
 			{
 				["loot_gold"] = gold, ["loot_rum"] = rum,

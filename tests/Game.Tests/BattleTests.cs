@@ -233,8 +233,8 @@ public class BattleTests
 		Assert.True(world.StepUntil(() => RaidManager.Instance.IsRaidOver()));
 	}
 
-	/// <summary>The player opens the map, touches the easy colony (which opens the medium one) and attacks it; his first unit lands.</summary>
-	static List<Building> RaidCampFromMap(World world, out PanelConquered window)
+	/// <summary>The player opens the map, touches the easy colony (which opens the medium one) or the medium one and attacks it; his first unit lands.</summary>
+	static List<Building> RaidCampFromMap(World world, eColonyDifficulty difficulty, out PanelConquered window)
 	{
 		new GameObject("MapButton").AddComponent<OpenMap>().gameObject.SendMessage("OnClick");
 		Assert.True(World.AskedFor(LevelType.MAP));
@@ -257,12 +257,13 @@ public class BattleTests
 		MapRadialMenu menu = radial.AddComponent<MapRadialMenu>();
 		menu.AttackButton = new GameObject("Attack");
 		menu.StarSprites = new UISprite[3];
-		menu.SetData(eColonyDifficulty.EASY, "ColonyEasy", -1, "colony", "Easy", spawn);
+		MapVillageSpawn touched = difficulty == eColonyDifficulty.EASY ? spawn : next;
+		menu.SetData(difficulty, touched.levelName, -1, "colony", difficulty.ToString(), touched);
 		EngineLoop.Step();
 		menu.AttackButton.SendMessage("OnClick");
 
 		Assert.True(World.AskedFor(LevelType.COLONY));
-		world.LoadLevel("ColonyEasy");
+		world.LoadLevel(touched.levelName);
 		window = ResultWindow();
 		List<Building> camp = new List<Building> { EnemyBuilding(new Vector3(10f, 0f, 0f), 10), EnemyBuilding(new Vector3(-10f, 0f, 0f), 10) };
 		camp[0].buildingType = eBuildingType.MANSION;
@@ -280,18 +281,26 @@ public class BattleTests
 			int gold = GameManager.Instance.GetTotalGold();
 
 			PanelConquered window;
-			List<Building> camp = RaidCampFromMap(world, out window);
+			List<Building> camp = RaidCampFromMap(world, eColonyDifficulty.MEDIUM, out window);
 			Assert.True(RaidManager.Instance.IsPlayerAttacking());
 			DestroyAll(world, camp);
 
 			Assert.Equal(3, RaidManager.Instance.fillerlevel);
-			Assert.Equal(gold + 1000, GameManager.Instance.GetTotalGold());
+			Assert.Equal(gold + 2000, GameManager.Instance.GetTotalGold());
 			Assert.Equal(PanelContainer.ContainerID.COLONY_CONQUERED, GUIManager.Instance.CurrentInGamePanelID);
-			Assert.Equal("1000", window._goldLabel.text);
-			Assert.Equal(1, MissionManager.Instance.GetStat(MissionManager.StatsTypes.EASY_COLONY_RAIDED));
-			Assert.True(GameManager.Instance.IsColonyConquered("ColonyEasy"));
+			Assert.Equal("2000", window._goldLabel.text);
+			Assert.Equal(1, MissionManager.Instance.GetStat(MissionManager.StatsTypes.MEDIUM_COLONY_RAIDED));
+			Assert.Equal(0, MissionManager.Instance.GetStat(MissionManager.StatsTypes.EASY_COLONY_RAIDED));
+			Assert.True(GameManager.Instance.IsColonyConquered("ColonyMedium"));
 			world.Settle();
-			Assert.Equal(3, (int)world.ServerPlayer()["colonies"]["ColonyEasy"][StringTable.Get(-1075471876)]);
+			JsonNode colony = world.ServerPlayer()["colonies"]["ColonyMedium"];
+			Assert.Equal(3, (int)colony[StringTable.Get(-1075471876)]);
+			Assert.Equal("MEDIUM", (string)colony[StringTable.Get(-1075496427)]);
+
+			// What was paid into his storages is kept on the server.
+			JsonObject buildings = (JsonObject)world.ServerPlayer()["buildings"];
+			Assert.Equal(2000, buildings.Sum(b => b.Value["gold"] == null ? 0 : (int)b.Value["gold"]));
+			Assert.Equal(1000, buildings.Sum(b => b.Value["rum"] == null ? 0 : (int)b.Value["rum"]));
 		}
 	}
 
@@ -352,9 +361,9 @@ public class BattleTests
 			// The button loads the replay once it is there (tapped again when the reply came late).
 			if (!world.StepUntil(() => World.AskedFor(LevelType.REPLAY), 30))
 				play.gameObject.SendMessage("OnClick");
-			Assert.True(World.AskedFor(LevelType.REPLAY));
+			Assert.True(world.StepUntil(() => World.AskedFor(LevelType.REPLAY)));
 			world.LoadLevel("Game");
-			Assert.True(ReplayManager.Instance.IsPlayingPlayback());
+			Assert.True(world.StepUntil(() => ReplayManager.Instance.IsPlayingPlayback()));
 			world.Settle();
 		}
 	}
@@ -431,19 +440,38 @@ public class BattleTests
 		{
 			List<Building> stronghold = AttackOpponent(world);
 			SquadManager squads = new GameObject("Squads").AddComponent<SquadManager>();
-			new GameObject("Builder").AddComponent<SquadBuilder>();
+			SquadBuilder builder = new GameObject("Builder").AddComponent<SquadBuilder>();
+			// The level's spawn zone, its nodes around the island.
+			GameObject zone = new GameObject("SpawnZone");
+			zone.AddComponent<MeshRenderer>();
+			foreach (Vector3 corner in new[] { new Vector3(-30f, 0f, -30f), new Vector3(30f, 0f, -30f), new Vector3(30f, 0f, 30f), new Vector3(-30f, 0f, 30f) })
+			{
+				GameObject node = new GameObject("Node");
+				node.transform.parent = zone.transform;
+				node.transform.position = corner;
+			}
+			zone.AddComponent<SpawnZone>();
 			EngineLoop.Step();
-			SquadMemberAI soldier = SpawnSoldier(new Vector3(20f, 0f, 20f));
-			Squad squad = soldier.GetSquad();
-			Assert.True(squads.IsSelected(squad));
 
-			// A touch released on a building orders the selected squad at it.
+			// The squad button plans three soldiers; a touch released on a building lands them, taken
+			// from the player's, with that building as the selected squad's target.
+			for (int i = 0; i < 3; i++)
+				builder.AddMember(UnitTypes.SCOUNDRELL);
 			TouchManager.onRelease(stronghold[0].gameObject);
+			Assert.Equal(2, UnitManager.Instance.GetUnitCountByType(UnitTypes.SCOUNDRELL));
+			Squad squad = squads.GetSquadAt(0);
+			Assert.Equal(3, squad.GetMemberCount());
+			SquadMemberAI soldier = squad.GetMemberAt(0);
+			Assert.True(squads.IsSelected(squad));
 			Assert.Same(stronghold[0].gameObject, squad.userTarget.TargetGameObject);
+
 			// A release the spawner took is not an order.
 			squads.IgnoreClick();
 			TouchManager.onRelease(stronghold[1].gameObject);
 			Assert.Same(stronghold[0].gameObject, squad.userTarget.TargetGameObject);
+			// A touch released on a building orders the selected squad at it.
+			TouchManager.onRelease(stronghold[1].gameObject);
+			Assert.Same(stronghold[1].gameObject, squad.userTarget.TargetGameObject);
 
 			// The finish button, pressed twice: the soldiers retreat and the raid ends abandoned.
 			FinishRaid finish = new GameObject("Finish").AddComponent<FinishRaid>();
@@ -460,13 +488,12 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void AGangClusterBombDropsItsBombletsWhateverThePlayerOwns()
+	public void TheGangClusterBombDropsItsBombletsWhateverThePlayerOwnsAndTheGangGrogHeals()
 	{
 		using (World world = BootWith(SoldiersAndOpponent))
 		{
 			List<Building> stronghold = AttackOpponent(world);
 			// The cluster bomb of the items document: four bomblets; the player owns one bomb.
-			UnitManager.Instance.LoadConfig("{\"consumables\":[{\"type\":\"GangClusterBomb\",\"level\":1,\"damage\":20,\"gang\":true,\"bomblets\":4},{\"type\":\"GangClusterBombPiece\",\"level\":1,\"damage\":5,\"strength\":2,\"gang\":true}]}");
 			UnitManager.Instance.AddConsumable(PowerupType.GangClusterBomb, 1);
 
 			GangClusterBomb bomb = new GameObject("ClusterBomb").AddComponent<GangClusterBomb>();
@@ -474,6 +501,14 @@ public class BattleTests
 			Assert.True(world.StepUntil(() => UnityEngine.Object.FindObjectsOfType<SmallerBombs>().Length > 0, 400));
 			Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<SmallerBombs>().Length);
 			Assert.Equal(4, bomb.ArtillyShells);
+			Assert.True(stronghold[0].Hitpoints < stronghold[0].maxHitpoints);
+
+			// The gang's bottle of grog heals a wounded soldier where it lands, for its duration.
+			new GameObject("Squads").AddComponent<SquadManager>();
+			SquadMemberAI soldier = SpawnSoldier(new Vector3(30f, 0f, 30f));
+			soldier.m_iHitpoints = 1;
+			new GameObject("Grog").AddComponent<GangBottleOfGrog>().ActualAction(soldier.transform.position);
+			Assert.True(world.StepUntil(() => soldier.m_iHitpoints > 1, 90));
 			world.Settle();
 		}
 	}
@@ -538,7 +573,7 @@ public class BattleTests
 			int gold = GameManager.Instance.GetTotalGold();
 			RaidManager.Instance.raidSeconds = 2f;
 			PanelConquered window;
-			RaidCampFromMap(world, out window);
+			RaidCampFromMap(world, eColonyDifficulty.EASY, out window);
 			Assert.True(world.StepUntil(() => RaidManager.Instance.IsRaidOver()));
 
 			Assert.Equal(0, RaidManager.Instance.fillerlevel);
@@ -556,10 +591,22 @@ public class BattleTests
 		}
 	}
 
+	const string Blackbeard = "b2c3d4e5f60718293a4b5c6d";
+	const string Redbeard = "d4e5f60718293a4b5c6d7e8f";
+
 	[Fact]
-	public void APvPSearchFindsTheStoredOpponentWithHisLootAndItsAttackButtonLoadsHisStronghold()
+	public void APvPSearchOffersWhatTheStoragesHoldItsNextBringsANewFaceAndTheSeededOpponentIsAttacked()
 	{
-		using (World world = BootWith(SoldiersAndOpponent))
+		using (World world = BootWith(state =>
+		{
+			// The player has soldiers and a lighthouse of level 2; Blackbeard's storages hold loot.
+			JsonObject players = (JsonObject)state["players"];
+			players[World.PlayerId]["units"] = new JsonObject { ["units"] = new JsonObject { ["SCOUNDRELL"] = 5 } };
+			players[World.PlayerId]["buildings"]["b4"]["type"] = "LIGHTHOUSE";
+			players[World.PlayerId]["buildings"]["b4"]["level"] = 2;
+			players[Blackbeard]["buildings"]["s2"]["gold"] = 1300;
+			players[Blackbeard]["buildings"]["s3"]["rum"] = 700;
+		}))
 		{
 			world.LoadStronghold();
 			// The random battle panel as its prefab holds it; opening it sets the regular attack kind.
@@ -577,11 +624,31 @@ public class BattleTests
 			menu._nextButton.AddComponent<UIButton>();
 			LoadFriendStronghold attack = menu._attackButton.AddComponent<LoadFriendStronghold>();
 			go.SetActive(true);
-			Assert.True(world.StepUntil(() => menu._opponentNameLabel.text != null && menu._opponentLootGoldLabel.text == "1000"));
+			Assert.True(world.StepUntil(() => menu._opponentInfo.activeSelf && menu._opponentNameLabel.text == "Blackbeard"));
+			Assert.Equal("1300", menu._opponentLootGoldLabel.text);
+			Assert.Equal("700", menu._opponentLootRumLabel.text);
 
+			// The panel's Next brings the other stored opponent, whose stronghold its attack button loads.
+			menu._nextButton.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => menu._opponentInfo.activeSelf && menu._opponentNameLabel.text == "Redbeard"));
 			attack.gameObject.SendMessage("OnClick");
 			Assert.True(world.StepUntil(() => World.AskedFor(LevelType.FRIEND_STRONGHOLD)));
-			Assert.Equal(Opponent, GameManager.Instance.CurrentLevel.PlayerId);
+			Assert.Equal(Redbeard, GameManager.Instance.CurrentLevel.PlayerId);
+			world.LoadLevel("Game");
+			Assert.True(world.StepUntil(() => BuildingManager.Instance.BuildingsLoaded && !BuildingManager.Instance.IsPlayersStronghold));
+
+			// There, Next (NextButton) loads a random neighbour: Blackbeard, whose lighthouse lets him be attacked.
+			GameObject next = new GameObject("Next");
+			next.AddComponent<UIButton>();
+			next.AddComponent<NextButton>().scene = "Game";
+			UIEventListener.Get(next).onClick(next);
+			Assert.True(world.StepUntil(() => World.AskedFor(LevelType.FRIEND_STRONGHOLD) && GameManager.Instance.CurrentLevel.PlayerId == Blackbeard));
+			world.LoadLevel("Game");
+			Assert.True(world.StepUntil(() => BuildingManager.Instance.BuildingsLoaded && BuildingManager.Instance.GetBuildingDataById("s1") != null));
+			BeginAttack begin = new GameObject("BeginAttack").AddComponent<BeginAttack>();
+			EngineLoop.Step();
+			begin.gameObject.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => RaidManager.Instance.IsPlayerAttacking()));
 			world.Settle();
 		}
 	}

@@ -7,8 +7,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The social jobs against the server stand-in, with the two players it keeps: the returning player
-/// and Blackbeard, who leads the open tribe BlackFlags.
+/// The social jobs against the server stand-in, with the players it keeps: the returning player,
+/// Blackbeard, who leads the open tribe BlackFlags, and Redbeard, a second opponent.
 /// </summary>
 public class SocialTests
 {
@@ -421,7 +421,7 @@ public class SocialTests
 			Prefab<TopListItem>("UI/GUI/TopListSections/Prefabs/TopListRepeatablePrefab");
 			top.LoadData(TopLists.TopListType.GLOBAL);
 			world.Settle();
-			Assert.Equal(new[] { Other, World.PlayerId }, top.grid.GetComponentsInChildren<TopListItem>(true).Select(row => row.PlayerId).Where(id => id != null).Distinct());
+			Assert.Equal(new[] { Other, World.PlayerId, "d4e5f60718293a4b5c6d7e8f" }, top.grid.GetComponentsInChildren<TopListItem>(true).Select(row => row.PlayerId).Where(id => id != null).Distinct());
 
 			ShowMyLeagueGroup league = Prefab<ShowMyLeagueGroup>();
 			league._leftBrawlIcon = new UISprite[0];
@@ -429,7 +429,7 @@ public class SocialTests
 			league._leaguePlayerDisplayPrefab = Prefab<LeaguePlayerDisplay>().gameObject;
 			league.gameObject.SetActive(true);
 			world.Settle();
-			Assert.Equal(new[] { Other, World.PlayerId }, league._myBrawlPlayersData.Select(p => p.playerID).OrderByDescending(p => p == Other));
+			Assert.Equal(new[] { Other, World.PlayerId, "d4e5f60718293a4b5c6d7e8f" }, league._myBrawlPlayersData.Select(p => p.playerID).OrderByDescending(p => p == Other));
 		}
 	}
 
