@@ -540,6 +540,7 @@ public partial class GangSearch : BaseTribePanel
 				if ((bool)component)
 				{
 					component.PlayerId = memberResult.playerId;
+					component.requestId = memberResult.playerId;
 					component.ParentPanel = this;
 					component.NameLabel.text = memberResult.memberName;
 					component.GloryLabel.text = memberResult.glory.ToString();

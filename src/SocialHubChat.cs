@@ -483,8 +483,10 @@ public partial class SocialHubChat : MonoBehaviour
 			
 			case ChatType.PlayerChat:
 			{
-				var cmd = new GangInfoRequest(otherPlayer, true, (string playerName) =>
+				var cmd = new GangInfoRequest(otherPlayer, true, (string playerRecord) =>
 				{
+					string playerName = string.Empty;
+					new JSONObject(playerRecord).GetField(ref playerName, GlobalSettings.PlayerProfileNameKey);
 					chatName.text = playerName;
 				});
 				

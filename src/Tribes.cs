@@ -144,7 +144,7 @@ public partial class Tribes : BaseTribePanel
 
 	/// <summary>
 	/// True until OnTribeInfoResponse first instantiates the extra TribeApplicationPanel; later
-	/// replies reuse that same playerPanel.
+	/// replies reuse that same playerPanel while it exists.
 	/// </summary>
 	private bool addMemberPanel = true;
 	private List<TribeData> tribeData = new List<TribeData>();
@@ -1168,7 +1168,8 @@ public partial class Tribes : BaseTribePanel
 		// SetTribePlayers does not destroy it when rebuilding.
 		if (GameManager.Instance.kaq())
 		{
-			if (addMemberPanel)
+			// Made again when gone: it removes itself when the pending requests change (it stands for none).
+			if (addMemberPanel || !playerPanel)
 			{
 				playerPanel = (GameObject)GameObject.Instantiate(Resources.Load("NGUI/UI/TribeApplicationPanel"));
 				addMemberPanel = false;
@@ -1480,6 +1481,7 @@ public partial class Tribes : BaseTribePanel
 					if (tp)
 					{
 						tp.PlayerId = j.id;
+						tp.requestId = j.id;
 						tp.ParentPanel = this;
 						tp.NameLabel.text = j.name;
 						tp.GloryLabel.text = j.notoriety.ToString();

@@ -37,10 +37,11 @@ namespace GameServer
 			Prefix("donations-manager/getAllDonations/", (call, tribeId) => Reply.Json(new JsonArray(state.Section(DONATIONS).Where(d => (string)d.Value["tribe"] == tribeId).Select(d => d.Value.DeepClone()).ToArray())));
 			Prefix("donations-manager/getDonations/", (call, id) => Reply.Json(state.Section(DONATIONS)[id] == null ? new JsonObject() : state.Section(DONATIONS)[id].DeepClone()));
 			Prefix("v2/user/", Donate);
-			// Chat: global, tribe, private (SFSConfig's addresses end with the world id) and the gang chat poll.
+			// Chat: global, tribe, private (SFSConfig's addresses end with the world id) and the gang chat poll;
+			// ChatHandler sends global and tribe messages encoded, kept as text through the game's own decoding.
 			exact[CommonURL.GLOBAL_CHAT_RECEIVE] = call => ChatItems("global", null, null);
 			Prefix(CommonURL.GLOBAL_CHAT_RECEIVE, (call, since) => ChatItems("global", since, null));
-			Prefix(CommonURL.GLOBAL_CHAT_SEND, (call, id) => Post("global", call, id, Message(call), false));
+			Prefix(CommonURL.GLOBAL_CHAT_SEND, (call, id) => Post("global", call, id, NetworkManager.Base64Decode(Message(call)), false));
 			exact["embeds/getTribeMessages"] = call => ChatItems("tribe:" + call.Field("name"), call.Field("fetchSince"), call.Field("platform"));
 			exact["embeds/insertTribeMessage"] = InsertTribeMessage;
 			exact["embeds/insertTribeReportedMessages"] = ReportMessage;
@@ -194,13 +195,13 @@ namespace GameServer
 		/// <summary>
 		/// The tribe's record under the names of its readers: Tribes and CreateGang (plain and gang_*
 		/// names), TribeBasicInfo and PlayerProfile, TribeChatHandler's roles, ParseTribe and
-		/// GangSearch (the game's own keys).
+		/// GangSearch (the game's own keys; its apply reply's tribe id too).
 		/// </summary>
 		private JsonObject TribeView(JsonObject t)
 		{
 			JsonObject view = new JsonObject();
 			string id = Str(t, "id");
-			foreach (string key in new[] { "id", "tribe_id", "_id", K(-1075472192) })
+			foreach (string key in new[] { "id", "tribe_id", "_id", K(-1075472192), K(-1075467592) })
 				view[key] = id;
 			foreach (string key in new[] { "name", "tribe_name", "gang_name", K(-1075478483) })
 				view[key] = Str(t, "name");
@@ -488,7 +489,7 @@ namespace GameServer
 			}
 			if (data["gangId"] == null)
 			{
-				return Post("tribe:" + tribeId, call, sender, Str(data, "message"), false);
+				return Post("tribe:" + tribeId, call, sender, NetworkManager.Base64Decode(Str(data, "message")), false);
 			}
 			// SocialHubChat's donation request: a request row in the chat and its donation record.
 			JsonObject item = Post("tribe:" + tribeId, sender, string.Empty, true);

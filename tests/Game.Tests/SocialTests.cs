@@ -167,6 +167,22 @@ public class SocialTests
 		}
 	}
 
+	[Fact]
+	public void OpenTribeIsJoinedFromTheSearch()
+	{
+		using (World world = World.Boot(World.Prepared(state => state["tribes"][OtherTribe]["open"] = 0)))
+		{
+			world.LoadStronghold();
+			Window<GangSearch>(PanelContainer.ContainerID.SOCIAL_HUB, g => g.memberList.AddComponent<UITable>());
+			GUIManager.Instance.ShowInGamePanel(PanelContainer.ContainerID.SOCIAL_HUB, true);
+			world.Settle();
+			Shown<GangSearch>().ApplyToTribe(OtherTribe);
+			world.Settle();
+			Assert.Equal("MEMBER", Rank(world, OtherTribe, World.PlayerId));
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetTribeId() == OtherTribe));
+		}
+	}
+
 	/// <summary>The returning player leads BlackFlags, with the other player in it as given.</summary>
 	static string Leading(Action<JsonObject> other)
 	{
@@ -191,7 +207,8 @@ public class SocialTests
 	[Fact]
 	public void LeaderInvitesAndAcceptsTheOtherPlayer()
 	{
-		using (World world = Lead(Leading(tribe => tribe["applicants"] = new JsonArray(Other))))
+		// A second applicant, who has no stronghold here, waits beside him.
+		using (World world = Lead(Leading(tribe => tribe["applicants"] = new JsonArray(Other, "d4e5f60718293a4b5c6d7e8f"))))
 		{
 			// Invite: the tribeless applicant's profile offers the invitation, kept for him.
 			GUIManager.Instance.OpenProfile(Other, PanelContainer.ContainerID.PLAYERPROFILE);
@@ -207,7 +224,15 @@ public class SocialTests
 			Click(applicant.allowButton);
 			world.Settle();
 			Assert.Equal("MEMBER", Rank(world, OtherTribe, Other));
-			Assert.Empty(Tribe(world, OtherTribe)["applicants"].AsArray());
+			Assert.Single(Tribe(world, OtherTribe)["applicants"].AsArray());
+
+			// The pending list read again keeps the other applicant's row; the window opens again on the tribe.
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetPendingRequests().SequenceEqual(new[] { "d4e5f60718293a4b5c6d7e8f" })));
+			world.Settle();
+			Assert.Single(Shown<Tribes>().memberList.GetComponentsInChildren<TribeApplicationPanel>(), row => row.PlayerId == "d4e5f60718293a4b5c6d7e8f");
+			GUIManager.Instance.OpenProfile(OtherTribe, PanelContainer.ContainerID.GANGPROFILE);
+			world.Settle();
+			Assert.Equal(2, Shown<Tribes>().memberList.GetComponentsInChildren<TribeApplicationPanel>().Length);
 		}
 	}
 
@@ -305,6 +330,7 @@ public class SocialTests
 			SocialHubChat chat = Shown<SocialHubChat>();
 			Assert.Equal(Other, chat.GetComponent<PlayerChatHandler>().OtherPlayer);
 			world.Settle();
+			Assert.Equal("Blackbeard", chat.chatName.text);
 			chat.input.value = "arr";
 			Click(chat.sendButton);
 			world.Settle();
@@ -330,8 +356,8 @@ public class SocialTests
 			world.Settle();
 			JsonObject chats = (JsonObject)world.ServerState()["chats"];
 			Assert.Equal("arr", (string)chats["player:" + World.PlayerId + ":" + Other][1]["message"]);
-			Assert.Equal(2, chats["tribe:" + OtherTribe].AsArray().Count);
-			Assert.Single(chats["global"].AsArray());
+			Assert.Equal("to the tribe", (string)chats["tribe:" + OtherTribe][1]["message"]);
+			Assert.Equal("to all", (string)chats["global"].AsArray().Single()["message"]);
 		}
 	}
 
