@@ -1129,6 +1129,14 @@ public partial class GameManager
 		SavePlayerData(false);
 	}
 
+	/// <summary>
+	/// When the player last asked the gang for a consumable; the next request waits from it.
+	/// </summary>
+	internal DateTime GetLastConsumableRequest()
+	{
+		return lastConsumableRequest;
+	}
+
 	#endregion
 
 	#region friends

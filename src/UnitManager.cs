@@ -106,7 +106,6 @@ public class UnitManager : MonoBehaviour
 	private Dictionary<UnitTypes, Dictionary<UpgradeType, int>> m_DefenderUpgrades = new Dictionary<UnitTypes, Dictionary<UpgradeType, int>>();
 	private UnitUpgrade m_UnitUpgrade;
 	private DateTime m_BoostEnds = DateTime.MinValue;
-	private DateTime m_NextConsumableRequest = DateTime.MinValue;
 	private string m_LoadedUser = string.Empty;
 
 	public UnitTypes SelectedUnit = UnitTypes.NONE;
@@ -1481,21 +1480,20 @@ public class UnitManager : MonoBehaviour
 	/// </summary>
 	public void CanRequestConsumable(bool showMessage, Action<bool> callback)
 	{
-		bool can = Now() >= m_NextConsumableRequest && GameManager.Instance != null && !string.IsNullOrEmpty(GameManager.Instance.GetTribeId());
+		bool can = GameManager.Instance != null && GetTimeUntilNextRequest() == TimeSpan.Zero && !string.IsNullOrEmpty(GameManager.Instance.GetTribeId());
 		if (!can && showMessage && GUIManager.Instance != null)
 		{
 			string message = "CONSUMABLE_REQUEST_NOT_YET";
 			GUIManager.Instance.ShowImportantMessage(ref message);
 		}
-		if (can)
-			m_NextConsumableRequest = Now().AddHours(consumableRequestHours);
 		if (callback != null)
 			callback(can);
 	}
 
+	/// <summary>The wait left since the player's last request (GameManager.dmo, when a request is made).</summary>
 	public TimeSpan GetTimeUntilNextRequest()
 	{
-		TimeSpan left = m_NextConsumableRequest - Now();
+		TimeSpan left = GameManager.Instance.GetLastConsumableRequest().AddHours(consumableRequestHours) - Now();
 		return left > TimeSpan.Zero ? left : TimeSpan.Zero;
 	}
 

@@ -508,6 +508,22 @@ public class SocialTests
 			JsonNode given = world.ServerState()["donations"]["00000001"]["donations"].AsArray().Single();
 			Assert.Equal(World.PlayerId, (string)given["playerID"]);
 			Assert.Equal(1, (int)world.ServerPlayer(Other)["units"]["consumables"][(string)given["powerupType"]]);
+
+			// His own request from the tribe chat, whose button is coloured each second; the wait starts with it.
+			TribeWindows();
+			GUIManager.Instance.OpenGangInfoPanel(true);
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetTribeId() == OtherTribe));
+			Window<SocialHubChat>(PanelContainer.ContainerID.CHAT_WINDOW);
+			GUIManager.Instance.ShowInGamePanel(PanelContainer.ContainerID.CHAT_WINDOW, true);
+			SocialHubChat chat = Shown<SocialHubChat>();
+			chat.SetChat(SocialHubChat.ChatType.TribeChat);
+			world.Settle();
+			Click(chat.requestDonationButton);
+			world.Settle();
+			Click(chat.requestDonationButton);
+			world.Settle();
+			Assert.Single(world.ServerState()["donations"].AsObject(), d => (string)d.Value["requesterID"] == World.PlayerId);
+			Assert.True(UnitManager.Instance.GetTimeUntilNextRequest() > TimeSpan.FromHours(7));
 		}
 	}
 }
