@@ -377,7 +377,10 @@ namespace GameServer
 			}
 			else if (cmd == null || cmd == "tribe_update")
 			{
+				// An edit keeps the tribe's name: the editors hide the name box, it can't be changed.
+				string name = Str(tribe, "name");
 				SetTribeFields(tribe, data);
+				tribe["name"] = name;
 			}
 			state.Save();
 			return Tribe(tribeId) == null ? Reply.Text("{}") : Reply.Json(TribeView(tribe));
@@ -595,7 +598,7 @@ namespace GameServer
 			string text = Message(call);
 			if (tribe == null || text == null)
 			{
-				return Reply.Error(400, "bad_request", "a broadcast needs a sender in a tribe and a message");
+				return Reply.Json(new JsonObject { ["error"] = "a broadcast needs a sender in a tribe and a message" });
 			}
 			foreach (KeyValuePair<string, JsonNode> member in (JsonObject)Tribe(tribe)["members"])
 			{

@@ -118,6 +118,17 @@ public class SocialTests
 			Assert.Equal(BaseTribePanel.EnumToColor(BaseTribePanel.EmblemColor.DarkBlue), logo.iconBackground.color);
 			Assert.Equal(BaseTribePanel.EnumToColor(BaseTribePanel.EmblemColor.LightGreen), logo.iconSymbol.color);
 
+			// Edit: the colours change from the editor, whose name box is hidden; the name stays.
+			CreateGang edit = Prefab<CreateGang>();
+			edit.InitTribeCreation(true);
+			Assert.True(world.StepUntil(() => edit.gameObject.activeSelf));
+			EngineLoop.Step();
+			edit.SetPrimaryColor(BaseTribePanel.EmblemColor.Red);
+			Click(edit.applyButton);
+			world.Settle();
+			Assert.Equal("Red", (string)Tribe(world, id)["color1"]);
+			Assert.Equal("Corsairs", (string)Tribe(world, id)["name"]);
+
 			// Leave: the tribe had one member and is gone; the player has no tribe.
 			GameManager.Instance.LeaveGang(id);
 			world.Settle();
@@ -429,6 +440,15 @@ public class SocialTests
 			Click(create.gameObject);
 			world.Settle();
 			Assert.Equal("raidtonight", (string)world.ServerPlayer(Other)["broadcasts"].AsObject().Single().Value);
+
+			// Out of the tribe, a broadcast is refused and the game stays online.
+			TribeWindows();
+			GUIManager.Instance.OpenGangInfoPanel(true);
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetTribeId() == OtherTribe));
+			GameManager.Instance.LeaveGang(OtherTribe);
+			Click(create.gameObject);
+			world.Settle();
+			Assert.Single(world.ServerPlayer(Other)["broadcasts"].AsObject());
 		}
 	}
 
