@@ -343,6 +343,7 @@ public partial class SocialHubChat : MonoBehaviour
 			if (success)
 			{
 				RequestHandler.Request(this.chatHandler.GetDonationRequestCommand(), donation.ToBytes());
+				GameManager.Instance.dmo(NetworkManager.GetServerTime());
 				if (RequestButtonSprite != null)
 					RequestButtonSprite.color = Color.grey;
 			}
@@ -483,8 +484,10 @@ public partial class SocialHubChat : MonoBehaviour
 			
 			case ChatType.PlayerChat:
 			{
-				var cmd = new GangInfoRequest(otherPlayer, true, (string playerName) =>
+				var cmd = new GangInfoRequest(otherPlayer, true, (string playerRecord) =>
 				{
+					string playerName = string.Empty;
+					new JSONObject(playerRecord).GetField(ref playerName, GlobalSettings.PlayerProfileNameKey);
 					chatName.text = playerName;
 				});
 				

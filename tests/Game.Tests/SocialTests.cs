@@ -118,6 +118,17 @@ public class SocialTests
 			Assert.Equal(BaseTribePanel.EnumToColor(BaseTribePanel.EmblemColor.DarkBlue), logo.iconBackground.color);
 			Assert.Equal(BaseTribePanel.EnumToColor(BaseTribePanel.EmblemColor.LightGreen), logo.iconSymbol.color);
 
+			// Edit: the colours change from the editor, whose name box is hidden; the name stays.
+			CreateGang edit = Prefab<CreateGang>();
+			edit.InitTribeCreation(true);
+			Assert.True(world.StepUntil(() => edit.gameObject.activeSelf));
+			EngineLoop.Step();
+			edit.SetPrimaryColor(BaseTribePanel.EmblemColor.Red);
+			Click(edit.applyButton);
+			world.Settle();
+			Assert.Equal("Red", (string)Tribe(world, id)["color1"]);
+			Assert.Equal("Corsairs", (string)Tribe(world, id)["name"]);
+
 			// Leave: the tribe had one member and is gone; the player has no tribe.
 			GameManager.Instance.LeaveGang(id);
 			world.Settle();
@@ -167,6 +178,22 @@ public class SocialTests
 		}
 	}
 
+	[Fact]
+	public void OpenTribeIsJoinedFromTheSearch()
+	{
+		using (World world = World.Boot(World.Prepared(state => state["tribes"][OtherTribe]["open"] = 0)))
+		{
+			world.LoadStronghold();
+			Window<GangSearch>(PanelContainer.ContainerID.SOCIAL_HUB, g => g.memberList.AddComponent<UITable>());
+			GUIManager.Instance.ShowInGamePanel(PanelContainer.ContainerID.SOCIAL_HUB, true);
+			world.Settle();
+			Shown<GangSearch>().ApplyToTribe(OtherTribe);
+			world.Settle();
+			Assert.Equal("MEMBER", Rank(world, OtherTribe, World.PlayerId));
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetTribeId() == OtherTribe));
+		}
+	}
+
 	/// <summary>The returning player leads BlackFlags, with the other player in it as given.</summary>
 	static string Leading(Action<JsonObject> other)
 	{
@@ -191,7 +218,8 @@ public class SocialTests
 	[Fact]
 	public void LeaderInvitesAndAcceptsTheOtherPlayer()
 	{
-		using (World world = Lead(Leading(tribe => tribe["applicants"] = new JsonArray(Other))))
+		// A second applicant, who has no stronghold here, waits beside him.
+		using (World world = Lead(Leading(tribe => tribe["applicants"] = new JsonArray(Other, "d4e5f60718293a4b5c6d7e8f"))))
 		{
 			// Invite: the tribeless applicant's profile offers the invitation, kept for him.
 			GUIManager.Instance.OpenProfile(Other, PanelContainer.ContainerID.PLAYERPROFILE);
@@ -207,7 +235,15 @@ public class SocialTests
 			Click(applicant.allowButton);
 			world.Settle();
 			Assert.Equal("MEMBER", Rank(world, OtherTribe, Other));
-			Assert.Empty(Tribe(world, OtherTribe)["applicants"].AsArray());
+			Assert.Single(Tribe(world, OtherTribe)["applicants"].AsArray());
+
+			// The pending list read again keeps the other applicant's row; the window opens again on the tribe.
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetPendingRequests().SequenceEqual(new[] { "d4e5f60718293a4b5c6d7e8f" })));
+			world.Settle();
+			Assert.Single(Shown<Tribes>().memberList.GetComponentsInChildren<TribeApplicationPanel>(), row => row.PlayerId == "d4e5f60718293a4b5c6d7e8f");
+			GUIManager.Instance.OpenProfile(OtherTribe, PanelContainer.ContainerID.GANGPROFILE);
+			world.Settle();
+			Assert.Equal(2, Shown<Tribes>().memberList.GetComponentsInChildren<TribeApplicationPanel>().Length);
 		}
 	}
 
@@ -305,6 +341,7 @@ public class SocialTests
 			SocialHubChat chat = Shown<SocialHubChat>();
 			Assert.Equal(Other, chat.GetComponent<PlayerChatHandler>().OtherPlayer);
 			world.Settle();
+			Assert.Equal("Blackbeard", chat.chatName.text);
 			chat.input.value = "arr";
 			Click(chat.sendButton);
 			world.Settle();
@@ -330,8 +367,8 @@ public class SocialTests
 			world.Settle();
 			JsonObject chats = (JsonObject)world.ServerState()["chats"];
 			Assert.Equal("arr", (string)chats["player:" + World.PlayerId + ":" + Other][1]["message"]);
-			Assert.Equal(2, chats["tribe:" + OtherTribe].AsArray().Count);
-			Assert.Single(chats["global"].AsArray());
+			Assert.Equal("to the tribe", (string)chats["tribe:" + OtherTribe][1]["message"]);
+			Assert.Equal("to all", (string)chats["global"].AsArray().Single()["message"]);
 		}
 	}
 
@@ -403,6 +440,15 @@ public class SocialTests
 			Click(create.gameObject);
 			world.Settle();
 			Assert.Equal("raidtonight", (string)world.ServerPlayer(Other)["broadcasts"].AsObject().Single().Value);
+
+			// Out of the tribe, a broadcast is refused and the game stays online.
+			TribeWindows();
+			GUIManager.Instance.OpenGangInfoPanel(true);
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetTribeId() == OtherTribe));
+			GameManager.Instance.LeaveGang(OtherTribe);
+			Click(create.gameObject);
+			world.Settle();
+			Assert.Single(world.ServerPlayer(Other)["broadcasts"].AsObject());
 		}
 	}
 
@@ -482,6 +528,22 @@ public class SocialTests
 			JsonNode given = world.ServerState()["donations"]["00000001"]["donations"].AsArray().Single();
 			Assert.Equal(World.PlayerId, (string)given["playerID"]);
 			Assert.Equal(1, (int)world.ServerPlayer(Other)["units"]["consumables"][(string)given["powerupType"]]);
+
+			// His own request from the tribe chat, whose button is coloured each second; the wait starts with it.
+			TribeWindows();
+			GUIManager.Instance.OpenGangInfoPanel(true);
+			Assert.True(world.StepUntil(() => GameManager.Instance.GetTribeId() == OtherTribe));
+			Window<SocialHubChat>(PanelContainer.ContainerID.CHAT_WINDOW);
+			GUIManager.Instance.ShowInGamePanel(PanelContainer.ContainerID.CHAT_WINDOW, true);
+			SocialHubChat chat = Shown<SocialHubChat>();
+			chat.SetChat(SocialHubChat.ChatType.TribeChat);
+			world.Settle();
+			Click(chat.requestDonationButton);
+			world.Settle();
+			Click(chat.requestDonationButton);
+			world.Settle();
+			Assert.Single(world.ServerState()["donations"].AsObject(), d => (string)d.Value["requesterID"] == World.PlayerId);
+			Assert.True(UnitManager.Instance.GetTimeUntilNextRequest() > TimeSpan.FromHours(7));
 		}
 	}
 }
