@@ -385,9 +385,12 @@ public class EconomyTests
 			upgrade.SendMessage("OnClick");
 			upgrade.SendMessage("OnClick");
 			Assert.Equal(PowerupType.BottleOfGrog, UnitManager.Instance.GetCunsumableTypeToUpgrade());
+			// Each spend saves the storage at once; the player's taps come after the last save is answered.
+			world.Settle();
 			grog.SendMessage("OnClick");
 			Assert.True(UnitManager.Instance.isBrewingConsumable(PowerupType.BottleOfGrog));
 			Assert.Equal(1000 - 200 - 30, GameManager.Instance.GetTotalRum());
+			world.Settle();
 
 			// The buff shop's buy button.
 			BuyBuffButton buy = Button<BuyBuffButton>();
