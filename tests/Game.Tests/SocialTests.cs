@@ -446,6 +446,7 @@ public class SocialTests
 			GUIManager.Instance.OpenGangInfoPanel(true);
 			Assert.True(world.StepUntil(() => GameManager.Instance.GetTribeId() == OtherTribe));
 			GameManager.Instance.LeaveGang(OtherTribe);
+			world.Settle();
 			Click(create.gameObject);
 			world.Settle();
 			Assert.Single(world.ServerPlayer(Other)["broadcasts"].AsObject());
