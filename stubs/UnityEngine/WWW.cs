@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.WWW: a real HTTP request (HttpClient) run on a background task, or a file read for file:// URLs; a coroutine that yields it waits until it is done.
+// Stands in for UnityEngine.WWW: a real HTTP request (HttpClient) run on a background task, in the order the requests are made, or a file read for file:// URLs; a coroutine that yields it waits until it is done.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,6 +15,8 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		private static readonly HttpClient s_Client = new HttpClient();
+		private static readonly object s_Order = new object();
+		private static System.Threading.Tasks.Task s_Last = System.Threading.Tasks.Task.CompletedTask;
 
 		private readonly string m_Url;
 		private readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
@@ -42,7 +44,11 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			m_Url = url;
-			System.Threading.Tasks.Task.Run(() => Run(postData, headers));
+			// Sent in the order made, one after another, as requests made a frame apart reach a server in order.
+			lock (s_Order)
+			{
+				s_Last = s_Last.ContinueWith(previous => Run(postData, headers), TaskScheduler.Default).Unwrap();
+			}
 		}
 
 		public string url
