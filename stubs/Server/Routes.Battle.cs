@@ -125,19 +125,25 @@ namespace GameServer
 			return Reply.Json(new JsonObject { ["battle_ok"] = state.Player(target) != null ? 1 : -4 });
 		}
 
+		/// <summary>What the player's buildings hold of the resource: what a raid on them takes.</summary>
+		private double Stored(JsonObject player, string resource)
+		{
+			double amount = 0;
+			foreach (KeyValuePair<string, JsonNode> building in player == null ? new JsonObject() : GameState.Child(player, GameState.BUILDINGS))
+			{
+				amount += building.Value[resource] == null ? 0 : Number(building.Value[resource]);
+			}
+			return amount;
+		}
+
 		/// <summary>The loot the destination's buildings hold (what a raid on them takes), under the keys RandomBattleMenu and the HUD read.</summary>
 		private Reply EncounterLoot(Call call, string rest)
 		{
 			System.Collections.Specialized.NameValueCollection query = HttpUtility.ParseQueryString("source_stronghold_id=" + rest);
 			JsonObject player = state.Player(query["destination_stronghold_id"]);
 			JsonObject profile = player == null ? new JsonObject() : GameState.Child(player, GameState.PROFILE);
-			double gold = 0;
-			double rum = 0;
-			foreach (KeyValuePair<string, JsonNode> building in player == null ? new JsonObject() : GameState.Child(player, GameState.BUILDINGS))
-			{
-				gold += building.Value["gold"] == null ? 0 : Number(building.Value["gold"]);
-				rum += building.Value["rum"] == null ? 0 : Number(building.Value["rum"]);
-			}
+			double gold = Stored(player, "gold");
+			double rum = Stored(player, "rum");
 			return Reply.Json(new JsonObject
 			{
 				["loot_gold"] = gold, ["loot_rum"] = rum,

@@ -17,8 +17,8 @@ namespace GameServer
 			// BuildingMadAlchemist: the gang consumable request, kept with the player.
 			Prefix(K(-1075467636), KeepGangConsumableRequest);
 			// HUDPanel: the prebattle loot of a raid on a stronghold that is not a friend's (the
-			// address carries no target: the opponent the raid's loot address picks).
-			exact[K(-1075485537)] = call => PrebattleLoot(OtherPlayer(CallerId(call)));
+			// address carries no target: the opponent the last random pick gave, else the first).
+			exact[K(-1075485537)] = call => PrebattleLoot(lastPicked ?? OtherPlayer(CallerId(call)));
 			// GameManager.ActivateShield: the hours run on the player's shield.
 			Prefix(K(-1075500035), ActivateShield);
 			// NetworkManager.UpdateAllUsers (ResetButton): the player's server data starts again.
@@ -69,13 +69,13 @@ namespace GameServer
 			return Reply.Text(K(-1075476299));
 		}
 
-		/// <summary>HUDPanel.OnFriendLevelLoaded: the player's gold, rum and notoriety under the record's keys.</summary>
+		/// <summary>HUDPanel.OnFriendLevelLoaded: the gold and rum his buildings hold (what the raid takes) and his notoriety under the record's keys.</summary>
 		private Reply PrebattleLoot(string id)
 		{
 			JsonObject profile = Profile(id);
 			return Reply.Json(new JsonObject
 			{
-				[K(-1075472077)] = Int(profile, K(-1075472077)), [K(-1075472109)] = Int(profile, K(-1075472109)), [K(-1075471892)] = Int(profile, K(-1075471892))
+				[K(-1075472077)] = Stored(state.Player(id), "gold"), [K(-1075472109)] = Stored(state.Player(id), "rum"), [K(-1075471892)] = Int(profile, K(-1075471892))
 			});
 		}
 
