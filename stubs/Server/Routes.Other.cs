@@ -73,9 +73,10 @@ namespace GameServer
 		private Reply PrebattleLoot(string id)
 		{
 			JsonObject profile = Profile(id);
+			JsonObject player = state.Player(id);
 			return Reply.Json(new JsonObject
 			{
-				[K(-1075472077)] = Stored(state.Player(id), "gold"), [K(-1075472109)] = Stored(state.Player(id), "rum"), [K(-1075471892)] = Int(profile, K(-1075471892))
+				[K(-1075472077)] = Stored(player, "gold"), [K(-1075472109)] = Stored(player, "rum"), [K(-1075471892)] = Int(profile, K(-1075471892))
 			});
 		}
 

@@ -449,8 +449,8 @@ namespace GameServer
 			{
 				["id"] = next.ToString("D8", CultureInfo.InvariantCulture), ["senderId"] = senderId, ["sender"] = Name(profile), ["senderName"] = Name(profile),
 				["message"] = text, ["date"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString(CultureInfo.InvariantCulture),
-				["posted_at"] = DateTime.UtcNow.ToString(Communications.DATETIME_FORMAT, CultureInfo.InvariantCulture),
-				["time"] = DateTime.UtcNow.ToString(Communications.DATETIME_FORMAT, CultureInfo.InvariantCulture),
+				["posted_at"] = ServerTime(TimeSpan.Zero),
+				["time"] = ServerTime(TimeSpan.Zero),
 				["rank"] = tribe == null ? string.Empty : Str(Tribe(tribe)["members"], senderId), ["senderTribe"] = tribe ?? string.Empty,
 				["clanName"] = tribe == null ? string.Empty : Str(Tribe(tribe), "name"), ["senderNotoriety"] = Int(profile, K(-1075471892)),
 				["systemMessage"] = false, ["donationRequest"] = donationRequest

@@ -304,7 +304,7 @@ namespace GameServer
 			body["error"] = 0;
 			body["data_config_params"] = state.List(GameState.DATA_CONFIG_PARAMS).DeepClone();
 			body["valid_keys"] = state.List(GameState.VALID_KEYS).DeepClone();
-			body["server_date"] = DateTime.UtcNow.ToString(Communications.DATETIME_FORMAT, System.Globalization.CultureInfo.InvariantCulture);
+			body["server_date"] = ServerTime(TimeSpan.Zero);
 			Reply reply = Reply.Json(body);
 			reply.Headers["X-PIUMTOKEN"] = "Basic " + token;
 			reply.Headers["X-PIUMREFRESH"] = refresh;
@@ -335,7 +335,7 @@ namespace GameServer
 		private Reply ServerTime(Call call)
 		{
 			JsonObject body = new JsonObject();
-			body[K(-1075499890)] = DateTime.UtcNow.ToString(Communications.DATETIME_FORMAT, System.Globalization.CultureInfo.InvariantCulture);
+			body[K(-1075499890)] = ServerTime(TimeSpan.Zero);
 			return Reply.Json(body);
 		}
 
@@ -1097,6 +1097,7 @@ namespace GameServer
 		/// <summary>How long after a draw the next daily mission comes.</summary>
 		private static readonly TimeSpan DAILY_MISSION_INTERVAL = TimeSpan.FromHours(8);
 
+		/// <summary>The server's time, later by the span given, in the format the game reads.</summary>
 		private static string ServerTime(TimeSpan later)
 		{
 			return DateTime.UtcNow.Add(later).ToString(Communications.DATETIME_FORMAT, System.Globalization.CultureInfo.InvariantCulture);
