@@ -2086,7 +2086,7 @@ public class Building : TouchableObject
 					}
 					if (this.data.Type != eBuildingType.MANSION && this.data.Type != eBuildingType.CARPENTER)
 					{
-						upgradeStarted = true;
+						upgradeStarted = !this.Upgrading;
 						this.BeginUpgrading();
 					}
 				}
@@ -2095,7 +2095,7 @@ public class Building : TouchableObject
 					GameManager.Instance.Leprechauns++;
 				}
 				this.Placed = true;
-				if (this.data.Upgrading)
+				if (upgradeStarted)
 				{
 					eBuildingCategory buildingCategoryFor2 = BuildingManager.Instance.GetBuildingCategoryFor(this.buildingType);
 					if (buildingCategoryFor2 == eBuildingCategory.PEARLSHOP)

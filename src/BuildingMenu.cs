@@ -513,9 +513,9 @@ public class BuildingMenu : MonoBehaviour
         int skippedItems = 0;
         for (int i = 0; i < data.Count; i++)
         {
-            // The lighthouse, mansion and decoy towers are never offered here. Each skip shifts
-            // the later items left by one slot.
-            if (data[i].BuildingType == eBuildingType.LIGHTHOUSE) // skip lighthouse
+            // The lighthouse, mansion, wall corner (the wall's entry builds one) and decoy towers
+            // are never offered here. Each skip shifts the later items left by one slot.
+            if (data[i].BuildingType == eBuildingType.LIGHTHOUSE || data[i].BuildingType == eBuildingType.WALL_CORNER) // skip lighthouse and wall corner
             {
                 skippedItems += 1;
                 continue;

@@ -60,9 +60,16 @@ public class EconomyTests
 			int gold = GameManager.Instance.GetTotalGold();
 			Assert.Equal(1000, gold);
 
-			// A wall from the build menu comes out as a corner piece, a wall at the wall's price.
-			BuildBuildingButton wallButton = Button<BuildBuildingButton>();
-			wallButton.buildingType = eBuildingType.WALL;
+			// The build menu's defensive list has one wall entry; it comes out as a corner piece, a
+			// wall at the wall's price.
+			StoreTests.ConstructionMenu();
+			ShowConstructionMenuButton menuButton = Button<ShowConstructionMenuButton>();
+			menuButton.categoryToShow = eBuildingCategory.DEFENSIVE;
+			menuButton.SendMessage("OnClick");
+			BuildingMenu menu = GUIManager.Instance.GetCurrentInGameWindow().GetComponent<BuildingMenu>();
+			Assert.True(world.StepUntil(() => menu._currentCategory == eBuildingCategory.DEFENSIVE, 10));
+			BuildBuildingButton wallButton = Assert.Single(menu._buildingListPanel.GetComponentsInChildren<BuildBuildingButton>());
+			Assert.Equal(eBuildingType.WALL, wallButton.buildingType);
 			wallButton.SendMessage("OnClick");
 			Assert.True(world.StepUntil(() => BuildingManager.Instance.MovedBuilding != null), "no wall to place");
 			Building wall = BuildingManager.Instance.MovedBuilding.GetComponent<Building>();
@@ -91,15 +98,24 @@ public class EconomyTests
 			place.SendMessage("OnClick");
 			Assert.True(world.StepUntil(() => building.Upgrading));
 			Assert.Equal(gold - 500, GameManager.Instance.GetTotalGold());
+			// Moved with the radial menu during its build, it keeps its new place.
+			StartMove move = RadialButton<StartMove>(building);
+			move.transform.parent = move.GetComponentInParent<RadialMenu>().transform;
+			move.SendMessage("OnClick");
+			building.MoveTo(new Vector3(30f, 1f, -30f));
+			place.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => BuildingManager.Instance.MovedBuilding == null));
 			world.Settle();
 			string id = building.Data.Id;
 			Assert.Equal("LIGHTHOUSE", (string)world.ServerPlayer()["buildings"][id]["type"]);
+			Assert.Equal(30, (int)world.ServerPlayer()["buildings"][id]["position"]["x"]);
 
 			using (World again = World.Boot(world.Run))
 			{
 				again.LoadStronghold();
 				BuildingData data = BuildingManager.Instance.GetBuildingDataById(id);
 				Assert.True(data.Upgrading);
+				Assert.Equal(new Vector3(30f, 1f, -30f), data.Position);
 				Assert.Equal(gold - 500, GameManager.Instance.GetTotalGold());
 				again.Settle();
 			}

@@ -107,15 +107,24 @@ public class StoreTests
 			int gold = game.GetTotalGold();
 			Click(ship._buildButton);
 			Assert.True(world.StepUntil(() => BuildingManager.Instance.MovedBuilding != null), "no ship to place");
+			Building placed = BuildingManager.Instance.MovedBuilding.GetComponent<Building>();
 			PlaceBuilding place = new GameObject("Place").AddComponent<PlaceBuilding>();
 			EngineLoop.Step();
 			// Dragged to a free place on the ground.
-			BuildingManager.Instance.MovedBuilding.GetComponent<Building>().MoveTo(new Vector3(30f, 1f, -30f));
+			placed.MoveTo(new Vector3(30f, 1f, -30f));
 			Click(place.gameObject);
 			Assert.True(world.StepUntil(() => BuildingManager.Instance.MovedBuilding == null));
 			Assert.Equal(120, game.GetGems());
 			Assert.Equal(gold, game.GetTotalGold());
 			Assert.Equal(skulls - 5, game.GetSkulls());
+			// Moved during its build (a long press), it is not paid again.
+			Assert.True(placed.Upgrading);
+			placed.StartMove();
+			placed.MoveTo(new Vector3(38f, 1f, -30f));
+			Click(place.gameObject);
+			Assert.True(world.StepUntil(() => BuildingManager.Instance.MovedBuilding == null));
+			Assert.Equal(120, game.GetGems());
+			Assert.True(world.StepUntil(() => (int)world.ServerPlayer()["profile"][Key(-1075501481)] == 120, 500));
 			world.Settle();
 		}
 	}
@@ -123,13 +132,7 @@ public class StoreTests
 	/// <summary>The store window as the HUD's store button opens it at a category (its prefab registered as the scene holds it).</summary>
 	static BuildingMenu OpenStore(World world, eBuildingCategory category)
 	{
-		BuildingMenu prefab = Widget<BuildingMenu>("ConstructionMenu");
-		prefab.gameObject.AddComponent<UIPanel>();
-		ShopItem item = Widget<ShopItem>("ShopItem");
-		item._icon.gameObject.AddComponent<KeepSpriteAspectRatio>();
-		prefab._shopItemPrefab = item.gameObject;
-		prefab.gameObject.SetActive(false);
-		GUIManager.Instance.inGamePanelResources.Add(new NewPanelContainer { ID = PanelContainer.ContainerID.CONSTRUCTION_MENU, resource = prefab.gameObject });
+		ConstructionMenu();
 		// The store tutorial opens the black market's tabs.
 		HUDElement.Unlock(eHUDElement.BLACK_MARKET);
 		ShowStoreButton button = new GameObject("StoreButton").AddComponent<ShowStoreButton>();
@@ -138,6 +141,18 @@ public class StoreTests
 		BuildingMenu menu = GUIManager.Instance.GetCurrentInGameWindow().GetComponent<BuildingMenu>();
 		Assert.True(world.StepUntil(() => menu._currentCategory == category, 10));
 		return menu;
+	}
+
+	/// <summary>The construction menu's prefab (the store and the build menu), registered as the scene holds it.</summary>
+	internal static void ConstructionMenu()
+	{
+		BuildingMenu prefab = Widget<BuildingMenu>("ConstructionMenu");
+		prefab.gameObject.AddComponent<UIPanel>();
+		ShopItem item = Widget<ShopItem>("ShopItem");
+		item._icon.gameObject.AddComponent<KeepSpriteAspectRatio>();
+		prefab._shopItemPrefab = item.gameObject;
+		prefab.gameObject.SetActive(false);
+		GUIManager.Instance.inGamePanelResources.Add(new NewPanelContainer { ID = PanelContainer.ContainerID.CONSTRUCTION_MENU, resource = prefab.gameObject });
 	}
 
 	static ShopItem StoreItem(BuildingMenu menu, string key)
