@@ -433,25 +433,32 @@ public class BattleTests
 		}
 	}
 
+	/// <summary>The battle level's squad manager, squad builder (the squad buttons) and spawn zone, its nodes around the island.</summary>
+	static SquadBuilder SquadLanding(out SquadManager squads)
+	{
+		squads = new GameObject("Squads").AddComponent<SquadManager>();
+		SquadBuilder builder = new GameObject("Builder").AddComponent<SquadBuilder>();
+		GameObject zone = new GameObject("SpawnZone");
+		zone.AddComponent<MeshRenderer>();
+		foreach (Vector3 corner in new[] { new Vector3(-30f, 0f, -30f), new Vector3(30f, 0f, -30f), new Vector3(30f, 0f, 30f), new Vector3(-30f, 0f, 30f) })
+		{
+			GameObject node = new GameObject("Node");
+			node.transform.parent = zone.transform;
+			node.transform.position = corner;
+		}
+		zone.AddComponent<SpawnZone>();
+		EngineLoop.Step();
+		return builder;
+	}
+
 	[Fact]
 	public void InBattleTheSelectedSquadTakesTheTouchedTargetAndRetreatsOnTheFinishButton()
 	{
 		using (World world = BootWith(SoldiersAndOpponent))
 		{
 			List<Building> stronghold = AttackOpponent(world);
-			SquadManager squads = new GameObject("Squads").AddComponent<SquadManager>();
-			SquadBuilder builder = new GameObject("Builder").AddComponent<SquadBuilder>();
-			// The level's spawn zone, its nodes around the island.
-			GameObject zone = new GameObject("SpawnZone");
-			zone.AddComponent<MeshRenderer>();
-			foreach (Vector3 corner in new[] { new Vector3(-30f, 0f, -30f), new Vector3(30f, 0f, -30f), new Vector3(30f, 0f, 30f), new Vector3(-30f, 0f, 30f) })
-			{
-				GameObject node = new GameObject("Node");
-				node.transform.parent = zone.transform;
-				node.transform.position = corner;
-			}
-			zone.AddComponent<SpawnZone>();
-			EngineLoop.Step();
+			SquadManager squads;
+			SquadBuilder builder = SquadLanding(out squads);
 
 			// The squad button plans three soldiers; a touch released on a building lands them, taken
 			// from the player's, with that building as the selected squad's target.
@@ -601,7 +608,7 @@ public class BattleTests
 		{
 			// The player has soldiers and a lighthouse of level 2; Blackbeard's storages hold loot.
 			JsonObject players = (JsonObject)state["players"];
-			players[World.PlayerId]["units"] = new JsonObject { ["units"] = new JsonObject { ["SCOUNDRELL"] = 5 } };
+			players[World.PlayerId]["units"] = new JsonObject { ["units"] = new JsonObject { ["SCALLYWAG"] = 10 } };
 			players[World.PlayerId]["buildings"]["b4"]["type"] = "LIGHTHOUSE";
 			players[World.PlayerId]["buildings"]["b4"]["level"] = 2;
 			players[Blackbeard]["buildings"]["s2"]["gold"] = 1300;
@@ -609,21 +616,8 @@ public class BattleTests
 		}))
 		{
 			world.LoadStronghold();
-			// The random battle panel as its prefab holds it; opening it sets the regular attack kind.
-			RaidManager.Instance._attackType = RaidManager.AttackType.REGULAR_PVP_BATTLE;
-			GameObject go = new GameObject("RandomBattle");
-			go.SetActive(false);
-			RandomBattleMenu menu = go.AddComponent<RandomBattleMenu>();
-			foreach (FieldInfo field in typeof(RandomBattleMenu).GetFields())
-			{
-				if (field.FieldType == typeof(GameObject))
-					field.SetValue(menu, new GameObject(field.Name));
-				else if (field.FieldType == typeof(UILabel))
-					field.SetValue(menu, new GameObject(field.Name).AddComponent<UILabel>());
-			}
-			menu._nextButton.AddComponent<UIButton>();
-			LoadFriendStronghold attack = menu._attackButton.AddComponent<LoadFriendStronghold>();
-			go.SetActive(true);
+			LoadFriendStronghold attack;
+			RandomBattleMenu menu = OpenSearch(out attack);
 			Assert.True(world.StepUntil(() => menu._opponentInfo.activeSelf && menu._opponentNameLabel.text == "Blackbeard"));
 			Assert.Equal("1300", menu._opponentLootGoldLabel.text);
 			Assert.Equal("700", menu._opponentLootRumLabel.text);
@@ -649,7 +643,38 @@ public class BattleTests
 			EngineLoop.Step();
 			begin.gameObject.SendMessage("OnClick");
 			Assert.True(world.StepUntil(() => RaidManager.Instance.IsPlayerAttacking()));
+
+			// A full barracks queue of scallywags, landed on his mansion, takes his stronghold by its blows within the raid.
+			ResultWindow();
+			SquadManager squads;
+			SquadBuilder builder = SquadLanding(out squads);
+			for (int i = 0; i < 10; i++)
+				builder.AddMember(UnitTypes.SCALLYWAG);
+			TouchManager.onRelease(UnityEngine.Object.FindObjectsOfType<Building>().First(b => b.buildingType == eBuildingType.MANSION).gameObject);
+			Assert.Equal(10, squads.GetSquadAt(0).GetMemberCount());
+			Assert.True(world.StepUntil(() => RaidManager.Instance.IsRaidOver()));
+			Assert.Equal(3, RaidManager.Instance.fillerlevel);
 			world.Settle();
 		}
+	}
+
+	/// <summary>The random battle panel as its prefab holds it, opened; opening it sets the regular attack kind.</summary>
+	static RandomBattleMenu OpenSearch(out LoadFriendStronghold attack)
+	{
+		RaidManager.Instance._attackType = RaidManager.AttackType.REGULAR_PVP_BATTLE;
+		GameObject go = new GameObject("RandomBattle");
+		go.SetActive(false);
+		RandomBattleMenu menu = go.AddComponent<RandomBattleMenu>();
+		foreach (FieldInfo field in typeof(RandomBattleMenu).GetFields())
+		{
+			if (field.FieldType == typeof(GameObject))
+				field.SetValue(menu, new GameObject(field.Name));
+			else if (field.FieldType == typeof(UILabel))
+				field.SetValue(menu, new GameObject(field.Name).AddComponent<UILabel>());
+		}
+		menu._nextButton.AddComponent<UIButton>();
+		attack = menu._attackButton.AddComponent<LoadFriendStronghold>();
+		go.SetActive(true);
+		return menu;
 	}
 }
