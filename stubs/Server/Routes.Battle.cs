@@ -136,6 +136,22 @@ namespace GameServer
 			return amount;
 		}
 
+		/// <summary>A raid's take of the resource, given up by the player's buildings that hold it, each up to what it holds.</summary>
+		private void Take(JsonObject player, string resource, double amount)
+		{
+			foreach (KeyValuePair<string, JsonNode> building in GameState.Child(player, GameState.BUILDINGS))
+			{
+				if (amount <= 0 || building.Value[resource] == null)
+				{
+					continue;
+				}
+				double held = Number(building.Value[resource]);
+				double taken = Math.Min(amount, held);
+				building.Value[resource] = held - taken;
+				amount -= taken;
+			}
+		}
+
 		/// <summary>The loot the destination's buildings hold (what a raid on them takes), under the keys RandomBattleMenu and the HUD read.</summary>
 		private Reply EncounterLoot(Call call, string rest)
 		{
@@ -169,8 +185,9 @@ namespace GameServer
 
 		/// <summary>
 		/// RaidManager.SaveRaid: the result kept with the attacker; on a stored defender, an entry in
-		/// his battle log and attack notices, in the fields BattleLog and WelcomeScreen read. A save
-		/// before the raid is over is kept as the raid in progress.
+		/// his battle log and attack notices, in the fields BattleLog and WelcomeScreen read, and the
+		/// gold and rum the raid took given up by his buildings. A save before the raid is over is
+		/// kept as the raid in progress.
 		/// </summary>
 		private Reply SaveRaid(Call call)
 		{
@@ -211,6 +228,8 @@ namespace GameServer
 					["collectedTreasury"] = Number(result["gold"] ?? 0),
 					["targetPlayerDestroyed"] = stars > 0 ? 1 : 0
 				});
+				Take(defender, "gold", Number(result["gold"] ?? 0));
+				Take(defender, "rum", Number(result["rum"] ?? 0));
 			}
 			state.Save();
 			return Reply.Text(K(-1075476299));

@@ -655,6 +655,17 @@ public class BattleTests
 			Assert.True(world.StepUntil(() => RaidManager.Instance.IsRaidOver()));
 			Assert.Equal(3, RaidManager.Instance.fillerlevel);
 			world.Settle();
+
+			// His buildings gave up what the raid took: the next search on him offers the rest.
+			new GameObject("ReturnHome").AddComponent<ReturnHome>().gameObject.SendMessage("OnClick");
+			world.LoadStronghold();
+			menu = OpenSearch(out attack);
+			Assert.True(world.StepUntil(() => menu._opponentInfo.activeSelf && menu._opponentNameLabel.text == "Redbeard"));
+			menu._nextButton.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => menu._opponentInfo.activeSelf && menu._opponentNameLabel.text == "Blackbeard"));
+			Assert.Equal("0", menu._opponentLootGoldLabel.text);
+			Assert.Equal("0", menu._opponentLootRumLabel.text);
+			world.Settle();
 		}
 	}
 
