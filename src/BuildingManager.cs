@@ -703,6 +703,10 @@ public class BuildingManager : MonoBehaviour
 		string wall = string.Empty;
 		json.GetField(ref wall, "wall_connection");
 		data.wallConnectionID = wall ?? string.Empty;
+		// A gift's message and its sender (LeaveMessageDialog, GiftBarrelItem), shown to the one who finds it.
+		json.GetField(ref data.messageText, "message_text");
+		json.GetField(ref data.messageAuthor, "message_author");
+		json.GetField(ref data.messageAuthorName, "message_author_name");
 
 		// A gift barrel carries what its sender sent with it (SendGiftDialog.SendGift's fields).
 		JSONObject gift = json.GetField("gift");
@@ -711,6 +715,7 @@ public class BuildingManager : MonoBehaviour
 			gift.GetField(ref data.giftGoldAmount, "gold");
 			gift.GetField(ref data.giftRumAmount, "rum");
 			gift.GetField(ref data.giftSkullsAmount, "skull");
+			gift.GetField(ref data.messageText, "message");
 		}
 		return data;
 	}
@@ -792,6 +797,9 @@ public class BuildingManager : MonoBehaviour
 		json.AddField("unit_queue", queue);
 		json.AddField("unit_queue_next", data.UnitQueueNextTime.ToString("o", CultureInfo.InvariantCulture));
 		json.AddField("wall_connection", data.wallConnectionID ?? string.Empty);
+		json.AddField("message_text", data.messageText ?? string.Empty);
+		json.AddField("message_author", data.messageAuthor ?? string.Empty);
+		json.AddField("message_author_name", data.messageAuthorName ?? string.Empty);
 		return json;
 	}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -12,7 +13,7 @@ using UnityEngine;
 /// The server's answer: {"leaders": [{"type", "base_hitpoints", "hitpoints_upgrades": [],
 /// "base_damage", "damage_upgrades": [], "base_speed", "speed_upgrades": [], "unlock_price",
 /// "skills": [{"talent", "levels": [{modifier: value}]}]}], "xp_levels": [{"xplevel", "requiredxp",
-/// "rewardskillpoints"}], "player": {"leader", "respawn_seconds", "leaders": [{"type", "xp",
+/// "rewardskillpoints"}], "player": {"leader", "respawn_time", "leaders": [{"type", "xp",
 /// "xp_level", "hp_level", "hp_skill_level", "speed_level", "skill_levels": [], "owned"}]}}.
 /// </summary>
 public class LeaderManager : MonoBehaviour
@@ -264,9 +265,11 @@ public class LeaderManager : MonoBehaviour
 		if (player.HasField("leader"))
 			ToolKit.TryParseEnum(ref leader, player["leader"].str);
 
-		float respawn = 0f;
-		player.GetField(ref respawn, "respawn_seconds");
-		m_RespawnTime = respawn > 0f ? Now().AddSeconds(respawn) : DateTime.MinValue;
+		// When a fallen leader is back: a point in time, so the wait runs while the game is closed.
+		string respawn = string.Empty;
+		player.GetField(ref respawn, "respawn_time");
+		DateTime back;
+		m_RespawnTime = DateTime.TryParse(respawn, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out back) ? back : DateTime.MinValue;
 
 		JSONObject leaders = player.GetField("leaders");
 		for (int i = 0; leaders != null && leaders.list != null && i < leaders.list.Count; i++)
@@ -331,7 +334,7 @@ public class LeaderManager : MonoBehaviour
 
 		JSONObject json = new JSONObject(JSONObject.Type.OBJECT);
 		json.AddField("leader", m_Leader.ToString());
-		json.AddField("respawn_seconds", (float)LeaderTimespanToRespawn().TotalSeconds);
+		json.AddField("respawn_time", m_RespawnTime.ToString("o", CultureInfo.InvariantCulture));
 		JSONObject leaders = new JSONObject(JSONObject.Type.ARRAY);
 		foreach (LeaderTypeData data in m_Leaders.Values)
 		{

@@ -1093,6 +1093,7 @@ namespace GameServer
 
 		private const string DAILY_MISSIONS = "daily_missions";
 		private const string NEXT_DAILY_MISSION = "next_daily_mission";
+		private const string DAILY_MISSION_SWAPPED = "daily_mission_swapped";
 
 		/// <summary>How long after a draw the next daily mission comes.</summary>
 		private static readonly TimeSpan DAILY_MISSION_INTERVAL = TimeSpan.FromHours(8);
@@ -1190,8 +1191,11 @@ namespace GameServer
 				// Ids below zero are the game's local pool; the server gives each mission its own.
 				missionId = Guid.NewGuid().ToString("N").Substring(0, 24);
 				mission["id"] = missionId;
-				// A mission drawn from the pool: the next comes after the interval.
-				state.Player(id)[NEXT_DAILY_MISSION] = ServerTime(DAILY_MISSION_INTERVAL);
+				// A mission drawn from the pool: the next comes after the interval; a swap's replacement leaves the next draw's time.
+				if (!state.Player(id).Remove(DAILY_MISSION_SWAPPED))
+				{
+					state.Player(id)[NEXT_DAILY_MISSION] = ServerTime(DAILY_MISSION_INTERVAL);
+				}
 			}
 			missions[missionId] = mission;
 			state.Save();
@@ -1211,6 +1215,11 @@ namespace GameServer
 			if (missionId != null)
 			{
 				missions.Remove(missionId);
+				// The game collects only a done mission (progress at its "value"): one taken away before is swapped.
+				if ((double?)mission["progress"] < (double?)mission["value"])
+				{
+					state.Player(id)[DAILY_MISSION_SWAPPED] = true;
+				}
 				state.Save();
 			}
 			return Reply.Text(string.Empty);

@@ -146,6 +146,9 @@ public class ProgressTests
 			world.LoadStronghold();
 			DailyMissionManager daily = DailyMissionManager.Instance;
 			BaseDailyMission mission = DrawDailyMission(world);
+			world.Settle();
+			// When the next draw comes, counted from this draw.
+			DateTime next = daily.NextTimeCardExpected;
 			GameManager.Instance.SetGems(daily.SWAP_SKULL_COST);
 			GameManager.Instance.SetSkulls(daily.SWAP_SKULL_COST);
 
@@ -160,6 +163,8 @@ public class ProgressTests
 			JsonObject kept = (JsonObject)world.ServerPlayer()["daily_missions"];
 			Assert.Null(kept[mission.ID]);
 			Assert.NotNull(kept[daily.CurrentDailyMissions[0].ID]);
+			// The swap leaves the time of the next draw as it was.
+			Assert.Equal(next, daily.NextTimeCardExpected);
 		}
 	}
 
@@ -354,11 +359,19 @@ public class ProgressTests
 
 			leaders.SetLeaderRespawnTime();
 			Assert.False(GameManager.Instance.IsLeaderReady());
+			DateTime back = leaders.Leader_RespawnTime;
 			world.Settle();
 			JsonObject kept = (JsonObject)world.ServerPlayer()["leaders"];
 			Assert.Equal("LEADER_WALKER_LE_PLANC", (string)kept["leader"]);
-			Assert.True((double)kept["respawn_seconds"] > 0);
 			Assert.Equal(2, ((JsonArray)kept["leaders"]).Count);
+
+			// At the next start he is back at the time set at his fall, not a whole wait after the start.
+			using (World again = World.Boot(world.Run))
+			{
+				Assert.True(again.StepUntil(() => LeaderManager.Instance.Leader == UnitTypes.LEADER_WALKER_LE_PLANC));
+				Assert.Equal(back, LeaderManager.Instance.Leader_RespawnTime);
+				again.Settle();
+			}
 		}
 	}
 
@@ -433,13 +446,16 @@ public class ProgressTests
 	[Fact]
 	public void AGiftBarrelPlacedInAFriendsStrongholdAndTheGiftSentAreKeptForTheFriend()
 	{
-		using (World world = VisitFriend(null))
+		// The sender has a name, for the friend to see on the barrel.
+		using (World world = VisitFriend(state => Player(state)["profile"]["-1075478483"] = "Calico"))
 		{
-			// The barrel placed (PlaceBuilding's part), then the send-gift dialog it opens.
-			Vector3 position = new Vector3(16, 0, 16);
-			Quaternion rotation = Quaternion.identity;
-			Vector3 scale = Vector3.one;
-			Building barrel = BuildingManager.Instance.RequestBuilding(eBuildingType.GIFT_BARREL, ref position, ref rotation, ref scale).GetComponent<Building>();
+			// The gift item, enabled once the server lets a gift go to the friend: a touch brings the barrel,
+			// placed then (PlaceBuilding's part), and the send-gift dialog it opens.
+			GiftBarrelItem item = new GameObject("GiftItem").AddComponent<GiftBarrelItem>();
+			Assert.True(world.StepUntil(() => item.IsSetEnabled()));
+			item.OnActivate();
+			TouchManager.onPress(item.gameObject);
+			Building barrel = BuildingManager.Instance.MovedBuilding.GetComponent<Building>();
 			Assert.IsType<BuildingGiftBarrel>(barrel);
 			BuildingManager.Instance.AddBuildingDataToBackEnd(barrel.Data);
 
@@ -474,6 +490,9 @@ public class ProgressTests
 			Assert.Equal(200, (int)kept["gift"]["gold"]);
 			Assert.Equal(100, (int)kept["gift"]["rum"]);
 			Assert.Equal(1, (int)kept["gift"]["skull"]);
+			// With its sender, for the friend to see.
+			Assert.Equal(World.PlayerId, (string)kept["message_author"]);
+			Assert.Equal("Calico", (string)kept["message_author_name"]);
 		}
 	}
 
@@ -492,8 +511,8 @@ public class ProgressTests
 			JsonObject player = Player(state);
 			player["profile"]["gold"] = 0;
 			player["profile"]["rum"] = 0;
-			// A barrel a friend placed in the player's stronghold, with what he sent, as the server keeps it.
-			player["buildings"]["g1"] = JsonNode.Parse("{\"id\":\"g1\",\"type\":\"GIFT_BARREL\",\"level\":1,\"position\":{\"x\":16,\"y\":1,\"z\":16},\"gift\":{\"gold\":200,\"rum\":100,\"skull\":1}}");
+			// A barrel a friend placed in the player's stronghold, with what he sent and his name, as the server keeps it.
+			player["buildings"]["g1"] = JsonNode.Parse("{\"id\":\"g1\",\"type\":\"GIFT_BARREL\",\"level\":1,\"position\":{\"x\":16,\"y\":1,\"z\":16},\"message_author\":\"b2c3d4e5f60718293a4b5c6d\",\"message_author_name\":\"Blackbeard\",\"gift\":{\"gold\":200,\"rum\":100,\"skull\":1,\"message\":\"Fair winds\"}}");
 		});
 		using (World world = World.Boot(run))
 		{
@@ -502,7 +521,9 @@ public class ProgressTests
 			GameObject window = new GameObject("ReceiveGift");
 			window.SetActive(false);
 			window.AddComponent<UIPanel>();
-			window.AddComponent<GiftPopUp>()._okButton = Child<UIWidget>(window, "Ok").gameObject;
+			GiftPopUp shown = window.AddComponent<GiftPopUp>();
+			shown._okButton = Child<UIWidget>(window, "Ok").gameObject;
+			shown._messageLabel = Child<UILabel>(window, "Message");
 			GUIManager.Instance.inGamePanelResources.Add(new NewPanelContainer { ID = PanelContainer.ContainerID.RECEIVE_GIFT, resource = window });
 			// The barrel's chest, as its prefab holds it.
 			BuildingGiftBarrel building = UnityEngine.Object.FindObjectOfType<BuildingGiftBarrel>();
@@ -516,6 +537,9 @@ public class ProgressTests
 			barrel.BeginCollect(barrel);
 			Assert.True(world.StepUntil(() => GUIManager.Instance.CurrentInGamePanelID == PanelContainer.ContainerID.RECEIVE_GIFT));
 			GiftPopUp popUp = GUIManager.Instance.GetCurrentInGameWindow().GetComponent<GiftPopUp>();
+			// The window shows the sender's message, and his name in its sender line.
+			Assert.Equal("Fair winds", popUp._messageLabel.text);
+			Assert.Equal("Blackbeard", barrel.PlayerName);
 			UIEventListener.Get(popUp._okButton).onClick(popUp._okButton);
 			Assert.Equal(gold + 200, GameManager.Instance.GetTotalGold());
 			Assert.Equal(rum + 100, GameManager.Instance.GetTotalRum());
