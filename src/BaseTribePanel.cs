@@ -526,9 +526,6 @@ public class BaseTribePanel : MonoBehaviour
 	}
 	internal virtual void OnCancelJoinRequest(string playerId, GameObject row)
 	{
-		List<string> applications = GameManager.Instance.GetGangInvitations();
-		if (applications != null && applications.Count > 0)
-			CancelApplication(playerId, applications[0], row);
 	}
 	internal virtual void AcceptInvitation(string playerId, string tribeId, GameObject row)
 	{

@@ -705,6 +705,14 @@ public partial class GangSearch : BaseTribePanel
 	}
 
 	/// <summary>
+	/// Withdraws the player's application to the selected clan (his own applicant row's cancel).
+	/// </summary>
+	internal override void OnCancelJoinRequest(string playerId, GameObject scrollListObj)
+	{
+		CancelApplication(playerId, _selectedGang, scrollListObj);
+	}
+
+	/// <summary>
 	/// Reloads the local player's own clan, not _selectedGang, and keeps the back button visible.
 	/// </summary>
 	private void OnRemoveMemberDone(string response)

@@ -1379,6 +1379,12 @@ public partial class Tribes : BaseTribePanel
 		}
 	}
 
+	internal override void OnCancelJoinRequest(string playerId, GameObject go)
+	{
+		// The application withdrawn is the one to the clan this window shows.
+		CancelApplication(playerId, tribeId, go);
+	}
+
 	internal override void TransferLeadership(string playerId, GameObject go)
 	{
 		// Requires kag() to hold at least one entry; its first entry and kay() are carried to the

@@ -186,9 +186,9 @@ namespace GameServer
 			JsonObject profile = Profile(id);
 			return new JsonObject
 			{
-				["id"] = id, ["player_id"] = id, [K(-1075474902)] = id, ["name"] = Name(profile),
+				["id"] = id, ["player_id"] = id, [K(-1075474902)] = id, ["name"] = Name(profile), [K(-1075478483)] = Name(profile),
 				["rank"] = rank, ["role"] = rank, [K(-1075490558)] = rank,
-				["notoriety"] = Int(profile, K(-1075471892)), ["level_db"] = Int(profile, K(-1075504981))
+				["notoriety"] = Int(profile, K(-1075471892)), [K(-1075471892)] = Int(profile, K(-1075471892)), ["level_db"] = Int(profile, K(-1075504981))
 			};
 		}
 

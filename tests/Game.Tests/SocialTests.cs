@@ -175,6 +175,11 @@ public class SocialTests
 			world.Settle();
 			Assert.Contains(World.PlayerId, Tribe(world, OtherTribe)["applicants"].AsArray().Select(a => (string)a));
 			Assert.Null(Rank(world, OtherTribe, World.PlayerId));
+
+			// Cancel: the applicant's own row in the tribe's window withdraws his application.
+			Click(tribes.memberList.GetComponentsInChildren<TribeApplicationPanel>().Single(row => row.PlayerId == World.PlayerId).cancelButton);
+			world.Settle();
+			Assert.Empty(Tribe(world, OtherTribe)["applicants"].AsArray());
 		}
 	}
 
@@ -184,6 +189,7 @@ public class SocialTests
 		using (World world = World.Boot(World.Prepared(state => state["tribes"][OtherTribe]["open"] = 0)))
 		{
 			world.LoadStronghold();
+			Prefab<TribeMemberPanel>(StringTable.Get(-1075490599));
 			Window<GangSearch>(PanelContainer.ContainerID.SOCIAL_HUB, g => g.memberList.AddComponent<UITable>());
 			GUIManager.Instance.ShowInGamePanel(PanelContainer.ContainerID.SOCIAL_HUB, true);
 			world.Settle();
@@ -191,6 +197,33 @@ public class SocialTests
 			world.Settle();
 			Assert.Equal("MEMBER", Rank(world, OtherTribe, World.PlayerId));
 			Assert.True(world.StepUntil(() => GameManager.Instance.GetTribeId() == OtherTribe));
+
+			// The tribe's view lists its leader with his name and notoriety.
+			world.Settle();
+			TribeMemberPanel leader = Shown<GangSearch>().memberList.GetComponentsInChildren<TribeMemberPanel>().Single(row => row.PlayerId == Other);
+			Assert.Equal("Blackbeard", leader.NameLabel.text);
+			Assert.Equal("150", leader.NotorietyLabel.text);
+		}
+	}
+
+	[Fact]
+	public void ApplicationIsWithdrawnFromTheGangSearch()
+	{
+		using (World world = World.Boot())
+		{
+			world.LoadStronghold();
+			Prefab<TribeApplicationPanel>(StringTable.Get(-1075490564));
+			Window<GangSearch>(PanelContainer.ContainerID.SOCIAL_HUB, g => g.memberList.AddComponent<UITable>());
+			GUIManager.Instance.ShowInGamePanel(PanelContainer.ContainerID.SOCIAL_HUB, true);
+			world.Settle();
+			Shown<GangSearch>().ApplyToTribe(OtherTribe);
+			world.Settle();
+			Assert.Contains(World.PlayerId, Tribe(world, OtherTribe)["applicants"].AsArray().Select(a => (string)a));
+
+			// The applicant's own row in the tribe's view cancels his application.
+			Click(Shown<GangSearch>().memberList.GetComponentsInChildren<TribeApplicationPanel>().Single(row => row.PlayerId == World.PlayerId).cancelButton);
+			world.Settle();
+			Assert.Empty(Tribe(world, OtherTribe)["applicants"].AsArray());
 		}
 	}
 
