@@ -284,8 +284,8 @@ public class ActiveBuffContainer
             }
             else
             {
-                // obj may be null here, and then this log line throws.
-                Debug.LogWarning("Field without string type returned from server." + obj.ToString());
+                // obj may be null here, and then the log line shows no field value.
+                Debug.LogWarning("Field without string type returned from server." + (obj != null ? obj.ToString() : string.Empty));
             }
         }
         if (OnActiveBuffsReceived != null)
