@@ -134,6 +134,7 @@ public class AirUnitAI : SquadMemberAI
         //compute a point in the middle of all colliders in the area and 
         //get the yaw that this point represents
         //avoidance yaw is the perpendicular to this
+        m_Entities.RemoveAll(e => e == null);
         if (m_Entities.Count > 0)
         {
             // Steers away from the centroid of touching objects. Avoidance only applies when the
@@ -193,7 +194,7 @@ public class AirUnitAI : SquadMemberAI
         {
             targetDestination = (SpawnZone.instance.GetRetreatTargetPoint(cachedTransform.position));
             // Flies at least 3 to 4 units above the target, and never below m_TargetAltitude.
-            targetDestination.y = Mathf.Max(m_TargetAltitude, (t.TargetPosition.y + m_TargetAltitudeRandomOffset));
+            targetDestination.y = (t != null && t.IsValid) ? Mathf.Max(m_TargetAltitude, (t.TargetPosition.y + m_TargetAltitudeRandomOffset)) : m_TargetAltitude;
         }
         else if (t != null && t.IsValid)
         {
