@@ -383,10 +383,10 @@ public class AudioManager : MonoBehaviour
 			case SoundInterruptType.Interrupt:
 				if ( SfxIsPlaying(audioClip) )
 				{
-					// Returns the first pooled source holding this clip, which may be a finished
-					// one rather than the one playing.
-					AudioSource playingSource = getPlayingSfxSource(audioClip);
-					playingSource.Stop();
+					// Stops every pooled source that is playing this clip.
+					for (int i = 0; i < audioSources.Count; ++i)
+						if (audioSources[i] && audioSources[i].clip == audioClip && audioSources[i].isPlaying)
+							audioSources[i].Stop();
 					playResourceClipOnAudioSource(audioClip, vol);
 				}
 				else
