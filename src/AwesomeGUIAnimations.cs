@@ -20,10 +20,16 @@ public class AwesomeGUIAnimations : MonoBehaviour
     // Use this for initialization
     public void Start () 
     {
-		if (_anim == null) _anim = gameObject.GetComponent<Animator>() ?? gameObject.AddComponent<Animator>();
+		if (_anim == null) _anim = gameObject.GetComponent<Animator>();
+		if (_anim == null) _anim = gameObject.AddComponent<Animator>();
 		_anim.enabled = !DisableOnStart;
         StartCoroutine(updateAnimation());
     }
+	void OnDisable()
+	{
+		// Coroutines stop when the object is disabled, so the running watcher is gone.
+		updatingAnimation = false;
+	}
 	void OnDestroy()
 	{
 		ToolKit.ClearAnimations(this.gameObject);
