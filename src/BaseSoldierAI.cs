@@ -381,7 +381,7 @@ public class BaseSoldierAI : MonoBehaviour
             {
                 //Restore movespeed
                 walkSpeed /= walkSlowdownFactor;
-                if (navAgent)
+                if (navAgent && !stunned)
                 {
                     navAgent.speed = walkSpeed;
                 }
@@ -397,7 +397,7 @@ public class BaseSoldierAI : MonoBehaviour
             {
                 //Restore movespeed
                 walkSpeed /= enrageSpeedFactor;
-                if (navAgent)
+                if (navAgent && !stunned)
                 {
                     navAgent.speed = walkSpeed;
                 }
@@ -687,7 +687,7 @@ public class BaseSoldierAI : MonoBehaviour
 
         walkSlowdown = true;
 
-        if (navAgent)
+        if (navAgent && !stunned)
         {
             navAgent.speed = walkSpeed;
         }
@@ -723,12 +723,12 @@ public class BaseSoldierAI : MonoBehaviour
         // gives 1.3, so 10 damage becomes 13. It is applied before mitigation and is truncated to
         // int.
         float damageIncrease = 1.0f + EnrageDamageTaken + EnrageDamageTakenAdd;
-        if(damageIncrease > 1.0f)
+        if(damageIncrease > 1.0f && !ReplayManager.Instance.IsPlayingPlayback())
         {
             inDmg = (int)(inDmg * damageIncrease);
         }
 
-        if (mitigate)
+        if (mitigate && !ReplayManager.Instance.IsPlayingPlayback())
         {
             // mitigation multiplies damage, so 0.75 means 25 percent less. The int cast truncates,
             // so 1 damage at 0.75 becomes 0.
@@ -1241,7 +1241,7 @@ public class BaseSoldierAI : MonoBehaviour
 
         enrageActive = true;
 
-        if (navAgent)
+        if (navAgent && !stunned)
         {
             navAgent.speed = walkSpeed;
         }
