@@ -165,7 +165,7 @@ public class BaseTribePanel : MonoBehaviour
     protected TribeData? ParseTribe(JSONObject json, int rank)
     {
         JSONObject tmp = json.GetField("id");
-        JSONObject nameObj = json.GetField("id");
+        JSONObject nameObj = json.GetField("name");
         if (!tmp || !nameObj)
         {
             Debug.LogError("bad clan data:" + json.Print(false));
