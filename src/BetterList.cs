@@ -212,7 +212,7 @@ public class BetterList<T>
 	public bool Contains (T item)
 	{
 		if (buffer == null) return false;
-		for (int i = 0; i < size; ++i) if (buffer[i].Equals(item)) return true;
+		for (int i = 0; i < size; ++i) if (buffer[i] != null && buffer[i].Equals(item)) return true;
 		return false;
 	}
 
@@ -223,7 +223,7 @@ public class BetterList<T>
 	public int IndexOf (T item)
 	{
 		if (buffer == null) return -1;
-		for (int i = 0; i < size; ++i) if (buffer[i].Equals(item)) return i;
+		for (int i = 0; i < size; ++i) if (buffer[i] != null && buffer[i].Equals(item)) return i;
 		return -1;
 	}
 
