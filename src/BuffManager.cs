@@ -77,6 +77,8 @@ public class BuffManager : MonoBehaviour
 	void Awake()
 	{
 		InitSingleton();
+		if( _instance != this )
+			return;
 
         GameManager.onPlayerLoaded += OnPlayerLoaded;
 
@@ -146,6 +148,8 @@ public class BuffManager : MonoBehaviour
         // An empty list returns before hasReceivedBuffData is set, so a later response can still
         // be accepted.
         if (itemsList.Count == 0) return;
+        if (AllBuffs != null)
+            AllBuffs.Clear();
         StaticBuff staticBuff;
         for (int i = 0; i < itemsList.Count; i++)
         {
