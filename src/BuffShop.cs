@@ -77,11 +77,12 @@ public class BuffShop : MonoBehaviour
 			
 			int i = 0;
 			float elapsedTime = 0f;
-			// The loop also ends once the summed Time.deltaTime reaches 30, even if some buffs are
+			float startTime = Time.realtimeSinceStartup;
+			// The loop also ends once 30 seconds of real time have passed, even if some buffs are
 			// still unlisted.
 			while(i < buffMasterData.Count && elapsedTime < 30f)
 			{
-				elapsedTime += Time.deltaTime;
+				elapsedTime = Time.realtimeSinceStartup - startTime;
 				
 				// only buffs of the shop categories are listed
 				if(buffMasterData[i].category != BuffCategory.BUFF_SHOP_STRONGHOLD &&
@@ -96,6 +97,7 @@ public class BuffShop : MonoBehaviour
 				if(currentCategory != buffMasterData[i].category)
 				{
 					currentCategory = buffMasterData[i].category;
+					spawnedShopItem = null;
 					//	show header
 					if(BuffShopHeaderObj != null)
 					{
