@@ -45,6 +45,7 @@ public class BuffShopItem : MonoBehaviour
 	
 	// Timer-Updates
 	private WaitForSeconds _timerDelay = new WaitForSeconds(1);
+	private IEnumerator _durationRoutine;
 	
 	public Color _grayOutColor = new Color32(180, 180, 180, 255);
 
@@ -245,10 +246,14 @@ public class BuffShopItem : MonoBehaviour
 		NGUITools.SetActive(_descriptionLabel.gameObject, bActive);
 		
 		// only update timer if buff is in use
+		if (_durationRoutine != null)
+			StopCoroutine(_durationRoutine);
+		_durationRoutine = null;
 		if (!bActive)
-			StartCoroutine(updateDurationBar());
-		else
-			StopCoroutine(updateDurationBar());
+		{
+			_durationRoutine = updateDurationBar();
+			StartCoroutine(_durationRoutine);
+		}
 	}
 	#endregion
 	
