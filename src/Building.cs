@@ -3815,11 +3815,10 @@ public class Building : TouchableObject
 	/// </summary>
 	public void SetControlled(float duration)
 	{
-		if (this.IsControlled)
+		if (this.IsControlled && this.controlledCoroutine != null)
 		{
-			// StopCoroutine by name only stops coroutines started by name, and ControlledCoroutine
-			// is started from an IEnumerator.
-			base.StopCoroutine("ControlledCoroutine");
+			// The running timer is stopped through its stored handle.
+			base.StopCoroutine(this.controlledCoroutine);
 		}
 		UnityEngine.Object @object = Resources.Load("Particles/P_HypnotizedIndicator_01");
 		if (@object)
@@ -3830,7 +3829,7 @@ public class Building : TouchableObject
 				UnityEngine.Object.Destroy(gameObject, duration);
 			}
 		}
-		base.StartCoroutine(this.ControlledCoroutine(duration));
+		this.controlledCoroutine = base.StartCoroutine(this.ControlledCoroutine(duration));
 	}
 
 	public IEnumerator ControlledCoroutine(float dur)
@@ -3857,12 +3856,14 @@ public class Building : TouchableObject
 			{
 				return;
 			}
-			// StopCoroutine is given a new enumerator, so it does not stop the running Stunned
-			// loop. The old loop keeps counting down the same shared stunDuration.
-			base.StopCoroutine(this.Stunned(0f));
+			// The running Stunned loop is stopped through its stored handle.
+			if (this.stunCoroutine != null)
+			{
+				base.StopCoroutine(this.stunCoroutine);
+			}
 		}
 		this.stunDuration = duration;
-		base.StartCoroutine(this.Stunned(0f));
+		this.stunCoroutine = base.StartCoroutine(this.Stunned(0f));
 	}
 
 	public void Stun(float duration, Vector3 distance)
@@ -3877,7 +3878,10 @@ public class Building : TouchableObject
 			{
 				return;
 			}
-			base.StopCoroutine(this.Stunned(0f));
+			if (this.stunCoroutine != null)
+			{
+				base.StopCoroutine(this.stunCoroutine);
+			}
 		}
 		this.stunDuration = duration;
 		// The stun starts after a delay of 0.016 seconds per unit of distance from the source, as
@@ -3888,7 +3892,7 @@ public class Building : TouchableObject
 		{
 			d = 0f;
 		}
-		base.StartCoroutine(this.Stunned(d));
+		this.stunCoroutine = base.StartCoroutine(this.Stunned(d));
 	}
 
 	private IEnumerator Stunned(float preDelay)
@@ -4201,6 +4205,10 @@ public class Building : TouchableObject
 	protected bool prevCanPlace = true;
 
 	private bool isControlled;
+
+	private Coroutine controlledCoroutine;
+
+	private Coroutine stunCoroutine;
 
 	/// <summary>
 	/// A shared yield instruction, so waits at the end of a frame do not allocate each time.
