@@ -326,7 +326,7 @@ public class BuildingBaseCreater : MonoBehaviour
         // rows; alternating the winding on every step keeps all strip triangles facing the same
         // way. The loop stops short of the last pair so the strip never indexes past the end of
         // the list.
-        for (j = 0; j < data.Vertices.Count - ringStart - segments; j++)
+        for (j = 0; j < data.Vertices.Count - ringStart - 3; j++)
         {
             if (flip == 0)
             {
@@ -387,7 +387,7 @@ public class BuildingBaseCreater : MonoBehaviour
         }
 
         flip = 0;
-        for (j = 0; j < data.Vertices.Count - ringStart - segments; j++)
+        for (j = 0; j < data.Vertices.Count - ringStart - 3; j++)
         {
             if (flip == 0)
             {
@@ -443,7 +443,7 @@ public class BuildingBaseCreater : MonoBehaviour
         }
         flip = 0;
 
-        for (j = 0; j < data.Vertices.Count - ringStart - segments; j++)
+        for (j = 0; j < data.Vertices.Count - ringStart - 3; j++)
         {
             if (flip == 0)
             {
@@ -490,7 +490,7 @@ public class BuildingBaseCreater : MonoBehaviour
         // A non-zero bound is drawn relative to the object's position. Otherwise the renderer's
         // world bounds are used, which requires a Renderer on this object.
         if (bound.extents != Vector3.zero)
-            Gizmos.DrawWireCube(bound.center + transform.position, bound.extents);
+            Gizmos.DrawWireCube(bound.center + transform.position, bound.size);
         else
         {
             Bounds bouns = GetComponent<Renderer>().bounds;
