@@ -167,7 +167,11 @@ public class BuildingBuffShop : Building
 			return;		
 		
 		foreach ( Building building in Building.AllInstances ) {
-			RefreshBuffAndHealth( building,buffApplied);
+			// Walls only follow the fortify buff; every other type only follows the bolster buff.
+			if ((building != null)
+				&& (((building.buildingType == eBuildingType.WALL) || (building.buildingType == eBuildingType.WALL_CORNER))
+					== (varBuffID == BuffID.FORTIFY_WALLS)))
+				RefreshBuffAndHealth( building,buffApplied);
 		}
 	}
 
