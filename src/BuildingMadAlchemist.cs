@@ -19,7 +19,7 @@ public class BuildingMadAlchemist : MonoBehaviour
 		{
 			// Setting the same building again does nothing, so child lookups, category buttons and
 			// click handlers are built once per building. A different building runs SetupPanel
-			// again, which adds the click handlers a second time.
+			// again, which replaces the click handlers rather than adding them twice.
 			if(this.parentBuilding != value)
 			{
 				this.parentBuilding = value;
@@ -220,16 +220,19 @@ public class BuildingMadAlchemist : MonoBehaviour
 
 		if(RequestDonationButton)
 		{
+			UIEventListener.Get(RequestDonationButton).onClick -= OnRequestDonationClicked;
 			UIEventListener.Get(RequestDonationButton).onClick += OnRequestDonationClicked;
 		}
 		
 		if(JoinGangButton)
 		{
+			UIEventListener.Get(JoinGangButton).onClick -= OnJoinGangClicked;
 			UIEventListener.Get(JoinGangButton).onClick += OnJoinGangClicked;
 		}
 		
 		if(CreateGangButton)
 		{
+			UIEventListener.Get(CreateGangButton).onClick -= OnCreateGangClicked;
 			UIEventListener.Get(CreateGangButton).onClick += OnCreateGangClicked;
 		}
 		
@@ -301,12 +304,14 @@ public class BuildingMadAlchemist : MonoBehaviour
 				&& showingGang == false)
 			{
 				HideGangTop();
-				// The sprites are only swapped when the group turns visible. If a brew gives way
-				// to an upgrade while the bar stays shown, the upgrade look only appears after the
-				// bar has been hidden once.
-				if(progressGroup != null && !progressGroup.activeSelf)
+				// The sprites are set on every pass, so a brew giving way to an upgrade while the
+				// bar stays shown switches to the upgrade look at once.
+				if(progressGroup != null)
 				{
-					NGUITools.SetActive(progressGroup, true);
+					if(!progressGroup.activeSelf)
+					{
+						NGUITools.SetActive(progressGroup, true);
+					}
 					if(UnitManager.Instance.IsAnyConsumableBeingUpgraded())
 					{
 						if(fillerIconSprite != null)
@@ -416,7 +421,7 @@ public class BuildingMadAlchemist : MonoBehaviour
 		
 		float progress = 0f;
 		
-		// An upgrade is checked before a brew here, but InstaFinishClicked checks the brew first.
+		// An upgrade is checked before a brew here, as in InstaFinishClicked.
 		if(unit_manager.IsAnyConsumableBeingUpgraded())
 		{
 			timer = unit_manager.GetConsumableUpgradeTimeLeft();
@@ -489,13 +494,13 @@ public class BuildingMadAlchemist : MonoBehaviour
 	{
 		AudioManager.sharedInstance.PlaySound(bl.wn(-1075470226), SoundInterruptType.DontInterrupt, false);
 		
-		if(UnitManager.Instance.IsAnyConsumableBeingBrewed())
-		{
-			UnitManager.Instance.InstantFinishConsumableBrews();
-		}
-		else if(UnitManager.Instance.IsAnyConsumableBeingUpgraded())
+		if(UnitManager.Instance.IsAnyConsumableBeingUpgraded())
 		{
 			UnitManager.Instance.InstantFinishConsumableUpgrades();
+		}
+		else if(UnitManager.Instance.IsAnyConsumableBeingBrewed())
+		{
+			UnitManager.Instance.InstantFinishConsumableBrews();
 		}
 	}
 
@@ -538,8 +543,15 @@ public class BuildingMadAlchemist : MonoBehaviour
 	{
 		Object prefab = Resources.Load(bl.wn(-1075467893));
 		
-		// Only the dictionary is cleared; buttons already made stay under the platform, so each
-		// SetupPanel adds another full set.
+		// Buttons from an earlier SetupPanel are removed before the dictionary is cleared, so
+		// only one set stays under the platform.
+		foreach(CategoryButton oldButton in categoryButtons.Values)
+		{
+			if(oldButton.button != null)
+			{
+				Object.DestroyImmediate(oldButton.button);
+			}
+		}
 		categoryButtons.Clear();
 		
 		// One button per enum value, so a new PowerupCategory gets a button on its own. Only
