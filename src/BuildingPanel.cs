@@ -182,7 +182,7 @@ public class BuildingPanel : MonoBehaviour
 		}
 		
 		// Select the last active tab.
-		if (mTab3.gameObject.activeSelf) { mTabGroup.Select(mTab3); }
+		if (mTab3 && mTab3.gameObject.activeSelf) { mTabGroup.Select(mTab3); }
 		else if (mTab2.gameObject.activeSelf) { mTabGroup.Select(mTab2); }
 		else { mTabGroup.Select(mTab1); }
 	}
