@@ -329,7 +329,7 @@ public class BuildingWallCorner : Building
 			for (int j = 0; j < Building.AllInstances.Count; j++)
 			{
 				Building building2 = Building.allInstances[j];
-				if (!building2 || building2 == this || !building2.cachedTransform.IsChildOf(cachedTransform) || !cachedCollider.bounds.Intersects(building2.cachedCollider.bounds))
+				if (!building2 || building2 == this || building2.cachedTransform.IsChildOf(cachedTransform) || !cachedCollider.bounds.Intersects(building2.cachedCollider.bounds))
 				{
 					continue;
 				}
@@ -885,7 +885,7 @@ public class BuildingWallCorner : Building
 						Vector3 eulerAngles = component.transform.eulerAngles;
 						eulerAngles.z = 0f;
 						component.transform.eulerAngles = eulerAngles;
-						int hitPoints = BuildingManager.Instance.GetBuildingHitPointsMax(buildingType, GameManager.Instance.GetWallLevel());
+						int hitPoints = BuildingManager.Instance.GetBuildingHitPointsMax(eBuildingType.WALL, GameManager.Instance.GetWallLevel());
 						component.maxHitpoints = hitPoints;
 						component.Hitpoints = hitPoints;
 						component.Moving = true;
