@@ -542,10 +542,10 @@ public class CreateGang : BaseTribePanel
 			result = 0;
 		}
 		notorietyRequiredLabel.text = result.ToString();
-		prevEncode = base.name;
+		prevEncode = GameManager.Instance.GetMyTribeName();
 		JSONObject jSONObject = new JSONObject(JSONObject.Type.OBJECT);
 		jSONObject.AddField("action_type", "editgang");
-		jSONObject.AddField("gang_name", base.name);
+		jSONObject.AddField("gang_name", GameManager.Instance.GetMyTribeName());
 		jSONObject.AddField("gang_desc", text);
 		jSONObject.AddField("gang_primary", Primary.ToString());
 		jSONObject.AddField("gang_secondary", Secondary.ToString());
