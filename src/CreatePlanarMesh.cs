@@ -18,7 +18,10 @@ public class CreatePlanarMesh : MonoBehaviour
 	void Start()
 	{
 		// Disabled once play starts, so the rebuild loop in Update only runs in the editor.
-		this.enabled = false;
+		if(Application.isPlaying)
+		{
+			this.enabled = false;
+		}
 	}
 	
 	// Update is called once per frame
@@ -74,15 +77,15 @@ public class CreatePlanarMesh : MonoBehaviour
 			{
 				mc = this.gameObject.AddComponent<MeshCollider>();
 			}
-			// The collider reuses the filter's mesh only when it has none yet; otherwise it gets
-			// its own freshly built copy.
+			// The collider reuses the filter's mesh only when it has none yet; otherwise its
+			// existing mesh is rebuilt in place.
 			if(mc.sharedMesh == null && mf.sharedMesh != null)
 			{
 				mc.sharedMesh = mf.sharedMesh;
 			}
 			else
 			{
-				mc.sharedMesh = CreateMesh(null);
+				mc.sharedMesh = CreateMesh(mc.sharedMesh);
 			}
 			GenerateMesh = false;
 			
@@ -107,10 +110,10 @@ public class CreatePlanarMesh : MonoBehaviour
 			mesh = new Mesh();
 		}
 		
-		// Half the points form one row. For 8 points: nCol = 4, row = 4/2 = 2, giving a 4x2 grid.
-		// Fewer than 4 points makes nCol/2 zero and the division throws.
+		// Half the points form one row. For 8 points: nCol = 4, row = 8/4 = 2, giving a 4x2 grid.
+		// Fewer than 2 points makes nCol zero and the division throws.
 		int nCol = controlPoints.Count/2;
-		int row = nCol/(nCol / 2);
+		int row = controlPoints.Count / nCol;
 		List<Vector3> lVertex = new List<Vector3>(nCol*row); 
 		List<Vector2> lUV = new List<Vector2>(nCol*row);
 		int idx = 0;
