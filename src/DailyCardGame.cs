@@ -764,9 +764,9 @@ public class DailyCardGame : MonoBehaviour
 		
 		if(nextLabel) {			
 			System.DateTime serverTime = NetworkManager.GetServerTime();
-			// Only hours and minutes are removed, so seconds carry over. A server time of 14:30:15
-			// gives 00:00:15 the next day, and the label shows 9:30:00.
-			System.DateTime nextDay = serverTime.AddDays(1).AddHours(-serverTime.Hour).AddMinutes(-serverTime.Minute);
+			// The time of day is removed, so the target is midnight. A server time of 14:30:15
+			// gives 00:00:00 the next day, and the label shows 9:29:45.
+			System.DateTime nextDay = serverTime.Date.AddDays(1);
 			this.nextLabel.text = ToolKit.GetTimeAsString(nextDay.Subtract(serverTime));
 		}
 		
