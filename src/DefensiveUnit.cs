@@ -177,8 +177,12 @@ public class DefensiveUnit : DefensiveBuilding
 		{
 			for (int i = 0; i < m_DefenderSquad.GetMemberCount(); i++)
 			{
-				Object.Destroy(m_DefenderSquad.GetMemberAt(i));
+				if (m_DefenderSquad.GetMemberAt(i) != null)
+				{
+					Object.Destroy(m_DefenderSquad.GetMemberAt(i).gameObject);
+				}
 			}
+			Object.Destroy(m_DefenderSquad.gameObject);
 		}
 	}
 }
