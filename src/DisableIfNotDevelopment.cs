@@ -6,9 +6,9 @@ public class DisableIfNotDevelopment : MonoBehaviour
 
 	private void Awake()
 	{
-		// Only development and staging builds are affected, and the object's state then follows
+		// Only builds that are neither development nor staging are affected, and the object's state then follows
 		// ForceOn.
-		if (NetworkManager.IS_DEVELOPMENT_BUILD || NetworkManager.IS_STAGING)
+		if (!NetworkManager.IS_DEVELOPMENT_BUILD && !NetworkManager.IS_STAGING)
 		{
 			base.gameObject.SetActive(ForceOn);
 		}
