@@ -29,8 +29,9 @@ public class DonationItem : MonoBehaviour
 		SetPrice();
 		if ((bool)SendButton)
 		{
-			// Each call adds one more click handler, so calling Init again makes one click send
-			// several donations.
+			// The handler is removed before it is added, so calling Init again keeps a single
+			// click handler.
+			UIEventListener.Get(SendButton).onClick -= OnDonateClick;
 			UIEventListener.Get(SendButton).onClick += OnDonateClick;
 		}
 	}
