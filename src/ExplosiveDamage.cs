@@ -8,7 +8,7 @@ public class EventSpawnSound : ObjectEventBase
 	public string	Filename;
 
 	public EventSpawnSound( GameObject theObjectContainingEvent, bool toDestroyItAfter = true )
-		: base( theObjectContainingEvent , true)
+		: base( theObjectContainingEvent , toDestroyItAfter)
 	{}
 
 	public override void Do( Object theEventBeingDone )
@@ -102,17 +102,17 @@ public class ExplosionRipple : MonoBehaviour
 
 		if ( lockShoter)
 		{
-            StopCoroutine(AddForceInternalLocked());
+            if (shakeRoutine != null) StopCoroutine(shakeRoutine);
             isLocked = false;
 
-            StopCoroutine(OneShotChanges());
+            if (rippleRoutine != null) StopCoroutine(rippleRoutine);
             lockShoter = false;
 		}
 
-		StartCoroutine(OneShotChanges());
+		rippleRoutine = StartCoroutine(OneShotChanges());
 
         bloatingDegree2 = bloatingDegree;
-        StartCoroutine(AddForceInternalLocked());
+        shakeRoutine = StartCoroutine(AddForceInternalLocked());
 	}
 
 
@@ -151,6 +151,8 @@ public class ExplosionRipple : MonoBehaviour
 	private float bloatingAmplitude;	
 	private bool isLocked;
 	private bool lockShoter;
+	private Coroutine shakeRoutine;
+	private Coroutine rippleRoutine;
 }
 
 
