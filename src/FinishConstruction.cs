@@ -29,7 +29,7 @@ public class FinishConstruction : MonoBehaviour
 			return;
 		}
 		UIPlaySound sound = GetComponent<UIPlaySound>();
-		if(sound) {
+		if(sound && sound.audioClip == null) {
 			sound.audioClip = Instantiate( Resources.Load("Common/Sounds/SFX_button") ) as AudioClip;
 		}
 		
