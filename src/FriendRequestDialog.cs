@@ -339,12 +339,12 @@ public class FriendRequestDialog : MonoBehaviour
             return;
         }
 
-        // The caller receives the label text, or an empty string when there is no label.
+        // The caller receives the validated text, or an empty string when there is no label.
         if ( okCallback != null )
         {
             if ( messageInput != null && messageInput.label != null )
             {
-                okCallback( messageInput.label.text );
+                okCallback( finalString );
             }
             else
             {
