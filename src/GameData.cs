@@ -30,6 +30,8 @@ public class GameData : MonoBehaviour
 				// A stored value of 5 gives id 6 now; with no manager the counter runs from -1
 				// instead.
 				nextID = last+1;
+				GameDataManager.Instance.SetData("NextFreeID", nextID.ToString() );
+				GameDataManager.Instance.SaveData();
 			}
 			return nextID++;
 		} else {
