@@ -402,6 +402,7 @@ public class GameObjectImageGenerator : MonoBehaviour
 
 		// Render statdrops.
 		LoadStatDrop("StatDrops/Stat_Drop_Parent", t);
+		addedFX.Add("StatDrops/Stat_Drop_Parent");
 
 		for (int i = 0; i < offer.Rewards.Count; i++) 
 		{
@@ -424,7 +425,7 @@ public class GameObjectImageGenerator : MonoBehaviour
 			}
 
 			string actualFX = LoadStatDrop(offer.Rewards[i]);
-			if(!addedFX.Contains(actualFX))
+			if(actualFX != string.Empty && !addedFX.Contains(actualFX))
 			{
 				addedFX.Add(actualFX);
 				LoadStatDrop(actualFX, t);
@@ -559,7 +560,7 @@ public class GameObjectImageGenerator : MonoBehaviour
 		{
 			Vector3 dir = (cachedTransform.position - mCamera.transform.position).normalized;
 			mCamera.transform.position = cachedTransform.position - (dir * distanceToCenter);
-			mCamera.transform.rotation.SetLookRotation(dir);
+			mCamera.transform.rotation = Quaternion.LookRotation(dir);
 		}
 		
 		// set layer
