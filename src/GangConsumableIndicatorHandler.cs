@@ -63,6 +63,7 @@ public class GangConsumableIndicatorHandler : MonoBehaviour
 		
 		if (retryAddGCIndicator == true)
 		{
+			lastID = string.Empty;
 			OnGCAlert(prevConsumbleType, prevUsedBy, prevID);
 		}
 	}
@@ -108,6 +109,7 @@ public class GangConsumableIndicatorHandler : MonoBehaviour
 		if (AddGCIndicator(consumableType, usedBy) == true)
 		{
 			lastID = uniqueID;
+			prevID = uniqueID;
 			prevUsedBy = usedBy;
 			prevConsumbleType = consumableType;
 			retryAddGCIndicator = true;
