@@ -35,9 +35,8 @@ public class GangLogo : MonoBehaviour
 	{
 		if (iconBackground)
 		{
-			// Integer division: a height of 360 gives 360 / 180 * 120 = 240, and heights under 180
-			// give a width of 0.
-			return iconBackground.height / 180 * 120;
+			// Scales with the background: a height of 360 gives 360 * 120 / 180 = 240.
+			return iconBackground.height * 120 / 180;
 		}
 		
 		return 0;
@@ -47,8 +46,8 @@ public class GangLogo : MonoBehaviour
 	{
 		if (iconBackground)
 		{
-			// Integer division: a height of 218 gives 130, while a height under 218 gives 0.
-			return iconBackground.height / 218 * 130;
+			// Scales with the background: a height of 218 gives 130.
+			return iconBackground.height * 130 / 218;
 		}
 		return 0;
 	}
