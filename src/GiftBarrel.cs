@@ -103,9 +103,11 @@ public class GiftBarrel : TouchableObject
 			if(BuryParticleEffect)
 				Destroy(Instantiate(BuryParticleEffect, transform.position + Vector3.up, Quaternion.identity) as GameObject, 2f);
 
-			// Assumes the clip exists here; a missing component or clip throws, unlike the guarded
-			// branch above.
-			Invoke("ShowHiddenMark", ChestAnimatorComponent["ANIM_EXPAND_ANTISPIN"].length);
+			// Without the component or clip the hidden mark is shown at once.
+			if (ChestAnimatorComponent != null && ChestAnimatorComponent.GetClip("ANIM_EXPAND_ANTISPIN") != null)
+				Invoke("ShowHiddenMark", ChestAnimatorComponent["ANIM_EXPAND_ANTISPIN"].length);
+			else
+				ShowHiddenMark();
 		}
 
 		base.Start();
