@@ -56,6 +56,7 @@ public class GridBlocker: TouchableObject
     private static float sineVal;
     private static float lerpTime = 1f;
     private static float pulseTime = 5f;
+    private static GridBlocker pulseHost;
 
     private float lerpValue;
     private bool lerpOn = false;
@@ -115,9 +116,15 @@ public class GridBlocker: TouchableObject
 
     public override void OnDestroy()
     {
-        if (highlighted)
+        if (pulseHost == this)
         {
             isHighlighting = false;
+            pulseHost = null;
+        }
+
+        if (cloneMaterial)
+        {
+            Destroy(cloneMaterial);
         }
         
         base.OnDestroy();
@@ -249,6 +256,7 @@ public class GridBlocker: TouchableObject
         if (isHighlighting == false)
         {
             isHighlighting = true;
+            pulseHost = this;
 
             // Never ends; once started it keeps updating the shared material for the rest of play.
             while (true)
@@ -532,7 +540,7 @@ public class GridBlocker: TouchableObject
     public void Highlight(bool h)
     {
         // ignore multiple highlighting
-		if (highlighted)
+		if (h == highlighted)
 		{
 	        if (h == highlighted)
 	            return;			
