@@ -251,7 +251,7 @@ public class HUDPanel : MonoBehaviour
                 NGUITools.SetActive(OffersButton, (OffersManager.Instance != null) && (OffersManager.Instance.HasOffers()));
             }
 
-            if (refresh && OfferAmountLabel)
+            if (refresh && OfferAmountLabel && (OffersManager.Instance != null))
             {
                 string offerAmount = OffersManager.Instance.GetNumberOfOffers().ToString();
                 if (OfferAmountLabel.text.CompareTo(offerAmount) != 0)
@@ -1238,6 +1238,12 @@ public class HUDPanel : MonoBehaviour
 
     void ShowPrebattleTroops()
     {
+        foreach (GameObject oldDisplay in prebattleDisplays)
+        {
+            if (oldDisplay != null)
+                Destroy(oldDisplay);
+        }
+        prebattleDisplays.Clear();
         int scallywags = UnitManager.Instance.GetUnitCountByType(UnitTypes.SCALLYWAG);
         int clubbers = UnitManager.Instance.GetUnitCountByType(UnitTypes.CLUBBER);
         int zeppelins = UnitManager.Instance.GetUnitCountByType(UnitTypes.ZEPPELIN);
@@ -1383,6 +1389,7 @@ public class HUDPanel : MonoBehaviour
     {
         // Each display is parented under _troops at unit scale and placed by local position.
         GameObject display = Instantiate(_troopDisplayPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        prebattleDisplays.Add(display);
         display.transform.parent = _troops.transform;
 
         display.transform.localScale = Vector3.one;
@@ -1398,6 +1405,7 @@ public class HUDPanel : MonoBehaviour
     void AddConsumableDisplay(float x, float y, int count, string sprite)
     {
         GameObject display = Instantiate(_consumableDisplayPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        prebattleDisplays.Add(display);
         display.transform.parent = _troops.transform;
 
         display.transform.localScale = Vector3.one;
@@ -1420,6 +1428,7 @@ public class HUDPanel : MonoBehaviour
 
     void OnBuildingsLoaded(bool ignore)
     {
+        earnedStars = 0;
         // A load flagged as ignore leaves the counters and the timer warning untouched.
         if (ignore == true)
         {
@@ -1871,6 +1880,7 @@ public class HUDPanel : MonoBehaviour
     public GameObject _troops;
     public GameObject _troopDisplayPrefab;
     public GameObject _consumableDisplayPrefab;
+    private List<GameObject> prebattleDisplays = new List<GameObject>();
     public HudAnimations _pbAnimations;
     private bool forceRefresh;
 }
