@@ -56,7 +56,7 @@ public class HintElement : MonoBehaviour
 	
 	void HighlightParent()
 	{
-		if(this.gameObject != null && TutorialsManager.Instance != null && TutorialsManager.Instance.ShouldHighlight(AssosiatedHint))
+		if(this.gameObject != null && TutorialsManager.Instance != null && GUIManager.Instance != null && TutorialsManager.Instance.ShouldHighlight(AssosiatedHint))
 		{
 			GUIManager.Instance.AddTutorialHint(this.gameObject, style, offset);
 		}
