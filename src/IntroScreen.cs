@@ -12,6 +12,8 @@ public class IntroScreen : MonoBehaviour
 	public AudioSource IntroMusic;
 	private Int32 m_iTouchID = -1;
 	private Boolean m_bTapped;
+	private Coroutine m_MusicRoutine;
+	private Coroutine m_ChangeSceneRoutine;
 	public float TimeTillFade = 30f;
 	private void Awake()
 	{
@@ -31,9 +33,9 @@ public class IntroScreen : MonoBehaviour
 		MusicManager.sharedInstance.StopMusic();
 		if (this.IntroMusic != null)
 		{
-			base.StartCoroutine(this.PlayIntroMusicAfterDelay());
+			this.m_MusicRoutine = base.StartCoroutine(this.PlayIntroMusicAfterDelay());
 		}
-		base.StartCoroutine(this.CheckIfShouldChangeScene(false));
+		this.m_ChangeSceneRoutine = base.StartCoroutine(this.CheckIfShouldChangeScene(false));
 	}
 	private void OnDestroy()
 	{
@@ -71,10 +73,16 @@ public class IntroScreen : MonoBehaviour
 	{
 		EventManager.Instance.AddAPIEvent(PirateEventCreator.FirstTimeExperience(202, "Intro Tapped", "Skip Button"));
 		GUIManager.Instance.HideSkipButton();
-		base.StopCoroutine(this.PlayIntroMusicAfterDelay());
+		if (this.m_MusicRoutine != null)
+		{
+			base.StopCoroutine(this.m_MusicRoutine);
+		}
 		// Ends the waiting coroutine before starting the immediate one so the scene is not loaded
 		// twice.
-		base.StopCoroutine(this.CheckIfShouldChangeScene(false));
+		if (this.m_ChangeSceneRoutine != null)
+		{
+			base.StopCoroutine(this.m_ChangeSceneRoutine);
+		}
 		base.StartCoroutine(this.CheckIfShouldChangeScene(true));
 		// Further taps are ignored once skipping has begun.
 		this.DeregisterTouchScreen();
