@@ -28,6 +28,7 @@ public class Item : MonoBehaviour
 	private Single m_CoolDownStartMax;
 	private static List<Item> m_AllItems = new List<Item>();
 	private Boolean m_IsInCooldown;
+	private Coroutine m_CoolDownRoutine;
 	protected Boolean m_leaderSkill;
 	protected Single m_Range;
 	private static RtsCamera m_RtsCamera;
@@ -212,7 +213,7 @@ public class Item : MonoBehaviour
 	{
 		this.m_CoolDown = cooldown;
 		this.m_IsInCooldown = true;
-		base.StartCoroutine(this.UpdateCoolDown());
+		this.m_CoolDownRoutine = base.StartCoroutine(this.UpdateCoolDown());
 	}
 	private IEnumerator UpdateCoolDown()
 	{
@@ -263,13 +264,17 @@ public class Item : MonoBehaviour
 	}
 	public void SetAmount(Int32 amount)
 	{
-		// Negative amounts are clamped to 0; at 0 the item is disabled. StopCoroutine with a new
-		// enumerator does not stop a running cooldown, which re-enables the item when it finishes.
+		// Negative amounts are clamped to 0; at 0 the item is disabled and a running cooldown is
+		// stopped so it cannot re-enable the item when it would finish.
 		this.m_Amount = Mathf.Max(0, amount);
 		this.UpdateEnabledState();
 		if (this.m_Amount == 0)
 		{
-			base.StopCoroutine(this.UpdateCoolDown());
+			if (this.m_CoolDownRoutine != null)
+			{
+				base.StopCoroutine(this.m_CoolDownRoutine);
+				this.m_CoolDownRoutine = null;
+			}
 			this.SetEnabled(false, true);
 		}
 	}
@@ -287,9 +292,9 @@ public class Item : MonoBehaviour
 	protected void ItemUsed()
 	{
 		this.SetSelected(false);
-		this.m_SelectedSprite.transform.localScale = Vector3.one;
 		if (this.m_SelectedSprite != null && this.m_SelectedSprite.gameObject != null)
 		{
+			this.m_SelectedSprite.transform.localScale = Vector3.one;
 			NGUITools.SetActive(this.m_SelectedSprite.gameObject, false);
 		}
 	}
