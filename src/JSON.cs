@@ -16,6 +16,7 @@ public class JSON : MonoBehaviour
 	 */
     public static Hashtable ParseJSON(string json)
     {
+        json = json.Trim();
         Hashtable node = new Hashtable();
         ArrayList stack = new ArrayList();
         ArrayList array = new ArrayList();
@@ -36,7 +37,11 @@ public class JSON : MonoBehaviour
         for (int i = 1; i < json.Length - 1; i++)
         {
             char current = json[i];
-            if (current == JSON_QUOTE)
+            if (inString && current == '\\')
+            {
+                token += current; token += json[++i];
+            }
+            else if (current == JSON_QUOTE)
             {
                 if (inString)
                 {
@@ -114,8 +119,8 @@ public class JSON : MonoBehaviour
             }
             else if (current == ":".ToCharArray()[0]) 
             {
-                // Whitespace outside quotes is kept in token, so unquoted values and keys after a
-                // colon may carry spaces.
+                // Whitespace outside quotes is skipped, so unquoted values and keys after a colon
+                // carry no spaces.
                 key = token; valueEnded = false; token = string.Empty;
             } 
             else if (current == ",".ToCharArray()[0])
@@ -133,7 +138,7 @@ public class JSON : MonoBehaviour
                     valueEnded = false; token = string.Empty;
                 }
             }
-            else { token += current; }
+            else if (!char.IsWhiteSpace(current)) { token += current; }
         }
         // A value sitting just before the outer closing brace has no delimiter inside the loop, so
         // it is stored here.
