@@ -8,12 +8,13 @@ public class JoinButtonUpdater : MonoBehaviour
 	private UILabel m_Label;
 	/// <summary>
 	/// Takes the first button and label among the children. If OnEnable runs before Start, the
-	/// first update finds them unset and skips them.
+	/// first update finds them unset and skips them, so Start applies the state once they are set.
 	/// </summary>
 	private void Start()
 	{
 		this.m_Button = base.gameObject.GetComponentInChildren<UIButton>();
 		this.m_Label = base.gameObject.GetComponentInChildren<UILabel>();
+		this.UpdateJoinButtonState();
 	}
 	private void OnEnable()
 	{
