@@ -98,6 +98,8 @@ public class LanguagePanel : SettingsPopupPanel
             LanguageButton obj = languageButtons[ i ];
             if ( !obj ) continue;
 
+            if ( languages != null && !languages.Contains( obj.language ) ) continue;
+
             if ( !obj.gameObject.activeSelf ) NGUITools.SetActive( obj.gameObject, true );
         }
     }
