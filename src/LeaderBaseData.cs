@@ -1,7 +1,7 @@
 /*
  * Per-hero stat tables: base hit points, damage and speed, ten upgrade entries for each, an unlock
  * price and four skills. Level 0 returns the base value, and level n adds the entry at n - 1, so
- * each entry is that level's whole bonus. The Increase methods subtract adjacent entries.
+ * each entry is that level's whole bonus. The Increase methods subtract adjacent values.
  */
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -88,18 +88,20 @@ public class LeaderBaseData
 
     public int GetHitpointsIncreaseForLevel( int level )
     {
-        // The upgrade array is indexed directly with level and level + 1, so level must be 0 to 8
-        // for ten entries.
-        return hitpointsUpgrades[ level + 1 ] - hitpointsUpgrades[ level ];
+        // The increase is the difference between the totals at level + 1 and level, so level must
+        // be 0 to 9 for ten entries.
+        return GetHitpointsForLevel( level + 1 ) - GetHitpointsForLevel( level );
     }
 
     public int GetDamageIncreaseForLevel( int level )
     {
-        return damageUpgrades[ level + 1 ] - damageUpgrades[ level ];
+        return GetDamageForLevel( level + 1 ) - GetDamageForLevel( level );
     }
 
     public float GetSpeedIncreaseForLevel( int level )
     {
-        return speedUpgrades[ level + 1 ] - speedUpgrades[ level ];
+        // Speed entries are percentages, so the increase is taken between entries, with 0 before
+        // the first.
+        return speedUpgrades[ level ] - ( level > 0 ? (float)speedUpgrades[ level - 1 ] : 0f );
     }
 }
