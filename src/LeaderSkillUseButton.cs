@@ -133,8 +133,8 @@ public class LeaderSkillUseButton : Item
 
     public override void OnActivate()
     {
-        // Ignored while disabled, while already waiting for a tap, or after a retreat order.
-        if (!m_Enabled || IsActive || SquadManager.Instance.RetreatOrderGiven)
+        // Ignored while disabled or after a retreat order.
+        if (!m_Enabled || SquadManager.Instance.RetreatOrderGiven)
             return;
 
         //if leader dead tough luck
@@ -178,7 +178,9 @@ public class LeaderSkillUseButton : Item
                 if (IsActive)
                 {
                     SetSelected(false);
-
+                    TouchRelease();
+                    SquadManager.Instance.m_LeaderUseSkill = false;
+                    leader.HideSpecialRange();
                     return;
                 }
                 TouchPress();
@@ -212,14 +214,6 @@ public class LeaderSkillUseButton : Item
                 }
             }
 
-            // Recorded before the target checks below, so a cast refused for lack of a target
-            // still produces an event.
-            if (ReplayManager.Instance.IsRecording())
-            {
-                LeaderSpecialAttackEvent le = new LeaderSpecialAttackEvent(leader.gameObject, Vector3.zero, leaderValuesForTalent);
-                ReplayManager.Instance.AddEvent(le);
-            }
-
             //smash and trueshot needs targets
             if(action == TalentTypes.SMASH || action == TalentTypes.TRUE_SHOT)
             {
@@ -242,6 +236,14 @@ public class LeaderSkillUseButton : Item
                     SetSelected(false);
                     return;
                 }
+            }
+
+            // Recorded after the target checks above, so only a cast that goes ahead produces an
+            // event.
+            if (ReplayManager.Instance.IsRecording())
+            {
+                LeaderSpecialAttackEvent le = new LeaderSpecialAttackEvent(leader.gameObject, Vector3.zero, leaderValuesForTalent);
+                ReplayManager.Instance.AddEvent(le);
             }
 
             // The leader's special attack starts before the skill object is made and run.
@@ -364,21 +366,19 @@ public class LeaderSkillUseButton : Item
 
         m_leftClick = false;
 
-        // Calculate target distance
-        float distance = (leader.transform.position - position).magnitude;
-
-
         leader = SquadManager.Instance.GetLeader();
         if (leader)
         {
+            // Calculate target distance
+            float distance = (leader.transform.position - position).magnitude;
             Debug.LogWarning(action + " AttackLeader IN RANGE" + leader.unitType);
-            leader.StartSpecialAttack();
             leaderValuesForTalent.finalDamage = (int)(leader.baseDamage * leaderValuesForTalent.damage);
             string msg = string.Empty;
             // Only a release within range records the event and runs the skill. Range is compared
             // with the strict less-than.
             if (distance < leaderValuesForTalent.range)
             {
+                leader.StartSpecialAttack();
                 if (ReplayManager.Instance.IsRecording())
                 {
                     LeaderSpecialAttackEvent le = new LeaderSpecialAttackEvent(leader.gameObject, position, leaderValuesForTalent);
