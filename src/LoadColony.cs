@@ -68,7 +68,7 @@ public class LoadColony : MonoBehaviour
         UISprite sprite = GetComponentInChildren<UISprite>();
         
         if (sprite)
-            sprite.name = (!b) ? "btn_green" : "btn_yellow";
+            sprite.spriteName = (!b) ? "btn_green" : "btn_yellow";
 
         UILabel label = GetComponentInChildren<UILabel>();
 
