@@ -55,6 +55,7 @@ public class LoadFriendStronghold : MonoBehaviour
         if (!NetworkManager.IsValidGUID(targetId))
         {
             Debug.LogError(name + ": invalid target (" + targetId + ")");
+            _loadingLevel = false;
             return;
         }
 
@@ -62,6 +63,7 @@ public class LoadFriendStronghold : MonoBehaviour
         if (GameManager.Instance.IsShielded(targetId))
         {
             Debug.LogError(name + ": We're shielded so we cannot raid anyone");
+            _loadingLevel = false;
             return;
         }
 
