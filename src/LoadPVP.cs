@@ -21,11 +21,13 @@ public class LoadPVP : MonoBehaviour
 		if (BuildingManager.Instance.GetBuildingLevel(eBuildingType.LIGHTHOUSE) <= 1)
 		{
 			empty = Language.Get("MSG_NEED_LIGHTHOUSE", "GUI");
+			EnableCollider();
 			GUIManager.Instance.ShowImportantMessage(ref empty);
 		}
 		else if (UnitManager.Instance.GetCurrentPopulation(false) <= 0)
 		{
 			empty = Language.Get("PVP_MSG_NO_UNITS", "GUI");
+			EnableCollider();
 			if (empty.Length > 0)
 			{
 				GUIManager.Instance.ShowImportantMessage(ref empty);
@@ -48,6 +50,7 @@ public class LoadPVP : MonoBehaviour
 			else
 			{
 				string b = Language.Get("NUMBER_DELAY_BROKEN", "GUI");
+				EnableCollider();
 				GUIManager.Instance.ShowImportantMessage(ref b);
 			}
 		}
@@ -56,10 +59,17 @@ public class LoadPVP : MonoBehaviour
 			if (!NetworkManager.IsValidGUID(this.target))
 			{
 				Debug.LogError(base.name + ": invalid target (" + this.target + ")");
+				EnableCollider();
 				return;
 			}
 			NetworkManager.Instance.Send_Request(new NWRequestURL(URLConstants.RaidTakeOverShip + this.target, null, OnReqStatusResponse, false));
 		}
+	}
+
+	void EnableCollider()
+	{
+		if(GetComponent<Collider>())
+			GetComponent<Collider>().enabled = true;
 	}
 
 	void OnGetTarget(string v)
@@ -67,6 +77,7 @@ public class LoadPVP : MonoBehaviour
 		JSONObject _json = new JSONObject(v, -2, false, false);
 		if (!_json.HasField("id"))
 		{
+			EnableCollider();
 			return;
 		}
 		
@@ -75,6 +86,7 @@ public class LoadPVP : MonoBehaviour
 		if (!NetworkManager.IsValidGUID(target))
 		{
 			Debug.LogError(base.name + ": invalid target (" + target + ")");
+			EnableCollider();
 			return;
 		}
         NetworkManager.Instance.Send_Request(new NWRequestURL(URLConstants.RaidTakeOverShip + this.target, null, OnReqStatusResponse, false));
@@ -92,6 +104,7 @@ public class LoadPVP : MonoBehaviour
 		if (flag)
 		{
 			string msg = "This Stronghold is already being Plundered Right Now";
+			EnableCollider();
 			GUIManager.Instance.ShowImportantMessage(ref msg);
 		}
 		else
@@ -111,6 +124,7 @@ public class LoadPVP : MonoBehaviour
 		if (flag)
 		{
 			string msg = Language.Get(StringTable.Get(-1075474950), "GUI");
+			EnableCollider();
 			GUIManager.Instance.ShowImportantMessage(ref msg);
 			return;
 		}
