@@ -59,8 +59,8 @@ public class MapMenu : MonoBehaviour
 	
 	public void CloseMap()
 	{
-		// Set so a pending OnClose coroutine ends without deactivating the menu object.
-		OpeningMap = true;
+		// Set only while a fade runs, so the pending OnClose coroutine ends without deactivating the menu object.
+		OpeningMap = fading;
 		// Stops any running fade loop at its next step.
 		fading = false;
 		if(this.LoadedMap != null)
