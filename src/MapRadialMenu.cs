@@ -87,9 +87,9 @@ public class MapRadialMenu : MonoBehaviour
         int goldWin = Mathf.Max(currentGold - gold, 0);
         int rumWin = Mathf.Max(currentRum - rum, 0);
 
-        // The colony path passes true as isBoss, the boss path below false; SetData uses it for
+        // The colony path passes false as isBoss, the boss path below true; SetData uses it for
         // the extra label and loot height.
-        SetData(goldWin,rumWin, 0, true);
+        SetData(goldWin,rumWin, 0, false);
 		
 		// Gets the full available amounts, not the remaining loot shown above.
 		RaidManager.Instance.populateOceanLoot(currentGold, currentRum);
@@ -125,7 +125,7 @@ public class MapRadialMenu : MonoBehaviour
         int goldWin = Mathf.Max(currentGold - gold, 0);
         int rumWin = Mathf.Max(currentRum - rum, 0);
         
-        SetData(goldWin,rumWin,0,false);
+        SetData(goldWin,rumWin,0,true);
 		
 		RaidManager.Instance.populateOceanLoot(currentGold, currentRum);
 		
