@@ -308,10 +308,13 @@ public class MissionManager : MonoBehaviour
     private void Awake()
     {
         CheckDuplicates();
+
+        if (instance != this)
+            return;
         
         Debug.Log("MissionManager - " + name + " has been created...");
         
-        // The loading flag is static, so creating any instance resets it for the whole program.
+        // The loading flag is static, so creating the kept instance resets it for the whole program.
         s_DoneLoading = false;
 
         
@@ -1509,9 +1512,8 @@ public class MissionManager : MonoBehaviour
                 int statAmount = 0;
                 if (jstat.GetField(ref statAmount, "value"))
                 {
-                    // This uses Add, so a duplicate stat type in the saved data would throw
-                    // partway through the load. In that case the done-loading flag is not set.
-                    stats.Add(stat, statAmount);
+                    // A stat already present, or repeated in the saved data, takes the saved value.
+                    stats[stat] = statAmount;
                 }
             }
 		}
