@@ -148,6 +148,8 @@ public partial class NetworkManager : MonoBehaviour{
 	void Awake()
 	{
 		CreateInstance();
+		if (_instance != this)
+			return;
 		
 		m_ConnectionList = new List<KeyValuePair<string, string>>();
 		
@@ -193,6 +195,8 @@ public partial class NetworkManager : MonoBehaviour{
 		
 	void OnDestroy()
 	{
+		if (_instance != this)
+			return;
 		OnNetworkStarted = null;
 		OnNetworkStopped = null;
 		OnNetworkQueueRetrieved = null;
