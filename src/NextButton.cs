@@ -155,9 +155,11 @@ public class NextButton : MonoBehaviour
 	{
 		_randomRequest = -1;
 		JSONObject jSONObject = new JSONObject(p);
-		// A reply without "friend" ends the search silently and leaves the buttons disabled.
+		// A reply without "friend" ends the search with the no-players dialog and re-enables the buttons.
 		if (!jSONObject.HasField("friend"))
 		{
+			GUIManager.Instance.ShowNoPlayersAvailableDialog();
+			EnableButtons();
 			return;
 		}
 		// _lastPID is static, so repeats are detected across button instances and scenes;
@@ -182,16 +184,28 @@ public class NextButton : MonoBehaviour
 		}
 		_lastPID = currentPID;
 		_uid = jSONObject["friend"].str;
-		// Friends are skipped without a limit check, though each skip still raises _attempt.
+		// Friends and invalid ids are skipped, each skip raising _attempt toward the same limit.
 		if (GameManager.Instance.IsFriend(_uid))
 		{
 			Debug.LogError(base.name + " already friend");
 			_attempt++;
+			if (_attempt >= 10)
+			{
+				GUIManager.Instance.ShowNoPlayersAvailableDialog();
+				return;
+			}
 			RequestRandomPlayer();
 		}
 		else if (!NetworkManager.IsSocialId(_uid))
 		{
 			Debug.LogError(base.name + " invalid uid: " + _uid + " try again");
+			_attempt++;
+			if (_attempt >= 10)
+			{
+				GUIManager.Instance.ShowNoPlayersAvailableDialog();
+				return;
+			}
+			RequestRandomPlayer();
 		}
 		else
 		{
