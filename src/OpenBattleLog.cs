@@ -40,11 +40,12 @@ public class OpenBattleLog : MonoBehaviour
         else
         {
             int count = MissionManager.Instance.GetCompletedMissionCount();
-            // The tab switch and badge only happen when there is at least one completed mission,
-            // so the count == 0 branch below is never taken.
-            if(NewIndicator && count > 0)
+            // The tab switch only happens when there is at least one completed mission; the badge
+            // is hidden when there are none.
+            if(NewIndicator)
             {
-                tabPanel.SelectTab(1);
+                if(count > 0)
+                    tabPanel.SelectTab(1);
                 
                 // Show/Hide the (!) sign depending on if there are any completed missions in the log
                 if(count == 0)
