@@ -466,7 +466,7 @@ public class PanelConquered : MonoBehaviour {
 
                         go.transform.parent = transform;
                         go.transform.localScale = Vector3.one;
-                        go.transform.localPosition = new Vector3(zval, yval, 0.0f);
+                        go.transform.localPosition = new Vector3(yval, zval, 0.0f);
 
                         // Each firework is destroyed after 2 seconds; twenty of them are spawned
                         // 0.3 to 0.6 seconds apart.
