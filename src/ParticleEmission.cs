@@ -11,6 +11,7 @@ public class ParticleEmission: MonoBehaviour
 	
 	private bool canspawn = false;
 	private ParticleSystem particulsystem;
+	private Coroutine emission;
 
 	// Use this for initialization
 	void Start ()
@@ -26,7 +27,9 @@ public class ParticleEmission: MonoBehaviour
 		
 		canspawn = true;
 		particulsystem = GetComponent<ParticleSystem>();
-		StartCoroutine(SpawnParticle());
+		if (emission != null)
+			StopCoroutine(emission);
+		emission = StartCoroutine(SpawnParticle());
 	}
 	
 	public void EndEmission()
