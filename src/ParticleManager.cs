@@ -64,11 +64,12 @@ void Awake()
 		if(pc != null)
 		{
 			SpawnParticle(pc, position, velocity, size);
-			// Cached only after a successful emit. An instance without a ParticleSystem is left in
-			// the scene but never cached, so later calls load it again.
+			// Cached only after a successful emit. An instance without a ParticleSystem is destroyed
+			// and never cached, so later calls load it again.
 			manager.Add(particleParh, pc);
 			return true;
 		}
+		Destroy(go);
 		return false;
 	}
 }
