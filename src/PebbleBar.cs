@@ -47,7 +47,7 @@ public class PebbleBar : MonoBehaviour
 
 		parentObject = _notificationGrid.gameObject;
 
-		Vector3 notificationPosition = _notificationGrid.transform.localPosition;
+		Vector3 notificationPosition = _notificationPosition;
 		// The grid is shifted left by half the dots' width at 24 units each. For example, 5 pages
 		// move it 60 units.
 		notificationPosition.x -= (PageCount * 24) * 0.5f;
