@@ -135,14 +135,20 @@ public class PlaceableItem : Item
             SetSelected(false);
             Item.ActiveItem = null;
             IsActive = false;
+            TouchManager.onRelease -= OnTouchRelease;
 
             return;
         }
         else
         {
+            if (objectOnTouch == null)
+            {
+                return;
+            }
+
             if (UnitManager.Instance != null)
             {
-                // The consumable is counted as used even when the release hit no object, though
+                // The consumable is counted as used only when the release hit an object, since
                 // the action only runs on a hit.
                 UnitManager.Instance.ConsumableUsed(powerupType);
             }
