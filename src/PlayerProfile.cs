@@ -249,7 +249,7 @@ public class PlayerProfile : BaseTribePanel{
 			FinalCheck();
 			return;
 		}
-		else if(myRole != TribeRole.LEADER && myRole != TribeRole.OFFICER && myMemberCount <= 50) {
+		else if((myRole != TribeRole.LEADER && myRole != TribeRole.OFFICER) || myMemberCount > 50) {
 			clanInfoLoaded = true;
 			FinalCheck();
 			return;
@@ -331,10 +331,11 @@ public class PlayerProfile : BaseTribePanel{
 			return;
 		}
 		
-		// localCheckDone is not cleared here. HandleRefresh clears it, and HandlePlayerInfoReply
+		// localCheckDone is cleared here and in HandleRefresh, and HandlePlayerInfoReply
 		// sets it again.
 		playerLoaded = false;
 		clanInfoLoaded = false;
+		localCheckDone = false;
 		playerID = id;
 		if(hidableObjectsGroup != null) {
 			NGUITools.SetActive(hidableObjectsGroup, false);
@@ -556,14 +557,16 @@ public class PlayerProfile : BaseTribePanel{
 			List<JSONObject> members = gangData[AccountManagementService.Keys.members].list;
 
 			JSONObject member = members
-				.First(x => {
+				.FirstOrDefault(x => {
 					return x.HasField(AccountManagementService.Keys.id_key) 
 						&& x[AccountManagementService.Keys.id_key].str == GameManager.Instance.GetPlayerId();
 				});
 
 			if(member && member.HasField(AccountManagementService.Keys.role_key)) {
-				myRole = (TribeRole)System.Enum.Parse(typeof(TribeRole), member[AccountManagementService.Keys.role_key].str);
+				myRole = (TribeRole)System.Enum.Parse(typeof(TribeRole), member[AccountManagementService.Keys.role_key].str, true);
 				GetCanMessagePlayer();
+			} else {
+				clanInfoLoaded = true;
 			}
 		}
 		
