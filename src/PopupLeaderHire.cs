@@ -125,7 +125,7 @@ public class LeaderTooltipButton : MonoBehaviour
         while (_isHover)
         {
             yield return null;
-            if (!UICamera.hoveredObject.name.Equals(this.name))
+            if (UICamera.hoveredObject == null || !UICamera.hoveredObject.name.Equals(this.name))
             {
                 this._isHide = true;
                 NGUITools.SetActive(ttLeader.gameObject, false);
