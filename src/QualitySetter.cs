@@ -518,7 +518,7 @@ public class QualitySetter : MonoBehaviour {
 				setShaderLOD(ShaderQuality);
 			}
 			
-			Debug.Log ( "qualityLevel("+QualitySettings.GetQualityLevel()+"), targetFrameRate("+Application.targetFrameRate+"), deviceScreenSize("+deviceScreenSize.ToString()+"), dynamicShadows("+(!DynamicShadows ? "true" : "false")+"), desiredSceneLOD("+ShaderQuality+")" );
+			Debug.Log ( "qualityLevel("+QualitySettings.GetQualityLevel()+"), targetFrameRate("+Application.targetFrameRate+"), deviceScreenSize("+deviceScreenSize.ToString()+"), dynamicShadows("+(DynamicShadows ? "true" : "false")+"), desiredSceneLOD("+ShaderQuality+")" );
 			
 			PlayerPrefs.SetInt("reloading", 0);
 			PlayerPrefs.Save();
