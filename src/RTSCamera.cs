@@ -115,9 +115,9 @@ public class RTSCamera : MonoBehaviour
         {
             float currDistance = m_OrbitCurrDistance;
             currDistance = Mathf.Max(m_MinDistanceBlah, Mathf.Min(m_MaxDistance, currDistance));
-            // Worked example with the defaults: a distance of 30 gives t = (30 - 8) / 85 ≈ 0.26
-            // and a speed of Lerp(90, 300, 0.26) ≈ 144, so zoom slows down up close.
-            float m_CurrZoomSpeed = Mathf.Lerp(ZoomSpeed * m_SpeedFactorAtMin, ZoomSpeed, ((currDistance - m_MinDistanceBlah) / m_MaxDistance));
+            // Worked example with the defaults: a distance of 30 gives t = (30 - 8) / 77 ≈ 0.29
+            // and a speed of Lerp(90, 300, 0.29) ≈ 150, so zoom slows down up close.
+            float m_CurrZoomSpeed = Mathf.Lerp(ZoomSpeed * m_SpeedFactorAtMin, ZoomSpeed, Mathf.InverseLerp(m_MinDistanceBlah, m_MaxDistance, currDistance));
             zoom += m_Zoom * m_CurrZoomSpeed * 10.0f * _cappedDeltaTime;
             // Limits one frame's move along the view to 5 units either way.
             zoom = Mathf.Clamp(zoom, -5f, 5f);
@@ -183,7 +183,7 @@ public class RTSCamera : MonoBehaviour
                 float currDistance = m_OrbitCurrDistance;
                 currDistance = Mathf.Max(m_MinDistanceBlah, Mathf.Min(m_MaxDistance, currDistance));
                 // Same distance-based speed curve as zoom, applied to DragSpeed.
-                float _dragSpeed = Mathf.Lerp(DragSpeed * m_SpeedFactorAtMin, DragSpeed, ((currDistance - m_MinDistanceBlah) / m_MaxDistance));
+                float _dragSpeed = Mathf.Lerp(DragSpeed * m_SpeedFactorAtMin, DragSpeed, Mathf.InverseLerp(m_MinDistanceBlah, m_MaxDistance, currDistance));
                 Touch touch = Input.GetTouch(0);
                 Vector2 _touchDrag2d = touch.deltaPosition / 100f;
                 // "forward" holds the camera's right axis, and "right" is that axis turned 90
@@ -227,7 +227,7 @@ public class RTSCamera : MonoBehaviour
                         Vector2 _touchMora2d = mora.deltaPosition / 100f;
                         float currDistance = Vector3.Distance(m_OrbitTarget, m_OrbitMouseDownPos);
                         currDistance = Mathf.Max(m_MinDistanceBlah, Mathf.Min(m_MaxDistance, currDistance));
-                        float rotateSpeed = Mathf.Lerp(OrbitSpeed * m_SpeedFactorAtMin, OrbitSpeed, ((currDistance - m_MinDistanceBlah) / m_MaxDistance));
+                        float rotateSpeed = Mathf.Lerp(OrbitSpeed * m_SpeedFactorAtMin, OrbitSpeed, Mathf.InverseLerp(m_MinDistanceBlah, m_MaxDistance, currDistance));
 
                         m_OrbitCurrRotation_Y_Axis += _touchMora2d.x * rotateSpeed * 0.1f;
                         m_OrbitCurrRotation_X_Axis -= _touchMora2d.y * rotateSpeed * 0.1f;
@@ -288,9 +288,9 @@ public class RTSCamera : MonoBehaviour
 
         if (CameraHolder != null)
         {
-            // Eases the holder's world position toward the value saved from its localPosition in
+            // Eases the holder's localPosition toward the value saved from its localPosition in
             // Awake, at the slower dt*3 rate.
-            CameraHolder.transform.position = Vector3.Lerp(CameraHolder.transform.position, m_TargetHolderPos, _cappedDeltaTime * 3f);
+            CameraHolder.transform.localPosition = Vector3.Lerp(CameraHolder.transform.localPosition, m_TargetHolderPos, _cappedDeltaTime * 3f);
         }
     }
 
