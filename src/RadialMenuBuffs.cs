@@ -67,6 +67,7 @@ public class RadialMenuBuffs : MonoBehaviour
 			this._labels[this._spriteCount].text = Language.Get(buff.nameLocalized + "_UI", "UI").Replace("<<<1>>>", text + buff.yieldMax.ToString() + "%");
 			// The slot advances only when both sprite and label exist, so a null pair is skipped
 			// without consuming a slot.
+			NGUITools.SetActive(this._sprites[this._spriteCount].cachedTransform.parent.gameObject, true);
 			this._spriteCount++;
 		}
 	}
