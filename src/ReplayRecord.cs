@@ -373,9 +373,9 @@ public class ReplayRecord
             }
         }
 
-        // The text is encoded as ASCII, so any character outside ASCII in an event becomes '?' and
-        // does not survive a save and load.
-        byte[] uncompressed = System.Text.Encoding.ASCII.GetBytes(events.Print(false));
+        // The text is encoded as UTF-8, so characters outside ASCII in an event survive a save and
+        // load.
+        byte[] uncompressed = System.Text.Encoding.UTF8.GetBytes(events.Print(false));
         byte[] compressed   = CLZF2.Compress(uncompressed);
         data.AddField("data_s", System.Convert.ToBase64String(compressed));
         DebugSB.Append("<color=blue>ReplayRecord Save Logs ></color> uncompressed: ").Append(uncompressed.Length.ToString());
@@ -432,7 +432,7 @@ public class ReplayRecord
             byte[] uncompressed = CLZF2.Decompress(compressed);
             // "data_s" in the caller's JSON object is replaced by the parsed events, so the input
             // is changed in place.
-            data["data_s"] = new JSONObject(System.Text.Encoding.ASCII.GetString(uncompressed));
+            data["data_s"] = new JSONObject(System.Text.Encoding.UTF8.GetString(uncompressed));
             Debug.Log(GetType() + "] Decompressed from " + uncompressed.Length + " to " + compressed.Length + ".");
         }
         Debug.Log(GetType() + "] Attacker = " + m_AttackerName + " (" + m_AttackerId + ") vs Victim = " + m_VictimName + " (" + m_VictimId + ") in Scene = " + m_SceneName + " with " + data["data_s"].Count + " events.");
