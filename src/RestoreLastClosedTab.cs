@@ -130,6 +130,11 @@ public class RestoreLastClosedTab : MonoBehaviour
                         topListsCmp.LoadData((TopLists.TopListType)tabIndex);
                     }
                     break;
+
+                default:
+                    //basic tab setup - reselect the last active tab
+                    SetTabActive(tabIndex);
+                    break;
             }
         }
         else
