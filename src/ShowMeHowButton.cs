@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -13,11 +14,12 @@ public class ShowMeHowButton : MonoBehaviour
 	{
 		if (_dailyMissionItem != null && _dailyMissionItem._mission != null)
 		{
-			// Runs every frame so the button follows the mission's completion state in both
-			// directions.
+			// Runs every frame while shown; once hidden, the mission item waits for the mission to
+			// become incomplete again and shows the button.
 			if (gameObject.activeSelf && _dailyMissionItem._mission.DailyMissionCompleted)
 			{
 				gameObject.SetActive(false);
+				_dailyMissionItem.StartCoroutine(ShowWhenMissionIncomplete());
 			}
 			else if (!gameObject.activeSelf && !_dailyMissionItem._mission.DailyMissionCompleted)
 			{
@@ -26,6 +28,14 @@ public class ShowMeHowButton : MonoBehaviour
 		}
 	}
 	
+	private IEnumerator ShowWhenMissionIncomplete()
+	{
+		while (_dailyMissionItem != null && _dailyMissionItem._mission != null && _dailyMissionItem._mission.DailyMissionCompleted)
+			yield return null;
+		if (this != null && _dailyMissionItem != null && _dailyMissionItem._mission != null)
+			gameObject.SetActive(true);
+	}
+
 	private void OnClick()
 	{
 		if (GUIManager.Instance == null || ShowMeHowManager.Instance == null)
