@@ -126,6 +126,8 @@ public class ShowMeHowChangeLeader : ShowMeHowBase
 				
 				// Tab index 1 is the one the leader steps need. UpdateUI aborts if the player
 				// leaves it.
+				if (_sanctuaryUI == null)
+					break;
 				_leaderTabIndex = _sanctuaryUI.GetSelectedTabIndex();
 				if (_leaderTabIndex == 1)
 				{
@@ -238,11 +240,15 @@ public class ShowMeHowChangeLeader : ShowMeHowBase
 	private void CheckIfSanctuaryOpen()
 	{
 		_currentInGameWindowUIPanel = AbortIfNull(GUIManager.Instance.GetCurrentInGameWindow());
+		if (_currentInGameWindowUIPanel == null)
+			return;
 		_sanctuaryUI = AbortIfNull(_currentInGameWindowUIPanel.GetComponent<BuildingPanel>());
 	}
 	
 	private void UpdateUI()
 	{
+		if (_sanctuaryUI == null)
+			return;
 		_leaderTabIndex = _sanctuaryUI.GetSelectedTabIndex();
 		if (_leaderTabIndex != 1)
 		{
