@@ -264,6 +264,7 @@ public class ShowMeHowItem : MonoBehaviour
     
 	public void Init(string header, ShowMeHowInstigator inst, ShowMeHowType btnType, ShowMeHowManager.ShowMeHow showType)
 	{
+        this.StopAllCoroutines();
         NGUITools.SetActive(this.itemObject, true);
         if (tabHeaderLabel) NGUITools.SetActive(tabHeaderLabel.gameObject, false);
         // Turning the bar off here also resets icon poses from an earlier use of the row.
@@ -282,6 +283,7 @@ public class ShowMeHowItem : MonoBehaviour
     /// </summary>
     public void Init(ShowMeHowHeader header, bool smallness)
     {
+        this.StopAllCoroutines();
         NGUITools.SetActive(this.itemObject, false);
 
         if (tabHeaderLabel)
@@ -342,6 +344,7 @@ public class ShowMeHowItem : MonoBehaviour
 
     public void SetProgress(BaseDailyMission mission)
 	{
+        this.StopAllCoroutines();
         checkIconAnim();
 		IsProgressBarEnabled = true;
         StartCoroutine(trackDailyMissionProgress(mission));
@@ -349,6 +352,7 @@ public class ShowMeHowItem : MonoBehaviour
 	
 	public void SetProgress(string prog, float filledPercentage = 1.0f)
 	{
+		this.StopAllCoroutines();
 		IsProgressBarEnabled = true;
         // For example, 0.25 of a bar 400 wide gives a fill of 100; the value is not clamped.
         progressbarFill.width = (int)(filledPercentage * BarWidth);
@@ -357,6 +361,7 @@ public class ShowMeHowItem : MonoBehaviour
 
 	public void SetProgress(DateTime currentTime, DateTime deadline, bool trackSkulls)
 	{
+        this.StopAllCoroutines();
         checkIconAnim();
 		// The coroutine starts before the bar is enabled; its first frame only runs at the next
 		// yield point, so order does not matter here.
