@@ -441,8 +441,8 @@ public class ShowMeHowMenu : MonoBehaviour
 				levelRequirement = raid.LevelRequirement;
 		}
 		
-		// Keeps any building with Data whose level meets the lowest raid requirement.
-		List<Building> existingRaidCamps = Building.AllInstances.Where(w => w.HasData && w.Data.Level >= levelRequirement).ToList();
+		// Keeps the raid camps with Data whose level meets the lowest raid requirement.
+		List<Building> existingRaidCamps = Building.AllInstances.Where(w => w.buildingType == eBuildingType.RAID_CAMP && w.HasData && w.Data.Level >= levelRequirement).ToList();
 		
 		List<Building> raidCampReadyForAssignment = existingRaidCamps.Where(w => w.HasData && w.Data.ActiveRaidMission == null).ToList();
 		
