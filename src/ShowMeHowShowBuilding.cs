@@ -101,9 +101,9 @@ public class ShowMeHowShowBuilding : ShowMeHowBase
 				return;
 			}
 			
-			// m_building is null here if the target had no Building component; the comparison
-			// assumes step 0 found one.
-			if (radialMenu.Building.buildingType == m_building.buildingType)
+			// m_building is null here if the target had no Building component; that case is
+			// treated like a different building.
+			if (m_building && radialMenu.Building.buildingType == m_building.buildingType)
 			{
 				ClearHighlights();
 				AdvanceStep();
@@ -112,7 +112,7 @@ public class ShowMeHowShowBuilding : ShowMeHowBase
 			{
 				ClearHighlights();
 				// Skipping to 4 waits only for the wrong building's radial menu to close.
-				AdvanceStep(3);
+				AdvanceStep(2);
 			}
 		}
 		break;
