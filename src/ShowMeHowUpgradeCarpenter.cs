@@ -118,6 +118,10 @@ public class ShowMeHowUpgradeCarpenter : ShowMeHowBase
 						 constructionMenu._expectedCategory != eBuildingCategory.SUPPORT)
 				{
 					ClearHighlights();
+					_toHighlight.Clear();
+					_toHighlight.element = eHLElement.BUILDING_CATEGORY_BUTTON;
+					_toHighlight.buildingCategory = eBuildingCategory.SUPPORT;
+					TutorialsManager.Instance.HighlightElement(ref _toHighlight, true);
 					BacktrackStep();
 				}
 			}
