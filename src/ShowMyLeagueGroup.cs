@@ -287,9 +287,13 @@ public class ShowMyLeagueGroup : MonoBehaviour
                 // Check if the user is a friend
                 if (GameManager.Instance.IsUserIDFriendOwner(_myBrawlPlayersData[userIndex].playerID))
                 {
-                    // The background is only ever set to "Banner-plain" here, never set back, so a
-                    // reused row keeps it after a refresh.
+                    // Friends get the "Banner-plain" background; other rows get the prefab's
+                    // background back.
                     display._background.spriteName = "Banner-plain";
+                }
+                else
+                {
+                    display._background.spriteName = _leaguePlayerDisplayPrefab.GetComponent<LeaguePlayerDisplay>()._background.spriteName;
                 }
 
                 // Check if the user is going upwards or downwards in the league
@@ -299,7 +303,7 @@ public class ShowMyLeagueGroup : MonoBehaviour
                     NGUITools.SetActive(display._downArrow.gameObject, false);
                 }
                 else
-                    if (userIndex > data.Length - downLeagueCount)
+                    if (userIndex >= data.Length - downLeagueCount)
                     {
                         NGUITools.SetActive(display._upArrow.gameObject, false);
                         NGUITools.SetActive(display._downArrow.gameObject, true);
