@@ -33,9 +33,10 @@ public class ShowStoreButton : MonoBehaviour {
         }
 
         // Check if trying to buy Skull buildings while in AoO
-        if (categoryToShow == eBuildingCategory.SKULLS && NetworkManager.AoOEnabled && !NetworkManager.Instance.IsAoOMaster())
+        eBuildingCategory category = categoryToShow;
+        if (category == eBuildingCategory.SKULLS && NetworkManager.AoOEnabled && !NetworkManager.Instance.IsAoOMaster())
         {
-            categoryToShow = eBuildingCategory.GOLD_RUM;
+            category = eBuildingCategory.GOLD_RUM;
         }
 
         UIPanel panel = GUIManager.Instance.ShowInGamePanel(PanelContainer.ContainerID.CONSTRUCTION_MENU, true);
@@ -45,7 +46,7 @@ public class ShowStoreButton : MonoBehaviour {
         }
 
         // BuildingMenu must be on the returned panel, or this line throws.
-        panel.GetComponent<BuildingMenu>()._expectedCategory = categoryToShow;
+        panel.GetComponent<BuildingMenu>()._expectedCategory = category;
         AudioManager.sharedInstance.PlaySound("new_button_rum", true);
     }
 }
