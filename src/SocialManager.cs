@@ -142,8 +142,8 @@ public class SocialManager : MonoBehaviour
     
     void OnDestroy()
     {
-        onAuthenticated = null;
-        onFriendsLoaded = null;
+        onAuthenticated -= OnAuthenticated;
+        onFriendsLoaded -= OnFriendsLoaded;
     }
 
     public bool IsLoggedToGameCenter()
