@@ -143,7 +143,7 @@ public class SpawnZone : MonoBehaviour
         Vector3 pointOnLine = Vector3.zero;
         dist = Mathf.Infinity;
         // The edges are scanned in two loops split at half, and together they cover edges 0-1
-        // through (n-2)-(n-1). The closing edge from the last node back to node 0 is never tested.
+        // through (n-2)-(n-1). The closing edge from the last node back to node 0 is tested last.
         int half = nodes.Count / 2;
 
         for (i = 1; i < half; i++)
@@ -161,10 +161,10 @@ public class SpawnZone : MonoBehaviour
             }
         }
 
-        for (i = half; i < nodes.Count; i++)
+        for (i = half; i <= nodes.Count; i++)
         {
             Vector3 a = nodes[i - 1].position;
-            Vector3 b = nodes[i].position;
+            Vector3 b = nodes[i % nodes.Count].position;
 
             Vector3 closestPointOnLine = ProjectPointOnLineSegment(a, b, point);
             float distToLine = ToolKit.SqrDistance2D(closestPointOnLine, point);
