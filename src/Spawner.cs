@@ -98,6 +98,12 @@ public class Spawner : MonoBehaviour
             return;
         }
 
+        if (!enabled)
+        {
+            ignoreClick = false;
+            return;
+        }
+
         if (ignoreClick || disabledSpawn)
         {
             return;
@@ -122,7 +128,7 @@ public class Spawner : MonoBehaviour
         }
         if (builder != null)
         {
-            SpawnCrewToTarget(builder, hitInfo.point);
+            SpawnCrewToTarget(builder, touched);
         }
     }
 
@@ -204,6 +210,14 @@ public class Spawner : MonoBehaviour
                 // CreateUnit reads SelectedUnit, so it must be set before each call.
                 UnitManager.Instance.SelectedUnit = targetUnit;
 
+                // A unit is skipped, and not counted, when the leader was already spawned or the
+                // stock is empty.
+                if (!CreateUnit())
+                {
+                    Destroy(pair.Key);
+                    continue;
+                }
+
                 if(unitsCreated.ContainsKey(targetUnit))
                 {
                     unitsCreated[targetUnit] = unitsCreated[targetUnit] + 1;
@@ -212,10 +226,6 @@ public class Spawner : MonoBehaviour
                 {
                     unitsCreated.Add(targetUnit, 1);
                 }
-                
-                // The result is ignored. The unit is still placed and counted even when the leader
-                // was already spawned or the stock is empty.
-                CreateUnit();
 
                 GameObject instPrefab = pair.Key;
                 Vector3 offsetPoint = Vector3.zero;
