@@ -186,7 +186,7 @@ public class SpecialShopTab : MonoBehaviour
                 // This relies on currentLevel being non-null whenever next-level data exists.
                 nextStatLabels[0].text = "+" + (nextLevel.hitpoints - currentLevel.hitpoints);
 
-                float buildtimeInMins = (int)currentLevel.buildingtime / 60f;
+                float buildtimeInMins = (int)nextLevel.buildingtime / 60f;
 
                 if (buildtimeInMins < 1f)
                 {
