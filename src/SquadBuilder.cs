@@ -22,6 +22,7 @@ public class SquadBuilder : MonoBehaviour {
 	private float MaximumThreshold;//this shouldnt get updated
 	public float m_Threshold = 30;
 	protected static List<SquadBuilder> allInstances;
+	private static int s_SkipReleaseFrame = -1;
 	public static List<SquadBuilder> AllInstances {
 		get { if (allInstances == null) { allInstances = new List<SquadBuilder>(); } return allInstances; }
 	}
@@ -117,12 +118,12 @@ public class SquadBuilder : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The plan and the dictionary each lose one entry of this type; with none queued the budget
-	/// still goes up but is capped below.
+	/// The plan and the dictionary each lose one entry of this type; with none queued nothing
+	/// changes.
 	/// </summary>
 	public void RemoveMember (UnitTypes unitType)
 	{
-		m_SquadPlan.Remove(unitType);
+		if (!m_SquadPlan.Remove(unitType)) { return; }
 
 		m_Threshold += UnitManager.Instance.GetUnitCrewValue (unitType);
 
@@ -321,9 +322,11 @@ public class SquadBuilder : MonoBehaviour {
 		// squad spawns.
 		if (SquadManager.Instance.m_LeaderUseSkill)
 		{
+			s_SkipReleaseFrame = Time.frameCount;
 			SquadManager.Instance.m_LeaderUseSkill = false;
 			return;
 		}
+		if (s_SkipReleaseFrame == Time.frameCount) { return; }
 		if (m_SquadPlanDict != null && m_SquadPlanDict.Count > 0)//this check is done in the spawner again, maybe spam target preparedness also to avoid gettingintodeadlocks by spam spawning ?
 		{
 			if(canSpawn){						
