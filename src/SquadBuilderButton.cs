@@ -270,11 +270,16 @@ public class SquadBuilderButton : MonoBehaviour {
 			return;
 		}
 
+		int planned = m_SquadBuilder.m_SquadPlan.Count;
 		m_SquadBuilder.AddMember (this.unitType);
+		if (m_SquadBuilder.m_SquadPlan.Count == planned) {
+			ResetStatus ();
+			return;
+		}
 		AudioManager.sharedInstance.PlaySound("UI_units_Ramp_01", SoundInterruptType.DontInterrupt, false);
 
-		// Counted only after AddMember; AddMember can still refuse on the squad cap and the count
-		// still rises here.
+		// Counted only after AddMember; an add refused on the squad cap returns above and is not
+		// counted.
 		m_QueuedCount++;
 
 		UpdateUI ();
