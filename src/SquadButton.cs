@@ -250,7 +250,7 @@ public class SquadButton : MonoBehaviour {
 		transform.localScale = Vector3.one;
 	}
 	internal void SetTargetedIconScale () {
-		transform.localScale = new Vector3(1.1f, 1.1f);
+		transform.localScale = new Vector3(1.1f, 1.1f, 1f);
 	}
 	
 	private class UnitButtonEntry
