@@ -375,8 +375,8 @@ public class SquadMemberAI : BaseSoldierAI // This is both a player and an enemy
 				setNewTarget = false;
 			} 
 			
-			// Always switch targets if we are waiting for orders!!
-			if (GetCurrentState() == SquadMemberAI.States.WaitForOrders)
+			// Always switch targets if we are waiting for orders and have an attacker!!
+			else if (GetCurrentState() == SquadMemberAI.States.WaitForOrders)
 			{
 				setNewTarget = true;
 			}
