@@ -48,7 +48,7 @@ public class StrongholdUnitSpawner : MonoBehaviour
             component.Play(this.m_Animations[num]);
         }
         // Cycling runs only when there is more than one animation to choose from.
-        if (m_Animations.Count > 1)
+        if (component && m_Animations.Count > 1)
         {
             base.StartCoroutine(PlayRandomAnimations(component));
         }
@@ -63,7 +63,7 @@ public class StrongholdUnitSpawner : MonoBehaviour
     {
         while (true)
         {
-            int num = UnityEngine.Random.Range(1, this.m_Animations.Count - 1);
+            int num = UnityEngine.Random.Range(1, this.m_Animations.Count);
             animation.Play(this.m_Animations[num]);
             yield return new WaitForSeconds(UnityEngine.Random.Range(15f, 30f));
         }
