@@ -76,19 +76,19 @@ public class TabbedPanel : MonoBehaviour
 	  {
 	    GameObject prefab = Resources.Load(tab2prefab) as GameObject;
 	    Tab2.Init(TabGroup, prefab);
-	    NGUITools.SetActive(Tab2.gameObject, true);
+	    NGUITools.SetActive(Tab2.gameObject, prefab != null);
 	  }
 
 		if (Tab3)
 		{
 			GameObject prefab = Resources.Load(tab3prefab) as GameObject;
 			Tab3.Init(TabGroup, prefab);
-			NGUITools.SetActive(Tab3.gameObject, true);
+			NGUITools.SetActive(Tab3.gameObject, prefab != null);
 		}
 		Debug.Log (Tab2 == null);
 		TabGroup.Select (Tab2);
 
-		if (Tab2.gameObject.activeSelf)
+		if (Tab2 != null && Tab2.gameObject.activeSelf)
 		{
 			TabGroup.Select(Tab2);
 		}
