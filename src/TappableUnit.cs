@@ -155,8 +155,9 @@ public class TappableUnit : TouchableObject
       this.baseAI.enabled = false;
     }
 
-    currentAnimation = go.GetComponent<UnityEngine.Animation>() ?? 
-      go.GetComponentInChildren<UnityEngine.Animation>();
+    currentAnimation = go.GetComponent<UnityEngine.Animation>();
+    if( currentAnimation == null )
+      currentAnimation = go.GetComponentInChildren<UnityEngine.Animation>();
   }
 
   /// <summary>
