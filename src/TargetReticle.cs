@@ -249,7 +249,7 @@ public class TargetReticle : MonoBehaviour
         an.CrossFade("Out", 0.1f);
         duration = Mathf.Max(duration, outro.length);
       }
-      outro = arrowsAnim.GetClip("Out");
+      outro = arrowsAnim ? arrowsAnim.GetClip("Out") : null;
       if (outro)
       {
         arrowsAnim.CrossFade("Out", 0.1f);
