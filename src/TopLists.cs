@@ -72,7 +72,7 @@ public class TopLists : BaseTribePanel
 	private List<sPlayer> nationList;
 	private List<BaseTribePanel.TribeData> tribeList;
 
-	private int entryPoint;
+	private int entryPoint = -1;
 
 	private bool isInit = false;
 
