@@ -54,14 +54,14 @@ public class ToplistBrowse : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Arrow, collider and rank display are always the inverse of the spinner.
+	/// Arrow and collider are always the inverse of the spinner; the rank display too when a rank is set.
 	/// </summary>
 	public void ShowRudder(bool enabled)
 	{
 		if (arrow) arrow.enabled = !enabled;
 		if (arrowCollider) arrowCollider.enabled = !enabled;
-		if (rumIcon) rumIcon.enabled = !enabled;
-		if (rumLabel) rumLabel.enabled = !enabled;
+		if (rumIcon) rumIcon.enabled = !enabled && GameManager.Instance.Rank != 0;
+		if (rumLabel) rumLabel.enabled = !enabled && GameManager.Instance.Rank != 0;
 		if (loadingRudder) loadingRudder.SetActive(enabled);
 	}
 }
