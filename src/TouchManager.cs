@@ -68,6 +68,7 @@ public class TouchManager : MonoBehaviour
 	/// </summary>
 	private void OnDestroy() 
 	{
+		if(instance != this) { onTouchMovesCamera -= OnTouchMovesCameraListener; return; }
 		onPress 				= null;
 		onRelease 				= null;
 		onTouchMovesCamera 		= null;
@@ -364,7 +365,7 @@ public class TouchManager : MonoBehaviour
 				if(Input.GetTouch(i).phase==TouchPhase.Began){
 					isPressed = true;
 					mousePosOnPress = (Vector3)(Input.GetTouch(i).position);
-				}else if(Input.GetTouch(i).phase==TouchPhase.Ended){
+				}else if(Input.GetTouch(i).phase==TouchPhase.Ended || Input.GetTouch(i).phase==TouchPhase.Canceled){
 					isPressed = false;
 					mousePosOnRelease = (Vector3)(Input.GetTouch(i).position);
 				}
