@@ -34,7 +34,7 @@ public class TrainingLabel : MonoBehaviour
 			m_label.text = "Queue: " + amount.ToString() + Environment.NewLine;
 			
 			if(amount > 0)
-				m_label.text += "New unit in: " + m_building.Data.GetTotalQueueTimeLeft(false).Seconds.ToString();
+				m_label.text += "New unit in: " + ((int)m_building.Data.GetTotalQueueTimeLeft(false).TotalSeconds).ToString();
 		}
 	}
 	
