@@ -15,7 +15,7 @@ public partial class TribeChatHandler : ChatHandler
 {
     /// <summary>
     /// Each flag goes false when its request is sent and true when the answer is handled; an empty
-    /// answer, or 'no members' for roles, returns early and leaves the flag false.
+    /// answer, or 'no members' for roles, returns early but still sets the flag.
     /// </summary>
     private bool rolesLoaded = false;
     private bool donationsLoaded = false;
@@ -156,8 +156,9 @@ public partial class TribeChatHandler : ChatHandler
             return;
         }
 
-        if (string.IsNullOrEmpty(result))
+        if (string.IsNullOrEmpty(result) || result == NetworkManager.FAILED_RESULT)
         {
+            donationsLoaded = true;
             return;
         }
 
@@ -188,11 +189,13 @@ public partial class TribeChatHandler : ChatHandler
 
         if (result == "no members")
         {
+            rolesLoaded = true;
             return;
         }
 
         if (string.IsNullOrEmpty(result))
         {
+            rolesLoaded = true;
             return;
         }
 
