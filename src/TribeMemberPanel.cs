@@ -71,6 +71,10 @@ public class TribeMemberPanel : UnityEngine.MonoBehaviour
 			StartCoroutine(PollOnlineStatus());
 		}
 	}
+	private void OnDisable()
+	{
+		isPolling = false;
+	}
 	private void OnMoreButtonClick(UnityEngine.GameObject button)
 	{
 		if (GUIManager.Instance)
