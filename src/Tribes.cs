@@ -404,6 +404,11 @@ public partial class Tribes : BaseTribePanel
 			UIEventListener.Get(modifyButton).onClick -= OnModifyClick;
 		}
 
+		if (gangTypeButton)
+		{
+			UIEventListener.Get(gangTypeButton).onClick -= ChangeUserGangType;
+		}
+
 		if (cancelButton)
 		{
 			UIEventListener.Get(cancelButton).onClick -= OnTribeSettingCancel;
