@@ -58,6 +58,10 @@ public class Trueshot : TalentEffectBase
 		Squad.TargetObjective to = sma.GetSquad().userTarget;
 		if(to == null || to.TargetGameObject == null)
 		{
+			if(_leaderSquadMemberAI != null)
+			{
+				_leaderSquadMemberAI.StopSpecialAttack();
+			}
 			yield break;
 		}
 		
