@@ -200,9 +200,12 @@ public class TutorialConstructingDistillery : TutorialBase
 			}
 			case 6:
 			{
-				// This event is queued on every Run while on step 6, not once, because it sits
-				// outside the CurrentDisplayedStep guard.
-				EventManager.Instance.AddAPIEvent(PirateEventCreator.FirstTimeExperience(502, "TAG_TRAINING", "TAG_BUILT TUT"));
+				// This event is queued once on entering step 6, inside the CurrentDisplayedStep guard.
+				if (base.CurrentDisplayedStep < this.CurrentTutorialStep)
+				{
+					EventManager.Instance.AddAPIEvent(PirateEventCreator.FirstTimeExperience(502, "TAG_TRAINING", "TAG_BUILT TUT"));
+					base.CurrentDisplayedStep = this.CurrentTutorialStep;
+				}
 				if (TutorialsManager.Instance.IsBuildingConstructed(eBuildingType.DISTILLERY))
 				{
 					base.CurrentDisplayedStep = this.CurrentTutorialStep;
