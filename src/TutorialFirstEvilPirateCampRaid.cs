@@ -409,9 +409,8 @@ public class TutorialFirstEvilPirateCampRaid : TutorialBase
                     EventManager.Instance.AddAPIEvent(PirateEventCreator.FirstTimeExperience(706 + TutorialsManager.Instance.tutorialEventStep, "sh_first_evil_pirate_camp_raid", "select map target for retry"));
                     // Adding 10000 moves every later event id of the retry into a separate range.
                     TutorialsManager.Instance.tutorialEventStep += 10000;   //jumg 10,000 for skipping tutorial                                 
-                    // Goes back to step 11, which checks the ranked units again before another
-                    // attack.
-                    BacktrackStep();
+                    // Goes back to step 5, which opens the map again for another attack.
+                    BacktrackStep(7);
                 }
                 else if (CurrentDisplayedStep < CurrentTutorialStep)
                 {
