@@ -10,6 +10,8 @@ public class TutorialHLTweenPump : MonoBehaviour {
 	
 	private Vector3 originalScale = Vector3.one;
 	
+	private TweenScale addedTween;
+	
 	// Use this for initialization
 	void Start () {
 		if(tween != null && transform != null && transform.parent != null && transform.parent.transform != null && transform.parent.gameObject != null)
@@ -23,6 +25,7 @@ public class TutorialHLTweenPump : MonoBehaviour {
 			animatedClone.from = originalScale;
 			animatedClone.style = tween.style;
 			animatedClone.enabled = true;
+			addedTween = animatedClone;
 		}
 	}
 	
@@ -32,9 +35,10 @@ public class TutorialHLTweenPump : MonoBehaviour {
 		// at a mid-pulse size.
 		if(tween != null && transform != null && transform.parent != null && transform.parent.transform != null && transform.parent.gameObject != null)
 		{
-			// GetComponent returns the first TweenScale on the parent. If the parent already had
-			// one, that one may be removed instead of the clone.
-			Destroy(transform.parent.gameObject.GetComponent<TweenScale>());
+			// Only the TweenScale added in Start is removed; any TweenScale the parent already
+			// had is left in place.
+			if(addedTween != null)
+				Destroy(addedTween);
 			transform.parent.transform.localScale = originalScale;
 		}
 	}
