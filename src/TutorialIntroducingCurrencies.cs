@@ -119,10 +119,12 @@ public class TutorialIntroducingCurrencies : TutorialBase
 		HUDElement.Unlock(eHUDElement.GOLD);
 		HUDElement.Unlock(eHUDElement.RUM);
 		HUDElement.Unlock(eHUDElement.SKULLS);
+		HUDElement.Unlock(eHUDElement.CARPENTERS);
 		
 		HUDElement.ShowElement(eHUDElement.GOLD);
 		HUDElement.ShowElement(eHUDElement.RUM);
 		HUDElement.ShowElement(eHUDElement.SKULLS);
+		HUDElement.ShowElement(eHUDElement.CARPENTERS);
 		
 		TutorialsManager.Instance.SetProgress(1, 1f);
 	}
