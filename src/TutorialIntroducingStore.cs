@@ -75,11 +75,12 @@ public class TutorialIntroducingStore : TutorialBase
 				CurrentDisplayedStep = CurrentTutorialStep;
 			}
 			break;
-		// Step 2 assumes the current window has a BuildingMenu. A window without one would make
-		// GetComponent return null.
+		// Step 2 only advances when the current window has a BuildingMenu. A window without one
+		// would make GetComponent return null.
 		case 2:
 			// check for advance
-			if(GUIManager.Instance.GetCurrentInGameWindow() != null && GUIManager.Instance.GetCurrentInGameWindow().GetComponent<BuildingMenu>()._skullsSmall.Selected)
+			BuildingMenu buildingMenu = GUIManager.Instance.GetCurrentInGameWindow() != null ? GUIManager.Instance.GetCurrentInGameWindow().GetComponent<BuildingMenu>() : null;
+			if(buildingMenu != null && buildingMenu._skullsSmall.Selected)
 			{
 				AdvanceStep();
 			}
