@@ -110,7 +110,7 @@ public class TutorialMadAlchemist : TutorialBase
 			break;
 		case 4:
 			// check for advance
-			if(GUIManager.Instance.GetCurrentInGameWindow() != null && GUIManager.Instance.GetCurrentInGameWindow().GetComponent<BuildingMenu>()._supportSmall.Selected)
+			if(GUIManager.Instance.GetCurrentInGameWindow() != null && GUIManager.Instance.GetCurrentInGameWindow().GetComponent<BuildingMenu>() != null && GUIManager.Instance.GetCurrentInGameWindow().GetComponent<BuildingMenu>()._supportSmall.Selected)
 			{
 				AdvanceStep();
 			}
