@@ -347,9 +347,9 @@ public class TutorialTheGreatDefense : TutorialBase
 				break;
 				
 			case (int)Step.CREEPY_GUY_8:
-				// Needs the squad made in step 7; the turret is set to fire only on the first poll
-				// here.
-				if(m_DefenderSquad.IsDead())
+				// Uses the squad made in step 7, moving on if none was made; the turret is set to
+				// fire only on the first poll here.
+				if(m_DefenderSquad == null || m_DefenderSquad.IsDead())
 				{
 		            EventManager.Instance.AddAPIEvent( PirateEventCreator.FirstTimeExperience
 			           	( 304, TutorialBase.PlaceTowerInitial, TutorialBase.PlunderTutorial ) );
