@@ -200,7 +200,7 @@ public class TutorialTipLeaderDied : TutorialBase
 				{
 					// A click on the info button of another building's radial menu does not
 					// advance.
-					if (this.isLeadersLoungeMenu)
+					if (this.isLeadersLoungeMenu || GameManager.Instance.IsLeaderReady())
 					{
 						this.AdvanceStep();
 					}
