@@ -41,6 +41,7 @@ public partial class TutorialsManager : MonoBehaviour
     private Dictionary<eBuildingType, int> m_buildingsToShowAfterTutorial;
     private bool _forcedStart;
     public bool m_LoadingStarted = false;
+    private Coroutine m_gameReadyCoro;
     #endregion
     public TutorialsManager.Mode ManagerMode { get { return m_currentMode; }}
     public bool FreshBeginning { get { return m_freshBeginning; } private set { m_freshBeginning = value; } }
@@ -177,9 +178,12 @@ public partial class TutorialsManager : MonoBehaviour
     {
         Debug.Log("destroying");
         unWireEvents();
-        onElementHighlightAdded = null;
-        onElementHighlightRemoved = null;
-        onElementHighlightBehaviourChange = null;
+        if (s_instance == this)
+        {
+            onElementHighlightAdded = null;
+            onElementHighlightRemoved = null;
+            onElementHighlightBehaviourChange = null;
+        }
     }
 
     private void onPlayerLoaded()
@@ -297,6 +301,13 @@ public partial class TutorialsManager : MonoBehaviour
         // Reset writes "0" for every tutorial and hint key before the server's "progress" list
         // writes "1" for finished ones, so a key the server leaves out counts as not done.
         this.Reset();
+        this.m_tutorialsList.Clear();
+        this.m_tutorialsListWithGold.Clear();
+        this.m_remainingTutorials.Clear();
+        this.m_completedTutorials.Clear();
+        this.m_hintsList.Clear();
+        this.m_cachedHints.Clear();
+        this.m_remainingHints.Clear();
 
         JSONObject jsonObject = new JSONObject(r, -2, false, false);
         if (jsonObject != null)
@@ -478,9 +489,16 @@ public partial class TutorialsManager : MonoBehaviour
             InsertNewTutorialAsDone(Tutorial.TheGreatDefense);
         
         // Switching to WAITING starts evaluatingCoro, but only if the mode actually changes; the
-        // setter ignores a repeated value.
-        this.CurrentMode = TutorialsManager.Mode.WAITING;
-        this.StartCoroutine(gameReadyHandling());
+        // setter ignores a repeated value. A running tutorial returns to WAITING when it ends.
+        if (this.CurrentMode != TutorialsManager.Mode.IN_TUTORIAL)
+        {
+            this.CurrentMode = TutorialsManager.Mode.WAITING;
+        }
+        if (m_gameReadyCoro != null)
+        {
+            this.StopCoroutine(m_gameReadyCoro);
+        }
+        m_gameReadyCoro = this.StartCoroutine(gameReadyHandling());
 
     }
 
@@ -565,8 +583,8 @@ public partial class TutorialsManager : MonoBehaviour
 
     private IEnumerator gameReadyHandling()
     {
-        // The coroutine ends once every hint has been cached. Hints are loaded only once, so it is
-        // not restarted.
+        // The coroutine ends once every hint has been cached. A progress reload stops it and
+        // starts a fresh one.
         while (this.m_hintsList.Count > 0)
         {
             bool hintCompleted = false;
