@@ -89,7 +89,7 @@ public class UpgradeButton : MonoBehaviour
 		{
 			ShowConfirmation();
 			UIPlaySound playSound = this.GetComponent<UIPlaySound>();
-			if(playSound)
+			if(playSound && playSound.audioClip == null)
 				playSound.audioClip = Instantiate(Resources.Load(StringTable.LookupString(-1075326976))) as AudioClip;
 		}
 		else
@@ -151,7 +151,7 @@ public class UpgradeButton : MonoBehaviour
 							yield return null;
 						while(GUIManager.Instance.NotEnoughDialogOpen);
 						if(goldDialog)
-							Destroy(goldDialog);
+							Destroy(goldDialog.gameObject);
 					}
 					// Read again after the dialog; if it is still short, the upgrade does not
 					// start and the not-enough text is shown below.
@@ -233,7 +233,7 @@ public class UpgradeButton : MonoBehaviour
 			yield return new WaitForSeconds(DelayedAnimation);
 		// Over 0.1 s the icon is squashed horizontally to 0.1, swapped to the confirm sprite while
 		// thin, then tweened back to originalScale.
-		TweenScale.Begin(iconObject,0.1f,new Vector3(0.1f,originalScale.x,1f));
+		TweenScale.Begin(iconObject,0.1f,new Vector3(0.1f,originalScale.y,1f));
 		yield return new WaitForSeconds(0.1f);
 		UISprite iconSprite = iconObject.GetComponent<UISprite>();
 		if(iconSprite)
