@@ -15,7 +15,7 @@ public class UpgradeIconHandler : MonoBehaviour
 	/// </summary>
 	private HashSet<Transform> positions = new HashSet<Transform>();
 	private WaitForSeconds emitWait = new WaitForSeconds(0.1f);
-	private Color grayScale = new Color(32f, 32f, 32f, 127f);
+	private Color grayScale = new Color(32f / 255f, 32f / 255f, 32f / 255f, 127f / 255f);
 
 	private void Start()
 	{
