@@ -37,7 +37,7 @@ public class UpgradeNotice : MonoBehaviour
 			{
 				// The icon is kept if either an atlas or a sprite name is given; otherwise the
 				// sprite is hidden.
-				if(item.imageAtlas != null || item.imageSprite != string.Empty)
+				if(item.imageAtlas != null || !string.IsNullOrEmpty(item.imageSprite))
 				{
 					sprite.spriteName = item.imageSprite;
 					sprite.atlas = item.imageAtlas;
