@@ -48,6 +48,11 @@ public class UpgradeUnitPanel : MonoBehaviour {
 	/// </summary>
 	private bool upgrading;
 	
+	/// <summary>
+	/// True while a Poller run is active, so Refresh starts no second one.
+	/// </summary>
+	private bool pollerRunning;
+	
 	private GameObject infoMsgBoxContainer;
 	private UILabel infoMsgBoxLabel;
 	private GameObject infoMsgBox;
@@ -124,7 +129,7 @@ public class UpgradeUnitPanel : MonoBehaviour {
 			}
 		}
 		
-		t = infoMsgBoxContainer.transform.FindChild("Info_Msg");
+		t = infoMsgBoxContainer != null ? infoMsgBoxContainer.transform.FindChild("Info_Msg") : null;
 		if (t != null)
 		{
 			infoMsgBox = t.gameObject;
@@ -157,7 +162,9 @@ public class UpgradeUnitPanel : MonoBehaviour {
 		if(UnitManager.Instance != null){
 			UnitManager.Instance.InstantFinishUpgrade(upgradingUpgrade.unitType, upgradingUpgrade.upgradeType);
 			Refresh ();
-			blacksmithPanel.FinishedUpgrade(upgradingUpgrade.unitType);
+			if(!pollerRunning){
+				blacksmithPanel.FinishedUpgrade(upgradingUpgrade.unitType);
+			}
 		}
 	}
 	
@@ -173,7 +180,7 @@ public class UpgradeUnitPanel : MonoBehaviour {
 			}else{
 				return "icon_hitpoints";
 			}
-		}else if(typeStr == "movement_speed"){
+		}else if(typeStr == "movementspeed"){
 			return "icon_speed";
 		}
 		
@@ -192,7 +199,7 @@ public class UpgradeUnitPanel : MonoBehaviour {
 			}else{
 				return Language.Get ("HEALTH");
 			}
-		}else if(typeStr == "movement_speed"){
+		}else if(typeStr == "movementspeed"){
 			return Language.Get ("SPEED");
 		}
 		
@@ -285,6 +292,9 @@ public class UpgradeUnitPanel : MonoBehaviour {
 						currentLevel = barIndicator.CurrentLevel;
 					}
 					NGUITools.SetActive(buttonBg, (currentLevel < maxLevel));
+					if(button != null){
+						button.isEnabled = true;
+					}
 				}else{
 					NGUITools.SetActive(buttonBg, true);
 					if(button != null){
@@ -326,7 +336,9 @@ public class UpgradeUnitPanel : MonoBehaviour {
 				barIndicator.HighlightNextLevel = true;
 			}
 
-			StartCoroutine(Poller());
+			if(!pollerRunning){
+				StartCoroutine(Poller());
+			}
 		}
 	}
 	
@@ -338,6 +350,8 @@ public class UpgradeUnitPanel : MonoBehaviour {
 	}
 	
 	IEnumerator Poller(){
+		pollerRunning = true;
+		bool wasUpgrading = upgrading;
 		TimeSpan timeLeft = new TimeSpan(0);
 		
 		BASE_PROGRESS_TIME_MSG = Language.Get("UPGRADING");
@@ -395,8 +409,9 @@ public class UpgradeUnitPanel : MonoBehaviour {
 		
 		// Reached once UnitManager no longer reports the upgrade. The row switches back to its
 		// idle layout, and the blacksmith panel is told which unit finished.
+		pollerRunning = false;
 		Refresh();
-		if(blacksmithPanel){
+		if(wasUpgrading && blacksmithPanel){
 			blacksmithPanel.FinishedUpgrade(unitType);
 		}
 	}
