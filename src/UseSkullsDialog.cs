@@ -87,7 +87,7 @@ public class UseSkullsDialog : MonoBehaviour {
 
             if (needTextLabel)
             {
-                needTextLabel.text = Language.Get("GOLD", "DICTIONARY");
+                needTextLabel.text = Language.Get("RUM", "DICTIONARY");
             }
 
             if (needTypeImage)
