@@ -15,6 +15,8 @@ public class WatchAdButton : MonoBehaviour
 
 	public string adZone = QuabefenAppParameters.FUSE_PEARL_AD_ZONE_ID; 
 	private bool subscribedOnDestroy;
+	// Set when this button requests an ad, so only the requesting button grants the reward.
+	private bool awaitingReward;
 
     void Awake(){
 		// Deactivates the button unless PurchaseManager.getStoreType() equals m.Google_Play_Store.
@@ -54,16 +56,21 @@ public class WatchAdButton : MonoBehaviour
 	void OnClick()
 	{
 		if (GameManager.onWatchAdButtonClicked != null) {
+			awaitingReward = true;
 			GameManager.onWatchAdButtonClicked(adZone);				
 		}
 	}
 
 	/// <summary>
-	/// The SDK payload is not read; this button's own adZone is passed instead, so the zone check
-	/// below always passes on this path.
+	/// The SDK payload is not read; the reward is granted only if this button requested the ad,
+	/// and its own adZone is passed, so the zone check below always passes on this path.
 	/// </summary>
 	void GivePlayerReward(FuseMisc.RewardedInfo ri)
 	{
+		if (!awaitingReward) {
+			return;
+		}
+		awaitingReward = false;
 		GivePlayerReward (adZone);
 	}
 
@@ -148,6 +155,7 @@ public class WatchAdButton : MonoBehaviour
 		if (zone != adZone) {
 			return;
 		}
+		awaitingReward = false;
 		
 		string heading = Language.Get ("OUT_OF_VIDEOS_TITLE", "DICTIONARY");
 		string msgLocaleOne = Language.Get ("OUT_OF_VIDEOS", "DICTIONARY");
