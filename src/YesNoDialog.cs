@@ -59,8 +59,9 @@ public class YesNoDialog : MonoBehaviour
 		// calls into this destroyed dialog.
 		UIEventListener.Get(YesButton).onClick -= this.OnYesClicked;	
 
-		if(QualitySetter.Instance.GetDeviceScreenSize() == QualitySetter.DeviceScreenSize.SMALL) {
-			Destroy(transform.parent);
+		// Only the Holder made in Start is removed; before Start the parent is still the UI's own.
+		if(QualitySetter.Instance.GetDeviceScreenSize() == QualitySetter.DeviceScreenSize.SMALL && transform.parent != null && transform.parent.name == "Holder") {
+			Destroy(transform.parent.gameObject);
 		}
 	}
 
