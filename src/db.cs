@@ -55,13 +55,13 @@ internal sealed class db : bc
 	}
 
 	/// <summary>
-	/// The checksum is taken over the raw encrypted response, not over the decrypted data that is
-	/// delivered.
+	/// The checksum is taken over the decrypted data that is delivered, not over the raw encrypted
+	/// response.
 	/// </summary>
 	private void OnEncryptedData(string response)
 	{
 		string data = LocalDB.Decrypt(response);
-		string source = response;
+		string source = data;
 		UTF8Encoding encoding = new UTF8Encoding();
 		byte[] bytes = encoding.GetBytes(source);
 		MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
