@@ -56,16 +56,19 @@ public class StartGame : MonoBehaviour {
         //if the tutorials data hasnt been loaded, we cant do anything
         if (TutorialsManager.Instance != null)
         {
-            // StartGame on the tutorial manager is called only in WAITING or ALL_COMPLETED mode; a
-            // retry is scheduled in every case.
+            // StartGame on the tutorial manager is called only in WAITING or ALL_COMPLETED mode, and
+            // loads the level itself; a retry is scheduled otherwise.
             if (TutorialsManager.Instance.ManagerMode == TutorialsManager.Mode.WAITING || TutorialsManager.Instance.ManagerMode == TutorialsManager.Mode.ALL_COMPLETED)
             {
                 TutorialsManager.Instance.StartGame();
+                return;
             }
-                
-            Debug.Log(this.name + " - Still loading tutorial data.");
-            Invoke("OnClick", 0.5f);
-            return;
+            else
+            {
+                Debug.Log(this.name + " - Still loading tutorial data.");
+                Invoke("OnClick", 0.5f);
+                return;
+            }
         }
         else
         {
