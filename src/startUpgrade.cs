@@ -92,7 +92,7 @@ public class StartUpgrade : MonoBehaviour
             UIPlaySound sound = GetComponent<UIPlaySound>();
             if(sound)
             {
-                sound.audioClip = Instantiate(Resources.Load("Sound/GUI/buzzzzz")) as AudioClip;    
+                sound.audioClip = Resources.Load("Sound/GUI/buzzzzz") as AudioClip;    
             }
 
             //store our current scale
@@ -172,7 +172,7 @@ public class StartUpgrade : MonoBehaviour
         UIPlaySound playSound = GetComponent<UIPlaySound>();
         if(playSound)
         {
-            playSound.audioClip = Instantiate(Resources.Load("Sound/GUI/buttonclick2")) as AudioClip;    
+            playSound.audioClip = Resources.Load("Sound/GUI/buttonclick2") as AudioClip;    
         }
         
         //the first thing that should happen in the call back is the BeginUpgrading function sequence, however, 
@@ -266,9 +266,14 @@ public class StartUpgrade : MonoBehaviour
                             }
                             else
                             {
-                                // Ending here skips the reset at the bottom, so
-                                // upgradeButtonImagePressed stays true and the radial menu is not
-                                // reinitialized.
+                                // Ending here skips the reset at the bottom, so the button and the
+                                // radial menu are restored before leaving.
+                                upgradeButtonImagePressed = false;
+                                radialMenu.Initialize();
+                                if (upgradeButtonImage && upgradeButtonImage.GetComponent<UISprite>())
+                                {
+                                    upgradeButtonImage.GetComponent<UISprite>().spriteName = "radial_menu_upgrade_tap";
+                                }
                                 yield break;
                             }
                         }                        
@@ -315,7 +320,14 @@ public class StartUpgrade : MonoBehaviour
                             }
                             else
                             {
-                                // Same early exit as on the gold path, so the button stays armed.
+                                // Same early exit as on the gold path, so the button and the
+                                // radial menu are restored before leaving.
+                                upgradeButtonImagePressed = false;
+                                radialMenu.Initialize();
+                                if (upgradeButtonImage && upgradeButtonImage.GetComponent<UISprite>())
+                                {
+                                    upgradeButtonImage.GetComponent<UISprite>().spriteName = "radial_menu_upgrade_tap";
+                                }
                                 yield break;
                             }
                         }
