@@ -666,10 +666,9 @@ public class RadialMenu : MonoBehaviour {
                 
             } else {
                 var now = NetworkManager.GetServerTime();
-                // Rolls the server time forward one day and back to the start of that hour, so the
-                // target keeps today's seconds. At 14:35:20 the target is 00:00:20 next day and
-                // the gap is 9h25m. The fill is 1 - gap/86400, about 0.61 here.
-                var nextDay = now.AddDays(1).AddHours(-now.Hour).AddMinutes(-now.Minute);
+                // The target is the next midnight. At 14:35:20 the gap is 9h24m40s. The fill is
+                // 1 - gap/86400, about 0.61 here.
+                var nextDay = now.Date.AddDays(1);
                 var timeDiff = nextDay.Subtract(now);
 
                 float barPercent = (float)timeDiff.TotalSeconds;
