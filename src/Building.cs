@@ -3325,7 +3325,11 @@ public class Building : TouchableObject
 						}
 						UnityEngine.Object.Destroy(this.anim);
 					}
-					this.anim = (gameObject3.GetComponent<Animation>() ?? gameObject3.GetComponentInChildren<Animation>());
+					this.anim = gameObject3.GetComponent<Animation>();
+					if (this.anim == null)
+					{
+						this.anim = gameObject3.GetComponentInChildren<Animation>();
+					}
 					if (this.anim != null)
 					{
 						if (this.anim.GetClip("Idle"))
