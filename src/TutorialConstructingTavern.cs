@@ -333,11 +333,10 @@ public class TutorialConstructingTavern : TutorialBase
                 break;
 
             case 9:
-				// Event 901 is sent on every Run while on step 9, before the display check, so it
-				// can be sent more than once.
-				EventManager.Instance.AddAPIEvent(PirateEventCreator.FirstTimeExperience(901, EventManager.FIRST_TIME_EXPERIENCE_TUTORIAL, EventManager.FTE_TAVER_COMPLETE));
+				// Event 901 is sent once, when step 9 is first shown.
 				if(CurrentDisplayedStep < CurrentTutorialStep)
 				{
+					EventManager.Instance.AddAPIEvent(PirateEventCreator.FirstTimeExperience(901, EventManager.FIRST_TIME_EXPERIENCE_TUTORIAL, EventManager.FTE_TAVER_COMPLETE));
 					CurrentDisplayedStep = CurrentTutorialStep;
                     // Daily missions are told the tutorial ended only once, when step 9 is first
                     // shown.
