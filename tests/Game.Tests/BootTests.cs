@@ -19,6 +19,13 @@ public class BootTests
 			Assert.True(NetworkManager.Instance.IsOnline());
 			Assert.True(MissionManager.Instance.DoneLoading);
 
+			// The play button and GameManager each start the game once; nothing asks for the stronghold
+			// again every half second while it loads.
+			world.StepUntil(() => false, 150);
+			LevelData asked = GameManager.Instance.CurrentLevel;
+			world.StepUntil(() => false, 60);
+			Assert.Same(asked, GameManager.Instance.CurrentLevel);
+
 			// Past the block, the stronghold's level as the engine would load it: the saved buildings come back.
 			world.LoadStronghold();
 			Assert.Equal(5, BuildingManager.Instance.GetPlayerBuildings().Count);
