@@ -29,6 +29,15 @@ public class TextParsingTests
 	}
 
 	[Fact]
+	public void ParseJsonSkipsWhitespaceAndReadsPastEscapedQuotes()
+	{
+		Hashtable root = JSON.ParseJSON("{ \"say\": \"a \\\"b\\\" c\", \"gold\": 120 }\n");
+
+		Assert.Equal(2, root.Count);
+		Assert.Equal("120", root["gold"]);
+	}
+
+	[Fact]
 	public void StringChecksFollowTheirRules()
 	{
 		Assert.Equal("<a & \"b\">", "&lt;a &amp; &quot;b&quot;&gt;".UnescapeXML());
