@@ -163,6 +163,7 @@ public class SocialTests
 			Click(search._searchButton);
 			world.Settle();
 			TribeListItem found = search._resultList.GetComponentsInChildren<TribeListItem>(true).Single();
+			Assert.Equal("BlackFlags", found.ClanNameLabel.text);
 			Assert.Equal("150", found.ClanNotorietyLabel.text);
 
 			// View and apply: the row opens the gang window on the tribe; joining it (the join
