@@ -135,7 +135,7 @@ public class YesNoDialog : MonoBehaviour
 	{
 		// Squashes the button for 0.1 s, swaps its sprite to "button_pressed", then tweens back to
 		// the remembered scale.
-		TweenScale.Begin(YesButton,0.1f,new Vector3(0.1f,m_YesButtonScale.x,1));
+		TweenScale.Begin(YesButton,0.1f,new Vector3(0.1f,m_YesButtonScale.y,1));
 		yield return new WaitForSeconds(0.1f);
 		UISprite sprite = YesButton.GetComponentInChildren<UISprite>();
 		
