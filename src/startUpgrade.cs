@@ -218,7 +218,7 @@ public class StartUpgrade : MonoBehaviour
 
 					    if( notEnoughGoldDialog != null )
 					    {
-						    Destroy( notEnoughGoldDialog );
+						    Destroy( notEnoughGoldDialog.gameObject );
 					    }
                     }
 
