@@ -382,9 +382,9 @@ public class StartUpgrade : MonoBehaviour
     {
         //this call back reverts the button back to it's original state, but waits a tenth of a second before doing so
         //to display the confirmation step on the radial menu while it's shown
-        TweenScale.Begin(upgradeButtonImage, 0.1f, new Vector3(0.1f, originalScale.x, 1f));
-        // The first tween sets x to 0.1 and y to the original x over the same 0.1 s, so the sprite
-        // swaps while the image is at that size, before the tween back to originalScale.
+        TweenScale.Begin(upgradeButtonImage, 0.1f, new Vector3(0.1f, originalScale.y, 1f));
+        // The first tween squashes x to 0.1 and keeps the original y over the same 0.1 s, so the
+        // sprite swaps while the image is thin, before the tween back to originalScale.
         yield return new WaitForSeconds(0.1f);
 
         //set the sprite object of the background sprite of the confirm state of the upgrade press button.
