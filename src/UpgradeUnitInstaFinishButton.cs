@@ -53,7 +53,7 @@ public class UpgradeUnitInstaFinishButton : UIButton
 			if(sound){
 				// From here until the confirming click, the button's click sound is the
 				// construction clip.
-				sound.audioClip = Instantiate(Resources.Load("vr_construction_start")) as AudioClip;
+				sound.audioClip = Resources.Load("vr_construction_start") as AudioClip;
 			}
 		}
 		else
@@ -69,7 +69,7 @@ public class UpgradeUnitInstaFinishButton : UIButton
 			UIPlaySound sound = GetComponent<UIPlaySound>();
 			
 			if(sound){
-				sound.audioClip = Instantiate(Resources.Load("click")) as AudioClip;
+				sound.audioClip = Resources.Load("click") as AudioClip;
 			}
 		}
 	}
