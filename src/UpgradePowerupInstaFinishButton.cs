@@ -56,7 +56,7 @@ public class UpgradePowerupInstaFinishButton : UIButton
 			UIPlaySound component = GetComponent<UIPlaySound>();
 			if ((bool)component)
 			{
-				component.audioClip = Object.Instantiate(Resources.Load("SFX/Click")) as AudioClip;
+				component.audioClip = Resources.Load("SFX/Click") as AudioClip;
 			}
 			return;
 		}
@@ -65,7 +65,7 @@ public class UpgradePowerupInstaFinishButton : UIButton
 		UIPlaySound component2 = GetComponent<UIPlaySound>();
 		if ((bool)component2)
 		{
-			component2.audioClip = Object.Instantiate(Resources.Load("SFX/Click_Button")) as AudioClip;
+			component2.audioClip = Resources.Load("SFX/Click_Button") as AudioClip;
 		}
 	}
 
