@@ -90,6 +90,10 @@ public class MissionTests
 		missions.ReapTheRewards("m1");
 		Assert.Equal(skulls + 4, game.Skulls);
 		Assert.True(mission.FullyCompleted);
+
+		// A scene's second MissionManager destroys itself and leaves the loaded progress saving.
+		new GameObject("Missions").AddComponent<MissionManager>();
+		Assert.True(missions.DoneLoading);
 	}
 
 	[Fact]
