@@ -518,7 +518,7 @@ public class BuildingMadAlchemist : MonoBehaviour
 				
 				string _body = Language.Get(bl.wn(-1075470223), bl.wn(-1075472992)).Replace(bl.wn(-1075472929), refund.ToString());
 				
-				// When the refund is larger than dmn() - dmm(), an extra line is added to the
+				// When the refund is larger than GetMaxRumCapacity() - GetTotalRum(), an extra line is added to the
 				// dialog text; the refund itself is not changed.
 				if(refund > currentDoubsons)
 				{
@@ -857,7 +857,7 @@ public class BuildingMadAlchemist : MonoBehaviour
 		
 		JSONObject joGang = new JSONObject(JSONObject.Type.OBJECT);
 		joGang.AddField(bl.wn(-1075467592), GameManager.Instance.GetTribeId());
-		// dmo() is called with kgn() before the event and the request are sent.
+		// dmo() is called with GetServerTime() before the event and the request are sent.
 		GameManager.Instance.dmo(NetworkManager.GetServerTime());
 		
 		// Create Gang Consumable Request Pirate Event

@@ -229,7 +229,7 @@ public class HUDPanel : MonoBehaviour
             {
                 // This is progress inside the current level: (current − level start) / (next −
                 // level start). For example, with current 150, level start 100 and next 200, the
-                // fill is 0.5. The guard above skips the bar while dmu() is 0 or less.
+                // fill is 0.5. The guard above skips the bar while GetNextLevelExperience() is 0 or less.
                 float xpProgress = ((float)(GameManager.Instance.GetExperience() - GameManager.Instance.GetCurrentLevelExperience())) / ((float)(GameManager.Instance.GetNextLevelExperience() - GameManager.Instance.GetCurrentLevelExperience()));
                 xpBar.fillAmount = xpProgress;
             }
@@ -283,7 +283,7 @@ public class HUDPanel : MonoBehaviour
 
             if (immunityLabel)
             {
-                // Immunity time left is kdb() minus kgn(). At zero or below, the fixed localized
+                // Immunity time left is GetShieldEndDate() minus GetServerTime(). At zero or below, the fixed localized
                 // text is shown instead of a time.
                 TimeSpan timeSpan = GameManager.Instance.GetShieldEndDate() - NetworkManager.GetServerTime();
                 string immunityLabelText = Language.Get(bl.wn(-1075479727), bl.wn(-1075460689));
@@ -973,8 +973,8 @@ public class HUDPanel : MonoBehaviour
                     if (true == show)
                     {
                         // Prebattle data is loaded only when the current level really is a friend
-                        // stronghold. Both network requests are sent only when kdw() is false and
-                        // kgw() is true for that player.
+                        // stronghold. Both network requests are sent only when IsFriend() is false and
+                        // IsValidGUID() is true for that player.
                         if (GameManager.Instance != null && GameManager.Instance.CurrentLevel != null
                             && GameManager.Instance.CurrentLevel.LevelType == LevelType.FRIEND_STRONGHOLD)
                         {
@@ -1258,7 +1258,7 @@ public class HUDPanel : MonoBehaviour
 
         UnitTypes leader = LeaderManager.Instance.Leader;
 
-        // Whether the leader slot is shown depends on kbx(). It takes slot 0 only when a leader is
+        // Whether the leader slot is shown depends on IsLeaderReady(). It takes slot 0 only when a leader is
         // set.
         _pbLeader.SetActive(GameManager.Instance.IsLeaderReady());
 
@@ -1602,8 +1602,8 @@ public class HUDPanel : MonoBehaviour
         if (SocialIndicator && SocialIndicatorLabel && GameManager.Instance)
         {
             var count = GameManager.Instance.incomingFriendRequests.Count;
-            // When kan() is null or empty, the entries from kag() are added. Otherwise requests
-            // from dpj() are added only for a tribe officer or leader.
+            // When GetTribeId() is null or empty, the entries from GetGangInvitations() are added. Otherwise requests
+            // from GetGangJoinRequestCount() are added only for a tribe officer or leader.
             if (string.IsNullOrEmpty(GameManager.Instance.GetTribeId()))
             {
                 count += GameManager.Instance.GetGangInvitations().Count;

@@ -1,6 +1,6 @@
 /// <summary>
 /// Posts an integer and a text, packed into one JSON object and serialized into a single parameter
-/// entry, to a table prefix plus GameManager.kay(). The constructor takes no callback, and the void
+/// entry, to a table prefix plus GameManager.GetPlayerId(). The constructor takes no callback, and the void
 /// override is empty, so on that path the response handler is never called.
 /// </summary>
 internal sealed class PostValueRequest : NetworkRequest

@@ -49,7 +49,7 @@ public partial class Tribes : BaseTribePanel
 
 	/// <summary>
 	/// Stays -1 until a clan reply carries notoriety_required, and a later reply without that field
-	/// keeps the previous value. OnInfoLoop compares GameManager.Instance.dna() against it, so at
+	/// keeps the previous value. OnInfoLoop compares GameManager.Instance.GetNotoriety() against it, so at
 	/// -1 any value of zero or more passes.
 	/// </summary>
 	private int minGloryToEstablish = -1;
@@ -311,8 +311,8 @@ public partial class Tribes : BaseTribePanel
 
 	void Start()
 	{
-		// Three cases set the first view: a non-empty kan() only sets the header, a non-empty
-		// kag() list opens the clan at its first entry, and otherwise isJoinTribe runs its own
+		// Three cases set the first view: a non-empty GetTribeId() only sets the header, a non-empty
+		// GetGangInvitations() list opens the clan at its first entry, and otherwise isJoinTribe runs its own
 		// fallback, which can end in the create editor.
 		if (GameManager.Instance.GetTribeId() != string.Empty && GameManager.Instance.GetTribeId() != String.Empty)
 		{
@@ -475,9 +475,9 @@ public partial class Tribes : BaseTribePanel
 	}
 
 	/// <summary>
-	/// With a non-empty kan(), a different TribeId only raises an event, while the same TribeId
+	/// With a non-empty GetTribeId(), a different TribeId only raises an event, while the same TribeId
 	/// also calls dnf, refreshes the header and lets isJoinTribe pick the view again. With an empty
-	/// kan(), a tribe_apply request is sent, and OnPlayerInfoResponse opens whichever clan id comes
+	/// GetTribeId(), a tribe_apply request is sent, and OnPlayerInfoResponse opens whichever clan id comes
 	/// back.
 	/// </summary>
 	internal override void TryJoinTribe(string TribeId)
@@ -635,7 +635,7 @@ public partial class Tribes : BaseTribePanel
 
 		if (inputJSON.HasField("id"))
 		{
-			// On success the new id goes to kbv, and the new clan's info page opens in place of
+			// On success the new id goes to SetTribeId, and the new clan's info page opens in place of
 			// the editor.
 			string newTribeId = inputJSON["id"].str;	//get tribeId for new Tribe
 			GameManager.Instance.SetTribeId(newTribeId);
@@ -646,7 +646,7 @@ public partial class Tribes : BaseTribePanel
 	}
 
 	/// <summary>
-	/// Ordered fallback: the clan from kan(), then the first entry of kag(), else the create editor
+	/// Ordered fallback: the clan from GetTribeId(), then the first entry of GetGangInvitations(), else the create editor
 	/// with the current emblem fields.
 	/// </summary>
 	private void isJoinTribe(GameObject go)
@@ -849,7 +849,7 @@ public partial class Tribes : BaseTribePanel
 	}
 
 	/// <summary>
-	/// Drops any edits and shows the clan from kan() again.
+	/// Drops any edits and shows the clan from GetTribeId() again.
 	/// </summary>
 	private void OnTribeSettingCancel(GameObject go)
 	{
@@ -1018,7 +1018,7 @@ public partial class Tribes : BaseTribePanel
 		}
 		JSONObject jsonInfo = new JSONObject(res, -2, false,false);
 
-		// TribeID is read from the reply itself and compared against kan() below.
+		// TribeID is read from the reply itself and compared against GetTribeId() below.
 		string TribeID  = getResponseString(jsonInfo, "id");
 		EmblemColor sc = EmblemColor.DarkBlue;
 		EmblemColor cs = EmblemColor.LightGreen;
@@ -1152,8 +1152,8 @@ public partial class Tribes : BaseTribePanel
 					noPlayer = true;
 				}
 
-				// Applicants are shown when the reply's clan is kan() and the role is neither
-				// MEMBER nor NONE, or when kan() is empty and the applicant is this player.
+				// Applicants are shown when the reply's clan is GetTribeId() and the role is neither
+				// MEMBER nor NONE, or when GetTribeId() is empty and the applicant is this player.
 				// Insert(0) reverses their order, so applicants A, B appear as B, A.
 				if (TribeID != string.Empty && TribeID == GameManager.Instance.GetTribeId())
 				{
@@ -1205,7 +1205,7 @@ public partial class Tribes : BaseTribePanel
 			}
 		}
 
-		// For a non-empty kan(), the button shows close on that clan's own page;
+		// For a non-empty GetTribeId(), the button shows close on that clan's own page;
 		// Button_ShowNonMember falls to the default case in SetJoinButton and hides it.
 		if (GameManager.Instance.GetTribeId() != string.Empty)
 		{
@@ -1250,7 +1250,7 @@ public partial class Tribes : BaseTribePanel
 
 	/// <summary>
 	/// Waits 0.2 seconds, then polls every 0.2 seconds until the gang-info reply clears
-	/// tribeLoopID. It shows establish only if kan() is then empty and dna() reaches
+	/// tribeLoopID. It shows establish only if GetTribeId() is then empty and GetNotoriety() reaches
 	/// minGloryToEstablish; for example, 450 against 500 hides the button.
 	/// </summary>
 	IEnumerator OnInfoLoop()
@@ -1312,8 +1312,8 @@ public partial class Tribes : BaseTribePanel
 			return;
 		}
 
-		// A missing id gives an empty string, which is passed to kbv whenever it differs from
-		// kan().
+		// A missing id gives an empty string, which is passed to SetTribeId whenever it differs from
+		// GetTribeId().
 		string id = inputJSON.HasField("id") ? inputJSON["id"].str : string.Empty;
 		if (GameManager.Instance.GetTribeId() != id)
 		{
@@ -1392,7 +1392,7 @@ public partial class Tribes : BaseTribePanel
 
 	internal override void TransferLeadership(string playerId, GameObject go)
 	{
-		// Requires kag() to hold at least one entry; its first entry and kay() are carried to the
+		// Requires GetGangInvitations() to hold at least one entry; its first entry and GetPlayerId() are carried to the
 		// ifz callback.
 		JoinTribeContext context = new JoinTribeContext();
 		context.row = go;
@@ -1404,7 +1404,7 @@ public partial class Tribes : BaseTribePanel
 
 	internal override void __n2affde9a6626e357d60e513f(string playerId, GameObject go)
 	{
-		// Requires kag() to hold at least one entry; the row is removed without waiting for a
+		// Requires GetGangInvitations() to hold at least one entry; the row is removed without waiting for a
 		// reply.
 		SendMultiAccept(GameManager.Instance.GetPlayerId(), GameManager.Instance.GetGangInvitations()[0]);
 		playerApplyPanels.Remove(go);

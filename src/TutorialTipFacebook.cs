@@ -249,7 +249,7 @@ public class TutorialTipFacebook : TutorialBase
 	private void OnSessionOpened()
 	{
 		this.AdvanceStep();
-		// The 30 bonus applies only when kbe() returns an empty string, for example 100 becomes
+		// The 30 bonus applies only when GetFacebookID() returns an empty string, for example 100 becomes
 		// 130.
 		if (GameManager.Instance.GetFacebookID() == string.Empty)
 		{

@@ -50,7 +50,7 @@ public class TutorialTipLeaderDied : TutorialBase
 		{
 			return false;
 		}
-		// When kbx() is true, the tip does not start, and every later step advances at once.
+		// When IsLeaderReady() is true, the tip does not start, and every later step advances at once.
 		if (GameManager.Instance.IsLeaderReady())
 		{
 			return false;
@@ -110,7 +110,7 @@ public class TutorialTipLeaderDied : TutorialBase
 			{
 				this.toCheckAdvancement.Clear();
 				this.toCheckAdvancement.element = eHLElement.GUIDE_DISMISSED_BUTTON;
-				// A true kbx() skips each step without waiting for a click.
+				// A true IsLeaderReady() skips each step without waiting for a click.
 				if (TutorialsManager.Instance.IsElementClicked(ref this.toCheckAdvancement) || GameManager.Instance.IsLeaderReady())
 				{
 					this.AdvanceStep();

@@ -38,7 +38,7 @@ public class TutorialTipLeadersLounge : TutorialBase
 		{
 			return false;
 		}
-		// Ready when level 1 of the lounge costs no more than kbc(); for example, a price of 500
+		// Ready when level 1 of the lounge costs no more than GetTotalGold(); for example, a price of 500
 		// with 500 available is ready.
 		if (BuildingManager.Instance.CanBuild(eBuildingType.LEADERS_LOUNGE, 0) && BuildingManager.Instance.GetPriceForLevel(eBuildingType.LEADERS_LOUNGE, 1) <= GameManager.Instance.GetTotalGold())
 		{

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Request whose path ends with the value from kay; the response is passed to the callback and then
+/// Request whose path ends with the value from GetPlayerId; the response is passed to the callback and then
 /// logged.
 /// </summary>
 internal sealed class cm : bc

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Request whose path joins the values from kay and dnf with a separator; the response goes to the
+/// Request whose path joins the values from GetPlayerId and dnf with a separator; the response goes to the
 /// callback and the log.
 /// </summary>
 internal sealed class cp : bc

@@ -3,7 +3,7 @@ using EvveMex;
 using UnityEngine;
 
 /// <summary>
-/// Submit request to a path formatted from the kay value and the caller's path; the callback gets
+/// Submit request to a path formatted from the GetPlayerId value and the caller's path; the callback gets
 /// the response.
 /// </summary>
 internal sealed class dd : bc
