@@ -857,8 +857,8 @@ public class BuildingMadAlchemist : MonoBehaviour
 		
 		JSONObject joGang = new JSONObject(JSONObject.Type.OBJECT);
 		joGang.AddField(bl.wn(-1075467592), GameManager.Instance.GetTribeId());
-		// dmo() is called with GetServerTime() before the event and the request are sent.
-		GameManager.Instance.dmo(NetworkManager.GetServerTime());
+		// SetLastConsumableRequest() is called with GetServerTime() before the event and the request are sent.
+		GameManager.Instance.SetLastConsumableRequest(NetworkManager.GetServerTime());
 		
 		// Create Gang Consumable Request Pirate Event
 		PirateEventCreator.GangConsumableRequest();

@@ -219,12 +219,12 @@ public partial class GameManager
 	/// <summary>
 	/// The tribe id that the tribe panel has opened last (set when the player opens or joins it).
 	/// </summary>
-	internal string dnf()
+	internal string GetViewedTribeId()
 	{
 		return viewedTribeId;
 	}
 
-	internal void dnf(string tribeId)
+	internal void SetViewedTribeId(string tribeId)
 	{
 		viewedTribeId = tribeId ?? string.Empty;
 	}
@@ -232,7 +232,7 @@ public partial class GameManager
 	/// <summary>
 	/// True when the player leads or officers the tribe: such players may add members.
 	/// </summary>
-	internal bool kaq()
+	internal bool IsTribeLeaderOrOfficer()
 	{
 		TribeBasicInfo tribe = GetMyTribe();
 		return !string.IsNullOrEmpty(GetTribeId())
@@ -1112,7 +1112,7 @@ public partial class GameManager
 	/// <summary>
 	/// Marks the reward for connecting to Facebook as claimed.
 	/// </summary>
-	internal void kef()
+	internal void SetFacebookRewardClaimed()
 	{
 		PlayerPrefs.SetInt(FacebookRewardKey, 1);
 		PlayerPrefs.Save();
@@ -1124,7 +1124,7 @@ public partial class GameManager
 	/// <summary>
 	/// Records when the player last asked the gang for a consumable.
 	/// </summary>
-	internal void dmo(DateTime requestTime)
+	internal void SetLastConsumableRequest(DateTime requestTime)
 	{
 		lastConsumableRequest = requestTime;
 		SavePlayerData(false);

@@ -343,7 +343,7 @@ public partial class SocialHubChat : MonoBehaviour
 			if (success)
 			{
 				RequestHandler.Request(this.chatHandler.GetDonationRequestCommand(), donation.ToBytes());
-				GameManager.Instance.dmo(NetworkManager.GetServerTime());
+				GameManager.Instance.SetLastConsumableRequest(NetworkManager.GetServerTime());
 				if (RequestButtonSprite != null)
 					RequestButtonSprite.color = Color.grey;
 			}

@@ -9,7 +9,7 @@ public partial class Tribes
 	/// Asks again for the player's gang, so the screen shows where the player stands now (after
 	/// leaving the clan tribeId).
 	/// </summary>
-	private void __nb50714960adb2251d3ebf337(string tribeId)
+	private void RefreshPlayerGang(string tribeId)
 	{
 		if (NetworkManager.Instance == null || GameManager.Instance == null)
 			return;
@@ -22,7 +22,7 @@ public partial class Tribes
 		/// Reply of the players request sent by TransferLeadership: the panel opens the clan the
 		/// reply names.
 		/// </summary>
-		internal void ifz(string res)
+		internal void OnTransferPlayersResponse(string res)
 		{
 			if (owner == null)
 				return;
@@ -36,7 +36,7 @@ public partial class Tribes
 		/// Reply of the players request sent by OnMemberSelected: the selected member's profile
 		/// opens.
 		/// </summary>
-		internal void igd(string res)
+		internal void OnMemberPlayersResponse(string res)
 		{
 			if (owner == null || string.IsNullOrEmpty(playerId))
 				return;

@@ -476,7 +476,7 @@ public partial class Tribes : BaseTribePanel
 
 	/// <summary>
 	/// With a non-empty GetTribeId(), a different TribeId only raises an event, while the same TribeId
-	/// also calls dnf, refreshes the header and lets isJoinTribe pick the view again. With an empty
+	/// also calls SetViewedTribeId, refreshes the header and lets isJoinTribe pick the view again. With an empty
 	/// GetTribeId(), a tribe_apply request is sent, and OnPlayerInfoResponse opens whichever clan id comes
 	/// back.
 	/// </summary>
@@ -492,7 +492,7 @@ public partial class Tribes : BaseTribePanel
 			{
 				EventManager.Instance.AddEvent(PirateEventCreator.GangAction(PirateEventCreator.GangActionType.Unknown));
 
-				GameManager.Instance.dnf(TribeId);
+				GameManager.Instance.SetViewedTribeId(TribeId);
 				OnInfoJoinClick();
 				isJoinTribe(null);
 			}
@@ -1171,7 +1171,7 @@ public partial class Tribes : BaseTribePanel
 
 		// The extra panel is parented under memberList but never added to playerApplyPanels, so
 		// SetTribePlayers does not destroy it when rebuilding.
-		if (GameManager.Instance.kaq())
+		if (GameManager.Instance.IsTribeLeaderOrOfficer())
 		{
 			// Made again when gone: it removes itself when the pending requests change (it stands for none).
 			if (addMemberPanel || !playerPanel)
@@ -1332,13 +1332,13 @@ public partial class Tribes : BaseTribePanel
 
 	protected override void OnMemberSelected(string playerId, GameObject go)
 	{
-		// The context carries the player, the row and this panel to its igd callback, which
+		// The context carries the player, the row and this panel to its OnMemberPlayersResponse callback, which
 		// handles the reply of the players request for the shown clan.
 		MemberContext context = new MemberContext();
 		context.playerId = playerId;
 		context.row = go;
 		context.owner = this;
-		NetworkManager.Instance.Send_Request(new PostRequest("players?uid=" + tribeId, null, context.igd, false));
+		NetworkManager.Instance.Send_Request(new PostRequest("players?uid=" + tribeId, null, context.OnMemberPlayersResponse, false));
 	}
 
 	internal override void OnInfoPanelClosed(GameObject go)
@@ -1380,7 +1380,7 @@ public partial class Tribes : BaseTribePanel
 		}
 		else
 		{
-			__nb50714960adb2251d3ebf337(this.playerCurrentTribe);
+			RefreshPlayerGang(this.playerCurrentTribe);
 		}
 	}
 
@@ -1393,13 +1393,13 @@ public partial class Tribes : BaseTribePanel
 	internal override void TransferLeadership(string playerId, GameObject go)
 	{
 		// Requires GetGangInvitations() to hold at least one entry; its first entry and GetPlayerId() are carried to the
-		// ifz callback.
+		// OnTransferPlayersResponse callback.
 		JoinTribeContext context = new JoinTribeContext();
 		context.row = go;
 		context.owner = this;
 		context.tribeId = GameManager.Instance.GetGangInvitations()[0];
 		context.playerId = GameManager.Instance.GetPlayerId();
-		NetworkManager.Instance.Send_Request(new PostRequest("players?uid=" + context.tribeId, null, context.ifz, false));
+		NetworkManager.Instance.Send_Request(new PostRequest("players?uid=" + context.tribeId, null, context.OnTransferPlayersResponse, false));
 	}
 
 	internal override void __n2affde9a6626e357d60e513f(string playerId, GameObject go)
@@ -1626,7 +1626,7 @@ public partial class Tribes : BaseTribePanel
 	private sealed partial class JoinTribeContext
 	{
 		/// <summary>
-		/// Filled by TransferLeadership and handed to its request so the ifz callback knows the
+		/// Filled by TransferLeadership and handed to its request so the OnTransferPlayersResponse callback knows the
 		/// clan, the player, the row and this panel.
 		/// </summary>
 		internal string playerId;
@@ -1638,7 +1638,7 @@ public partial class Tribes : BaseTribePanel
 	private sealed partial class MemberContext
 	{
 		/// <summary>
-		/// Filled by OnMemberSelected so the igd callback knows which player and row the reply
+		/// Filled by OnMemberSelected so the OnMemberPlayersResponse callback knows which player and row the reply
 		/// concerns.
 		/// </summary>
 		internal string playerId;

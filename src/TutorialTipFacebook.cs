@@ -256,7 +256,7 @@ public class TutorialTipFacebook : TutorialBase
 			GameManager instance = GameManager.Instance;
 			instance.SetSkulls(instance.GetSkulls() + 30);
 		}
-		GameManager.Instance.kef();
+		GameManager.Instance.SetFacebookRewardClaimed();
 		// Sets step 7 directly, so completion does not depend on where AdvanceStep left the step.
 		this.CurrentTutorialStep = 7;
 		this.CurrentDisplayedStep = this.CurrentTutorialStep;

@@ -1503,7 +1503,7 @@ public class UnitManager : MonoBehaviour
 			callback(can);
 	}
 
-	/// <summary>The wait left since the player's last request (GameManager.dmo, when a request is made).</summary>
+	/// <summary>The wait left since the player's last request (GameManager.SetLastConsumableRequest, when a request is made).</summary>
 	public TimeSpan GetTimeUntilNextRequest()
 	{
 		TimeSpan left = GameManager.Instance.GetLastConsumableRequest().AddHours(consumableRequestHours) - Now();

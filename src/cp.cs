@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Request whose path joins the values from GetPlayerId and dnf with a separator; the response goes to the
+/// Request whose path joins the values from GetPlayerId and GetViewedTribeId with a separator; the response goes to the
 /// callback and the log.
 /// </summary>
 internal sealed class cp : bc
@@ -9,7 +9,7 @@ internal sealed class cp : bc
 	internal cp(System.Action<string> callback = null, System.Collections.Hashtable form = null, bool silent = false)
 	{
 		vm = false;
-		vn = bl.wn(-1075487658) + GameManager.Instance.GetPlayerId() + bl.wn(-1075478393) + GameManager.Instance.dnf();
+		vn = bl.wn(-1075487658) + GameManager.Instance.GetPlayerId() + bl.wn(-1075478393) + GameManager.Instance.GetViewedTribeId();
 		vo = form;
 		vp = silent;
 		vs += callback;
