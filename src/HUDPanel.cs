@@ -423,7 +423,7 @@ public class HUDPanel : MonoBehaviour
             {
                 if (raid_progressLabel)
                 {
-                    string progressLabel = RaidManager.Instance.gox().ToString() + bl.wn(-1075471980);
+                    string progressLabel = RaidManager.Instance.GetDestructionPercentage().ToString() + bl.wn(-1075471980);
                     if (raid_progressLabel.text.CompareTo(progressLabel) != 0)
                     {
                         raid_progressLabel.text = progressLabel;
@@ -432,8 +432,8 @@ public class HUDPanel : MonoBehaviour
 
                 if (raid_progressBar)
                 {
-                    float filledPerc = RaidManager.Instance.gox();
-                    // gox() is a percentage on a 0–100 scale, and fillAmount wants 0–1. For
+                    float filledPerc = RaidManager.Instance.GetDestructionPercentage();
+                    // GetDestructionPercentage() is a percentage on a 0–100 scale, and fillAmount wants 0–1. For
                     // example, 45 becomes 0.45.
                     raid_progressBar.fillAmount = filledPerc / 100;
                 }
@@ -444,7 +444,7 @@ public class HUDPanel : MonoBehaviour
                     // text instead of a countdown.
                     if (TutorialsManager.Instance.AllowRaidToEnd())
                     {
-                        TimeSpan remainingTime = RaidManager.Instance.kky();
+                        TimeSpan remainingTime = RaidManager.Instance.GetTimeLeft();
                         String remaining = String.Format(bl.wn(-1075485588), remainingTime.Minutes.ToString(bl.wn(-1075494064)), remainingTime.Seconds.ToString(bl.wn(-1075494064)));
 
                         if (raid_time.text.CompareTo(remaining) != 0)
@@ -473,7 +473,7 @@ public class HUDPanel : MonoBehaviour
                 }
                 if (raidStars != null)
                 {
-                    int stars = RaidManager.Instance.gpl();
+                    int stars = RaidManager.Instance.GetStars();
 
                     // earnedStars only grows, so each new star triggers the award once. Nothing
                     // shown here resets it.
@@ -570,7 +570,7 @@ public class HUDPanel : MonoBehaviour
                 {
                     if (availableRumLabel)
                     {
-                        string postRaidRumText = RaidManager.Instance.gpc().ToString();
+                        string postRaidRumText = RaidManager.Instance.GetRumLeftToLoot().ToString();
                         if (availableRumLabel.text.CompareTo(postRaidRumText) != 0)
                         {
                             availableRumLabel.text = postRaidRumText;
@@ -581,7 +581,7 @@ public class HUDPanel : MonoBehaviour
                     {
                         // Each loot fill is the looted amount over its maximum. For example, 300
                         // of 1200 rum gives 0.25.
-                        lootRumBar.fillAmount = (float)RaidManager.Instance.gpc() / (float)RaidManager.Instance.gpp();
+                        lootRumBar.fillAmount = (float)RaidManager.Instance.GetRumLeftToLoot() / (float)RaidManager.Instance.GetLootRumTotal();
                     }
 
                     if (availableBrawlPointsLabel)
@@ -593,12 +593,12 @@ public class HUDPanel : MonoBehaviour
 
                     if (lootGoldBar)
                     {
-                        lootGoldBar.fillAmount = (float)RaidManager.Instance.gpb() / (float)RaidManager.Instance.gpq();
+                        lootGoldBar.fillAmount = (float)RaidManager.Instance.GetGoldLeftToLoot() / (float)RaidManager.Instance.GetLootGoldTotal();
                     }
 
                     if (lootGoldLabel)
                     {
-                        string postRaidGoldText = RaidManager.Instance.gpb().ToString();
+                        string postRaidGoldText = RaidManager.Instance.GetGoldLeftToLoot().ToString();
 
                         if (lootGoldLabel.text.CompareTo(postRaidGoldText) != 0)
                         {
@@ -620,7 +620,7 @@ public class HUDPanel : MonoBehaviour
 
                     if (availableBrawlPointsLabel)
                     {
-                        string postRaidBP = RaidManager.Instance.gpd().ToString();
+                        string postRaidBP = RaidManager.Instance.GetBrawlPointsLeft().ToString();
                         if (availableBrawlPointsLabel.text.CompareTo(postRaidBP) != 0)
                         {
                             availableBrawlPointsLabel.text = postRaidBP;
@@ -629,7 +629,7 @@ public class HUDPanel : MonoBehaviour
 
                     if (lootBrawlBar)
                     {
-                        lootBrawlBar.fillAmount = (float)RaidManager.Instance.gpd() / (float)RaidManager.Instance.gpf();
+                        lootBrawlBar.fillAmount = (float)RaidManager.Instance.GetBrawlPointsLeft() / (float)RaidManager.Instance.GetBrawlPointsTotal();
                     }
 
                     if (lootGold)
@@ -647,7 +647,7 @@ public class HUDPanel : MonoBehaviour
 
                 if (isBattleMatch && availableNotorietyLabel)
                 {
-                    string postRaidNotoriety = RaidManager.Instance.gpe().ToString();
+                    string postRaidNotoriety = RaidManager.Instance.GetNotorietyWon().ToString();
                     if (availableNotorietyLabel.text.CompareTo(postRaidNotoriety) != 0)
                     {
                         availableNotorietyLabel.text = postRaidNotoriety;
@@ -1095,7 +1095,7 @@ public class HUDPanel : MonoBehaviour
 
             if (_pbLootBrawlPointsLabel != null)
             {
-                _pbLootBrawlPointsLabel.text = RaidManager.Instance.gom().ToString();
+                _pbLootBrawlPointsLabel.text = RaidManager.Instance.GetBrawlPointsWon().ToString();
             }
         }
 

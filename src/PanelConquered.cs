@@ -347,7 +347,7 @@ public class PanelConquered : MonoBehaviour {
         // mode; otherwise the end-wave count and the other atlas are used.
         if (GameManager.Instance.arenaMode && !TutorialsManager.Instance.AnyMainTutorialsLeftToDo() && !NetworkManager.tutorialMode)
         {
-            skullCountText = "x" + RaidManager.Instance.gpk();
+            skullCountText = "x" + RaidManager.Instance.GetSkullsWon();
             skullSpriteText = "currency_loot_skullcurrency";
 
             if (_skull != null && defaultAtlas != null)
@@ -514,7 +514,7 @@ public class PanelConquered : MonoBehaviour {
             }
             if (_brawlPointsLabel)
             {
-                _brawlPointsLabel.text = RaidManager.Instance.gpd().ToString();
+                _brawlPointsLabel.text = RaidManager.Instance.GetBrawlPointsLeft().ToString();
             }
         }
     }

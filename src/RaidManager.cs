@@ -278,7 +278,7 @@ public class RaidManager : MonoBehaviour
 	/// <summary>
 	/// The time the raid has left.
 	/// </summary>
-	public TimeSpan kky()
+	public TimeSpan GetTimeLeft()
 	{
 		if (m_Phase != Phase.Attacking)
 			return m_Phase == Phase.Prepare ? TimeSpan.FromSeconds(raidSeconds) : TimeSpan.Zero;
@@ -303,7 +303,7 @@ public class RaidManager : MonoBehaviour
 	/// </summary>
 	public bool IsLocalUserFailure()
 	{
-		return m_Phase == Phase.Over && gpl() == 0;
+		return m_Phase == Phase.Over && GetStars() == 0;
 	}
 
 	private void EndRaid()
@@ -311,7 +311,7 @@ public class RaidManager : MonoBehaviour
 		if (m_Phase == Phase.Over)
 			return;
 		m_Phase = Phase.Over;
-		fillerlevel = gpl();
+		fillerlevel = GetStars();
 		SaveRaid();
 		if (ReplayManager.Instance != null)
 			ReplayManager.Instance.FinishRecord(fillerlevel > 0);
@@ -331,9 +331,9 @@ public class RaidManager : MonoBehaviour
 		m_PendingRum += rum;
 		if (BuildingManager.Instance == null || BuildingManager.Instance.IsPlayersStronghold)
 			PayLoot();
-		int skulls = victory ? gpk() : 0;
+		int skulls = victory ? GetSkullsWon() : 0;
 		GameManager.Instance.SetSkullsEarned(skulls);
-		int notoriety = gpe();
+		int notoriety = GetNotorietyWon();
 		GameManager.Instance.AddNotoriety(notoriety);
 		if (LeaderManager.Instance != null && m_Deployed.ContainsKey(LeaderManager.Instance.Leader))
 			LeaderManager.Instance.AddXP(percentagedamage);
@@ -408,7 +408,7 @@ public class RaidManager : MonoBehaviour
 		if (IsCampOrColony())
 			conquered.HideGoldflow();
 		else
-			conquered.SetGoldFlowAmount(Mathf.RoundToInt(100f * gold / gpq()));
+			conquered.SetGoldFlowAmount(Mathf.RoundToInt(100f * gold / GetLootGoldTotal()));
 		conquered.winstate(victory);
 	}
 
@@ -476,7 +476,7 @@ public class RaidManager : MonoBehaviour
 		result.AddField("colony", m_ServerHash);
 		result.AddField("defender", GameManager.Instance.CurrentLevel != null ? GameManager.Instance.CurrentLevel.PlayerId : string.Empty);
 		result.AddField("destruction", percentagedamage);
-		result.AddField("stars", gpl());
+		result.AddField("stars", GetStars());
 		result.AddField("gold", m_LootedGold);
 		result.AddField("rum", m_LootedRum);
 		result.AddField("abandoned", m_Abandoned);
@@ -520,7 +520,7 @@ public class RaidManager : MonoBehaviour
 	/// <summary>
 	/// Destruction in percent.
 	/// </summary>
-	public float gox()
+	public float GetDestructionPercentage()
 	{
 		return percentagedamage;
 	}
@@ -528,7 +528,7 @@ public class RaidManager : MonoBehaviour
 	/// <summary>
 	/// Stars: one for half the buildings, one for the mansion, one for all.
 	/// </summary>
-	public int gpl()
+	public int GetStars()
 	{
 		int stars = 0;
 		if (percentagedamage >= 50)
@@ -584,7 +584,7 @@ public class RaidManager : MonoBehaviour
 	/// <summary>
 	/// Gold still to loot.
 	/// </summary>
-	public int gpb()
+	public int GetGoldLeftToLoot()
 	{
 		return Mathf.Max(0, m_TotalGold - m_LootedGold);
 	}
@@ -592,7 +592,7 @@ public class RaidManager : MonoBehaviour
 	/// <summary>
 	/// Rum still to loot.
 	/// </summary>
-	public int gpc()
+	public int GetRumLeftToLoot()
 	{
 		return Mathf.Max(0, m_TotalRum - m_LootedRum);
 	}
@@ -600,12 +600,12 @@ public class RaidManager : MonoBehaviour
 	/// <summary>
 	/// All the gold there was to loot (at least 1, as the share's divisor).
 	/// </summary>
-	public int gpq()
+	public int GetLootGoldTotal()
 	{
 		return Mathf.Max(1, m_TotalGold);
 	}
 
-	public int gpp()
+	public int GetLootRumTotal()
 	{
 		return Mathf.Max(1, m_TotalRum);
 	}
@@ -613,12 +613,12 @@ public class RaidManager : MonoBehaviour
 	/// <summary>
 	/// Brawl points still to win: the part the stars not yet earned give.
 	/// </summary>
-	public int gpd()
+	public int GetBrawlPointsLeft()
 	{
-		return Mathf.Max(0, m_BrawlPointsTotal - gom());
+		return Mathf.Max(0, m_BrawlPointsTotal - GetBrawlPointsWon());
 	}
 
-	public int gpf()
+	public int GetBrawlPointsTotal()
 	{
 		return Mathf.Max(1, m_BrawlPointsTotal);
 	}
@@ -626,9 +626,9 @@ public class RaidManager : MonoBehaviour
 	/// <summary>
 	/// Brawl points won with the stars earned.
 	/// </summary>
-	public int gom()
+	public int GetBrawlPointsWon()
 	{
-		switch (gpl())
+		switch (GetStars())
 		{
 			case 1: return GetBrawlLoot1Stars();
 			case 2: return GetBrawlLoot2Stars();
@@ -655,18 +655,18 @@ public class RaidManager : MonoBehaviour
 	/// <summary>
 	/// Notoriety the raid gives: one for each percent of destruction past the first star.
 	/// </summary>
-	public int gpe()
+	public int GetNotorietyWon()
 	{
-		m_Notoriety = gpl() > 0 ? percentagedamage / 10 + gpl() : 0;
+		m_Notoriety = GetStars() > 0 ? percentagedamage / 10 + GetStars() : 0;
 		return m_Notoriety;
 	}
 
 	/// <summary>
 	/// Skulls won: one for each star.
 	/// </summary>
-	public int gpk()
+	public int GetSkullsWon()
 	{
-		m_Skulls = gpl();
+		m_Skulls = GetStars();
 		return m_Skulls;
 	}
 

@@ -130,7 +130,7 @@ public class BattleTests
 		Assert.True(EngineLoop.RunUntil(() => second.Hitpoints < 100, 900), "state: " + soldier.GetCurrentState());
 		Assert.Equal(SquadMemberAI.States.Attack, soldier.GetCurrentState());
 		Assert.Equal(0, first.Hitpoints);
-		Assert.Equal(50, RaidManager.Instance.gox());
+		Assert.Equal(50, RaidManager.Instance.GetDestructionPercentage());
 	}
 
 	[Fact]

@@ -267,13 +267,13 @@ public class ManagerTests
 		buildings[1].Takehit(1000, null, default(eWeaponTypes));
 		buildings[2].Takehit(1000, null, default(eWeaponTypes));
 		Assert.Equal(50, raid.percentagedamage);
-		Assert.Equal(1, raid.gpl());
+		Assert.Equal(1, raid.GetStars());
 		buildings[0].Takehit(1000, null, default(eWeaponTypes));
-		Assert.Equal(2, raid.gpl());
+		Assert.Equal(2, raid.GetStars());
 		Assert.False(raid.IsRaidOver());
 		buildings[3].Takehit(1000, null, default(eWeaponTypes));
 		Assert.Equal(100, raid.percentagedamage);
-		Assert.Equal(3, raid.gpl());
+		Assert.Equal(3, raid.GetStars());
 		Assert.True(raid.IsRaidOver());
 	}
 
