@@ -165,7 +165,7 @@ public class BattleHudAnimation : MonoBehaviour {
 	/// <summary>
 	/// Plays the named Animator state, then lets the Animator rest again once it is idle.
 	/// </summary>
-	internal void alg(string animationName)
+	internal void PlayAnimation(string animationName)
 	{
 		if(selfAnim && !string.IsNullOrEmpty(animationName))
 		{
@@ -178,17 +178,17 @@ public class BattleHudAnimation : MonoBehaviour {
 	/// <summary>
 	/// The star award: the Animator state named after the number of stars earned.
 	/// </summary>
-	internal void alg(int stars)
+	internal void PlayStarAnimation(int stars)
 	{
-		alg(stars.ToString(System.Globalization.CultureInfo.InvariantCulture));
+		PlayAnimation(stars.ToString(System.Globalization.CultureInfo.InvariantCulture));
 	}
 
 	/// <summary>
 	/// The low-time warning.
 	/// </summary>
-	internal void alk()
+	internal void PlayTimeWarning()
 	{
-		alg(TimeWarningAnim);
+		PlayAnimation(TimeWarningAnim);
 	}
 
 	internal void PlayerTransitionFromModePanelToBattleMode()

@@ -739,7 +739,7 @@ public class GUIManager : MonoBehaviour
 	/// <summary>
 	/// Shows or hides the sign that the game is syncing with the server.
 	/// </summary>
-	public void edi(bool syncing)
+	public void SetSyncing(bool syncing)
 	{
 		m_Syncing = syncing;
 		if (syncIndicator != null)
@@ -754,7 +754,7 @@ public class GUIManager : MonoBehaviour
 	/// <summary>
 	/// Puts up the notice of the key (a thing the player can do now) on the HUD.
 	/// </summary>
-	public void edh(string key)
+	public void ShowBannerNotice(string key)
 	{
 		if (bannerTooltip != null)
 		{

@@ -380,7 +380,7 @@ public class HUDPanel : MonoBehaviour
 
                     if (canLevelUp)
                     {
-                        GUIManager.Instance.edh(bl.wn(-1075485683));
+                        GUIManager.Instance.ShowBannerNotice(bl.wn(-1075485683));
                     }
 
                     if (NGUITools.GetActive(leader_levelUp.gameObject) != canLevelUp)
@@ -459,7 +459,7 @@ public class HUDPanel : MonoBehaviour
                             timeWarningShown = true;
                             if (battleHudAnimation != null)
                             {
-                                battleHudAnimation.alk();
+                                battleHudAnimation.PlayTimeWarning();
                             }
                         }
                     }
@@ -491,7 +491,7 @@ public class HUDPanel : MonoBehaviour
                             }
                             if (battleHudAnimation != null)
                             {
-                                battleHudAnimation.alg(stars);
+                                battleHudAnimation.PlayStarAnimation(stars);
                             }
                         }
                     }
@@ -1265,7 +1265,7 @@ public class HUDPanel : MonoBehaviour
         CombatTroopDisplay leaderDisplay = _pbLeader.GetComponent<CombatTroopDisplay>();
         if (leaderDisplay && leader != UnitTypes.NONE)
         {
-            leaderDisplay._icon.spriteName = UnitManager.Instance.jgn(leader);
+            leaderDisplay._icon.spriteName = UnitManager.Instance.GetLeaderIcon(leader);
             slot++;
         }
 
@@ -1734,7 +1734,7 @@ public class HUDPanel : MonoBehaviour
     {
         if (battleHudAnimation)
         {
-            battleHudAnimation.alg(animationName);
+            battleHudAnimation.PlayAnimation(animationName);
         }
     }
 

@@ -778,7 +778,7 @@ public class UnitManager : MonoBehaviour
 	/// <summary>
 	/// The leader's icon.
 	/// </summary>
-	public string jgn(UnitTypes leader)
+	public string GetLeaderIcon(UnitTypes leader)
 	{
 		return GetUnitIconByType(leader);
 	}
@@ -786,7 +786,7 @@ public class UnitManager : MonoBehaviour
 	/// <summary>
 	/// The consumable's speed (of its flying parts).
 	/// </summary>
-	public float jgn(PowerupType type)
+	public float GetConsumableSpeed(PowerupType type)
 	{
 		ConsumableLevel c = CurrentConsumable(type);
 		return c != null ? c.speed : 0f;
@@ -1392,7 +1392,7 @@ public class UnitManager : MonoBehaviour
 	/// <summary>
 	/// The consumable being upgraded.
 	/// </summary>
-	public PowerupType kpw()
+	public PowerupType GetConsumableBeingUpgraded()
 	{
 		return m_UpgradingConsumable;
 	}

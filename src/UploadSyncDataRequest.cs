@@ -32,7 +32,7 @@ internal sealed class UploadSyncDataRequest : NetworkRequest
 			// When kgr() returns false or a profile set-up step locks the sync, the upload is
 			// abandoned before the sync data is read, and the handler gets the same table string
 			// as the no-argument override.
-			global::GUIManager.Instance.edi(false);
+			global::GUIManager.Instance.SetSyncing(false);
 			global::UnityEngine.Debug.LogError(base.GetType() + StringTable.LookupString(-1075545036) + this.vn);
 			this.__ncf8b53b2856dac17193eb496(StringTable.LookupString(-1075545044));
 			return;
@@ -64,11 +64,11 @@ internal sealed class UploadSyncDataRequest : NetworkRequest
 		base.__ncf8b53b2856dac17193eb496(response);
 		global::JSONObject json = new global::JSONObject(response, -2, false, false);
 		// A NULL-typed parse, a missing field, or a field equal to the table string that the other
-		// requests send on their early-return branch makes the handler call GUIManager.edi(false)
+		// requests send on their early-return branch makes the handler call GUIManager.SetSyncing(false)
 		// and return without running vs.
 		if (json.type == global::JSONObject.Type.NULL || !json.HasField(StringTable.LookupString(-1075475046)) || json[StringTable.LookupString(-1075475046)].str == StringTable.LookupString(-1075476319))
 		{
-			global::GUIManager.Instance.edi(false);
+			global::GUIManager.Instance.SetSyncing(false);
 			return;
 		}
 		global::LocalDB.DeleteKey(StringTable.LookupString(-1075502020));

@@ -50,7 +50,7 @@ internal sealed class ck : MonoBehaviour
 		damage = hitDamage;
 		damageRadius = radius;
 		elapsed = 0f;
-		speed = UnitManager.Instance.jgn(PowerupType.GangClusterBombPiece);
+		speed = UnitManager.Instance.GetConsumableSpeed(PowerupType.GangClusterBombPiece);
 		// Offset is a random heading times a scaled (1,0,1), so its length is up to about 1.41
 		// times the scatter distance, not the scatter distance itself.
 		Vector3 offset = Quaternion.Euler(0f, Random.Range(0f, 359f), 0f) * (new Vector3(1f, 0f, 1f) * Random.Range(0.1f, scatterRadius));
