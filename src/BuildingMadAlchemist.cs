@@ -61,7 +61,7 @@ public class BuildingMadAlchemist : MonoBehaviour
 	private UISprite fillerIconSprite;
 	private GameObject statusIconsObject;
 
-	private Dictionary<PowerupCategory, CategoryButton> categoryButtons = new Dictionary<PowerupCategory, CategoryButton>(dm.ys);
+	private Dictionary<PowerupCategory, CategoryButton> categoryButtons = new Dictionary<PowerupCategory, CategoryButton>(PowerupCategoryComparer.Instance);
 	private List<GameObject> spawnedEntries = new List<GameObject>();
 
 	private PowerupCategory selectedCategory;

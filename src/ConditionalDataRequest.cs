@@ -1,5 +1,5 @@
 /*
- * Fetches one named data entry. It answers from LocalGame.eyw when that already holds the key and
+ * Fetches one named data entry. It answers from LocalGame.DataAtHand when that already holds the key and
  * useCache is set, and otherwise goes through NetworkManager.Instance.Send_Request.
  */
 using System;
@@ -22,7 +22,7 @@ internal sealed class ConditionalDataRequest : NetworkRequest {
 		// of the network call's result.
 		if (useCache) {
 			string key = dataKey;
-			if (LocalGame.eyw != null && LocalGame.eyw.HasField(key)) {
+			if (LocalGame.DataAtHand != null && LocalGame.DataAtHand.HasField(key)) {
 				ApplyLocally();
 				return -1;
 			}
@@ -35,8 +35,8 @@ internal sealed class ConditionalDataRequest : NetworkRequest {
 		string separator = StringTable.LookupString(-1075489319);
 		string key = dataKey;
 		JSONObject data;
-		if (LocalGame.eyw != null && LocalGame.eyw.HasField(key)) {
-			data = LocalGame.eyw.GetField(key);
+		if (LocalGame.DataAtHand != null && LocalGame.DataAtHand.HasField(key)) {
+			data = LocalGame.DataAtHand.GetField(key);
 		}
 		else {
 			Debug.LogError(StringTable.LookupString(-1075540583) + key);

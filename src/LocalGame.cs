@@ -25,7 +25,7 @@ public class LocalGame
 	/// <summary>
 	/// Named data entries already at hand (answered without a request).
 	/// </summary>
-	public static JSONObject eyw;
+	public static JSONObject DataAtHand;
 
 	/// <summary>
 	/// The game's configuration: the config params the server sent.
