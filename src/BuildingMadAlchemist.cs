@@ -671,7 +671,7 @@ public class BuildingMadAlchemist : MonoBehaviour
 
 		if(cat == PowerupCategory.Gang)
 		{
-			// dty may be null; when set, duf() is called on it before the gang tab opens.
+			// GangConsumableIndicatorHandler.Instance may be null; when set, DestroyCallback() is called on it before the gang tab opens.
 			if(GangConsumableIndicatorHandler.Instance)
 			{
 				GangConsumableIndicatorHandler.Instance.DestroyCallback();

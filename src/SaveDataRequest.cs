@@ -1,6 +1,6 @@
 /// <summary>
 /// Saves data for an id: the address is a table prefix plus the id, and the id is also put into the
-/// parameters. The no-argument override sends through NetworkManager.fjm, while the void override
+/// parameters. The no-argument override sends through NetworkManager.Send_Request, while the void override
 /// writes the payload to LocalDB without a network call. Both paths end in the string overload,
 /// which runs the base handler and then vs.
 /// </summary>

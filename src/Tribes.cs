@@ -54,7 +54,7 @@ public partial class Tribes : BaseTribePanel
 	/// </summary>
 	private int minGloryToEstablish = -1;
 	/// <summary>
-	/// Holds the id from fjn while a gang-info request is pending; -1 means none is pending.
+	/// Holds the id from Send_Request while a gang-info request is pending; -1 means none is pending.
 	/// OnPlayerGangInfoResponse resets it, and OnInfoLoop waits for that reset.
 	/// </summary>
 	private int tribeLoopID = -1;		//keep track of infoloop.
@@ -518,7 +518,7 @@ public partial class Tribes : BaseTribePanel
 			return;
 		}
 
-		// The name goes through fjq first; an empty result shows LID_NAME_INVALID, and a true kgv
+		// The name goes through PrepareUserName_UNTRIMMED first; an empty result shows LID_NAME_INVALID, and a true Censur_HasBadWords
 		// result shows LID_NAME_INAPPROPRIATE.
 		string tribename = NetworkManager.PrepareUserName_UNTRIMMED(nameBoxText != null ? nameBoxText.text : string.Empty);
 		if (string.IsNullOrEmpty(tribename) == true)
@@ -537,7 +537,7 @@ public partial class Tribes : BaseTribePanel
 		}
 
 
-		// The description is read from the child label named TribeDescriptionLabel through kgx,
+		// The description is read from the child label named TribeDescriptionLabel through GetLabel,
 		// not from descBoxText.
 		string tribeDesc = NetworkManager.Base64Encode(GetLabel("TribeDescriptionLabel"));
 
@@ -604,7 +604,7 @@ public partial class Tribes : BaseTribePanel
 		prevName = tribename;
 		prevDesc = tribeDesc;
 
-		// The name text goes through fjq and fjm into GangNameLabel; a change to the description
+		// The name text goes through PrepareUserName_UNTRIMMED and CensurCensorText into GangNameLabel; a change to the description
 		// alone only triggers the refresh.
 		string tribeDescriptionInput = NetworkManager.PrepareUserName_UNTRIMMED(tribename);
 
@@ -709,7 +709,7 @@ public partial class Tribes : BaseTribePanel
 		{
 			//added character limit
 			NameInput.characterLimit = 24;
-			// Name input is limited to 24 characters and description input to 84, each with fjm as
+			// Name input is limited to 24 characters and description input to 84, each with CensureInput as
 			// its change handler.
 			EventDelegate.Add(NameInput.onChange, NetworkManager.CensureInput);
 		}
@@ -977,7 +977,7 @@ public partial class Tribes : BaseTribePanel
 
 		if (jsonInfo.HasField("description"))
 		{
-			// The description goes through kgz and then fjm with the label name before it reaches
+			// The description goes through Base64Decode and then CensureInput with the label name before it reaches
 			// descBoxText.
 			tribeDesc = NetworkManager.Base64Decode(getResponseString(jsonInfo, "description"));
 			tribeDesc = NetworkManager.CensureInput(tribeDesc, "TribeDescriptionLabel" );

@@ -1,6 +1,6 @@
 /// <summary>
 /// Reports a collected tutorial reward for an id: the address is a table prefix plus the id, and
-/// the id also goes into the parameter table. fjm is called by the no-argument override. The void
+/// the id also goes into the parameter table. Send_Request is called by the no-argument override. The void
 /// override instead hands the id and the caller's reward entry to
 /// LocalGame.TutorialRewardCollected. Either way, completion goes through the string overload,
 /// which runs the base handler and then vs.

@@ -1,8 +1,8 @@
 /// <summary>
 /// Uploads the game's sync data for an id, reversing the usual roles of the two overrides. The
 /// no-argument override only logs and completes with a table string, returning -1. The void
-/// override does the upload: after NetworkManager.kgr() passes, it adds LocalGame.GetSyncData(),
-/// its MD5 hex digest and the device identifier to the parameters and calls fjm. An accepted
+/// override does the upload: after NetworkManager.IsAccountUpdateDone() passes, it adds LocalGame.GetSyncData(),
+/// its MD5 hex digest and the device identifier to the parameters and calls Send_Request. An accepted
 /// response deletes one LocalDB key, saves another and restarts the game before vs runs.
 /// </summary>
 internal sealed class UploadSyncDataRequest : NetworkRequest
@@ -29,7 +29,7 @@ internal sealed class UploadSyncDataRequest : NetworkRequest
 	{
 		if (!NetworkManager.Instance.IsAccountUpdateDone() || global::GameManager.Instance.IsSyncLocked())
 		{
-			// When kgr() returns false or a profile set-up step locks the sync, the upload is
+			// When IsAccountUpdateDone() returns false or a profile set-up step locks the sync, the upload is
 			// abandoned before the sync data is read, and the handler gets the same table string
 			// as the no-argument override.
 			global::GUIManager.Instance.SetSyncing(false);

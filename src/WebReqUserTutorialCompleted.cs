@@ -1,6 +1,6 @@
 /// <summary>
 /// Reports a completed tutorial entry for an id: the id is added to the parameters and appended to
-/// a table prefix to form the address. The no-argument override sends through NetworkManager.fjm.
+/// a table prefix to form the address. The no-argument override sends through NetworkManager.Send_Request.
 /// The void override passes the id and the caller-supplied entry, whose key is also given to the
 /// base helper, to LocalGame.TutorialCompleted. Both paths finish in the string overload, which
 /// runs the base handler and then vs.
