@@ -145,7 +145,7 @@ public class ManagerTests
 	{
 		EngineLoop.Reset();
 		LeaderManager leaders = new GameObject("Leaders").AddComponent<LeaderManager>();
-		string reply = "{\"leaders\":[{\"type\":\"" + UnitTypes.LEADER_CAPTAIN_JACK_BARREL + "\",\"base_hitpoints\":300},{\"type\":\"" + UnitTypes.LEADER_WALKER_LE_PLANC + "\"}],"
+		string reply = "{\"leaders\":[{\"type\":\"" + UnitTypes.LEADER_CAPTAIN_JACK_BARREL + "\",\"base_hitpoints\":300,\"hitpoints_upgrades\":[5,15,30,50,75,105,140,180,225,275]},{\"type\":\"" + UnitTypes.LEADER_WALKER_LE_PLANC + "\"}],"
 			+ "\"xp_levels\":[{\"xplevel\":1,\"requiredxp\":0},{\"xplevel\":2,\"requiredxp\":100},{\"xplevel\":3,\"requiredxp\":250}],"
 			+ "\"player\":{\"leader\":\"" + UnitTypes.LEADER_CAPTAIN_JACK_BARREL + "\",\"leaders\":[{\"type\":\"" + UnitTypes.LEADER_CAPTAIN_JACK_BARREL + "\",\"xp\":175,\"xp_level\":2,\"owned\":true}]}}";
 
@@ -159,6 +159,9 @@ public class ManagerTests
 		Assert.Equal(0.5f, leaders.GetCurrentXPProgress(UnitTypes.LEADER_CAPTAIN_JACK_BARREL), 3);
 		Assert.Equal(LeaderManager.BuyState.OWNED, leaders.GetLeaderBuyState(UnitTypes.LEADER_CAPTAIN_JACK_BARREL));
 		Assert.Equal(LeaderManager.BuyState.LOCKED, leaders.GetLeaderBuyState(UnitTypes.LEADER_WALKER_LE_PLANC));
+		// What the next hit-point upgrade adds, from none bought and from nine bought.
+		Assert.Equal(5, leaders.GetHitpointsUpgrade(UnitTypes.LEADER_CAPTAIN_JACK_BARREL, 0, true));
+		Assert.Equal(50, leaders.GetHitpointsUpgrade(UnitTypes.LEADER_CAPTAIN_JACK_BARREL, 9, true));
 	}
 
 	[Fact]
