@@ -188,29 +188,32 @@ public class NextButton : MonoBehaviour
 		if (GameManager.Instance.IsFriend(_uid))
 		{
 			Debug.LogError(base.name + " already friend");
-			_attempt++;
-			if (_attempt >= 10)
-			{
-				GUIManager.Instance.ShowNoPlayersAvailableDialog();
-				return;
-			}
-			RequestRandomPlayer();
+			SkipPlayer();
 		}
 		else if (!NetworkManager.IsSocialId(_uid))
 		{
 			Debug.LogError(base.name + " invalid uid: " + _uid + " try again");
-			_attempt++;
-			if (_attempt >= 10)
-			{
-				GUIManager.Instance.ShowNoPlayersAvailableDialog();
-				return;
-			}
-			RequestRandomPlayer();
+			SkipPlayer();
 		}
 		else
 		{
 			_neighbourRequest = NetworkManager.Instance.Send_Request(new FSGetRequest("getNeighbour/" + _uid, null, OnNeighbourLoaded));
 		}
+	}
+
+	/// <summary>
+	/// Counts a skipped player toward the limit of 10 tries, then asks for another or gives up
+	/// with the no-players dialog.
+	/// </summary>
+	private void SkipPlayer()
+	{
+		_attempt++;
+		if (_attempt >= 10)
+		{
+			GUIManager.Instance.ShowNoPlayersAvailableDialog();
+			return;
+		}
+		RequestRandomPlayer();
 	}
 
 	private void OnNeighbourLoaded(string p)
