@@ -266,14 +266,8 @@ public class StartUpgrade : MonoBehaviour
                             }
                             else
                             {
-                                // Ending here skips the reset at the bottom, so the button and the
-                                // radial menu are restored before leaving.
-                                upgradeButtonImagePressed = false;
-                                radialMenu.Initialize();
-                                if (upgradeButtonImage && upgradeButtonImage.GetComponent<UISprite>())
-                                {
-                                    upgradeButtonImage.GetComponent<UISprite>().spriteName = "radial_menu_upgrade_tap";
-                                }
+                                // Ending here skips the reset at the bottom, so it runs before leaving.
+                                ResetUpgradeButton(radialMenu);
                                 yield break;
                             }
                         }                        
@@ -320,14 +314,8 @@ public class StartUpgrade : MonoBehaviour
                             }
                             else
                             {
-                                // Same early exit as on the gold path, so the button and the
-                                // radial menu are restored before leaving.
-                                upgradeButtonImagePressed = false;
-                                radialMenu.Initialize();
-                                if (upgradeButtonImage && upgradeButtonImage.GetComponent<UISprite>())
-                                {
-                                    upgradeButtonImage.GetComponent<UISprite>().spriteName = "radial_menu_upgrade_tap";
-                                }
+                                // Same early exit as on the gold path, with the same reset.
+                                ResetUpgradeButton(radialMenu);
                                 yield break;
                             }
                         }
@@ -349,6 +337,15 @@ public class StartUpgrade : MonoBehaviour
 	        }
         }
 
+        ResetUpgradeButton(radialMenu);
+    }
+
+    /// <summary>
+    /// Lets the confirmation press run again and brings the radial menu and the button's sprite
+    /// back to their normal state.
+    /// </summary>
+    private void ResetUpgradeButton(RadialMenu radialMenu)
+    {
         //let the confirmation press run again later in the case that the operation failed to start building upgrade for our building
         upgradeButtonImagePressed = false;
 
