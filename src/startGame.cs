@@ -63,12 +63,10 @@ public class StartGame : MonoBehaviour {
                 TutorialsManager.Instance.StartGame();
                 return;
             }
-            else
-            {
-                Debug.Log(this.name + " - Still loading tutorial data.");
-                Invoke("OnClick", 0.5f);
-                return;
-            }
+                
+            Debug.Log(this.name + " - Still loading tutorial data.");
+            Invoke("OnClick", 0.5f);
+            return;
         }
         else
         {
