@@ -317,7 +317,7 @@ public class BuildingMadAlchemist : MonoBehaviour
 						if(fillerIconSprite != null)
 						{
 							NGUITools.SetActive(fillerIconSprite.cachedGameObject, true);
-							fillerIconSprite.spriteName = UnitManager.Instance.GetConsumableSprite(UnitManager.Instance.GetConsumableBeingUpgraded());
+							fillerIconSprite.spriteName = UnitManager.Instance.GetConsumableSprite(UnitManager.Instance.GetCunsumableTypeToUpgrade());
 						}
 						if(progressFillSprite != null)
 						{
@@ -426,13 +426,13 @@ public class BuildingMadAlchemist : MonoBehaviour
 		{
 			timer = unit_manager.GetConsumableUpgradeTimeLeft();
 			// The consumable being upgraded shows its next level.
-			int new_level = unit_manager.GetConsumableLevel(unit_manager.GetConsumableBeingUpgraded()) + 1;
+			int new_level = unit_manager.GetConsumableLevel(unit_manager.GetCunsumableTypeToUpgrade()) + 1;
 			
 			actionLabel.text = Language.Get(bl.wn(-1075468393), bl.wn(-1075472992));
 			NGUITools.SetActive(levelLabel.gameObject, true);
-			levelLabel.text = Language.Get(unit_manager.GetConsumableBeingUpgraded().ToString().ToUpper(), bl.wn(-1075472992)) + bl.wn(-1075468299) + Language.Get(bl.wn(-1075472007), bl.wn(-1075472992)).Replace(bl.wn(-1075472929), new_level.ToString());
+			levelLabel.text = Language.Get(unit_manager.GetCunsumableTypeToUpgrade().ToString().ToUpper(), bl.wn(-1075472992)) + bl.wn(-1075468299) + Language.Get(bl.wn(-1075472007), bl.wn(-1075472992)).Replace(bl.wn(-1075472929), new_level.ToString());
 			
-			float timeToUpgrade = unit_manager.GetUpgradeTimeInMinsToNextLevel(unit_manager.GetConsumableBeingUpgraded());
+			float timeToUpgrade = unit_manager.GetUpgradeTimeInMinsToNextLevel(unit_manager.GetCunsumableTypeToUpgrade());
 			float newTimeLeft = (float)timer.TotalMinutes;
 			
 			float result = 1f;
@@ -508,7 +508,7 @@ public class BuildingMadAlchemist : MonoBehaviour
 	{
 		if(UnitManager.Instance.IsAnyConsumableBeingUpgraded())
 		{
-			PowerUpStat curStat = UnitManager.Instance.GetConsumableStatsForNextLevel(UnitManager.Instance.GetConsumableBeingUpgraded());
+			PowerUpStat curStat = UnitManager.Instance.GetConsumableStatsForNextLevel(UnitManager.Instance.GetCunsumableTypeToUpgrade());
 			if(curStat != null)
 			{
 				// The refund is half the next level's upgrade cost, rounded down, e.g. 25 gives

@@ -1265,7 +1265,7 @@ public class HUDPanel : MonoBehaviour
         CombatTroopDisplay leaderDisplay = _pbLeader.GetComponent<CombatTroopDisplay>();
         if (leaderDisplay && leader != UnitTypes.NONE)
         {
-            leaderDisplay._icon.spriteName = UnitManager.Instance.GetLeaderIcon(leader);
+            leaderDisplay._icon.spriteName = UnitManager.Instance.GetUnitIconByType(leader);
             slot++;
         }
 

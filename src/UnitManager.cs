@@ -776,14 +776,6 @@ public class UnitManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The leader's icon.
-	/// </summary>
-	public string GetLeaderIcon(UnitTypes leader)
-	{
-		return GetUnitIconByType(leader);
-	}
-
-	/// <summary>
 	/// The consumable's speed (of its flying parts).
 	/// </summary>
 	public float GetConsumableSpeed(PowerupType type)
@@ -1387,14 +1379,6 @@ public class UnitManager : MonoBehaviour
 	public bool IsAConsumableBeingUpgraded
 	{
 		get { return IsAnyConsumableBeingUpgraded(); }
-	}
-
-	/// <summary>
-	/// The consumable being upgraded.
-	/// </summary>
-	public PowerupType GetConsumableBeingUpgraded()
-	{
-		return m_UpgradingConsumable;
 	}
 
 	public PowerupType GetCunsumableTypeToUpgrade()
