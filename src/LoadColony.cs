@@ -127,6 +127,7 @@ public class LoadColony : MonoBehaviour
 			{
 				GUIManager.Instance.ShowImportantMessage(ref empty);
 			}
+			return;
 		}
 		if (UnitManager.Instance.GetCurrentPopulation(false) <= 0)
 		{
