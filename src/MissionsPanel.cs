@@ -193,9 +193,9 @@ public class MissionsPanel : MonoBehaviour
 			{
 				if(DailyMissionManager.Instance.CurrentDailyMissions[i].Rarity._requirement == 0)
 				{
-					// Removing inside an ascending loop shifts the next mission into index i, and
-					// that mission is then skipped for this pass.
+					// Removing shifts the next mission into index i, so i steps back to visit it.
 					DailyMissionManager.Instance.CurrentDailyMissions.Remove(DailyMissionManager.Instance.CurrentDailyMissions[i]);
+					--i;
 				}
 				else
 				{
