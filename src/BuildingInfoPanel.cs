@@ -650,10 +650,12 @@ public class BuildingInfoPanel : MonoBehaviour
     }
     public void UpdatePrice()
     {
-        // Every call adds these click handlers again, while Deregister removes each one only once.
+        // Each call removes the click handlers before adding them, so a refresh keeps one of each.
+        UIEventListener.Get(this.InstantUpgradeBtn.gameObject).onClick -= new UIEventListener.VoidDelegate(this.FinishUpgrade);
         UIEventListener.Get(this.InstantUpgradeBtn.gameObject).onClick += new UIEventListener.VoidDelegate(this.FinishUpgrade);
         if (this.cancelButton)
         {
+            UIEventListener.Get(this.cancelButton).onClick -= new UIEventListener.VoidDelegate(this.ConfirmCancel);
             UIEventListener.Get(this.cancelButton).onClick += new UIEventListener.VoidDelegate(this.ConfirmCancel);
         }
         int buildingMaxLevel = BuildingManager.Instance.GetBuildingMaxLevel(this.m_building.buildingType);
