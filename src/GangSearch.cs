@@ -303,6 +303,8 @@ public partial class GangSearch : BaseTribePanel
 	private void OnDisable()
 	{
 		m_freshOnEnable = false;
+		// Disabling stops InitSearchNotification, so the next clan load may start it again.
+		m_lastPendingHasOnOpenBeenCalled = false;
 	}
 
 	/// <summary>
@@ -637,7 +639,7 @@ public partial class GangSearch : BaseTribePanel
 
 	/// <summary>
 	/// Packs the tribe id, the button and this panel into an ApplyContext so its callback has them
-	/// when the clan-detail request returns. The request URL ends with the selected clan id.
+	/// when the clan-detail request returns. The request URL ends with the given tribe id.
 	/// </summary>
 	internal override void LoadTribeDetail(string tribeId, GameObject actionButton)
 	{
@@ -645,7 +647,7 @@ public partial class GangSearch : BaseTribePanel
 		applyContext.tribeId = tribeId;
 		applyContext.actionButton = actionButton;
 		applyContext.owner = this;
-		NetworkManager.Instance.Send_Request(new PostRequest(StringTable.LookupString(-1075490474) + _selectedGang, null, applyContext.OnTribeDetailLoaded, false));
+		NetworkManager.Instance.Send_Request(new PostRequest(StringTable.LookupString(-1075490474) + tribeId, null, applyContext.OnTribeDetailLoaded, false));
 	}
 
 	/// <summary>
