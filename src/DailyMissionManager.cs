@@ -748,13 +748,13 @@ public class DailyMissionManager : MonoBehaviour
 				num += list2[l].Rarity._weight;
 			}
 			// Range(0, num) gives a roll from 0 to num-1. Each entry is taken while the running
-			// total is below the roll. Example: weights 65 and 35 with a roll of 50 take the first
-			// entry. A roll of 0 takes none, and the method returns without drawing.
+			// total is at most the roll. Example: weights 65 and 35 with a roll of 50 take the first
+			// entry, and a roll of 0 takes the first too.
 			int num2 = UnityEngine.Random.Range(0, num);
 			int num3 = 0;
 			for (int m = 0; m < list2.Count; m++)
 			{
-				if (num3 < num2)
+				if (num3 <= num2)
 				{
 					baseDailyMission = list2[m];
 					num3 += list2[m].Rarity._weight;
