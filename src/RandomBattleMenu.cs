@@ -185,10 +185,11 @@ public class RandomBattleMenu : MonoBehaviour
 			return;
 		}
 		opponentStrongholdId = jsonObjectEncounter["user_id"].str;
-		// The same opponent as last time is skipped by requesting again, so paying for Next always
-		// brings a new face; this repeats for as long as the server keeps returning that id.
+		// The same opponent as last time is skipped by requesting once again; if the server answers
+		// that id a second time, he is the one shown.
 		if (opponentStrongholdId == old_opponentStrongholdId)
 		{
+			old_opponentStrongholdId = string.Empty;
 			LoadNext();
 			return;
 		}
