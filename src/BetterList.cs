@@ -137,9 +137,9 @@ public class BetterList<T>
 		if (arr == null)
 			return;
 
-		// When the list is empty, start_index is ignored. If arr is at least as large as the
-		// buffer, the list takes arr itself as its buffer rather than copying it.
-		if (buffer == null || size == 0)
+		// An empty list read from the start of arr takes arr itself as its buffer when arr is at
+		// least as large as the buffer, rather than copying it.
+		if ((buffer == null || size == 0) && start_index == 0)
 		{
 			// Should be way faster doing this array copy instead of BetterList looping..
 			if (buffer != null && buffer.Length > arr.Length)
@@ -162,7 +162,7 @@ public class BetterList<T>
 
 		// Expand size if needed.
 		int newSize = size + count;
-		if (newSize > buffer.Length)
+		if (buffer == null || newSize > buffer.Length)
 			SetBufferSize(newSize);
 
 		// Set the buffer parameters
