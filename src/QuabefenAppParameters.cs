@@ -21,6 +21,7 @@ public class QuabefenAppParameters : MonoBehaviour
 
     #region consts
     const string KEY_CONVERT_GOLD = "CONVERT_GOLD";
+    const string KEY_CONVERT_FORMAT = "CONVERT_{0}{1}";
 
     private const string KEY_AD_COOLDOWN = "AD_COOLDOWN";
     const string KEY_REQUESTS_PER_ATTEMPT = "REQUESTS_PER_ATTEMPT";
@@ -477,11 +478,6 @@ public class QuabefenAppParameters : MonoBehaviour
             return;
         }
 
-        if (UniRateListener.instance != null)
-        {
-            UniRateListener.instance.GetAdStatus(true);
-        }
-
         if (Time.realtimeSinceStartup < currentCooldown)
         {
             Debug.Log("Cannot watch ad. Wait " + (currentCooldown - Time.realtimeSinceStartup).ToString() + " secs first!");
@@ -497,6 +493,7 @@ public class QuabefenAppParameters : MonoBehaviour
 
         if (adsAvailable)
         {
+            UniRateListener.instance.GetAdStatus(true);
             currentCooldown = Time.realtimeSinceStartup + adCooldown;
 
             if (onAdWillShow != null)
@@ -598,9 +595,9 @@ public class QuabefenAppParameters : MonoBehaviour
         TIME,GOLD,RUM
     }
     /// <summary>
-    /// TIME amounts are multiplied by 60 before lookup. Parsed tables are cached per key for the
-    /// process lifetime. A lookup made before the config loads caches an empty table, and the
-    /// method returns -1.
+    /// TIME amounts are multiplied by 60 before lookup. The key is CONVERT_ and the type's name,
+    /// with _SECURE for a secure lookup. Parsed tables are cached per key for the process lifetime
+    /// once the config has loaded; a lookup made before that returns -1 and caches nothing.
     /// </summary>
     public static int AmountToSkulls(double amount, ResourceToSkullsType type, bool isSecure)
     {
@@ -613,7 +610,7 @@ public class QuabefenAppParameters : MonoBehaviour
             amountConverted = (float)amount * 60;
         }
 
-        string keyData = string.Format(KEY_CONVERT_GOLD, ((ResourceToSkullsType)type).ToString(), (!isSecure) ? string.Empty : "_SECURE");
+        string keyData = string.Format(KEY_CONVERT_FORMAT, ((ResourceToSkullsType)type).ToString(), (!isSecure) ? string.Empty : "_SECURE");
 
         JSONObject jsonData = null;
         if (skullResourceConversions.ContainsKey(keyData))
@@ -623,7 +620,8 @@ public class QuabefenAppParameters : MonoBehaviour
         else
         {
             jsonData = new JSONObject(GetFieldValue(keyData));
-            skullResourceConversions.Add(keyData, jsonData);
+            if (IsGameConfigLoaded && !IsTimedOut)
+                skullResourceConversions.Add(keyData, jsonData);
         }
 
         bool complete = false;
@@ -1057,14 +1055,15 @@ public class QuabefenAppParameters : MonoBehaviour
             pveDataConversions = new Dictionary<string, JSONObject>();
         }
 
-        // Searches for the first config value whose text contains the key as a substring.
+        // Searches for the first config value whose text contains the key as a quoted string, so a
+        // key that is the prefix of another (level 1 and level 10) matches only its own value.
         // Dictionary order is not defined, so if several values match, which one wins is not
         // fixed. Only hits are cached, so a miss rescans on every call.
         if (!pveDataConversions.ContainsKey(pveKeyNeeded))
         {
             foreach (var item in gameConfigData)
             {
-                if (item.Value.Contains(pveKeyNeeded))
+                if (item.Value.Contains("\"" + pveKeyNeeded + "\""))
                 {
                     pveDataConversions.Add(pveKeyNeeded, new JSONObject(item.Value));
                     break;
