@@ -303,8 +303,6 @@ public partial class GangSearch : BaseTribePanel
 	private void OnDisable()
 	{
 		m_freshOnEnable = false;
-		// Disabling stops InitSearchNotification, so the next clan load may start it again.
-		m_lastPendingHasOnOpenBeenCalled = false;
 	}
 
 	/// <summary>
