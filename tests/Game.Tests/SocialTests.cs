@@ -515,6 +515,29 @@ public class SocialTests
 	}
 
 	[Fact]
+	public void LeagueTopListShowsTheDivisionChosenBeforeTheFirstReply()
+	{
+		// Redbeard alone is in the second division; the player and Blackbeard are in the first.
+		using (World world = World.Boot(World.Prepared(state => state["players"]["d4e5f60718293a4b5c6d7e8f"]["profile"][StringTable.Get(-1075496176)] = 1)))
+		{
+			world.LoadStronghold();
+			ShowLeagueTopListPanel topList = Prefab<ShowLeagueTopListPanel>();
+			topList._mainPlayer = Prefab<MainPlayerDisplay>();
+			topList._leaguePlayerDisplayPrefab = Prefab<LeaguePlayerDisplay>().gameObject;
+			topList._topPlayersDisplay = new System.Collections.Generic.List<GameObject>();
+			foreach (ShowLeagueToplist tab in topList.GetComponentsInChildren<ShowLeagueToplist>(true))
+				tab._activeButton = new GameObject("Active");
+			topList._division2Button.name = "DivisionPill_2";
+
+			// The own division's list is asked for on opening; the second tab is chosen before it answers.
+			topList.gameObject.SetActive(true);
+			Click(topList._division2Button.gameObject);
+			world.Settle();
+			Assert.Equal(new[] { "Redbeard" }, topList._topPlayersDisplay.Where(row => row.activeSelf).Select(row => row.GetComponent<LeaguePlayerDisplay>()._playerName.text));
+		}
+	}
+
+	[Fact]
 	public void OwnProfileShowsTheRecordAndTheCaptainIsRenamed()
 	{
 		using (World world = World.Boot())
