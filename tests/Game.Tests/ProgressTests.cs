@@ -156,6 +156,8 @@ public class ProgressTests
 			card._mission = mission;
 			SwapDailyMission swap = new GameObject("Swap").AddComponent<SwapDailyMission>();
 			swap._parent = card;
+			// The replacement's weighted roll comes out at 0 (the lowest): the first candidate is drawn.
+			UnityEngine.Random.InitState(146);
 			Click(swap);
 			Assert.Null(card._mission);
 			Assert.True(world.StepUntil(() => daily.CurrentDailyMissions.Count == 1 && daily.CurrentDailyMissions[0] != mission && daily.CurrentDailyMissions[0].ID != null && !daily.CurrentDailyMissions[0].ID.StartsWith("-")));
