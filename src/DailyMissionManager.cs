@@ -439,8 +439,8 @@ public class DailyMissionManager : MonoBehaviour
 		// and the follow-up stops there.
 		this.mMissionIndex = this.mMissionDatas.IndexOf(instance);
 		GameManager instance2 = GameManager.Instance;
-		// The gem balance is not checked here; callers must make sure the player can pay.
-		instance2.SetGems(instance2.GetGems() - this.SWAP_SKULL_COST);
+		// The skull balance is not checked here; callers must make sure the player can pay.
+		instance2.SetSkulls(instance2.GetSkulls() - this.SWAP_SKULL_COST);
 		EventManager.Instance.AddAPIEvent(PirateEventCreator.SkullSpecific(PirateEventCreator.SkullUseTarget.DailyMissionSwap, (double)this.SWAP_SKULL_COST, false, instance.MissionType.ToString()));
 		EventManager.Instance.AddAPIEvent(PirateEventCreator.FlurryDailyMissionSwap(instance.MissionType.ToString(), instance.Rarity.ToString(), instance.Progress > 0));
 		NetworkManager.Instance.Send_Request(new RemoveDailyMissionRequest(GameManager.Instance.GetPlayerId(), new Hashtable

@@ -160,6 +160,9 @@ public class ProgressTests
 			UnityEngine.Random.InitState(146);
 			Click(swap);
 			Assert.Null(card._mission);
+			// The swap is paid in skulls, as the button checks; the gems stay.
+			Assert.Equal(0, GameManager.Instance.GetSkulls());
+			Assert.Equal(daily.SWAP_SKULL_COST, GameManager.Instance.GetGems());
 			Assert.True(world.StepUntil(() => daily.CurrentDailyMissions.Count == 1 && daily.CurrentDailyMissions[0] != mission && daily.CurrentDailyMissions[0].ID != null && !daily.CurrentDailyMissions[0].ID.StartsWith("-")));
 			world.Settle();
 			JsonObject kept = (JsonObject)world.ServerPlayer()["daily_missions"];
