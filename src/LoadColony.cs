@@ -127,7 +127,6 @@ public class LoadColony : MonoBehaviour
 			{
 				GUIManager.Instance.ShowImportantMessage(ref empty);
 			}
-			return;
 		}
 		if (UnitManager.Instance.GetCurrentPopulation(false) <= 0)
 		{
