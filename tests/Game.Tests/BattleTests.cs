@@ -669,6 +669,24 @@ public class BattleTests
 		}
 	}
 
+	[Fact]
+	public void WithOneOpponentStoredTheSearchsNextShowsHimAgainAndAsksNoMore()
+	{
+		using (World world = BootWith(SoldiersAndOpponent))
+		{
+			world.LoadStronghold();
+			LoadFriendStronghold attack;
+			RandomBattleMenu menu = OpenSearch(out attack);
+			Assert.True(world.StepUntil(() => menu._opponentInfo.activeSelf && !menu._loadingWheel.activeSelf));
+
+			// The server answers Next with the same opponent: skipped once, then shown again, and the loading ends.
+			menu._nextButton.SendMessage("OnClick");
+			Assert.False(menu._opponentInfo.activeSelf);
+			Assert.True(world.StepUntil(() => menu._opponentInfo.activeSelf && !menu._loadingWheel.activeSelf, 1500), "the search still loads");
+			world.Settle();
+		}
+	}
+
 	/// <summary>The random battle panel as its prefab holds it, opened; opening it sets the regular attack kind.</summary>
 	static RandomBattleMenu OpenSearch(out LoadFriendStronghold attack)
 	{
