@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -505,6 +506,40 @@ public class EconomyTests
 			GUIManager.Instance.HideCurrentInGamePanel();
 			Frames(world, 2);
 			Assert.True(construction.activeSelf);
+
+			// Open on the mansion while the distillery's upgrade is finished early (a second refresh of the
+			// window), then the mansion's upgrade is started from its radial menu: one click on the
+			// window's finish button finishes it once and pays once.
+			Building distillery = Loaded(eBuildingType.DISTILLERY);
+			BuildingManager.Instance.activeBuilding = distillery.gameObject;
+			GameObject icon = new GameObject("Icon");
+			icon.AddComponent<UISprite>();
+			icon.transform.parent = new GameObject("UpgradeContainer").transform;
+			UpgradeButton upgradeDistillery = icon.transform.parent.gameObject.AddComponent<UpgradeButton>();
+			upgradeDistillery.SendMessage("OnClick");
+			upgradeDistillery.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => distillery.Upgrading));
+			Building mansion = Loaded(eBuildingType.MANSION);
+			menu = RadialButton<OpenBuildingInfo>(mansion).GetComponentInParent<RadialMenu>();
+			open = menu.GetComponentInChildren<OpenBuildingInfo>();
+			open.transform.parent = menu.transform;
+			open.SendMessage("OnClick");
+			Frames(world, 2);
+			RadialButton<FinishConstruction>(distillery).SendMessage("OnClick");
+			Assert.Equal(2, distillery.Level);
+			StartUpgrade upgradeMansion = RadialButton<StartUpgrade>(mansion);
+			menu = upgradeMansion.GetComponentInParent<RadialMenu>();
+			// The menu's list of upgrade rows, empty here (art the stand-in lacks).
+			menu.upgradeInfos = new List<UpgradeInfoObject>();
+			upgradeMansion.transform.parent = menu.transform;
+			upgradeMansion.SendMessage("OnClick");
+			upgradeMansion.SendMessage("OnClick");
+			Assert.True(world.StepUntil(() => mansion.Upgrading));
+			int skulls = GameManager.Instance.GetSkulls();
+			GUIManager.Instance.GetCurrentInGameWindow().GetComponentInChildren<BuildingInfoPanel>().InstantUpgradeBtn.SendMessage("OnClick");
+			Assert.Equal(2, mansion.Level);
+			// The 600 s left cost 6 skulls on the game's cost curve.
+			Assert.Equal(skulls - 6, GameManager.Instance.GetSkulls());
 			world.Settle();
 		}
 	}

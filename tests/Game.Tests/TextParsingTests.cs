@@ -50,4 +50,13 @@ public class TextParsingTests
 		Assert.False("-1".IsNumber());
 		Assert.False("".IsNumber());
 	}
+
+	[Fact]
+	public void BetterListAddRangeOnAnEmptyListReadsFromTheStartIndex()
+	{
+		// The count is read as an end index: items 2 and 3 of the array.
+		BetterList<int> list = new BetterList<int>();
+		list.AddRange(new[] { 1, 2, 3, 4 }, 4, 2);
+		Assert.Equal(new[] { 3, 4 }, list.ToArray());
+	}
 }
