@@ -138,22 +138,38 @@ public class EconomyTests
 		return button.AddComponent<T>();
 	}
 
+	/// <summary>The building info window opened from the building's radial menu.</summary>
+	static void OpenTheBuildingInfo(World world, Building building)
+	{
+		RadialMenu menu = RadialButton<OpenBuildingInfo>(building).GetComponentInParent<RadialMenu>();
+		OpenBuildingInfo open = menu.GetComponentInChildren<OpenBuildingInfo>();
+		open.transform.parent = menu.transform;
+		open.SendMessage("OnClick");
+		Frames(world, 2);
+	}
+
+	/// <summary>The distillery's upgrade started from the window's upgrade button (with its icon), clicked twice.</summary>
+	static Building UpgradeTheDistillery(World world)
+	{
+		Building distillery = Loaded(eBuildingType.DISTILLERY);
+		BuildingManager.Instance.activeBuilding = distillery.gameObject;
+		GameObject icon = new GameObject("Icon");
+		icon.AddComponent<UISprite>();
+		icon.transform.parent = new GameObject("UpgradeContainer").transform;
+		UpgradeButton upgrade = icon.transform.parent.gameObject.AddComponent<UpgradeButton>();
+		upgrade.SendMessage("OnClick");
+		upgrade.SendMessage("OnClick");
+		Assert.True(world.StepUntil(() => distillery.Upgrading));
+		return distillery;
+	}
+
 	[Fact]
 	public void UpgradeABuildingAndFinishItEarly()
 	{
 		using (World world = Boot())
 		{
 			world.LoadStronghold();
-			Building distillery = Loaded(eBuildingType.DISTILLERY);
-			BuildingManager.Instance.activeBuilding = distillery.gameObject;
-			// The window's upgrade button with its icon.
-			GameObject icon = new GameObject("Icon");
-			icon.AddComponent<UISprite>();
-			icon.transform.parent = new GameObject("UpgradeContainer").transform;
-			UpgradeButton upgrade = icon.transform.parent.gameObject.AddComponent<UpgradeButton>();
-			upgrade.SendMessage("OnClick");
-			upgrade.SendMessage("OnClick");
-			Assert.True(world.StepUntil(() => distillery.Upgrading));
+			Building distillery = UpgradeTheDistillery(world);
 			Assert.Equal(600, GameManager.Instance.GetTotalRum());
 			world.Settle();
 
@@ -475,11 +491,7 @@ public class EconomyTests
 			GUIManager.Instance.inGamePanelResources.Add(new NewPanelContainer { resource = window, ID = PanelContainer.ContainerID.BUILDING_INFO_WINDOW });
 
 			Building storage = Loaded(eBuildingType.RUM_STORAGE);
-			RadialMenu menu = RadialButton<OpenBuildingInfo>(storage).GetComponentInParent<RadialMenu>();
-			OpenBuildingInfo open = menu.GetComponentInChildren<OpenBuildingInfo>();
-			open.transform.parent = menu.transform;
-			open.SendMessage("OnClick");
-			Frames(world, 2);
+			OpenTheBuildingInfo(world, storage);
 
 			Assert.Equal(PanelContainer.ContainerID.BUILDING_INFO_WINDOW, GUIManager.Instance.CurrentInGamePanelID);
 			BuildingInfoPanel shown = GUIManager.Instance.GetCurrentInGameWindow().GetComponentInChildren<BuildingInfoPanel>();
@@ -495,11 +507,7 @@ public class EconomyTests
 
 			// Opened again on another building, the window shows that one.
 			Building gold = Loaded(eBuildingType.GOLD_STORAGE);
-			menu = RadialButton<OpenBuildingInfo>(gold).GetComponentInParent<RadialMenu>();
-			open = menu.GetComponentInChildren<OpenBuildingInfo>();
-			open.transform.parent = menu.transform;
-			open.SendMessage("OnClick");
-			Frames(world, 2);
+			OpenTheBuildingInfo(world, gold);
 			Assert.Same(gold, GUIManager.Instance.GetCurrentInGameWindow().GetComponentInChildren<BuildingInfoPanel>().ParentBuilding);
 
 			// Closed, the window goes and the HUD's buttons come back.
@@ -510,25 +518,13 @@ public class EconomyTests
 			// Open on the mansion while the distillery's upgrade is finished early (a second refresh of the
 			// window), then the mansion's upgrade is started from its radial menu: one click on the
 			// window's finish button finishes it once and pays once.
-			Building distillery = Loaded(eBuildingType.DISTILLERY);
-			BuildingManager.Instance.activeBuilding = distillery.gameObject;
-			GameObject icon = new GameObject("Icon");
-			icon.AddComponent<UISprite>();
-			icon.transform.parent = new GameObject("UpgradeContainer").transform;
-			UpgradeButton upgradeDistillery = icon.transform.parent.gameObject.AddComponent<UpgradeButton>();
-			upgradeDistillery.SendMessage("OnClick");
-			upgradeDistillery.SendMessage("OnClick");
-			Assert.True(world.StepUntil(() => distillery.Upgrading));
+			Building distillery = UpgradeTheDistillery(world);
 			Building mansion = Loaded(eBuildingType.MANSION);
-			menu = RadialButton<OpenBuildingInfo>(mansion).GetComponentInParent<RadialMenu>();
-			open = menu.GetComponentInChildren<OpenBuildingInfo>();
-			open.transform.parent = menu.transform;
-			open.SendMessage("OnClick");
-			Frames(world, 2);
+			OpenTheBuildingInfo(world, mansion);
 			RadialButton<FinishConstruction>(distillery).SendMessage("OnClick");
 			Assert.Equal(2, distillery.Level);
 			StartUpgrade upgradeMansion = RadialButton<StartUpgrade>(mansion);
-			menu = upgradeMansion.GetComponentInParent<RadialMenu>();
+			RadialMenu menu = upgradeMansion.GetComponentInParent<RadialMenu>();
 			// The menu's list of upgrade rows, empty here (art the stand-in lacks).
 			menu.upgradeInfos = new List<UpgradeInfoObject>();
 			upgradeMansion.transform.parent = menu.transform;
