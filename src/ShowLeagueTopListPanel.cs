@@ -46,7 +46,7 @@ public class ShowLeagueTopListPanel : MonoBehaviour
 		// The request and response are asynchronous, so the rudder display stays visible until
 		// OnTopListReturn hides it.
 		_rudderDisplay.Init (gameObject, new Vector3(900.0f, 580.0f - 130.0f, 0), new Vector3(2.0f, 2.0f, 2));
-		NetworkManager.Instance.Send_Request(new MsgGetMyLeagueTopList(GameManager.Instance.GetLeague(), reply => { if (_toplistFrom == GameManager.Instance.GetLeague()) OnTopListReturn(reply); }));
+		NetworkManager.Instance.Send_Request(new MsgGetMyLeagueTopList(GameManager.Instance.GetLeague(), TopListReturnFor(GameManager.Instance.GetLeague())));
 		HandleDivisionButtons (GameManager.Instance.GetLeague ());
 		// ShowTopFromLeague sends a second request for the same division, so OnTopListReturn can
 		// run twice for one OnEnable.
@@ -187,9 +187,17 @@ public class ShowLeagueTopListPanel : MonoBehaviour
 		CreateDisplay();
 		// Change list header text to match selection
 		_topPlayersLabel.text = Language.Get("L_TOPPLAYERS").Replace("{LEAGUE}", Language.Get("L_LEAGUENAME_" + (leagueIndex + 1).ToString()));
-		// A reply that arrives after another division was chosen is dropped.
-		NetworkManager.Instance.Send_Request(new MsgGetMyLeagueTopList(leagueIndex, reply => { if (leagueIndex == _toplistFrom) OnTopListReturn(reply); }));
+		NetworkManager.Instance.Send_Request(new MsgGetMyLeagueTopList(leagueIndex, TopListReturnFor(leagueIndex)));
 		HandleDivisionButtons (leagueIndex);
+	}
+
+	/// <summary>
+	/// OnTopListReturn for a request of this division; a reply that arrives after another division
+	/// was chosen is dropped.
+	/// </summary>
+	private System.Action<string> TopListReturnFor(int leagueIndex)
+	{
+		return reply => { if (leagueIndex == _toplistFrom) OnTopListReturn(reply); };
 	}
 
 	/// <summary>
